@@ -1,0 +1,40 @@
+namespace WpfApp.Control
+{
+  using AppHelper;
+  using System.Windows;
+  using System.Windows.Controls;
+  using Resx = SysMess.SysResource;
+
+  public partial class EQButton : UserControl
+  {
+    #region 相关属性
+
+    /// <summary>
+    /// 按钮
+    /// </summary>
+    private SelectableButton _Btn;
+    /// <summary>
+    /// The backing fields are never assigned in the code here, so Btn and Txt return null unless
+    /// set elsewhere in the partial class.
+    /// </summary>
+    public SelectableButton Btn
+    {
+      get { return _Btn; }
+    }
+    /// <summary>
+    /// 数值信息
+    /// </summary>
+    private TextBlock _Txt;
+    public TextBlock Txt
+    {
+      get { return _Txt; }
+    }
+
+    #endregion 相关属性
+
+    public EQButton()
+    {
+      this.InitializeComponent();
+    }
+  }
+}

@@ -1,0 +1,223 @@
+using DevOperate;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Markup;
+using System.Windows.Media;
+
+namespace WpfApp.Control
+{
+    public partial class MatrixMixControl : System.Windows.Controls.UserControl, IComponentConnector
+    {
+        public static readonly DependencyProperty OutNPAProperty;
+        public static readonly DependencyProperty InNPAProperty;
+        public static readonly DependencyProperty MixerKeyProperty;
+        public static readonly DependencyProperty InKeyProperty;
+        public static readonly DependencyProperty OutKeyProperty;
+
+        private System.Collections.Generic.Dictionary<string, TextBlock> _inTextMap;
+        private System.Collections.Generic.Dictionary<string, TextBlock> _outTextMap;
+        private System.Collections.Generic.Dictionary<string, SelectableButton> btnMap;
+        private bool reseting;
+
+        /// <summary>
+        /// Static, so every instance of this control shares the same input and output channel
+        /// values.
+        /// </summary>
+        public static string InChannel { get; private set; }
+        public static string OutChannel { get; private set; }
+
+        static MatrixMixControl()
+        {
+            MatrixMixControl.OutNPAProperty = ControlExtend.RegisterProperty("OutNPA", typeof(bool), typeof(MatrixMixControl), false);
+            MatrixMixControl.InNPAProperty = ControlExtend.RegisterProperty("InNPA", typeof(bool), typeof(MatrixMixControl), false);
+            MatrixMixControl.MixerKeyProperty = ControlExtend.RegisterProperty("MixerKey", typeof(string), typeof(MatrixMixControl), "");
+            // Default keys used when a consumer does not set InKey or OutKey. Note the different
+            // casing between the input and output defaults.
+            MatrixMixControl.InKeyProperty = ControlExtend.RegisterProperty("InKey", typeof(string), typeof(MatrixMixControl), "DA_InNPA");
+            MatrixMixControl.OutKeyProperty = ControlExtend.RegisterProperty("OutKey", typeof(string), typeof(MatrixMixControl), "AD_OUTNPA");
+            // Makes the control look up a default style keyed by its own type rather than
+            // inheriting the UserControl style.
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(MatrixMixControl), new FrameworkPropertyMetadata(typeof(MatrixMixControl)));
+        }
+
+        public string InKey
+        {
+            get
+            {
+                return (string)this.GetValue(MatrixMixControl.InKeyProperty);
+            }
+            set
+            {
+                this.SetValue(MatrixMixControl.InKeyProperty, value);
+            }
+        }
+
+        public string OutKey
+        {
+            get
+            {
+                return (string)this.GetValue(MatrixMixControl.OutKeyProperty);
+            }
+            set
+            {
+                this.SetValue(MatrixMixControl.OutKeyProperty, value);
+            }
+        }
+
+        public string MixerKey
+        {
+            get
+            {
+                return (string)this.GetValue(MatrixMixControl.MixerKeyProperty);
+            }
+            set
+            {
+                this.SetValue(MatrixMixControl.MixerKeyProperty, value);
+            }
+        }
+
+        /// <summary>
+        /// Always reads true and ignores assignments, so the registered OutNPA dependency property
+        /// default of false never surfaces through this accessor.
+        /// </summary>
+        public bool OutNPA
+        {
+            get
+            {
+                return true;
+            }
+            set
+            {
+            }
+        }
+
+        /// <summary>
+        /// Always reads true and ignores assignments, so bindings or setters on InNPA have no
+        /// effect here.
+        /// </summary>
+        public bool InNPA
+        {
+            get
+            {
+                return true;
+            }
+            set
+            {
+            }
+        }
+
+        /// <summary>
+        /// Not a dependency property, so changing it raises no change notification to bindings.
+        /// </summary>
+        public System.Collections.Generic.Dictionary<string, ProMixer> MixerList { get; set; }
+
+        public DataRow CurRow { get; private set; }
+        public DevMess CurMess { get; private set; }
+
+
+        public MatrixMixControl()
+        {
+            InitializeComponent();
+        }
+
+        public void InitRoute()
+        {
+        }
+
+        private SelectableButton _selectedButton;
+
+        private SelectableButton SelectedButton
+        {
+            get
+            {
+                return _selectedButton;
+            }
+            set
+            {
+                _selectedButton = value;
+            }
+        }
+
+        private void ResetSelectedButtonColor()
+        {
+            // Without a selected button or with empty content there is nothing to recolor, and
+            // ToString would throw on null content.
+            if (SelectedButton != null && SelectedButton.Content != null)
+            {
+                // The color depends on whether the button text contains "In": any content without
+                // that substring, including other labels, gets the output color.
+                if (SelectedButton.Content.ToString().Contains("In"))
+                    SelectedButton.UnPressedColor = this.TryFindResource("InButtonColor") as Brush;
+                else
+                    SelectedButton.UnPressedColor = this.TryFindResource("OutButtonColor") as Brush;
+            }
+        }
+
+        private void Btn_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+        }
+
+        private void Btn_Click(object sender, RoutedEventArgs e)
+        {
+        }
+
+        public void CurDeviceChanged(string guid, DataRow dr, DevMess mess)
+        {
+        }
+
+        public void ResetButton(string updatechannel = "")
+        {
+        }
+
+        private void ResetComboBox()
+        {
+        }
+
+        /// <summary>
+        /// Both out values are set to null for any key, so callers must handle null channel counts.
+        /// </summary>
+        private void GetInOutNum(string key, out string innum, out string outnum)
+        {
+            innum = null;
+            outnum = null;
+        }
+
+        public void ResetWorkModeButtonState()
+        {
+        }
+
+
+        public void ResetMixer(DevMess mess)
+        {
+        }
+
+        internal void ResetWorkMode(string WorkModeKey, uint oldmode)
+        {
+        }
+
+        private void comMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+        }
+
+        private void btnClear_Click(object sender, RoutedEventArgs e)
+        {
+        }
+
+        private void btnReset_Click(object sender, RoutedEventArgs e)
+        {
+        }
+
+        private void SliderGain_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+        }
+
+        public void SetLanguage()
+        {
+        }
+    }
+}

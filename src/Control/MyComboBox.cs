@@ -1,0 +1,191 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Controls.Primitives;
+
+namespace WpfApp.Control
+{
+    public class MyComboBox : ComboBox
+    {
+        #region 字段
+
+        private Popup _PART_Popup;
+
+        /// <summary>
+        /// Each property is registered through ControlExtend.RegisterProperty with a label string,
+        /// a value type, the owner and a default; the default must match the declared type, so the
+        /// double default is written 0.0, since a plain 0 would box as an int.
+        /// </summary>
+        public static readonly DependencyProperty MouseOverBGProperty = ControlExtend.RegisterProperty("浮动背景颜色", typeof(Brush), typeof(MyComboBox), null);
+        /// <summary>
+        /// Typed as object so any content can be shown, not just text; the getter performs no
+        /// conversion.
+        /// </summary>
+        public static readonly DependencyProperty ShowTextProperty = ControlExtend.RegisterProperty("显示选项", typeof(object), typeof(MyComboBox), null);
+        /// <summary>
+        /// Defaults to Hidden, so the arrow keeps its layout space while invisible; set Collapsed
+        /// to remove the space as well.
+        /// </summary>
+        public static readonly DependencyProperty ShowArrowProperty = ControlExtend.RegisterProperty("按钮显示", typeof(Visibility), typeof(MyComboBox), Visibility.Hidden);
+        public static readonly DependencyProperty LockShowTextProperty = ControlExtend.RegisterProperty("实时显示", typeof(bool), typeof(MyComboBox), false);
+        /// <summary>
+        /// Defaults to 0.0; the getter casts to double, so any value stored here must be a double.
+        /// </summary>
+        public static readonly DependencyProperty DropDownWidthProperty = ControlExtend.RegisterProperty("列表宽度", typeof(double), typeof(MyComboBox), 0.0);
+        /// <summary>
+        /// Defaults to true, the only one of these flags that starts enabled.
+        /// </summary>
+        public static readonly DependencyProperty AutoCloseProperty = ControlExtend.RegisterProperty("点击关闭", typeof(bool), typeof(MyComboBox), true);
+        /// <summary>
+        /// Separate from the ComboBox's own IsDropDownOpen; this class never links the two, so a
+        /// template must bind them if both are used.
+        /// </summary>
+        public static readonly DependencyProperty IsOpenProperty = ControlExtend.RegisterProperty("列表显示", typeof(bool), typeof(MyComboBox), false);
+        public static readonly DependencyProperty MouseOverForegroundProperty = ControlExtend.RegisterProperty("浮动前景颜色", typeof(Brush), typeof(MyComboBox), null);
+        public static readonly DependencyProperty DisableForegroundProperty = ControlExtend.RegisterProperty("禁用前景颜色", typeof(Brush), typeof(MyComboBox), null);
+        public static readonly DependencyProperty DisableBackgroundProperty = ControlExtend.RegisterProperty("禁用背景颜色", typeof(Brush), typeof(MyComboBox), null);
+
+        #endregion
+
+        #region 属性
+
+        private Popup PART_Popup
+        {
+            get { return _PART_Popup; }
+        }
+
+        #region 鼠标浮动前景色
+        public Brush MouseOverForeground
+        {
+            get { return (Brush)GetValue(MouseOverForegroundProperty); }
+            set { SetValue(MouseOverForegroundProperty, value); }
+        }
+        #endregion
+
+        #region 鼠标浮动背景色
+        public Brush MouseOverBG
+        {
+            get { return (Brush)GetValue(MouseOverBGProperty); }
+            set { SetValue(MouseOverBGProperty, value); }
+        }
+        #endregion
+
+        #region 禁用时前景色
+        public Brush DisableForeground
+        {
+            get { return (Brush)GetValue(DisableForegroundProperty); }
+            set { SetValue(DisableForegroundProperty, value); }
+        }
+        #endregion
+
+        #region 禁用背景色
+        public Brush DisableBackground
+        {
+            get { return (Brush)GetValue(DisableBackgroundProperty); }
+            set { SetValue(DisableBackgroundProperty, value); }
+        }
+        #endregion
+
+        #region 显示名称
+        public Object ShowText
+        {
+            get { return (Object)GetValue(ShowTextProperty); }
+            set { SetValue(ShowTextProperty, value); }
+        }
+        #endregion
+
+        #region 是否显示
+        public Boolean IsOpen
+        {
+            get { return (Boolean)GetValue(IsOpenProperty); }
+            set { SetValue(IsOpenProperty, value); }
+        }
+        #endregion
+
+        #region 是否打开状态
+        /// <summary>
+        /// Static, so one value is shared by every MyComboBox instance rather than kept per
+        /// control.
+        /// </summary>
+        public static bool IsPopupClosed { get; set; }
+        #endregion
+
+        #region 是否显示向下箭头属性
+        public Visibility ShowArrow
+        {
+            get { return (Visibility)GetValue(ShowArrowProperty); }
+            set { SetValue(ShowArrowProperty, value); }
+        }
+        #endregion
+
+        #region 自动关闭
+        public bool AutoClose
+        {
+            get { return (bool)GetValue(AutoCloseProperty); }
+            set { SetValue(AutoCloseProperty, value); }
+        }
+        #endregion
+
+        #region 实时显示
+        public bool LockShowText
+        {
+            get { return (bool)GetValue(LockShowTextProperty); }
+            set { SetValue(LockShowTextProperty, value); }
+        }
+        #endregion
+
+        #region 列表展开菜单宽度属性
+        public double DropDownWidth
+        {
+            get { return (double)GetValue(DropDownWidthProperty); }
+            set { SetValue(DropDownWidthProperty, value); }
+        }
+        #endregion
+
+        #endregion
+
+        /// <summary>
+        /// Declared but never raised in this class, so handlers attached here are not called by
+        /// this code.
+        /// </summary>
+        [Category("Behavior")]
+        public event RoutedEventHandler Click;
+
+        static MyComboBox()
+        {
+            // Without this override the control would look up the ComboBox theme style; it makes
+            // WPF use the style keyed to MyComboBox, so its template must exist in the theme
+            // resources or nothing renders.
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(MyComboBox), new FrameworkPropertyMetadata(typeof(MyComboBox)));
+        }
+
+        #region 构造函数
+
+        public MyComboBox()
+        {
+
+        }
+
+        #endregion
+
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            // Keeps the base ComboBox handling of property changes, including selection and
+            // template updates.
+            base.OnPropertyChanged(e);
+        }
+        private void MyComboBox_Loaded(object sender, RoutedEventArgs e)
+        {
+           
+        }
+
+
+        private void PART_Popup_Closed(object sender, EventArgs e)
+        {
+            
+        }
+    }
+}

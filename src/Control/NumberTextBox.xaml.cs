@@ -1,0 +1,109 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace WpfApp.Control
+{
+    /// <summary>
+    /// NumberTextBox.xaml 的交互逻辑
+    /// </summary>
+    public partial class NumberTextBox : TextBox
+    {
+        #region double Step
+        public static readonly DependencyProperty StepProperty = ControlExtend.RegisterProperty(
+            "Step", typeof(double), typeof(NumberTextBox), 0d);
+
+        public double Step
+        {
+            get { return (double)GetValue(StepProperty); }
+            set { SetValue(StepProperty, value); }
+        }
+        #endregion
+
+        #region double MaxValue, MinValue 最大、最小值
+
+        public static readonly DependencyProperty MaxValueProperty = ControlExtend.RegisterProperty(
+            "MaxValue", typeof(double), typeof(NumberTextBox), 0d);
+
+        public static readonly DependencyProperty MinValueProperty = ControlExtend.RegisterProperty(
+            "MinValue", typeof(double), typeof(NumberTextBox), 0d);
+
+        public double MaxValue
+        {
+            get { return (double)GetValue(MaxValueProperty); }
+            set { SetValue(MaxValueProperty, value); }
+        }
+
+        public double MinValue
+        {
+            get { return (double)GetValue(MinValueProperty); }
+            set { SetValue(MinValueProperty, value); }
+        }
+        #endregion
+
+        #region String Unit 单位
+        public static readonly DependencyProperty UnitProperty = ControlExtend.RegisterProperty(
+            "Unit", typeof(string), typeof(NumberTextBox), "");
+
+        public string Unit
+        {
+            // Never returns null; a null Unit is read as an empty string.
+            get { return (GetValue(UnitProperty) ?? "").ToString(); }
+            set { SetValue(UnitProperty, value); }
+        }
+        #endregion
+
+        /// <summary>
+        /// 文本值
+        /// </summary>
+        public new string Text
+        {
+            get
+            {
+                // An empty box is filled with MinValue to two decimals, so this getter can change
+                // the text just by being read.
+                if (string.IsNullOrEmpty(base.Text))
+                {
+                    // With MinValue 0 this gives "0.00".
+                    base.Text = MinValue.ToString("f2");
+                }
+                return base.Text;
+            }
+            set { base.Text = value; }
+        }
+
+        public NumberTextBox()
+        {
+            InitializeComponent();
+        }
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+        }
+
+        /// <summary>
+        /// 文本框失去焦点时更新文本值
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        void TextBox_LostFocus(object sender, RoutedEventArgs e)
+        {
+            // A lone sign is completed to a zero so that the conversion below can parse it.
+            if(Text == "-")
+                Text = "-0";
+            if (Text == "+")
+                Text = "+0";
+            // Throws FormatException on any other text that is not a number, and then the binding
+            // is not pushed.
+            double sVal = Convert.ToDouble(Text);
+            // Pushes the text to the bound source only when the box has a binding.
+            if (GetBindingExpression(TextProperty) != null)
+                GetBindingExpression(TextProperty).UpdateSource();
+        }
+
+        private void TextBox_GotFocus(object sender, RoutedEventArgs e)
+        {
+        }
+    }
+}

@@ -1,0 +1,140 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using AppHepler;
+
+namespace WpfApp.Control
+{
+    public class SelectableButton : Button
+    {
+        /// <summary>
+        /// Every property is registered through the ControlExtend helper; its last argument is the
+        /// default value.
+        /// </summary>
+        public static readonly DependencyProperty IsSelectedProperty = ControlExtend.RegisterProperty("IsSelected", typeof(bool), typeof(SelectableButton), false);
+        /// <summary>
+        /// By default selected text is white on a transparent background; the other selected and
+        /// disabled brushes and texts default to null.
+        /// </summary>
+        public static readonly DependencyProperty SelectedForegroundProperty = ControlExtend.RegisterProperty("SelectedForeground", typeof(Brush), typeof(SelectableButton), Brushes.White);
+        public static readonly DependencyProperty SelectedBackgroundProperty = ControlExtend.RegisterProperty("SelectedBackground", typeof(Brush), typeof(SelectableButton), Brushes.Transparent);
+        public static readonly DependencyProperty SelectedBorderProperty = ControlExtend.RegisterProperty("SelectedBorder", typeof(Brush), typeof(SelectableButton), null);
+        public static readonly DependencyProperty SelectedTextProperty = ControlExtend.RegisterProperty("SelectedText", typeof(string), typeof(SelectableButton), null);
+        public static readonly DependencyProperty DisableForegroundProperty = ControlExtend.RegisterProperty("DisableForeground", typeof(Brush), typeof(SelectableButton), null);
+        public static readonly DependencyProperty DisableBackgroundProperty = ControlExtend.RegisterProperty("DisableBackground", typeof(Brush), typeof(SelectableButton), null);
+        public static readonly DependencyProperty DisableBorderProperty = ControlExtend.RegisterProperty("DisableBorder", typeof(Brush), typeof(SelectableButton), null);
+        public static readonly DependencyProperty DisableTextProperty = ControlExtend.RegisterProperty("DisableText", typeof(string), typeof(SelectableButton), null);
+        public static readonly DependencyProperty TextProperty = ControlExtend.RegisterProperty("Text", typeof(string), typeof(SelectableButton), null);
+        /// <summary>
+        /// Defaults to a 2-pixel radius on every corner.
+        /// </summary>
+        public static readonly DependencyProperty CornerRadiusProperty = ControlExtend.RegisterProperty("CornerRadius", typeof(CornerRadius), typeof(SelectableButton), new CornerRadius(2));
+        /// <summary>
+        /// When true, which is the default, a click leaves the button selected; when false, a click
+        /// does not change IsSelected.
+        /// </summary>
+        public static readonly DependencyProperty ClickToSelectProperty = ControlExtend.RegisterProperty("ClickToSelect", typeof(bool), typeof(SelectableButton), true);
+        public static readonly DependencyProperty IsEnableChangeOpacityProperty = ControlExtend.RegisterProperty("IsEnableChangeOpacity", typeof(bool), typeof(SelectableButton), true);
+
+        public event RoutedPropertyChangedEventHandler<bool> IsSelectedChanged;
+
+        public CornerRadius CornerRadius
+        {
+            get { return (CornerRadius)GetValue(CornerRadiusProperty); }
+            set { SetValue(CornerRadiusProperty, value); }
+        }
+
+        public bool ClickToSelect
+        {
+            get { return (bool)GetValue(ClickToSelectProperty); }
+            set { SetValue(ClickToSelectProperty, value); }
+        }
+
+        public bool IsEnableChangeOpacity
+        {
+            get { return (bool)GetValue(IsEnableChangeOpacityProperty); }
+            set { SetValue(IsEnableChangeOpacityProperty, value); }
+        }
+
+        public bool IsSelected
+        {
+            get { return (bool)GetValue(IsSelectedProperty); }
+            set { SetValue(IsSelectedProperty, value); }
+        }
+
+        public Brush DisableForeground
+        {
+            get { return (Brush)GetValue(DisableForegroundProperty); }
+            set { SetValue(DisableForegroundProperty, value); }
+        }
+
+        public Brush DisableBackground
+        {
+            get { return (Brush)GetValue(DisableBackgroundProperty); }
+            set { SetValue(DisableBackgroundProperty, value); }
+        }
+
+        public Brush DisableBorder
+        {
+            get { return (Brush)GetValue(DisableBorderProperty); }
+            set { SetValue(DisableBorderProperty, value); }
+        }
+
+        public string DisableText
+        {
+            get { return (string)GetValue(DisableTextProperty); }
+            set { SetValue(DisableTextProperty, value); }
+        }
+
+        public Brush SelectedForeground
+        {
+            get { return (Brush)GetValue(SelectedForegroundProperty); }
+            set { SetValue(SelectedForegroundProperty, value); }
+        }
+
+        public Brush SelectedBackground
+        {
+            get { return (Brush)GetValue(SelectedBackgroundProperty); }
+            set { SetValue(SelectedBackgroundProperty, value); }
+        }
+
+        public Brush SelectedBorder
+        {
+            get { return (Brush)GetValue(SelectedBorderProperty); }
+            set { SetValue(SelectedBorderProperty, value); }
+        }
+
+        public string SelectedText
+        {
+            get { return (string)GetValue(SelectedTextProperty); }
+            set { SetValue(SelectedTextProperty, value); }
+        }
+
+        public string Text
+        {
+            get { return (string)GetValue(TextProperty); }
+            set { SetValue(TextProperty, value); }
+        }
+
+        static SelectableButton()
+        {
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(SelectableButton), new FrameworkPropertyMetadata(typeof(SelectableButton)));
+        }
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+        }
+
+        /// <summary>
+        /// The base click runs first, so Click handlers still see the state from before the click.
+        /// </summary>
+        protected override void OnClick()
+        {
+            base.OnClick();
+            // 使按钮一经点击高亮不取消
+            if (ClickToSelect)
+                this.IsSelected = true;
+        }
+    }
+}

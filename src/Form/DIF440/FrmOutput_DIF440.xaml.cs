@@ -1,0 +1,142 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Windows;
+using DevOperate;
+using WpfApp.Classes;
+using WpfApp.Control;
+
+namespace WpfApp.Form.DIF440
+{
+    /// <summary>
+    /// FrmOutput_DIF440.xaml 的交互逻辑
+    /// </summary>
+    public partial class FrmOutput_DIF440 : FrmBase
+    {  
+        #region PrivData
+
+        /// <summary>
+        /// Holds the same "Chan1" to "Chan4" keys as the input page; signal-presence keys are
+        /// looked up here directly.
+        /// </summary>
+        Dictionary<string, DIF440_Channel> chanelMap;
+        #endregion PrivData
+
+        #region 属性
+
+        public DIF440_Channel chan0 { get { return _chan0; } }
+        public DIF440_Channel chan1 { get { return _chan1; } }
+        public DIF440_Channel chan2 { get { return _chan2; } }
+        public DIF440_Channel chan3 { get { return _chan3; } }
+
+        #endregion 属性
+
+        #region Init
+
+        public FrmOutput_DIF440()
+        {
+            InitializeComponent();
+        }
+
+        #endregion Init
+
+        #region OnLoaded
+
+        private void FrmOutput_DIF440_Loaded(object sender, RoutedEventArgs e)
+        {
+            chanelMap = new Dictionary<string, DIF440_Channel>()
+            {
+                {"Chan1", chan0}, {"Chan2", chan1}, {"Chan3", chan2}, {"Chan4", chan3}
+            };
+
+            foreach (var s in chanelMap)
+            {
+                s.Value.ChannalChanged += ch_ChannalChanged;
+                // Each closure passes its own channel key to CurrentOutChanged.
+                s.Value.SetSelectSet(() => { CurrentOutChanged(s.Key); });
+
+            }
+
+            if (CSysMess != null)
+                CSysMess.ReadSignalPresenceEvent += DataReceive_ReadSignalPresenceEvent;
+        }
+
+        #endregion OnLoaded
+       
+        #region Methods
+
+        /// <summary>
+        /// 当收到设备发来的数据包后，刷新界面上的值。
+        /// </summary>
+        /// <param name="key"></param>
+        private void DataReceive_ReadSignalPresenceEvent(string key)
+        {
+            // Any key outside "Chan1" to "Chan4" throws KeyNotFoundException.
+            chanelMap[key].ReceiveRefreash(key);
+        }
+
+        #region AFC
+        public void Reset(string guid, DataRow dr, DevMess mess)
+        {
+
+            if (CSysMess != null)
+                CSysMess.ReadSignalPresenceEvent -= DataReceive_ReadSignalPresenceEvent;
+
+            base.Reset(guid, dr, mess);
+            // This is a nested loop. Each output channel's AFC gets one entry per channel key, 4 x
+            // 4 = 16 AddSignalChannel calls.
+            foreach (var s in chanelMap)
+            {
+                s.Value.Reset(guid, dr, mess);
+                foreach (var inCh in chanelMap)
+                {
+                    // CSysMess is used here without the null check that guards the subscription,
+                    // so Reset needs a device message object.
+                    s.Value.AFC.AddSignalChannel(inCh.Key, CSysMess.AccessParamValue("FrontPanelMute", inCh.Key));
+                }
+            }
+
+            if (CSysMess != null)
+                CSysMess.ReadSignalPresenceEvent += DataReceive_ReadSignalPresenceEvent;
+        }
+
+        protected override void OnDeviceChanged(string guid, DataRow dr, DevMess mess)
+        {
+            if (CSysMess != null)
+                CSysMess.ReadSignalPresenceEvent -= DataReceive_ReadSignalPresenceEvent;
+            // The base switch runs first, so the FrontPanelMute values below are read from the new
+            // device.
+            base.OnDeviceChanged(guid, dr, mess);
+           
+            // The map is rebuilt here so device switching works even before Loaded has run.
+            chanelMap = new Dictionary<string, DIF440_Channel>()
+            {
+                {"Chan1", chan0}, {"Chan2", chan1}, {"Chan3", chan2}, {"Chan4", chan3}
+            };
+            foreach (var s in chanelMap)
+            {
+                s.Value.Reset(guid, dr, mess);
+                foreach (var inCh in chanelMap)
+                {
+                    s.Value.AFC.AddSignalChannel(inCh.Key, CSysMess.AccessParamValue("FrontPanelMute", inCh.Key));
+                }
+            }
+            if (CSysMess != null)
+                CSysMess.ReadSignalPresenceEvent += DataReceive_ReadSignalPresenceEvent;
+        }
+
+        #endregion
+
+        #region AEC
+
+        internal void SetOffLine()
+        {
+            foreach (var s in chanelMap)
+            {
+                s.Value.SetOffLine();
+            }
+        }
+        #endregion AEC
+
+        #endregion Methods
+    }
+}

@@ -1,0 +1,79 @@
+using AppHelper;
+using Data;
+using DevOperate;
+using System.Data;
+using System.Windows;
+using System.Windows.Controls;
+using WpfApp.Control;
+
+namespace WpfApp.Form
+{
+    public partial class FrmGPAMatrixMix : FrmBase
+    {
+        private Grid grd
+        {
+            get { return _grd; }
+        }
+
+        private MatrixMixControl ctrlMatrix1
+        {
+            get { return _ctrlMatrix1; }
+        }
+
+        private MatrixMixControl ctrlMatrix2
+        {
+            get { return _ctrlMatrix2; }
+        }
+
+        private MatrixMixControl ctrlMatrix3
+        {
+            get { return _ctrlMatrix3; }
+        }
+
+        /// <summary>
+        /// Unlike the other forms, this constructor does not call InitializeComponent.
+        /// </summary>
+        public FrmGPAMatrixMix()
+        {
+         }
+
+
+        /// <summary>
+        /// Open, close, init and state-change messages rebuild the page through Init; any other
+        /// message is ignored.
+        /// </summary>
+        protected override void OnDeviceChanged(string guid, DataRow dr, DevOperate.DevMess mess)
+        {
+            // 开/关设备
+            if (mess == DevMess.DevClose || mess == DevMess.DevOpen || mess == DevMess.DevInit || mess == DevMess.DevStateChange)
+            {
+                this.Init();
+            }
+        }
+
+        private void FrmGPAMatrixMix_Loaded(object sender, RoutedEventArgs e)
+        {
+
+        }
+
+        /// <summary>
+        /// 语言设置
+        /// </summary>
+        public override void SetLanguage()
+        {
+
+        }
+        #region 外部函数
+        internal void ResetButton()
+        {
+
+        }
+        /// <summary>
+        /// Takes a work-mode key and the previous mode, but the body is empty.
+        /// </summary>
+        internal void ResetWorkMode(string workModeKey, uint oldmode)
+        {                }
+        #endregion
+
+    }
+}

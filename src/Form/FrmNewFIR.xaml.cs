@@ -1,0 +1,353 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Windows.Shapes;
+using System.Data;
+using DevOperate.MyEvent;
+using System.Windows.Forms;
+using DevOperate;
+using AppHelper;
+using DevOperate.DeviceDriver;
+using FirmwareUpdate;
+namespace WpfApp.Form
+{
+    /// <summary>
+    /// FrmNewFIR.xaml 的交互逻辑
+    /// </summary>
+    public partial class FrmNewFIR : FrmBase
+    {
+        static FrmNewFIR()
+        {
+            // IsMax starts as false and ChannelType starts as "InChannel".
+            IsMaxProperty = Control.ControlExtend.RegisterProperty("IsMax", typeof(bool), typeof(FrmNewFIR), false);
+            ChannelTypeProperty = Control.ControlExtend.RegisterProperty("ChannelType", typeof(string), typeof(FrmNewFIR), "InChannel");
+        }
+        public FrmNewFIR()
+        {
+            InitializeComponent();
+        }
+        public static readonly DependencyProperty IsMaxProperty;
+        public static readonly DependencyProperty ChannelTypeProperty;
+        public string ChannelType
+        {
+            get { return GetValue(ChannelTypeProperty) as string; }
+            set { SetValue(ChannelTypeProperty, value); }
+        }
+        bool reseting = false;
+        private void ResetList()
+        {
+            Old.Control.NewFIR nir = new Old.Control.NewFIR();
+            nir.ChannelType = "InChannel";
+            nir.NewFIRIndex = 0;
+            int index = 0;
+            // Both loops number the controls in dictionary enumeration order, so the order of each
+            // map decides which control gets "InChannel0", "InChannel1" and so on.
+            foreach (var item in NewFirMap.Values)
+            {
+                // The flag is raised around each assignment so that property-change handlers can
+                // tell a reset apart from a user edit; it is cleared again on every pass.
+                reseting = true;
+                item.FIRID = "InChannel" + (index++);
+                // The path is the NewFIR file folder plus the id and ".FIR", for example FilePath
+                // + "InChannel3.FIR" for the fourth control.
+                item.Path = nir.FilePath + item.FIRID + ".FIR";
+                // The control's own tap count is written back into its dependency property, so
+                // bindings and change callbacks run again even though the number is unchanged.
+                item.SetValue(Control.NewFirControl.NrOfTapsProperty, item.NrOfTaps);
+                reseting = false;
+            }
+            index = 0;
+            foreach (var item in LeftFirMap.Values)
+            {
+                reseting = true;
+                item.FIRID = "InChannel" + (index++);
+                // The channel list is cleared to zero taps, unlike the filter editors above, which
+                // keep their counts.
+                item.NrOfTaps = 0;
+                item.Path = nir.FilePath + item.FIRID + ".FIR";
+                item.SetValue(Control.LeftFirControl.NrOfTapsProperty, item.NrOfTaps);
+                reseting = false;
+            }
+        }
+
+        List<Control.LeftFirControl> LeftFirList = null;
+        Dictionary<string, Control.LeftFirControl> LeftFirMap = null;
+        List<Control.NewFirControl> NewFirList = null;
+        Dictionary<string, Control.NewFirControl> NewFirMap = null;
+        List<Control.SelectableButton> ShowBtnList = null;
+        public Dictionary<string, Control.SelectableButton> ShowBtnMap = null;
+        void Inst_ReadDevFinished(DataRow obj)
+        {
+            ResetButton();
+        }
+
+        public event Action<FrmNewFIR> PopWindow;
+        public  void Inst_ReadDevFinished()
+        {
+            MyEventArgs tmpEvent = new MyEventArgs();
+            DevMessArgs dmArgs = new DevMessArgs();
+            // Device details are requested for address 0x1E on the input channels; the reply is
+            // handled outside this form.
+            dmArgs.Address = 0x1E;
+            dmArgs.ChannelType = "InChannel";
+            tmpEvent.AddArgs("DeviceMessage", dmArgs);
+            FirmwareUpdateCommand.GetDeviceMessage(this, tmpEvent);
+        }
+        public void SetRecord()
+        {
+            // Row 0 holds the view state: columns 1 and 2 hold the magnitude and phase views, 3
+            // and 4 the gain range, and 5 to 12 the show buttons for channels 1 to 8. The values
+            // are stored as bool strings ("True", "False" or empty for null).
+            StrRecorder.Instance.SetRecord2Str(0, 1, btnMagnitude.IsChecked.ToString());
+            StrRecorder.Instance.SetRecord2Str(0, 2, btnPhase.IsChecked.ToString());
+            StrRecorder.Instance.SetRecord2Str(0, 3, btn72dB.IsChecked.ToString());
+            StrRecorder.Instance.SetRecord2Str(0, 4, btn144dB.IsChecked.ToString());
+            StrRecorder.Instance.SetRecord2Str(0, 5, btnShowCh1.IsChecked.ToString());
+            StrRecorder.Instance.SetRecord2Str(0, 6, btnShowCh2.IsChecked.ToString());
+            StrRecorder.Instance.SetRecord2Str(0, 7, btnShowCh3.IsChecked.ToString());
+            StrRecorder.Instance.SetRecord2Str(0, 8, btnShowCh4.IsChecked.ToString());
+            StrRecorder.Instance.SetRecord2Str(0, 9, btnShowCh5.IsChecked.ToString());
+            StrRecorder.Instance.SetRecord2Str(0, 10, btnShowCh6.IsChecked.ToString());
+            StrRecorder.Instance.SetRecord2Str(0, 11, btnShowCh7.IsChecked.ToString());
+            StrRecorder.Instance.SetRecord2Str(0, 12, btnShowCh8.IsChecked.ToString());
+        }
+
+        #region Window event
+
+        private void FrmNewFIR_Loaded(object sender, RoutedEventArgs e)
+        {
+            Update();
+        }
+
+        private void LeftFir_BypassClick(Control.LeftFirControl ctrl)
+        {
+
+        }
+
+        private void LeftFir_ImportBtnClick(Control.LeftFirControl ctrl)
+        {
+
+        }
+
+        #endregion
+
+        #region Class event
+
+        protected override void OnDeviceChanged(string guid, DataRow dr, DevOperate.DevMess mess)
+        {
+            ResetList();
+        }
+
+        protected override void OnInChannelChanged()
+        {
+            ResetSmallFIR();
+        }
+
+        protected override void OnOutChannelChanged()
+        {
+        }
+
+        #endregion
+
+        #region Call
+
+        public void ResetButton()
+        {
+            // The loop runs over the number of show buttons but indexes LeftFirList, so
+            // LeftFirList must hold at least as many entries as ShowBtnList.
+            for (int i = 0; i < ShowBtnList.Count; i++)
+            {
+                // Channels with no taps are skipped; the first channel with any taps turns on the
+                // design view, and the loop stops there.
+                if (LeftFirList[i].NrOfTaps == 0)
+                {
+                    continue;
+                }
+                else
+                {
+                    btnDesign.IsChecked = true;
+                    // The click handler is run by hand only once the window is loaded, because the
+                    // design view depends on laid-out controls; before that, only the checked
+                    // state is set.
+                    if (IsLoaded)
+                        btnDesign_Click(btnDesign, null);
+                    break;
+                }
+            }
+            // The button states are saved even when no channel had taps.
+            SetRecord();
+        }
+
+        public void ResetFir(DataRow dr, DevOperate.DevMess mess)
+        {
+        }
+
+        public void ResetSmallFIR()
+        {
+        }
+
+        #endregion
+
+        #region Others
+
+        private void myFIR_RenderSizeChanged()
+        {
+
+            SetValue(WpfApp.Control.LeftFirControl.HeightProperty, rowFIR.ActualHeight - 2);
+            foreach (var item in LeftFirList)
+            {
+                // The row height scales with both panel heights; for example, a panel 300 high and
+                // a row 50 high give (300 / 100) * 50 = 150.
+                item.RowDefinitionHeight = (myFIR.ActualHeight / 100) * rowFIR.ActualHeight;
+            }
+            foreach (var item in NewFirList)
+            {
+                item.RowDefinitionHeight = (myFIR.ActualHeight / 100) * rowFIR.ActualHeight;
+            }
+        }
+
+        /// <summary>
+        /// Control 鼠标Up事件
+        /// </summary>
+        private void leftFir_SelectedChanged(Control.LeftFirControl left)
+        {
+            // Every editor is hidden and deselected first, so only one editor is shown at a time.
+            foreach (var item in NewFirMap.Values)
+            {
+                item.Select = false;
+                item.Visibility = System.Windows.Visibility.Collapsed;
+            }
+            // FIRIndex is used as a position in NewFirList, so the channel list and the editor
+            // list must be kept in the same order.
+            var fir = NewFirList[left.FIRIndex];
+            fir.Visibility = System.Windows.Visibility.Visible;
+            fir.Select = true;
+
+            ResizeFir();
+            return;
+        }
+
+        /// <summary>
+        /// 新增Fir
+        /// </summary>
+        private void ctrlFir_CreateButtonClick(Control.NewFirControl obj)
+        {
+            // At the right edge the view is pinned to the end; otherwise it moves 40 units to the
+            // right so that the new filter comes into view.
+            if (svMain.ScrollableWidth == svMain.HorizontalOffset)
+            {
+                svMain.ScrollToRightEnd();
+            }
+            else
+            {
+                svMain.ScrollToHorizontalOffset(svMain.HorizontalOffset + 40);
+            }
+        }
+
+        internal FrmNewFIR frm;
+        private System.Windows.Controls.ScrollViewer svMain;
+        private Control.MyFIRPannel myFIR;
+        private MyGrid myGrid;
+        private System.Windows.Controls.RowDefinition rowFIR;
+        private WpfApp.Control.LeftFirControl leftFir0;
+        private WpfApp.Control.LeftFirControl leftFir1;
+        private WpfApp.Control.LeftFirControl leftFir2;
+        private WpfApp.Control.LeftFirControl leftFir3;
+        private WpfApp.Control.LeftFirControl leftFir4;
+        private WpfApp.Control.LeftFirControl leftFir5;
+        private WpfApp.Control.LeftFirControl leftFir6;
+        private WpfApp.Control.LeftFirControl leftFir7;
+        private WpfApp.Control.NewFirControl ctrlFir0;
+        private WpfApp.Control.NewFirControl ctrlFir1;
+        private WpfApp.Control.NewFirControl ctrlFir2;
+        private WpfApp.Control.NewFirControl ctrlFir3;
+        private WpfApp.Control.NewFirControl ctrlFir4;
+        private WpfApp.Control.NewFirControl ctrlFir5;
+        private WpfApp.Control.NewFirControl ctrlFir6;
+        private WpfApp.Control.NewFirControl ctrlFir7;
+        public WpfApp.Control.SelectableButton btn72dB;
+        public WpfApp.Control.SelectableButton btnDesign;
+        public WpfApp.Control.SelectableButton btn144dB;
+        public WpfApp.Control.SelectableButton btnMagnitude;
+        public WpfApp.Control.SelectableButton btnPhase;
+        private WpfApp.Control.SelectableButton btnShowCh1;
+        private WpfApp.Control.SelectableButton btnShowCh2;
+        private WpfApp.Control.SelectableButton btnShowCh3;
+        private WpfApp.Control.SelectableButton btnShowCh4;
+        private WpfApp.Control.SelectableButton btnShowCh5;
+        private WpfApp.Control.SelectableButton btnShowCh6;
+        private WpfApp.Control.SelectableButton btnShowCh7;
+        private WpfApp.Control.SelectableButton btnShowCh8;
+        private WpfApp.Control.MyBothScrollViewer msvBtn;
+
+        public bool IsMax
+        {
+            get { return (bool)GetValue(IsMaxProperty); }
+            set { SetValue(IsMaxProperty, value); }
+        }
+
+        private void btndB_Click(object sender, RoutedEventArgs e)
+        {
+            SetMaxMinGain();
+        }
+
+        private void SetMaxMinGain()
+        {
+            RedrawLine();
+            SetRecord();
+        }
+
+        public event Action MaxClick;
+
+        public event Action MinClick;
+
+        private void btnDesign_Click(object sender, RoutedEventArgs e)
+        {
+            // This returns when the button is unchecked or disabled, so a call made by ResetButton
+            // while the button is disabled does not redraw.
+            if (btnDesign.IsChecked == false || btnDesign.IsEnabled == false)
+                return;
+
+            RedrawLine();
+            SetRecord();
+        }
+
+        private void btnMagnitude_Click(object sender, RoutedEventArgs e)
+        {
+            // Copying the status from this form onto itself writes back the values the buttons
+            // already have.
+            CopyStatus(this);
+        }
+        private void btnPhase_Click(object sender, RoutedEventArgs e)
+        {
+            CopyStatus(this);
+        }
+        private void RedrawLine()
+        {
+
+        }
+
+        /// <summary>
+        /// 前端Magnitude，Phase状态同步
+        /// </summary>
+        /// <param name="frmSource"></param>
+        public void CopyStatus(FrmNewFIR frmSource)
+        {
+            btnMagnitude.IsChecked = frmSource.btnMagnitude.IsChecked;
+            btnPhase.IsChecked = frmSource.btnPhase.IsChecked;
+        }
+
+        private void btnShowCh_IsVisibleChanged(object sender, RoutedEventArgs e)
+        {
+
+        }
+        private void firControlList_PreviewMouseMove(object sender, System.Windows.Input.MouseEventArgs e)
+        {
+            
+        }
+        #endregion
+    }
+}

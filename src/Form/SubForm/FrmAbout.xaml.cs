@@ -1,0 +1,44 @@
+using AppControl;
+using AppHelper;
+using System;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Navigation;
+
+namespace WpfApp.Form.SubForm
+{
+    /// <summary>
+    /// FrmAbout.xaml 的交互逻辑
+    /// </summary>
+    public partial class FrmAbout : FrmWinBase
+    {
+        public FrmAbout()
+        {
+            InitializeComponent();
+        }
+
+        #region 窗体加载
+        /// <summary>
+        /// 窗体加载
+        /// </summary>
+        private void FrmWinBase_Loaded(object sender, RoutedEventArgs e)
+        {
+            // The window shrinks by 30 units once it is loaded.
+            this.Width = this.Width - 30;
+        }
+
+        #endregion
+
+        private void btnOK_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+        private void hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
+        {
+            // Hands the link's URI to the shell, so the system's default handler opens it.
+            Process.Start(e.Uri.ToString());
+        }
+
+    }
+}

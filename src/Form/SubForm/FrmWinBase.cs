@@ -1,0 +1,156 @@
+namespace WpfApp.Form.SubForm
+{
+    using System;
+    using System.Data;
+    using System.Runtime.CompilerServices;
+    using System.Windows;
+    using System.Windows.Controls;
+    using System.Windows.Input;
+    using DevOperate;
+    using WpfApp.Control;
+    using WpfApp.Operation;
+    using static WpfApp.Operation.AppCommon;
+
+    /// <summary>
+    /// Base for the dialog windows; as an ILanguage it exposes SetLanguage so open windows can
+    /// switch language.
+    /// </summary>
+    public class FrmWinBase : Window, ILanguage
+    {
+        /// <summary>
+        /// 是否显示头部依赖项
+        /// </summary>
+        public static readonly DependencyProperty ShowTitleProperty = ControlExtend.RegisterProperty(nameof(ShowTitle), typeof(bool), typeof(FrmWinBase), true);
+        private Button _btnClose;
+        /// <summary>
+        /// Static, so one count is shared by every FrmWinBase-derived window in the process and is
+        /// not kept per window.
+        /// </summary>
+        private static int _windowCount;
+        /// <summary>
+        /// oriWidth and oriHeight start at 0 and _init at false; they hold the window's starting
+        /// size for the SizeChanged handling.
+        /// </summary>
+        bool _init = false;
+        double oriWidth = 0;
+        double oriHeight = 0;
+
+        /// <summary>
+        /// 是否显示头部
+        /// </summary>
+        public bool ShowTitle
+        {
+            get { return true; }
+
+            set { }
+        }
+
+        /// <summary>
+        /// Wraps _btnClose, the close button taken from the control template and not from XAML
+        /// names.
+        /// </summary>
+        private Button btnClose
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// 静态构造函数
+        /// </summary>
+        static FrmWinBase()
+        {
+            // Overrides DefaultStyleKey so WPF looks up the style keyed by the FrmWinBase type;
+            // without it the window gets the plain Window template and loses the shared title bar.
+            System.Windows.FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(FrmWinBase),
+                new FrameworkPropertyMetadata(typeof(FrmWinBase)));
+        }
+        /// <summary>
+        /// 所有窗口总数
+        /// </summary>
+        public static int WindowCount
+        {
+            get { return 0; }
+
+            set { }
+        }
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public FrmWinBase()
+        {
+        }
+
+        protected DataRow Row
+        {
+            get { return null; }
+        }
+
+        protected DevMess Mess
+        {
+            get { return null; }
+        }
+
+        protected DevDataOpr DeviceHelper
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// Hides Window.ShowDialog with "new"; calls made through a Window-typed reference bypass
+        /// it.
+        /// </summary>
+        public new bool? ShowDialog()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// 窗口大小发生变化
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Form_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+        }
+        /// <summary>
+        /// 切换语言
+        /// </summary>
+        public virtual void SetLanguage()
+        {
+        }
+        /// <summary>
+        /// 加载资源文件字符串
+        /// </summary>
+        /// <param name="key"></param>
+        /// <returns></returns>
+        public virtual string GetText(string key)
+        {
+            // Virtual, so a derived window can change how a key is mapped to its string.
+            return null;
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+        }
+
+        private void BtnClose_Click(object sender, RoutedEventArgs e)
+        {
+        }
+
+        private void Title_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+        }
+
+        private void Window_Closed(object sender, EventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Template parts such as the close button only exist after the template is applied, so
+        /// they can't be looked up in the constructor.
+        /// </summary>
+        private void ApplyTemplateParts()
+        {
+        }
+    }
+}

@@ -1,0 +1,133 @@
+using DevOperate.Base;
+using DevOperate.MessModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Data;
+using AppControl;
+using DevOperate;
+using AppHelper;
+
+namespace WpfApp.Homepage
+{
+        public partial class InputControl : UserControl
+        {
+                /// <summary>
+                /// Strip for one input channel, laid out left to right as gain, feedback control,
+                /// noise gate, EQ, dynamic EQ, delay, compressor, expander and FIR across ten
+                /// auto-sized columns.
+                /// </summary>
+                public InputControl()
+                {
+                        this.InitializeComponent();
+                        // The Loaded handler runs each time the control enters the visual tree,
+                        // not just once, so anything done there must be safe to repeat.
+                        this.Loaded += InputControl_Loaded;
+                }
+
+                void InputControl_Loaded(object sender, RoutedEventArgs e)
+                {
+                }
+
+                public void CSysMess_CurDeviceChanged(string guid, DataRow dr, DevOperate.DevMess dm)
+                {
+                }
+
+                public void ResetChannelName(string name)
+                {
+                }
+
+                /// <summary>
+                /// Always reports locked as written, so any caller branching on it takes only the
+                /// locked path.
+                /// </summary>
+                private bool GetIsLock()
+                {
+                        return true;
+                }
+
+                public void ResetNGLine(double value, double min, double max, bool enabled)
+                {
+                }
+
+                public void ResetEQ()
+                {
+                }
+
+                public void ResetDelay(bool enabled, double delay)
+                {
+                }
+
+                public void ResetInput(string chan, double gain)
+                {
+                }
+
+                public void ResetAFC(bool enabled, uint level)
+                {
+                }
+
+                public void ResetCompLine(double value, double ratio, double knee, double min, double max, bool enabled)
+                {
+                }
+
+                internal void ResetExtendLine(double value, double ratio, double knee, double min, double max, bool enabled)
+                {
+                }
+
+                private void bdNG_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+                {
+                }
+
+                private void bdAFC_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+                {
+                }
+
+                /// <summary>
+                /// bdEQ shares column 4 with borderEQPic and is declared after it, so it draws on
+                /// top and receives this click.
+                /// </summary>
+                private void bdEQ_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+                {
+                }
+
+                private void bdDelay_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+                {
+                }
+
+                private void bdExtend_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+                {
+                }
+
+                private void bdFIR_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+                {
+                }
+
+                private void bdInput_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+                {
+                }
+
+                private void bdComp_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+                {
+                }
+
+                /// <summary>
+                /// This is a tunnelling preview event, so it fires before any element inside
+                /// borderDEQ can mark the click handled.
+                /// </summary>
+                private void bdDEQ_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+                {
+                }
+
+                /// <summary>
+                /// ctrlFir takes the preview event because NewFIRControl may handle the ordinary
+                /// mouse-down itself, which would stop it bubbling to this panel.
+                /// </summary>
+                private void ctrlFir_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+                {
+                }
+
+                public void SetFir(string chan)
+                {
+                }
+        }
+}
