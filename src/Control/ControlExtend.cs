@@ -12,7 +12,7 @@ namespace WpfApp.Control
 
 		public static DependencyProperty RegisterProperty(string propertyName, Type propertyType, Type controlType, object def)
 		{
-			return null;
+			return DependencyProperty.Register(propertyName, propertyType, controlType, new PropertyMetadata(def));
 		}
 
 		/// <summary>

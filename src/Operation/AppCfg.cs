@@ -40,7 +40,7 @@ namespace WpfApp.Operation
 
         public static AppCfg GetAppConfig(string name)
         {
-            return null;
+            return name != null && sAppConfigMap.TryGetValue(name, out AppCfg config) ? config : null;
         }
 
         /// <summary>

@@ -3,13 +3,8 @@ using System.Data;
 using System.Windows.Forms;
 using System.Collections;
 using System.Configuration;
-using System.Data.OleDb;
 using System.Runtime.CompilerServices;
 using DevOperate;
-using DevOperate.SSDT;
-using DevInfo;
-using System.Data.SqlClient;
-using Streets.Utility;
 
 namespace WpfApp.Operation
 {

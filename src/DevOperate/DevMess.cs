@@ -1,0 +1,7 @@
+namespace DevOperate
+{
+    /// <summary>A device: its identity and parameters.</summary>
+    public class DevMess
+    {
+    }
+}
