@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 
 namespace DevOperate
 {
@@ -7,6 +8,11 @@ namespace DevOperate
     /// </summary>
     public static class DataOpr
     {
+        /// <summary>
+        /// The local UDP port the program talks to devices from (App.config "LocalPort"; 0: any free port).
+        /// </summary>
+        public static int PORT = int.Parse(ConfigurationManager.AppSettings["LocalPort"] ?? "0");
+
         /// <summary>
         /// "True"/"False" in any case, or a number (non-zero is true); anything else gives def.
         /// </summary>

@@ -11,6 +11,9 @@ namespace WpfApp.Operation
     /// </summary>
     public static partial class KeyboardOpr
     {
+        [DllImport("user32.dll")]
+        private static extern void keybd_event(byte bVk, byte bScan, uint dwFlags, UIntPtr dwExtraInfo);
+
         /// <summary>
         /// The extended keys.
         /// </summary>

@@ -176,7 +176,7 @@ namespace WpfApp.Operation
                 type = allPara[1];
             }
             if (allPara == null) throw new Exception("BTLibReader.Operation.LinkOpr allPara Is Null");
-            string str1 = linkpara.Substring(0, 4);
+            string str1 = linkpara;
             byte count;
             if (b == 1)//线路锁定
             {

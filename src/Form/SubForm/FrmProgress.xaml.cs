@@ -1,6 +1,7 @@
 namespace WpfApp.Form.SubForm
 {
     using System;
+    using System.ComponentModel;
     using System.Windows;
     using WpfApp.Control;
     using static WpfApp.Operation.AppCommon;
@@ -127,6 +128,41 @@ namespace WpfApp.Form.SubForm
 
             remove { }
         } 
+
+        private string _message;
+
+        /// <summary>
+        /// 进度提示信息（可在任意线程设置）
+        /// </summary>
+        public string Message
+        {
+            get { return _message; }
+            set
+            {
+                _message = value;
+                Dispatcher.BeginInvoke(new Action(() => txtMessage.Text = value));
+            }
+        }
+
+        /// <summary>
+        /// 是否正在读取设备
+        /// </summary>
+        public bool IsRead { get; set; }
+
+        /// <summary>
+        /// 是否已取消
+        /// </summary>
+        public bool isCanceled;
+
+        /// <summary>
+        /// 是否已开始搜索
+        /// </summary>
+        public static bool IsStarted { get; set; }
+
+        /// <summary>
+        /// 使用本窗口报告进度的后台任务
+        /// </summary>
+        public BackgroundWorker BgWorker { get; set; }
 
         /// <summary>
         /// 构造函数

@@ -1,0 +1,113 @@
+extern alias sim;
+
+using System;
+using System.Collections.Concurrent;
+using System.Data;
+using System.Linq;
+using System.Net;
+using DataBase;
+using DevOperate;
+using WpfApp.Operation;
+using x450v3_0.Ospreyindex;
+using Xunit;
+using DeviceServer = sim::DeviceSim.DeviceServer;
+
+namespace WpfApp.Tests
+{
+    /// <summary>The device layer, against the stand-in device on a free loopback port.</summary>
+    public class DeviceLayerTests
+    {
+        [Fact]
+        public void FirCoefficientsBecomeBigEndianFramesInWriteFirChunks()
+        {
+            DataTable t = new DataTable();
+            foreach (string c in new[] { "chn", "fpage", "model", "port" })
+                t.Columns.Add(c, typeof(string));
+            t.Columns.Add("coef", typeof(object));
+            t.Columns.Add("_ECODE", typeof(object));
+            float[] values = Enumerable.Range(0, 130).Select(i => i * 0.25f - 1).ToArray();
+            DataRow dr = t.Rows.Add("OUT_2", "3", "DSP", "1", string.Join(",", values), ErrorCode.Normal);
+
+            DataFrame[] frames = DevDataOpr.GetWriteFirFrame(dr).ToArray();
+
+            // Not R1: a 4-byte header, so 60 values a chunk and ceil(130 / 60) chunks, as WriteFir counts.
+            Assert.Equal(3, frames.Length);
+            Assert.All(frames, f => Assert.Equal(new byte[] { (byte)Mode.WRITE, (byte)FilterType.FIR, 3, 2 }, f.Data.Take(4)));
+            byte[] coef = frames.SelectMany(f => f.Data.Skip(4)).ToArray();
+            Assert.Equal(130 * 4, coef.Length);
+            Assert.Equal(new byte[] { 0xBF, 0x80, 0, 0 }, coef.Take(4));
+            Assert.Equal(new byte[] { 0x3F, 0x80, 0, 0 }, coef.Skip(8 * 4).Take(4));
+            Assert.Equal(ErrorCode.Normal, dr["_ECODE"]);
+        }
+
+        [Fact]
+        public void RefreshFillsTheRowFromTheDeviceOrEndsInTimeOut()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                Const.SocketPort = device.Port;
+                BlockingCollection<Tuple<DataRow, ErrorCode>> reports = new BlockingCollection<Tuple<DataRow, ErrorCode>>();
+                Action<DataRow> refreshed = r => reports.Add(Tuple.Create(r, (ErrorCode)r["_ECODE"]));
+                DevDataOpr.Inst.Refrshed += refreshed;
+                try
+                {
+                    DataRow row = DevDataOpr.Inst.AddDevice("127.0.0.1");
+                    DevDataOpr.Inst.Refresh(row);
+                    Assert.True(WaitFor(reports, row, ErrorCode.Normal));
+                    Assert.Equal("DSP-Sim", row["name"]);
+                    Assert.Equal("DSP", row["model"]);
+                    Assert.Equal("DSP0 1.2.0", row["versiondsp0"]);
+                    Assert.Equal("DSP1 1.2.0", row["versiondsp1"]);
+
+                    // Nothing listens at 127.0.0.2.
+                    DataRow silent = DevDataOpr.Inst.AddDevice("127.0.0.2");
+                    DevDataOpr.Inst.Refresh(silent);
+                    Assert.True(WaitFor(reports, silent, ErrorCode.TimeOut));
+                    Assert.Equal("", silent["name"]);
+                }
+                finally
+                {
+                    DevDataOpr.Inst.Refrshed -= refreshed;
+                }
+            }
+        }
+
+        private static bool WaitFor(BlockingCollection<Tuple<DataRow, ErrorCode>> reports, DataRow row, ErrorCode code)
+        {
+            while (reports.TryTake(out Tuple<DataRow, ErrorCode> r, 5000))
+                if (r.Item1 == row && r.Item2 == code)
+                    return true;
+            return false;
+        }
+
+        [Fact]
+        public void AWrittenParameterReachesTheDeviceAndReadsBack()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                IPEndPoint at = new IPEndPoint(IPAddress.Loopback, device.Port);
+                DevMess writer = new DevMess(new DevInterface { IPEndPoint = at });
+
+                Assert.True(writer.Write("IN1.gain", -3.5));
+                Assert.Equal(-3.5, device["IN1.gain"]);
+                Assert.Equal(-3.5, writer.Params["IN1.gain"]);
+
+                DevMess reader = new DevMess(new DevInterface { IPEndPoint = at });
+                Assert.Equal(-3.5, reader.Read("IN1.gain"));
+                Assert.Null(reader.Read("IN1.none"));
+            }
+        }
+
+        [Fact]
+        public void AFrameWithAWrongChecksumIsRefused()
+        {
+            byte[] bytes = new DataFrame(FrameCmd.Write, 7, DataFrame.EncodeParam("mute", true)).ToBytes();
+            Assert.Equal(bytes.Length, DataFrame.Parse(bytes, 0, bytes.Length, out DataFrame good));
+            Assert.Equal(7, good.Code);
+
+            bytes[bytes.Length - 1] ^= 0x5A;
+            Assert.Equal(1, DataFrame.Parse(bytes, 0, bytes.Length, out DataFrame bad));
+            Assert.Null(bad);
+        }
+    }
+}
