@@ -61,6 +61,7 @@ namespace WpfApp.Control
 
         public MyEqualizer()
         {
+            Eq = new AppControl.MyEqualizer();
         }
 
 

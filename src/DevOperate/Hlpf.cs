@@ -1,0 +1,10 @@
+namespace DevOperate
+{
+    /// <summary>
+    /// The high- or low-pass filter of a channel as the device holds it. Its values are added as
+    /// their readers come into the build (FrmEQ and the EQ view read none yet).
+    /// </summary>
+    public class Hlpf
+    {
+    }
+}
