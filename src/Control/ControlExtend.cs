@@ -1,5 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.Windows;
+using System.Windows.Input;
+using System.Windows.Media;
 
 namespace WpfApp.Control
 {
@@ -13,6 +16,64 @@ namespace WpfApp.Control
 		public static DependencyProperty RegisterProperty(string propertyName, Type propertyType, Type controlType, object def)
 		{
 			return DependencyProperty.Register(propertyName, propertyType, controlType, new PropertyMetadata(def));
+		}
+
+		/// <summary>
+		/// Registers a property whose default is its type's default value.
+		/// </summary>
+		public static DependencyProperty RegisterProperty(string propertyName, Type propertyType, Type controlType)
+		{
+			return RegisterProperty(propertyName, propertyType, controlType, propertyType.IsValueType ? Activator.CreateInstance(propertyType) : null);
+		}
+
+		/// <summary>
+		/// The colours an item can be marked with, by their index.
+		/// </summary>
+		public static readonly Brush[] ColorList = { Brushes.Gray, Brushes.Red, Brushes.Orange, Brushes.Yellow, Brushes.Green, Brushes.Cyan, Brushes.Blue, Brushes.Purple };
+
+		/// <summary>
+		/// The brushes of a selected [0] and a not selected [1] item.
+		/// </summary>
+		public static readonly Brush[] SelectList = { Brushes.LimeGreen, Brushes.Transparent };
+
+		/// <summary>
+		/// Has bindings and triggers see a property's new value when it changed.
+		/// </summary>
+		public static void RaisePropertyChanged(DependencyObject obj, object oldValue, object newValue, DependencyProperty property)
+		{
+			if (!Equals(oldValue, newValue))
+				obj.InvalidateProperty(property);
+		}
+
+		/// <summary>
+		/// Runs the action on the UI thread; an exception it throws is traced, not thrown.
+		/// </summary>
+		public static void SafeInvoke(Action action)
+		{
+			try
+			{
+				var dispatcher = Application.Current?.Dispatcher;
+				if (dispatcher == null || dispatcher.CheckAccess())
+					action();
+				else
+					dispatcher.Invoke(action);
+			}
+			catch (Exception ex)
+			{
+				Trace.TraceError(ex.Message);
+			}
+		}
+
+		/// <summary>
+		/// True (the key is to be swallowed) unless it can take part in typing a number.
+		/// </summary>
+		public static bool ValidKey(KeyEventArgs e)
+		{
+			Key k = e.Key;
+			bool number = (k >= Key.D0 && k <= Key.D9) || (k >= Key.NumPad0 && k <= Key.NumPad9) || k == Key.OemMinus || k == Key.Subtract
+				|| k == Key.OemPeriod || k == Key.Decimal || k == Key.Back || k == Key.Delete || k == Key.Left || k == Key.Right
+				|| k == Key.Tab || k == Key.Enter;
+			return !number;
 		}
 
 		/// <summary>

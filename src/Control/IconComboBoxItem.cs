@@ -114,6 +114,30 @@ namespace WpfApp.Control
 
     #endregion Click Event.
     public List<MySubMenu> SubMenu = new List<MySubMenu>();
+
+    /// <summary>
+    /// 打开的子菜单
+    /// </summary>
+    public MySubMenu _menu;
+
+    /// <summary>
+    /// 鼠标悬停时显示悬停背景
+    /// </summary>
+    public void ChangeBgColor(bool hover)
+    {
+      if (hover)
+        Background = MouseOverBackground;
+      else
+        ClearValue(BackgroundProperty);
+    }
+
+    /// <summary>
+    /// 触发点击事件
+    /// </summary>
+    public void OnClick()
+    {
+      Click?.Invoke(this, new RoutedEventArgs());
+    }
     public void SetOpenMenu(MySubMenu mySubMenu)
     {
     }

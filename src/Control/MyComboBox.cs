@@ -153,6 +153,20 @@ namespace WpfApp.Control
         [Category("Behavior")]
         public event RoutedEventHandler Click;
 
+        /// <summary>
+        /// 选项对应的设备参数
+        /// </summary>
+        public string MyTag { get; set; }
+
+        /// <summary>
+        /// 子菜单项被点击：选中它并收起列表
+        /// </summary>
+        public void ItemClick(IconComboBoxItem item)
+        {
+            SelectedItem = item;
+            IsDropDownOpen = false;
+        }
+
         static MyComboBox()
         {
             // Without this override the control would look up the ComboBox theme style; it makes

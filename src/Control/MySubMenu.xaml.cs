@@ -45,6 +45,64 @@ namespace WpfApp.Control
         }
 
 
+        /// <summary>
+        /// 阴影加载时的宽度
+        /// </summary>
+        private double old;
+
+        /// <summary>
+        /// 关闭子菜单的倒计时（鼠标停留时清零）
+        /// </summary>
+        public int Timeoff;
+
+        private IconComboBoxItem _selected;
+
+        /// <summary>
+        /// 当前选中的菜单项
+        /// </summary>
+        public IconComboBoxItem SelectItem()
+        {
+            return _selected;
+        }
+
+        public IconComboBoxItem SelectedItem()
+        {
+            return SelectItem();
+        }
+
+        /// <summary>
+        /// 选中一个菜单项（null 取消选中）；选中项改变时返回 true
+        /// </summary>
+        public bool SelectItem(IconComboBoxItem item)
+        {
+            if (item == _selected)
+                return false;
+            _selected?.ChangeBgColor(false);
+            _selected = item;
+            _selected?.ChangeBgColor(true);
+            return true;
+        }
+
+        /// <summary>
+        /// 鼠标下的菜单项
+        /// </summary>
+        private IconComboBoxItem GetIC(object sender)
+        {
+            DependencyObject d = Mouse.DirectlyOver as DependencyObject;
+            while (d != null && !(d is IconComboBoxItem) && d != sender)
+                d = System.Windows.Media.VisualTreeHelper.GetParent(d);
+            return d as IconComboBoxItem;
+        }
+
+        /// <summary>
+        /// 鼠标是否移向选中项的子菜单
+        /// </summary>
+        private bool IsSubMenu(MouseEventArgs e)
+        {
+            MySubMenu menu = SelectItem()?._menu;
+            return menu != null && menu.IsOpen && menu.Child is FrameworkElement child && child.IsMouseOver;
+        }
+
         private void MySubMenu_Loaded(object sender, RoutedEventArgs e)
         {
             // old keeps the shadow width as loaded; assigned here only.

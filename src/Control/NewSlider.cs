@@ -1,15 +1,37 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
-using AppHepler;
 
 namespace WpfApp.Control
 {
     public partial class NewSlider : Slider
     {
+        /// <summary>
+        /// 数值转换：显示值与滑块位置之间
+        /// </summary>
+        public delegate double ValueConvert(double value);
+
+        /// <summary>
+        /// The numbers a typed text stands for, the unit and any other character left out:
+        /// [0] the text without its last character, [1] the whole text; 0 where there is no number.
+        /// </summary>
+        public static double[] GetAllSliderValue(string text, string unit)
+        {
+            Func<string, double> parse = t =>
+            {
+                if (!string.IsNullOrEmpty(unit))
+                    t = t.Replace(unit, "");
+                string digits = new string(t.Where(c => char.IsDigit(c) || c == '.' || c == '-').ToArray());
+                return double.TryParse(digits, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double v) ? v : 0;
+            };
+            text = text ?? "";
+            return new[] { parse(text.Length > 0 ? text.Substring(0, text.Length - 1) : text), parse(text) };
+        }
+
         #region 控件内部部件
         private NumberTextBox _txtValue;
         public NumberTextBox txtValue
@@ -239,10 +261,9 @@ namespace WpfApp.Control
         public void UpdateText()
         {
             _lastUpdate = DateTime.Now;
-            // TextToSlider is used here for the value-to-text direction; without a converter the
-            // text is left unchanged.
-            if (TextToSlider != null)
-                txtValue.Text = TextToSlider(Value);
+            // Without a converter the text is left unchanged.
+            if (SliderToText != null)
+                txtValue.Text = SliderToText(Value).ToString();
         }
 
 

@@ -54,6 +54,44 @@ namespace WpfApp.Control
         #endregion
 
         /// <summary>
+        /// 最大值（MaxValue）
+        /// </summary>
+        public double Maximum
+        {
+            get { return MaxValue; }
+            set { MaxValue = value; }
+        }
+
+        /// <summary>
+        /// 最小值（MinValue）
+        /// </summary>
+        public double Minimum
+        {
+            get { return MinValue; }
+            set { MinValue = value; }
+        }
+
+        /// <summary>
+        /// 输入是否区分大小写
+        /// </summary>
+        public bool IsCaseSensitive { get; set; }
+
+        /// <summary>
+        /// 文本是否显示在上方
+        /// </summary>
+        public bool IsUp { get; set; }
+
+        /// <summary>
+        /// 对应的硬件通道名称
+        /// </summary>
+        public string HardwareName { get; set; }
+
+        /// <summary>
+        /// 输入值转换成滑块值
+        /// </summary>
+        public event NewSlider.ValueConvert ValueConvert;
+
+        /// <summary>
         /// 文本值
         /// </summary>
         public new string Text

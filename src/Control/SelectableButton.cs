@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using AppHepler;
 
 namespace WpfApp.Control
 {
@@ -37,6 +36,49 @@ namespace WpfApp.Control
         public static readonly DependencyProperty IsEnableChangeOpacityProperty = ControlExtend.RegisterProperty("IsEnableChangeOpacity", typeof(bool), typeof(SelectableButton), true);
 
         public event RoutedPropertyChangedEventHandler<bool> IsSelectedChanged;
+
+        /// <summary>
+        /// The selection as a checked state (IsSelected under another name).
+        /// </summary>
+        public bool? IsChecked
+        {
+            get { return IsSelected; }
+            set { IsSelected = value == true; }
+        }
+
+        /// <summary>
+        /// Click, as an event of the button itself.
+        /// </summary>
+        public new event RoutedEventHandler ClickEvent
+        {
+            add { Click += value; }
+            remove { Click -= value; }
+        }
+
+        /// <summary>
+        /// The background while not pressed.
+        /// </summary>
+        public Brush UnPressedColor
+        {
+            get { return Background; }
+            set { Background = value; }
+        }
+
+        /// <summary>
+        /// Selects the button.
+        /// </summary>
+        public void SetSelect()
+        {
+            IsSelected = true;
+        }
+
+        /// <summary>
+        /// Redraws the button.
+        /// </summary>
+        public void Invalidate()
+        {
+            InvalidateVisual();
+        }
 
         public CornerRadius CornerRadius
         {
@@ -124,6 +166,8 @@ namespace WpfApp.Control
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
+            if (e.Property == IsSelectedProperty)
+                IsSelectedChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<bool>((bool)e.OldValue, (bool)e.NewValue));
         }
 
         /// <summary>

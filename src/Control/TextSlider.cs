@@ -113,6 +113,34 @@ namespace WpfApp.Control
         }
         #endregion p[
 
+        /// <summary>
+        /// 参数设置值编号
+        /// </summary>
+        public static readonly DependencyProperty MinLengthProperty = ControlExtend.RegisterProperty("MinLength", typeof(object), typeof(TextSlider), null);
+
+        /// <summary>
+        /// 输入框的确定、取消、非法输入提示和最小、最大值标题
+        /// </summary>
+        public string OK { get; set; }
+        public string Cancel { get; set; }
+        public string Msg { get; set; }
+        public string MiniText1 { get; set; }
+        public string MiniText2 { get; set; }
+
+        /// <summary>
+        /// 主滑块
+        /// </summary>
+        public Slider slMainGain
+        {
+            get { return base.slider; }
+        }
+
+        /// <summary>
+        /// 0 ~ -18dB 与滑块位置（0 ~ 100）的互相转换
+        /// </summary>
+        public static readonly ValueConvert v0toN18db_Convert = db => -db * 100 / 18;
+        public static readonly ValueConvert v0toN18db_ConvertBack = pos => -pos * 18 / 100;
+
         static TextSlider()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(TextSlider), new FrameworkPropertyMetadata(typeof(TextSlider)));

@@ -21,6 +21,16 @@ namespace DevOperate
         private SerialPort _serial;
         private UdpHub _hub;
 
+        /// <summary>The kinds of link; a link's own kind is Kind.</summary>
+        public static readonly DevInterface IP = new DevInterface(), Serial = new DevInterface(), USB = new DevInterface(),
+            BlueTooth = new DevInterface(), P2P = new DevInterface(), Hid = new DevInterface(), Blank_Dante = new DevInterface();
+
+        /// <summary>What kind of link this is: Serial over a serial port, else IP.</summary>
+        public DevInterface Kind
+        {
+            get { return PortName != null ? Serial : IP; }
+        }
+
         /// <summary>The key of the device this link reaches.</summary>
         public string Key { get; set; }
         /// <summary>The device's address and UDP port.</summary>

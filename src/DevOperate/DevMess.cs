@@ -1,26 +1,46 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using x450v3_0.Ospreyindex;
 
 namespace DevOperate
 {
+    /// <summary>Raised with the device's key, row and DevMess when the current device changes.</summary>
+    public delegate void CurDeviceChangedEvent(string guid, DataRow dr, DevMess dm);
+
     /// <summary>
-    /// A device: its identity (GetProDevInf), its parameter table and its link; and which device is
-    /// the current one.
+    /// A device: its identity (GetProDevInf), its parameters (the values in Params, their
+    /// definitions in DevParams) and its link; and which device and channels are the current ones.
     /// </summary>
     public class DevMess : BaseMode
     {
+        /// <summary>Parameter keys the device's own state is kept under.</summary>
+        public const string AllMuteKey = "ALL_MUTE", OutLockKey = "OUT_LOCK", LockOutKey = "LOCK_OUT", GainKey = "MAIN_GAIN", WorkModeKey = "WORK_MODE";
+
         private static DevMess _curDevMess;
+        private Timer _signalTimer;
 
         public DevMess(DevInterface link) : base(link)
         {
             link.Received += Link_Received;
+            MonitorList = new ParamMonitor(this);
+            DM = new DevChannels();
         }
 
-        /// <summary>Every device the program knows.</summary>
-        public static List<DevMess> DevMessList { get; } = new List<DevMess>();
+        #region The current device and channels
+
+        /// <summary>Every device the program knows, by key.</summary>
+        public static Dictionary<string, DevMess> DevMessList { get; } = new Dictionary<string, DevMess>();
 
         /// <summary>Raised with the new current device.</summary>
-        public static event Action<DevMess> CurDeviceChanged;
+        public static event Action<DevMess> CurDevMessChanged;
+
+        /// <summary>Raised on every device, with the new current one, when the current device changes.</summary>
+        public event CurDeviceChangedEvent CurDeviceChanged;
 
         public static DevMess CurDevMess
         {
@@ -30,15 +50,167 @@ namespace DevOperate
                 if (_curDevMess == value)
                     return;
                 _curDevMess = value;
-                CurDeviceChanged?.Invoke(value);
+                CurDevMessChanged?.Invoke(value);
+                List<DevMess> all;
+                lock (DevMessList)
+                    all = DevMessList.Values.ToList();
+                foreach (DevMess dm in all)
+                    dm.CurDeviceChanged?.Invoke(value?.Key, value?.Row, value);
             }
         }
+
+        public static string CurInChannel { get; set; }
+
+        public static string CurOutChannel { get; set; }
+
+        /// <summary>The current (input) channel.</summary>
+        public static string Channel
+        {
+            get { return CurInChannel; }
+        }
+
+        /// <summary>The current device's current input channel.</summary>
+        public static ChannelInput Input
+        {
+            get { return _curDevMess == null || CurInChannel == null ? null : _curDevMess.Inputs[CurInChannel]; }
+        }
+
+        #endregion
+
+        #region Identity and state
+
+        public string Name { get; set; }
+
+        public string DevName
+        {
+            get { return Name ?? GetProDevInf()[Information.DEVICE]; }
+        }
+
+        public DevInfo Info
+        {
+            get { return new DevInfo(Link); }
+        }
+
+        public DataRow CurDevRow
+        {
+            get { return Row; }
+        }
+
+        /// <summary>Whether the device answers.</summary>
+        public bool MainLinkStatus
+        {
+            get { return Link.Online; }
+        }
+
+        public Info.Right UserRight { get; set; } = DevOperate.Info.Right.All;
+
+        /// <summary>The DSP version the device reported (VERSIONDSP0).</summary>
+        public DspVersion DspVersion
+        {
+            get { return new DspVersion(GetProDevInf()[Information.VERSIONDSP0]); }
+        }
+
+        /// <summary>The device as it works: its state and link.</summary>
+        public DevMess SInDev
+        {
+            get { return this; }
+        }
+
+        public DevMess WorkDev
+        {
+            get { return this; }
+        }
+
+        public DevMess CurDevFuc
+        {
+            get { return this; }
+        }
+
+        public DevMess Dev
+        {
+            get { return this; }
+        }
+
+        public DevMess GetDevMess
+        {
+            get { return this; }
+        }
+
+        /// <summary>The device's name on its bus.</summary>
+        public string CANName
+        {
+            get { return DevName; }
+        }
+
+        public DataRow DataRow
+        {
+            get { return Row; }
+        }
+
+        public DevInterface ThisCom
+        {
+            get { return Link; }
+        }
+
+        public int WorkMode
+        {
+            get { return Convert.ToInt32(Value(WorkModeKey) ?? 0); }
+        }
+
+        public bool IsAllMute
+        {
+            get { return Value(AllMuteKey) as bool? == true; }
+        }
+
+        public bool IsOutLock()
+        {
+            return Value(OutLockKey) as bool? == true;
+        }
+
+        public bool GetIsLockOut()
+        {
+            return Value(LockOutKey) as bool? == true;
+        }
+
+        /// <summary>The length of the data of the last reply the device sent.</summary>
+        public int CmdRepLen { get; private set; }
+
+        #endregion
+
+        #region Parameters
 
         /// <summary>The parameters read from or written to the device, by key.</summary>
         public Dictionary<string, object> Params { get; } = new Dictionary<string, object>();
 
+        /// <summary>The parameters the device is known to have, by key (sAddressName).</summary>
+        public Dictionary<string, ParamsDefine> DevParams { get; } = new Dictionary<string, ParamsDefine>();
+
+        public IEnumerable<ParamsDefine> ParamsTable
+        {
+            get { return DevParams.Values; }
+        }
+
+        /// <summary>The values of DevParams' parameters, in their order.</summary>
+        public ParamMonitor MonitorList { get; }
+
+        /// <summary>Parameters to be written at once by WriteRealTime.</summary>
+        public Dictionary<string, object> CommandParam { get; } = new Dictionary<string, object>();
+
+        /// <summary>The device's channels.</summary>
+        public DevChannels DM { get; }
+
+        /// <summary>The inputs' states, by channel.</summary>
+        public ChannelInputs Inputs { get; } = new ChannelInputs();
+
         /// <summary>Raised with the device and the key when a parameter's value changes.</summary>
         public event Action<DevMess, string> ParamChanged;
+
+        /// <summary>The value last read or written under key; null when there is none.</summary>
+        public object Value(string key)
+        {
+            lock (Params)
+                return Params.TryGetValue(key, out object value) ? value : null;
+        }
 
         /// <summary>Reads a parameter from the device; null when it does not answer or has no such parameter.</summary>
         public object Read(string key)
@@ -60,6 +232,43 @@ namespace DevOperate
             return true;
         }
 
+        /// <summary>Writes the value a parameter was given (SetPara) under its key.</summary>
+        public bool ControlParam(ParamsDefine p)
+        {
+            return Write(p.sAddressName, p.Value);
+        }
+
+        /// <summary>Writes a channel's parameter: the key is the channel and the name joined by "_".</summary>
+        public bool ControlParam(string name, uint value, string channel)
+        {
+            return Write(channel + "_" + name, value);
+        }
+
+        /// <summary>Writes every parameter value the program holds back to the device.</summary>
+        public void WriteAll()
+        {
+            List<KeyValuePair<string, object>> all;
+            lock (Params)
+                all = Params.ToList();
+            foreach (KeyValuePair<string, object> p in all)
+                Write(p.Key, p.Value);
+        }
+
+        /// <summary>Reads every parameter the program knows of the device, in the background.</summary>
+        public void ReadDev(DataRow row)
+        {
+            List<string> keys;
+            lock (Params)
+                keys = Params.Keys.Union(DevParams.Keys).ToList();
+            Task.Run(() => keys.ForEach(k => Read(k)));
+        }
+
+        /// <summary>The largest value the parameter a definition row describes may take ("MaxValue").</summary>
+        public double DevParamValueMax(DataRow row)
+        {
+            return row != null && row.Table.Columns.Contains("MaxValue") ? Convert.ToDouble(row["MaxValue"]) : double.MaxValue;
+        }
+
         private void Set(string key, object value)
         {
             lock (Params)
@@ -70,6 +279,8 @@ namespace DevOperate
         /// <summary>Keeps the values that read replies and the device's own reports carry.</summary>
         private void Link_Received(DevInterface link, DataFrame frame)
         {
+            if (frame.IsReply)
+                CmdRepLen = frame.Data.Length;
             bool readReply = frame.Command == FrameCmd.Read && frame.IsReply && frame.Code == DataFrame.Ok;
             bool report = frame.Command == FrameCmd.Write && !frame.IsReply;
             if (readReply || report)
@@ -77,6 +288,103 @@ namespace DevOperate
                 string key = DataFrame.DecodeParam(frame.Data, out object value);
                 Set(key, value);
             }
+        }
+
+        #endregion
+
+        #region Gain, mute and link checks
+
+        /// <summary>Whether ResetGGain reads the main gain again.</summary>
+        public bool IfReadGain { get; set; }
+
+        public void ResetGGain()
+        {
+            if (IfReadGain)
+                GetLoopGain();
+        }
+
+        /// <summary>Reads the main gain again, in the background.</summary>
+        public void GetLoopGain()
+        {
+            Task.Run(() => Read(GainKey));
+        }
+
+        /// <summary>Mutes every output.</summary>
+        public void AllSpeakersOn()
+        {
+            Task.Run(() => Write(AllMuteKey, true));
+        }
+
+        /// <summary>Ends the muting of every output.</summary>
+        public void AllSpeakersOff()
+        {
+            Task.Run(() => Write(AllMuteKey, false));
+        }
+
+        /// <summary>The index of the device in the list it was (re)connected from.</summary>
+        public string ReconnectIndex { get; private set; }
+
+        public void ResetReconnect(string index)
+        {
+            ReconnectIndex = index;
+        }
+
+        /// <summary>Asks the device every two seconds whether it is there, so MainLinkStatus follows it.</summary>
+        public void StartSignalTimer()
+        {
+            if (_signalTimer == null)
+                _signalTimer = new Timer(_ => Pro_GetSignalAliveBatch(), null, 2000, 2000);
+        }
+
+        /// <summary>Asks the device for its identity in the background; its answer, or none, sets MainLinkStatus.</summary>
+        public void Pro_GetSignalAliveBatch()
+        {
+            Task.Run(() => Link.Request(new DataFrame(FrameCmd.Info, (ushort)Information.DEVICE)));
+        }
+
+        #endregion
+    }
+
+    /// <summary>The version a device's DSP reported; DesDsp is its text's bytes.</summary>
+    public class DspVersion
+    {
+        public DspVersion(string text)
+        {
+            DesDsp = Encoding.UTF8.GetBytes(text ?? "");
+        }
+
+        public byte[] DesDsp { get; }
+    }
+
+    /// <summary>The values of a device's defined parameters (DevParams), by their position.</summary>
+    public class ParamMonitor
+    {
+        private readonly DevMess _dm;
+
+        internal ParamMonitor(DevMess dm)
+        {
+            _dm = dm;
+        }
+
+        public int Count
+        {
+            get { return _dm.DevParams.Count; }
+        }
+
+        public int this[int index]
+        {
+            get { return Convert.ToInt32(_dm.Value(_dm.DevParams.Keys.ElementAt(index)) ?? 0); }
+            set
+            {
+                lock (_dm.Params)
+                    _dm.Params[_dm.DevParams.Keys.ElementAt(index)] = value;
+            }
+        }
+
+        /// <summary>The position of a parameter; -1 when the device has no such parameter.</summary>
+        public int IndexOf(string key)
+        {
+            return _dm.DevParams.Keys.ToList().IndexOf(key);
         }
     }
 }

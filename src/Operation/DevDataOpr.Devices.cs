@@ -125,7 +125,7 @@ namespace WpfApp.Operation
             _devices.Tables.Add(row.Table);
             deviceGuid.Add(row);
             DevInterface link = new DevInterface { Key = key, IPEndPoint = new IPEndPoint(IPAddress.Parse((string)row["ip"]), Const.SocketPort) };
-            DevMess dm = new DevMess(link) { Row = row };
+            DevMess dm = new Dev_6C(link) { Row = row };
             dm.InfoAnswered += Device_InfoAnswered;
             dm.ParamChanged += (d, param) =>
             {
@@ -135,7 +135,7 @@ namespace WpfApp.Operation
             };
             deviceBaseMode[key] = dm;
             lock (DevMess.DevMessList)
-                DevMess.DevMessList.Add(dm);
+                DevMess.DevMessList[key] = dm;
         }
 
         /// <summary>From now on the answers of key's device complete a refresh.</summary>

@@ -1,0 +1,69 @@
+using System;
+using x450v3_0.Ospreyindex;
+
+namespace DevOperate
+{
+    /// <summary>A device reached over IP; it reports its network settings with its identity.</summary>
+    public class Dev_6C : DevMess
+    {
+        public Dev_6C(DevInterface link) : base(link)
+        {
+            link.Received += (l, f) =>
+            {
+                if (f.IsReply && f.Command == FrameCmd.Info && f.Code == (ushort)Information.DEVICE)
+                {
+                    // Raised once for the handlers waiting at that moment.
+                    Action handlers = NetSettingEvent;
+                    NetSettingEvent = null;
+                    handlers?.Invoke();
+                }
+            };
+        }
+
+        /// <summary>Raised once, the next time the device reports its identity and network settings.</summary>
+        public event Action NetSettingEvent;
+    }
+
+    /// <summary>The device families the program knows.</summary>
+    public static class Devices
+    {
+        /// <summary>Devices on the audio network (the vendor's host software reaches them).</summary>
+        public static class Dante
+        {
+            public class Dev_Dante : DevMess
+            {
+                public Dev_Dante(DevInterface link) : base(link)
+                {
+                }
+
+                public DanteOpr DanteOpr { get; } = new DanteOpr();
+            }
+
+            /// <summary>A receiving device on the audio network.</summary>
+            public class D6_Rx : Dev_Dante
+            {
+                public D6_Rx(DevInterface link) : base(link)
+                {
+                }
+            }
+        }
+    }
+
+    /// <summary>The audio network host's calls back about a device.</summary>
+    public class DanteOpr
+    {
+        public event Action DanteCallbackEvnet;
+
+        /// <summary>Drops every handler of DanteCallbackEvnet.</summary>
+        public void DisableDanteCallbackEvnet()
+        {
+            DanteCallbackEvnet = null;
+        }
+
+        /// <summary>The host called back.</summary>
+        public void RaiseDanteCallback()
+        {
+            DanteCallbackEvnet?.Invoke();
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+
+namespace DevOperate
+{
+    /// <summary>What kind of control a parameter is set with.</summary>
+    public enum Param_Type
+    {
+        rt_Button,
+        rt_List,
+        rt_Slider,
+    }
+
+    /// <summary>
+    /// The definition of one device parameter (or one option of it): its key on the device
+    /// (sAddressName), its name and kind, and the value it is set to.
+    /// </summary>
+    public class ParamsDefine
+    {
+        public string sAddressName { get; set; }
+        public string Name { get; set; }
+        public Param_Type mn类型 { get; set; }
+        /// <summary>The value this option stands for.</summary>
+        public uint iValue { get; set; }
+        /// <summary>The message that carries the parameter.</summary>
+        public ushort MsgID { get; set; }
+        /// <summary>What the parameter is tied to (a NuControl for a monitored one).</summary>
+        public object oRelationObj { get; set; }
+        /// <summary>The value SetPara gave it, written by DevMess.ControlParam.</summary>
+        public object Value { get; set; }
+        /// <summary>The command SetPara gave it, and the channels it applies to.</summary>
+        public string Cmd { get; private set; }
+        public string InChannel { get; private set; }
+        public string OutChannel { get; private set; }
+        /// <summary>The definition's row in the device's parameter table.</summary>
+        public DataRow Row { get; set; }
+
+        // Where the parameter sits in the device's function tree.
+        public int Branch { get; set; }
+        public int DevID { get; set; }
+        public int Command { get; set; }
+        public int Function { get; set; }
+        /// <summary>The definitions of the same tree.</summary>
+        public List<ParamsDefine> LS { get; set; } = new List<ParamsDefine>();
+        /// <summary>The values the parameter can be set to, by their number.</summary>
+        public Dictionary<long, ParamSet> Set { get; set; }
+        public ParamInfo s_Info { get; set; } = new ParamInfo();
+
+        /// <summary>Gives the parameter a command, its channels and a value.</summary>
+        public void SetPara(string cmd, string inChannel, string outChannel, object value)
+        {
+            Cmd = cmd;
+            InChannel = inChannel;
+            OutChannel = outChannel;
+            Value = value;
+        }
+
+        /// <summary>Writes the value this option stands for to the device.</summary>
+        public bool Execute(DevMess dm)
+        {
+            return dm.Write(sAddressName, iValue);
+        }
+    }
+
+    /// <summary>One value a parameter can be set to.</summary>
+    public class ParamSet
+    {
+        public bool CanWrite { get; set; }
+        /// <summary>The message that sets it; null when it cannot be sent.</summary>
+        public byte[] SendStrMIDI { get; set; }
+        public decimal Step { get; set; }
+        public string NameEN { get; set; }
+        public string NameCN { get; set; }
+    }
+
+    /// <summary>A parameter's descriptions.</summary>
+    public class ParamInfo
+    {
+        public List<string> s_Info { get; set; } = new List<string>();
+        public List<string> s_InfoEN { get; set; } = new List<string>();
+        public List<string> s_InfoCN { get; set; } = new List<string>();
+    }
+
+    /// <summary>A monitored parameter's tie to the control that shows it.</summary>
+    public class NuControl
+    {
+        /// <summary>The key of the parameter the control sets.</summary>
+        public string cpAddressName { get; set; }
+        /// <summary>The number the device watches the value under.</summary>
+        public int WatchID { get; set; }
+        /// <summary>The smallest value; 32767 marks a 16-bit parameter.</summary>
+        public int iMIN { get; set; }
+    }
+
+    public static class ParamsDefineExtend
+    {
+        /// <summary>The row of the first definition that match accepts; null when none does.</summary>
+        public static DataRow F(this IEnumerable<ParamsDefine> list, Func<ParamsDefine, bool> match)
+        {
+            return list.FirstOrDefault(match)?.Row;
+        }
+    }
+}
