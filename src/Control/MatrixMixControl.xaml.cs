@@ -11,7 +11,7 @@ using System.Windows.Media;
 
 namespace WpfApp.Control
 {
-    public partial class MatrixMixControl : System.Windows.Controls.UserControl, IComponentConnector
+    public partial class MatrixMixControl : System.Windows.Controls.UserControl
     {
         public static readonly DependencyProperty OutNPAProperty;
         public static readonly DependencyProperty InNPAProperty;
