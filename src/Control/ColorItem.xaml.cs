@@ -10,7 +10,7 @@ namespace WpfApp.Control
     /// List box item that exposes extra brushes, an index label and show or lock flags as
     /// dependency properties, so a style or template can set and bind them.
     /// </summary>
-    public class ColorItem : ListBoxItem
+    public partial class ColorItem : ListBoxItem
     {
         /// <summary>
         /// Each name string must match its CLR wrapper's name, since XAML and bindings find

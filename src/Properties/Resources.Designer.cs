@@ -1,6 +1,6 @@
 namespace WpfApp.Properties
 {
-    using System.Globalization;
+    using System.IO;
     using System.Resources;
 
     /// <summary>
@@ -8,28 +8,23 @@ namespace WpfApp.Properties
     /// </summary>
     internal class Resources
     {
-        private static ResourceManager resourceMan;
-
-        internal static ResourceManager ResourceManager
+        /// <summary>
+        /// Reads a string straight from the embedded resources (no culture lookup, which would read
+        /// the assembly's attributes and with them load WPF).
+        /// </summary>
+        private static string GetString(string name)
         {
-            get
-            {
-                if (resourceMan == null)
-                {
-                    resourceMan = new ResourceManager("WpfApp.Properties.Resources", typeof(Resources).Assembly);
-                }
-                return resourceMan;
-            }
+            using (Stream stream = typeof(Resources).Assembly.GetManifestResourceStream("WpfApp.Properties.Resources.resources"))
+            using (ResourceSet set = new ResourceSet(stream))
+                return set.GetString(name);
         }
-
-        internal static CultureInfo Culture { get; set; }
 
         /// <summary>
         /// The product configurations (Config.xml).
         /// </summary>
         internal static string Config
         {
-            get { return ResourceManager.GetString("Config", Culture); }
+            get { return GetString("Config"); }
         }
     }
 }
