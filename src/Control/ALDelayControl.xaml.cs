@@ -36,6 +36,13 @@ namespace WpfApp.Control
         public double Value
         { get; set; }
         private float oldValue;
+        /// <summary>Set once this control has written to the device.</summary>
+        private bool IsSentData;
+        /// <summary>The key the channel's values are kept under on the current device, as LoadDelay reads them.</summary>
+        private string CurKey
+        {
+            get { return Channel.IndexOf('.') == -1 ? "" : Channel.Substring(0, Channel.IndexOf('.')) + "_IV"; }
+        }
         /// <summary>
         /// Channel must look like "&lt;device key&gt;.&lt;suffix&gt;"; the part before the first
         /// dot picks the device table, and ChannelType is matched against its Name column with

@@ -23,6 +23,16 @@ namespace WpfApp.Control
         /// </summary>
         private double min = -120;
         double max = 36;
+        /// <summary>"&lt;device key&gt;.&lt;suffix&gt;", as on ALDelayControl; ChannelType names the channel's row.</summary>
+        public string Channel { get; set; } = "";
+        public string ChannelType { get; set; } = "";
+        /// <summary>The key the channel's values are kept under on the current device, as GetGGain reads them.</summary>
+        private string CurKey
+        {
+            get { return Channel.IndexOf('.') == -1 ? "" : Channel.Substring(0, Channel.IndexOf('.')) + "_IV"; }
+        }
+        private DevMess CurMess { get { return Mess; } }
+        private DataRow CurRow { get { return Row; } }
 
         public ALGainControl()
         {
@@ -240,7 +250,7 @@ namespace WpfApp.Control
         }
         /// <summary>
         /// ChannelType is first translated through the language table and put into the filter
-        /// without quotes; any exception results in null.
+        /// quoted; any exception results in null.
         /// </summary>
         private DataRow Row
         {
@@ -253,7 +263,7 @@ namespace WpfApp.Control
                     {
                         if (GetDataState.allHardWare.ContainsKey(key))
                         {
-                            DataRow[] datarows = GetDataState.allHardWare[key].Select(string.Format("Name={0}", WpfHelper.GetLanguageValueByKey(this.ChannelType)));
+                            DataRow[] datarows = GetDataState.allHardWare[key].Select(string.Format("Name='{0}'", WpfHelper.GetLanguageValueByKey(this.ChannelType).Replace("'", "''")));
                             if (datarows.Length != 0)
                                 return datarows[0];
                         }

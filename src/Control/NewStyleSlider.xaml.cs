@@ -35,6 +35,19 @@ namespace WpfApp.Control
 
         private double oldMainval;
 
+        /// <summary>The value of the inner slider (slMainGain), and its changes.</summary>
+        public double Value
+        {
+            get { return slMainGain.Value; }
+            set { slMainGain.Value = value; }
+        }
+
+        public event RoutedPropertyChangedEventHandler<double> ValueChanged
+        {
+            add { slMainGain.ValueChanged += value; }
+            remove { slMainGain.ValueChanged -= value; }
+        }
+
         #region NewSlider.ValueConvert TextToSlider
         /// <summary>
         /// Forwards to the inner slider, so this cannot be set before the constructor has created

@@ -12,6 +12,13 @@ namespace DevOperate
             Table.Columns.Add("Type", typeof(string));
             Table.Columns.Add("Index", typeof(int));
             Table.Columns.Add("Name", typeof(string));
+            // What the channel controls read of a channel: its label, its display value per device
+            // unit, the largest value it may be written with, its device's name and its number.
+            Table.Columns.Add("Annotation", typeof(string));
+            Table.Columns.Add("Modulus", typeof(double)).DefaultValue = 1.0;
+            Table.Columns.Add("Limit", typeof(double));
+            Table.Columns.Add("DevType", typeof(string));
+            Table.Columns.Add("Ch", typeof(int), "Index");
         }
 
         public DataTable Table { get; } = new DataTable("channel");

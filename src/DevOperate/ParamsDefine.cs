@@ -101,5 +101,14 @@ namespace DevOperate
         {
             return list.FirstOrDefault(match)?.Row;
         }
+
+        /// <summary>The parameter definitions of the device whose row this is (its DevParams); empty when no device has the row.</summary>
+        public static List<ParamsDefine> GetParamsDefines(this DataRow row)
+        {
+            DevMess dm;
+            lock (DevMess.DevMessList)
+                dm = DevMess.DevMessList.Values.FirstOrDefault(d => d.Row == row);
+            return dm == null ? new List<ParamsDefine>() : dm.DevParams.Values.ToList();
+        }
     }
 }
