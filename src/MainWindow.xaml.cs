@@ -68,11 +68,15 @@ namespace WpfApp
             }));
         }
 
+        /// <summary>Lists a device, and shows it as an item of the device monitor.</summary>
         private void ShowDevice(DataRow row)
         {
             if (!_deviceRows.Contains(row))
                 _deviceRows.Add(row);
             ((ListCollectionView)lvwDevices.ItemsSource).Refresh();
+            string key = (string)row[ParameterField.guid];
+            DevDataOpr.Inst.deviceNetDev.TryGetValue((string)row["ip"], out NetDev netDev);
+            monitor.AddDevice((DevMess)DevDataOpr.Inst.deviceBaseMode[key], netDev).FactName = row[ParameterField.Name] as string;
         }
 
         /// <summary>The device chosen in the list, else the first.</summary>

@@ -98,6 +98,18 @@ namespace WpfApp.Control
 			return default(T);
 		}
 
+		/// <summary>
+		/// The nearest element of type T above d (visual tree, else logical tree); null when there is none.
+		/// </summary>
+		public static T FindParent<T>(this DependencyObject d) where T : DependencyObject
+		{
+			DependencyObject p = d;
+			do
+				p = (p is Visual ? VisualTreeHelper.GetParent(p) : null) ?? LogicalTreeHelper.GetParent(p);
+			while (p != null && !(p is T));
+			return (T)p;
+		}
+
 		public static void HideBoundingBox(object root)
 		{
 		}

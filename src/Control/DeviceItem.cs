@@ -193,6 +193,7 @@ namespace WpfApp.Control
 
         void DeviceItem_Loaded(object sender, RoutedEventArgs e)
         {
+            this.timerOnLine.Start();
             ResetLinkData();
         }
 

@@ -36,6 +36,23 @@ namespace WpfApp.Control
             InitializeComponent();
         }
 
+        /// <summary>
+        /// 承载本控件的弹出框
+        /// </summary>
+        public Popup popGain
+        {
+            get { return Parent as Popup; }
+        }
+
+        /// <summary>
+        /// 按设备的主增益刷新滑块
+        /// </summary>
+        public void UpdateSlider()
+        {
+            if (CurMess != null)
+                slider.UpdateText();
+        }
+
         private void CSysMess_CurLanguageChanged()
         {
 

@@ -1,4 +1,3 @@
-using Log;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Windows;

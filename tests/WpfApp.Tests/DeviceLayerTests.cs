@@ -5,6 +5,7 @@ using System.Collections.Concurrent;
 using System.Data;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using DataBase;
 using DevOperate;
 using WpfApp.Operation;
@@ -108,6 +109,41 @@ namespace WpfApp.Tests
             bytes[bytes.Length - 1] ^= 0x5A;
             Assert.Equal(1, DataFrame.Parse(bytes, 0, bytes.Length, out DataFrame bad));
             Assert.Null(bad);
+        }
+
+        [Fact]
+        public void TheDeviceItemMuteButtonMutesAndUnmutesEveryOutput()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevMess dm = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                Assert.False(dm.IsAllMute);
+
+                dm.AllSpeakersOn();
+                Assert.True(SpinWait.SpinUntil(() => dm.IsAllMute, 5000));
+                Assert.Equal(true, device[DevMess.AllMuteKey]);
+
+                dm.AllSpeakersOff();
+                Assert.True(SpinWait.SpinUntil(() => !dm.IsAllMute, 5000));
+                Assert.Equal(false, device[DevMess.AllMuteKey]);
+            }
+        }
+
+        [Fact]
+        public void TheLinkStatusFollowsWhetherTheDeviceAnswers()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevMess present = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                DevMess absent = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Parse("127.0.0.3"), device.Port), Timeout = 100 });
+
+                present.Pro_GetSignalAliveBatch();
+                absent.Pro_GetSignalAliveBatch();
+
+                Assert.True(SpinWait.SpinUntil(() => present.MainLinkStatus, 5000));
+                Thread.Sleep(300);
+                Assert.False(absent.MainLinkStatus);
+            }
         }
     }
 }
