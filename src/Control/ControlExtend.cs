@@ -101,5 +101,15 @@ namespace WpfApp.Control
 		public static void HideBoundingBox(object root)
 		{
 		}
+
+		/// <summary>
+		/// The slider position of a stored value, by convert; convertBack, the way back, must lead
+		/// to the value again, else (e.g. an infinite position) the value is returned unconverted.
+		/// </summary>
+		public static double SliderConvert(this double value, NewSlider.ValueConvert convert, NewSlider.ValueConvert convertBack)
+		{
+			double pos = convert(value);
+			return Math.Abs(convertBack(pos) - value) <= 1e-9 * Math.Max(1, Math.Abs(value)) ? pos : value;
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using Call;
 using DevOperate;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
@@ -112,6 +113,13 @@ namespace WpfApp.Control
 
         internal void SetOffLine()
         {
+        }
+
+        private void InitRectangleMap()
+        {
+            _inRectangleMap = new Dictionary<string, Rectangle> { { "0", rectIn0 }, { "1", rectIn1 }, { "2", rectIn2 }, { "3", rectIn3 } };
+            _outRectangleMap = new Dictionary<string, Rectangle> { { "0", rectOut0 }, { "1", rectOut1 }, { "2", rectOut2 }, { "3", rectOut3 } };
+            _48VRectangleMap = new Dictionary<string, Rectangle> { { "0", rect48V0 }, { "1", rect48V1 }, { "2", rect48V2 }, { "3", rect48V3 } };
         }
     }
 }

@@ -101,7 +101,7 @@ namespace WpfApp.Control
     {
       var mode_old = DevMess.Input.Mode;
       var mode_new = CODEC.InputMode.UnBalance;
-      CDevOperate.SetMode(Channel, mode_new, mode_new == mode_old ? CODEC.InputMode.Balance : CODEC.InputMode.UnBalance);
+      CDevOperate.SetMode(Channel, mode_new, mode_new == mode_old ? CODEC.InputMode.UnBalance : CODEC.InputMode.Balance);
     }
 
     private void lstSensitivityLevel_SelectionChanged(object sender, SelectionChangedEventArgs e)

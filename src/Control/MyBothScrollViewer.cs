@@ -74,6 +74,14 @@ namespace WpfApp.Control
         /// Never read or written in the shown code.
         /// </summary>
         private bool Show;
+        /// <summary>
+        /// Where the sliders' moves are written; never assigned here, so it stays null.
+        /// </summary>
+        private ScrollTarget cargs;
+        /// <summary>
+        /// The control's MinWidth.
+        /// </summary>
+        private double minWidth { get { return MinWidth; } set { MinWidth = value; } }
 
         public Grid grdContent { get { return _grdContent; } }
         public ScrollViewer svForm { get { return _svForm; } }

@@ -93,5 +93,12 @@ namespace DevOperate
                 }
             }
         }
+
+        /// <summary>The channel an input is kept under; null when it is not one of these.</summary>
+        public string ChannelOf(ChannelInput input)
+        {
+            lock (_inputs)
+                return _inputs.FirstOrDefault(p => p.Value == input).Key;
+        }
     }
 }

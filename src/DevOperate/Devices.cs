@@ -22,6 +22,12 @@ namespace DevOperate
 
         /// <summary>Raised once, the next time the device reports its identity and network settings.</summary>
         public event Action NetSettingEvent;
+
+        /// <summary>This device's inputs by channel (Inputs); DevMess.Input is the current device's current one.</summary>
+        public new ChannelInputs Input
+        {
+            get { return Inputs; }
+        }
     }
 
     /// <summary>The device families the program knows.</summary>
