@@ -66,6 +66,10 @@ namespace WpfApp.Control
         public TotalControl()
         {
             InitializeComponent();
+            // The view's buttons, in its order: Limit, Extend, Compress, AFC, NG, Delay, In Phase, Out Phase, EQ, Link, Mute.
+            UIElementCollection b = ((Panel)Content).Children;
+            _btnLimit = (SelectableButton)b[0]; _btnExtend = (SelectableButton)b[1]; _btnCompress = (SelectableButton)b[2]; _btnAFC = (SelectableButton)b[3]; _btnNG = (SelectableButton)b[4];
+            _btnDelay = (SelectableButton)b[5]; _btnInPhase = (SelectableButton)b[6]; _btnOutPhase = (SelectableButton)b[7]; _btnEQ = (SelectableButton)b[8]; _btnMute = (SelectableButton)b[10];
         }
 
         private void CSysMess_CurLanguageChanged()

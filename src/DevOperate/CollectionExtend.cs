@@ -20,5 +20,18 @@ namespace DevOperate
         {
             return (DataRow)CurrentRow.GetValue(reader);
         }
+
+        /// <summary>A copy of the array: the same bytes in a new array, so clearing it leaves the original as it was.</summary>
+        public static byte[] ByteArrayClone(this byte[] bytes)
+        {
+            return (byte[])bytes?.Clone();
+        }
+
+        /// <summary>Runs the action on each row of the table, in order (an empty table runs it on none).</summary>
+        public static void ForEach(this DataTable table, Action<DataRow> action)
+        {
+            foreach (DataRow row in table.Select())
+                action(row);
+        }
     }
 }
