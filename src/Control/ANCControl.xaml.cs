@@ -5,6 +5,7 @@ using System.Windows;
 using System.Linq;
 using System.Data;
 using WpfApp.Parse;
+using DevOperate;
 
 namespace WpfApp.Control
 {
@@ -22,6 +23,9 @@ namespace WpfApp.Control
         public ANCControl()
         {
             InitializeComponent();
+            // The channel buttons by their Tag ("0" to "15"); the click handlers and watchers read these maps.
+            inputBtnList = grdBtns.Children.OfType<SelectableButton>().GetInputList().ToDictionary(b => (string)b.Tag);
+            outputBtnList = grdBtns.Children.OfType<SelectableButton>().Except(inputBtnList.Values).ToDictionary(b => (string)b.Tag);
         }
         #endregion
 
