@@ -1,0 +1,22 @@
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace WpfApp
+{
+    /// <summary>The main window's pages: a tab each, beside the device list.</summary>
+    public partial class MainWindow
+    {
+        /// <summary>Shows a page in a tab of its own, made the first time, and brings it to the front.</summary>
+        public void ShowPage(string title, FrameworkElement page)
+        {
+            TabItem tab = tabPages.Items.OfType<TabItem>().FirstOrDefault(t => t.Content == page);
+            if (tab == null)
+            {
+                tab = new TabItem { Header = title, Content = page };
+                tabPages.Items.Add(tab);
+            }
+            tabPages.SelectedItem = tab;
+        }
+    }
+}
