@@ -139,6 +139,28 @@ namespace WpfApp
         {
             return CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "en";
         }
+
+        /// <summary>The current device (CurDeviceMess).</summary>
+        public static DevMess GetMess()
+        {
+            return CurDeviceMess;
+        }
+
+        /// <summary>The current device's row (CurDeviceRow).</summary>
+        public static DataRow GetRow()
+        {
+            return CurDeviceRow;
+        }
+
+        /// <summary>Every device the program knows (DevMess.DevMessList), as DevModels.</summary>
+        public static List<DevModel> DDevicesInfo
+        {
+            get
+            {
+                lock (DevMess.DevMessList)
+                    return DevMess.DevMessList.Values.Select(dm => new DevModel(dm)).ToList();
+            }
+        }
     }
 
     /// <summary>The logged-in user.</summary>

@@ -180,5 +180,14 @@ namespace WpfApp.Control
             if (ClickToSelect)
                 this.IsSelected = true;
         }
+
+        /// <summary>
+        /// The text shown beside the button's icon (Text under another name).
+        /// </summary>
+        public string IconText
+        {
+            get { return Text; }
+            set { Text = value; }
+        }
     }
 }

@@ -343,6 +343,52 @@ namespace DevOperate
         }
 
         #endregion
+
+        #region The home page's blocks
+
+        /// <summary>The device's id: its key.</summary>
+        public string DeviceID
+        {
+            get { return Key; }
+        }
+
+        /// <summary>How many DSPs the device has: the DSP versions it reported (VERSIONDSP0, VERSIONDSP1).</summary>
+        public int DspCount
+        {
+            get { return new[] { Information.VERSIONDSP0, Information.VERSIONDSP1 }.Count(i => !string.IsNullOrEmpty(GetProDevInf()[i])); }
+        }
+
+        /// <summary>The device's automatic mixers: one for each input channel (DM rows of Type "In").</summary>
+        public List<ProMixer> LisAutoMix
+        {
+            get { return ChannelNames("In").Select(n => new ProMixer { Name = n, Mess = this }).ToList(); }
+        }
+
+        /// <summary>Turns automatic mixer index on or off, in the background (parameter "AUTOMIX&lt;index&gt;_ENABLE").</summary>
+        public void SetAutoMix(bool enable, uint index)
+        {
+            Task.Run(() => Write(DevHelper.ParamKey("AUTOMIX" + index, "Enable"), enable));
+        }
+
+        /// <summary>The work modes of the device's amplifier: its WorkMode, once the device has reported one.</summary>
+        public List<ProWorkMode> LisProWorkMode
+        {
+            get { return Value(WorkModeKey) == null ? new List<ProWorkMode>() : new List<ProWorkMode> { (ProWorkMode)WorkMode }; }
+        }
+
+        /// <summary>The device's FIR filters: one for each of its channels (DM rows).</summary>
+        public List<ProRYNFilter> LisProRYNFilter
+        {
+            get { return ChannelNames(null).Select(n => new ProRYNFilter { Data = new ProNFFilter { Name = n, Mess = this } }).ToList(); }
+        }
+
+        /// <summary>The names of the device's channels of a type (all of them for null), in DM's order.</summary>
+        private IEnumerable<string> ChannelNames(string type)
+        {
+            return DM.Table.Rows.Cast<DataRow>().Where(r => type == null || r["Type"] as string == type).Select(r => r["Name"] as string).ToList();
+        }
+
+        #endregion
     }
 
     /// <summary>The version a device's DSP reported; DesDsp is its text's bytes.</summary>

@@ -1,6 +1,5 @@
 using AppHelper;
 using DevOperate;
-using Log;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -9,7 +9,6 @@ using WpfApp.Communication;
 using WpfApp.Form;
 using WpfApp.Operation;
 using WpfApp.Com;
-using WpfApp.Window;
 using WpfApp.Doc;
 using System.Data;
 using System.IO;

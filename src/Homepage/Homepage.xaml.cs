@@ -1,7 +1,5 @@
-using AppControl.ParameterControl;
 using AppHelper;
 using DevOperate;
-using Log;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
@@ -11,7 +9,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using WpfApp.Control;
-using WpfApp.Device;
 
 namespace WpfApp.Homepage
 {

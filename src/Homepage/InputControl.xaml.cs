@@ -1,5 +1,3 @@
-using DevOperate.Base;
-using DevOperate.MessModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -112,6 +112,9 @@ namespace WpfApp.Operation
             DataTable table = new DataTable(guid);
             foreach (Tuple<string, Type, object> c in DeviceColumns)
                 table.Columns.Add(c.Item1, c.Item2);
+            // What the device information page shows: the device's id (its guid) and group (as it reports it).
+            table.Columns.Add("deviceid", typeof(string), ParameterField.guid);
+            table.Columns.Add("group", typeof(string)).DefaultValue = "";
             DataRow row = table.Rows.Add(DeviceColumns.Select(c => c.Item3).ToArray());
             row[ParameterField.guid] = guid;
             row["ip"] = address;
