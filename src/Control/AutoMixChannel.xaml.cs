@@ -131,5 +131,28 @@ namespace WpfApp.Control
         public void SetLanguage()
         {
         }
+
+        #region The values the automix page sends (FrmAutoMix)
+        /// <summary>The gain the channel's slider shows.</summary>
+        public double Gain
+        {
+            get { return sliderGain.Value; }
+        }
+
+        /// <summary>The ratio and the time (ms) the automix page sends with the gain.</summary>
+        public double Ratio { get; set; } = 1.2;
+        public int Time { get; set; } = 500;
+
+        /// <summary>The automix's 16 inputs: the device each is on, and whether it is left out (selected).</summary>
+        public System.Collections.Generic.List<AMInMode> AMInModeList { get; } = NewInModes();
+
+        private static System.Collections.Generic.List<AMInMode> NewInModes()
+        {
+            System.Collections.Generic.List<AMInMode> list = new System.Collections.Generic.List<AMInMode>();
+            for (int i = 0; i < 16; i++)
+                list.Add(new AMInMode());
+            return list;
+        }
+        #endregion
     }
 }

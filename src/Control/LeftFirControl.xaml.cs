@@ -197,5 +197,38 @@ namespace WpfApp.Control
             // The B field is reset to a dash while the delay is left blank.
             this.txtB.Text = "-";
         }
+
+        #region The FIR this panel stands for (FrmNewFIR)
+        public static readonly DependencyProperty NrOfTapsProperty = ControlExtend.RegisterProperty("NrOfTaps", typeof(int), typeof(LeftFirControl), 0);
+
+        /// <summary>The FIR's number of taps (0: none loaded).</summary>
+        public int NrOfTaps
+        {
+            get { return (int)GetValue(NrOfTapsProperty); }
+            set { SetValue(NrOfTapsProperty, value); }
+        }
+
+        /// <summary>The FIR's id, its channel type and number ("InChannel3").</summary>
+        public string FIRID { get; set; }
+
+        /// <summary>The number at the end of FIRID (3 for "InChannel3"); 0 when it has none.</summary>
+        public int FIRIndex
+        {
+            get
+            {
+                string id = FIRID ?? "";
+                int start = id.Length;
+                while (start > 0 && char.IsDigit(id[start - 1]))
+                    start--;
+                return start < id.Length && int.TryParse(id.Substring(start), out int n) ? n : 0;
+            }
+        }
+
+        /// <summary>The FIR's .FIR file.</summary>
+        public string Path { get; set; }
+
+        /// <summary>The height of the FIR's row in the panel.</summary>
+        public double RowDefinitionHeight { get; set; }
+        #endregion
     }
 }

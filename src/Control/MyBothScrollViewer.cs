@@ -197,5 +197,8 @@ namespace WpfApp.Control
         {
 
         }
+
+        /// <summary>Whether the viewer lets its content be scrolled.</summary>
+        public bool CanScroll { get; set; } = true;
     }
 }

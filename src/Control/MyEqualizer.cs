@@ -154,5 +154,18 @@ namespace WpfApp.Control
         }
 
         #endregion
+
+        #region The view as its engine
+        /// <summary>The engine's (Eq's) events, so a page can use this view where it means the engine.</summary>
+        public event Action<AppControl.EqItem> EqItemChanged { add { Eq.EqItemChanged += value; } remove { Eq.EqItemChanged -= value; } }
+        public event EventHandler HlpMoved { add { Eq.HlpMoved += value; } remove { Eq.HlpMoved -= value; } }
+        public event EventHandler PeqMoved { add { Eq.PeqMoved += value; } remove { Eq.PeqMoved -= value; } }
+
+        /// <summary>The view stands for its engine.</summary>
+        public static implicit operator AppControl.MyEqualizer(MyEqualizer view)
+        {
+            return view?.Eq;
+        }
+        #endregion
     }
 }

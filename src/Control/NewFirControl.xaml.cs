@@ -200,5 +200,32 @@ namespace WpfApp.Control
         {
         }
         #endregion
+
+        #region The FIR this editor stands for (FrmNewFIR)
+        public static readonly DependencyProperty NrOfTapsProperty = ControlExtend.RegisterProperty("NrOfTaps", typeof(int), typeof(NewFirControl), 0);
+
+        /// <summary>The FIR's number of taps.</summary>
+        public int NrOfTaps
+        {
+            get { return (int)GetValue(NrOfTapsProperty); }
+            set { SetValue(NrOfTapsProperty, value); }
+        }
+
+        /// <summary>The FIR's id, its channel type and number ("InChannel3").</summary>
+        public string FIRID { get; set; }
+
+        /// <summary>The FIR's .FIR file.</summary>
+        public string Path { get; set; }
+
+        /// <summary>The height of the FIR's row in the panel.</summary>
+        public double RowDefinitionHeight { get; set; }
+
+        /// <summary>Whether the editor is the selected one (IsSelected).</summary>
+        public bool Select
+        {
+            get { return IsSelected; }
+            set { IsSelected = value; }
+        }
+        #endregion
     }
 }

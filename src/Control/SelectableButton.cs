@@ -180,5 +180,12 @@ namespace WpfApp.Control
             if (ClickToSelect)
                 this.IsSelected = true;
         }
+
+        /// <summary>The text the button shows: SelectedText while it is selected and has one, else Text (which setting it sets).</summary>
+        public string Contect
+        {
+            get { return IsSelected && SelectedText != null ? SelectedText : Text; }
+            set { Text = value; }
+        }
     }
 }

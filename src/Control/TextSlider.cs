@@ -240,5 +240,16 @@ namespace WpfApp.Control
                 ResetItems();
             }
         }
+
+        #region The channel a delay slider stands for (FrmDelay)
+        /// <summary>The link chain (channel) the slider stands for.</summary>
+        public int ChainNo { get; set; }
+
+        /// <summary>Ends the slider's set-up: shows its value in its text box.</summary>
+        public void initComplete()
+        {
+            UpdateText();
+        }
+        #endregion
     }
 }

@@ -343,6 +343,46 @@ namespace DevOperate
         }
 
         #endregion
+
+        #region What pages are told about a device, what a command came back with, its mixer
+
+        // The DevMess a page's OnDeviceChanged gets tells what happened: the current device itself
+        // when a device is opened (made current), none when it is closed; the others are passed as
+        // they are when the device layer reports that event.
+
+        /// <summary>A device was opened: the current device.</summary>
+        public static DevMess DevOpen
+        {
+            get { return CurDevMess; }
+        }
+
+        /// <summary>A device was closed: no device.</summary>
+        public static DevMess DevClose
+        {
+            get { return null; }
+        }
+
+        /// <summary>A device's initialisation, its state, its subnet link or its console changed.</summary>
+        public static readonly DevMess DevInit = new DevMess(new DevInterface()), DevStateChange = new DevMess(new DevInterface()),
+            SubnetCommState = new DevMess(new DevInterface()), ConsoleChange = new DevMess(new DevInterface());
+
+        /// <summary>What the last command a page sent through DevCommand came back with (the ParamsDefine of the value the device holds).</summary>
+        public object Result { get; set; }
+
+        private ProMixer _mixer;
+
+        /// <summary>The device's automatic mixer, which the automix page sets (CurControl is the same).</summary>
+        public ProMixer CurIMainCtr
+        {
+            get { return _mixer ?? (_mixer = new ProMixer(this)); }
+        }
+
+        public ProMixer CurControl
+        {
+            get { return CurIMainCtr; }
+        }
+
+        #endregion
     }
 
     /// <summary>The version a device's DSP reported; DesDsp is its text's bytes.</summary>

@@ -53,6 +53,26 @@ namespace DevOperate
                 }
             }
         }
+
+        /// <summary>DSP devices: how their channels are named with sub-channels.</summary>
+        public static class Dsp
+        {
+            /// <summary>The channel number of a channel text ("3" or "3.2.1": 3).</summary>
+            public static void GetMulitChn(string channel, out byte chn1)
+            {
+                GetMulitChn(channel, out chn1, out byte _, out byte _);
+            }
+
+            /// <summary>The channel and sub-channel numbers of a channel text ("3.2.1": 3, 2, 1); a missing sub-channel is 1.</summary>
+            public static void GetMulitChn(string channel, out byte chn1, out byte chn2, out byte chn3)
+            {
+                string[] parts = (channel ?? "").Split('.', ',');
+                byte Part(int i, byte missing) => i < parts.Length && byte.TryParse(parts[i].Trim(), out byte b) ? b : missing;
+                chn1 = Part(0, 0);
+                chn2 = Part(1, 1);
+                chn3 = Part(2, 1);
+            }
+        }
     }
 
     /// <summary>The audio network host's calls back about a device.</summary>

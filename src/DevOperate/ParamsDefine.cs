@@ -62,6 +62,15 @@ namespace DevOperate
         {
             return dm.Write(sAddressName, iValue);
         }
+
+        #region A channel's delay, as the delay commands report it (DevCommand)
+        /// <summary>The delay in ms, cm and ft, as texts.</summary>
+        public string Ms { get; set; }
+        public string Cm { get; set; }
+        public string Ft { get; set; }
+        /// <summary>The delay's bypass.</summary>
+        public byte Bypass { get; set; }
+        #endregion
     }
 
     /// <summary>One value a parameter can be set to.</summary>

@@ -86,8 +86,8 @@ namespace WpfApp.Form
             btnReset.Content= GetText("Reset");
             btnExcu.Content= GetText("Excu");
             btnSenior.Contect= GetText("Senior");
-            sliderRatio.Text.Text = GetText("Ratio"); ;
-            sliderTime.Text.Text = GetText("Time");
+            sliderRatio.Text = GetText("Ratio"); ;
+            sliderTime.Text = GetText("Time");
             grdAutoMix.ToolTip = GetText("ExpAutoMix");
             grdAutoMixIn.ToolTip = GetText("InAutoMix");
             grdAutoMixOut.ToolTip = GetText("OutAutoMix");

@@ -94,5 +94,8 @@ namespace WpfApp.Form
             var res = this.TryFindResource(key);
             return res == null ? "" : res.ToString();
         }
+
+        /// <summary>Whether the page is shown maximised.</summary>
+        public bool IsMax { get; set; }
     }
 }

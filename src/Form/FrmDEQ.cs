@@ -119,6 +119,14 @@ namespace WpfApp.Form
         {
         }
 
+        /// <summary>Loads the three dynamic EQ bands again from the current device.</summary>
+        internal void Init()
+        {
+            deq1.LoadDEQ();
+            deq2.LoadDEQ();
+            deq3.LoadDEQ();
+        }
+
         /// <summary>
         /// 选择通道后，切换参数显示内容
         /// </summary>

@@ -8,10 +8,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using DevOperate;
 using AppHelper;
-using AppHelper.MyWindow;
 using WpfApp.Control;
-using WpfApp.Window;
-using WpfApp.Form.DataManage;
 using AppControl;
 using FirmwareUpdate;
 
@@ -85,13 +82,13 @@ namespace WpfApp.Form {
             this.IsVisibleChanged += new DependencyPropertyChangedEventHandler(FrmEQ_IsVisibleChanged);
             // WPF raises Loaded again each time the form re-enters the visual tree, so InitiEq
             // runs on every load, not once per instance.
-            this.Loaded += delegate(object s, EventArgs e) {
+            this.Loaded += delegate(object s, RoutedEventArgs e) {
                 this.InitiEq();
             };
             // Removes exactly the four myEq handlers that the constructor attaches below. A
             // handler added there must also be removed here, or myEq keeps a reference back to
             // this form after unload.
-            this.Unloaded += delegate(object s1,EventArgs e1) {
+            this.Unloaded += delegate(object s1,RoutedEventArgs e1) {
                 this.myEq.EqItemChanged -= Eq_EqItemChanged;
                 this.myEq.HlpMoved -= Eq_HlpMoved;
                 this.myEq.PeqMoved -= Eq_PeqMoved;

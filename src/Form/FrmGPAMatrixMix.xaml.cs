@@ -30,12 +30,18 @@ namespace WpfApp.Form
             get { return _ctrlMatrix3; }
         }
 
-        /// <summary>
-        /// Unlike the other forms, this constructor does not call InitializeComponent.
-        /// </summary>
         public FrmGPAMatrixMix()
         {
+            InitializeComponent();
          }
+
+        /// <summary>Builds the three matrices' routes again for the current device.</summary>
+        internal void Init()
+        {
+            ctrlMatrix1.InitRoute();
+            ctrlMatrix2.InitRoute();
+            ctrlMatrix3.InitRoute();
+        }
 
 
         /// <summary>

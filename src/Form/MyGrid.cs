@@ -522,5 +522,8 @@ namespace WpfApp.Form
         void PathMouseLeave(Object sender, MouseEventArgs e)
         {
         }
+
+        /// <summary>The column (from 1) of the panel's content the user is on; 0 when none.</summary>
+        public int CurrentCol { get; set; }
     }
 }
