@@ -189,5 +189,14 @@ namespace WpfApp.Control
             get { return Text; }
             set { Text = value; }
         }
+
+        /// <summary>
+        /// Content (a caller's typo for it).
+        /// </summary>
+        public object Contect
+        {
+            get { return Content; }
+            set { Content = value; }
+        }
     }
 }
