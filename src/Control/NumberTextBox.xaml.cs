@@ -143,5 +143,11 @@ namespace WpfApp.Control
         private void TextBox_GotFocus(object sender, RoutedEventArgs e)
         {
         }
+
+        /// <summary>The box's text field: the box itself.</summary>
+        public TextBox txt
+        {
+            get { return this; }
+        }
     }
 }

@@ -180,5 +180,68 @@ namespace WpfApp.Control
             if (ClickToSelect)
                 this.IsSelected = true;
         }
+
+        #region On/off state (the link page's mute buttons)
+
+        private char _status = '0';
+        private bool _isToggle;
+
+        /// <summary>A toggle button flips its state as it is clicked, before its Click handlers run.</summary>
+        public SelectableButton()
+        {
+            Click += (s, e) =>
+            {
+                if (IsToggle)
+                    SetState(!IsCheck);
+            };
+        }
+
+        /// <summary>
+        /// Whether a click flips the state, so that Click handlers see the state the click asks
+        /// for; a toggle button is not also selected by its click (ClickToSelect).
+        /// </summary>
+        public bool IsToggle
+        {
+            get { return _isToggle; }
+            set
+            {
+                _isToggle = value;
+                if (value)
+                    ClickToSelect = false;
+            }
+        }
+
+        /// <summary>The state: '1' on, '0' off, 'F' mixed (the devices of a group differ).</summary>
+        public char Status
+        {
+            get { return _status; }
+        }
+
+        /// <summary>Whether the state is on.</summary>
+        public bool IsCheck
+        {
+            get { return _status == '1'; }
+        }
+
+        /// <summary>Sets the state ('1', '0' or 'F'); the button shows selected when it is on.</summary>
+        public void SetState(char state)
+        {
+            _status = state;
+            IsSelected = state == '1';
+        }
+
+        /// <summary>Sets the state from its first character ("1", "0", "F"); empty is off.</summary>
+        public void SetState(string state)
+        {
+            SetState(string.IsNullOrEmpty(state) ? '0' : state[0]);
+        }
+
+        /// <summary>Sets the state on or off.</summary>
+        public void SetState(bool on)
+        {
+            SetState(on ? '1' : '0');
+        }
+
+        #endregion
     }
 }

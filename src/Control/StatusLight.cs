@@ -80,5 +80,18 @@ namespace WpfApp.Control
                 SetValue(OnlineProperty, value);
             }
         }
+
+        /// <summary>What a light shows: running (online) or an error (offline).</summary>
+        public enum StateEnum
+        {
+            RUN,
+            ERR,
+        }
+
+        /// <summary>Shows a state: RUN lights OnlineColor, ERR OfflineColor.</summary>
+        public void SetState(StateEnum state)
+        {
+            Online = state == StateEnum.RUN;
+        }
     }
 }

@@ -198,5 +198,161 @@ namespace DevOperate
                 }
             }
         }
+
+        #region Parameters by code, role and state (the link page's device rows)
+
+        /// <summary>The key a link asks a device to flash its lights under (SetMarkState).</summary>
+        public const string MarkKey = "MARK";
+
+        /// <summary>The maker's number a renamed device is sent before its new name.</summary>
+        public static class Factory
+        {
+            public static string Num { get; set; } = "0";
+        }
+
+        /// <summary>The device (DevMess) this link reaches: its parameter store; null when none is known.</summary>
+        public DevMess Device
+        {
+            get
+            {
+                lock (DevMess.DevMessList)
+                    foreach (DevMess dm in DevMess.DevMessList.Values)
+                        if (dm.GetAskMode() == this)
+                            return dm;
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The key a parameter code stands for in the device's store: the sAddressName of the
+        /// definition with that code, else the name of the DevParamDefine code, else the number.
+        /// </summary>
+        public string ParamKey(ushort code)
+        {
+            DevMess dm = Device;
+            if (dm != null)
+                foreach (ParamsDefine p in dm.ParamsTable)
+                    if (p.code == code && !string.IsNullOrEmpty(p.sAddressName))
+                        return p.sAddressName;
+            return Enum.IsDefined(typeof(DevParamDefine), code) ? ((DevParamDefine)code).ToString() : code.ToString();
+        }
+
+        /// <summary>Writes a parameter by its code to the device (DevMess.Write); true when the device keeps it.</summary>
+        public bool Write(ushort code, object value)
+        {
+            return WriteKey(ParamKey(code), value);
+        }
+
+        /// <summary>Writes values to a channel parameter's channels from start on; true when the device keeps them all.</summary>
+        public bool Write(ushort code, Array values, int start)
+        {
+            bool kept = values.Length > 0;
+            for (int i = 0; i < values.Length; i++)
+                kept &= WriteKey(ChannelKey(code, start + i), values.GetValue(i));
+            return kept;
+        }
+
+        /// <summary>
+        /// A parameter by its code: read from the device while it answers, else the value last
+        /// kept, in its code's kind (see DevParamDefine): a mute or switch as bool, a gain as
+        /// double, a state as int; false, 0.0 or 0 when there is none.
+        /// </summary>
+        public object Read(ushort code)
+        {
+            return AsKind(code, ReadKey(ParamKey(code)));
+        }
+
+        /// <summary>A channel parameter's channel by its code, as Read gives it.</summary>
+        public object Read(ushort code, int channel)
+        {
+            return AsKind(code, ReadKey(ChannelKey(code, channel)));
+        }
+
+        /// <summary>The key of one channel of a channel parameter: its key and [channel].</summary>
+        private string ChannelKey(ushort code, int channel)
+        {
+            return ParamKey(code) + "[" + channel + "]";
+        }
+
+        private bool WriteKey(string key, object value)
+        {
+            DevMess dm = Device;
+            return dm != null && dm.Write(key, value);
+        }
+
+        private object ReadKey(string key)
+        {
+            DevMess dm = Device;
+            return dm == null ? null : (Online ? dm.Read(key) : null) ?? dm.Value(key);
+        }
+
+        private static object AsKind(ushort code, object value)
+        {
+            if (!Enum.IsDefined(typeof(DevParamDefine), code))
+                return value;
+            try
+            {
+                switch (code >> 8)
+                {
+                    case 1:
+                    case 3:
+                        return value != null && Convert.ToBoolean(value);
+                    case 2:
+                        return value == null ? 0.0 : Convert.ToDouble(value);
+                    case 4:
+                        return value == null ? 0 : Convert.ToInt32(value);
+                }
+            }
+            catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
+            {
+                return AsKind(code, null);
+            }
+            return value;
+        }
+
+        /// <summary>The device's state (DevParamDefine.设备状态): one of the 设备状态_ codes; 0 when unknown.</summary>
+        public int WorkState
+        {
+            get { return (int)Read((ushort)DevParamDefine.设备状态); }
+        }
+
+        /// <summary>
+        /// What the device is, from the model it reported (its row's "model"): Bibridge, Linker or
+        /// Digital when the model names one, else an amplifier (AMPCracow); None before it answered.
+        /// </summary>
+        public MessageDefine.DeviceRole Role
+        {
+            get
+            {
+                System.Data.DataRow row = Device?.Row;
+                string model = row != null && row.Table.Columns.Contains("model") ? row["model"] as string : null;
+                if (string.IsNullOrEmpty(model))
+                    return MessageDefine.DeviceRole.None;
+                model = model.ToLowerInvariant();
+                if (model.Contains("bibridge"))
+                    return MessageDefine.DeviceRole.Bibridge;
+                if (model.Contains("linker"))
+                    return MessageDefine.DeviceRole.Linker;
+                if (model.Contains("digital"))
+                    return MessageDefine.DeviceRole.Digital;
+                return MessageDefine.DeviceRole.AMPCracow;
+            }
+        }
+
+        /// <summary>Whether the device has audio channels to mute: it has a role.</summary>
+        public bool SupportAudioDevice
+        {
+            get { return Role != MessageDefine.DeviceRole.None; }
+        }
+
+        /// <summary>Asks the device, in the background, to flash its lights for ms milliseconds (on) or to stop (off).</summary>
+        public void SetMarkState(bool on, int ms)
+        {
+            DevMess dm = Device;
+            if (dm != null)
+                Task.Run(() => dm.Write(MarkKey, on ? ms : 0));
+        }
+
+        #endregion
     }
 }

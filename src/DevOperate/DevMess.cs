@@ -102,7 +102,7 @@ namespace DevOperate
             get { return Link.Online; }
         }
 
-        public Info.Right UserRight { get; set; } = DevOperate.Info.Right.All;
+        public Info.Right UserRight { get; set; } = global::DevOperate.Info.Right.All;
 
         /// <summary>The DSP version the device reported (VERSIONDSP0).</summary>
         public DspVersion DspVersion
@@ -343,6 +343,12 @@ namespace DevOperate
         }
 
         #endregion
+
+        /// <summary>The address the device is reached at (its link's); null for a serial link.</summary>
+        public string sMessIP
+        {
+            get { return Link.IPEndPoint?.Address.ToString(); }
+        }
     }
 
     /// <summary>The version a device's DSP reported; DesDsp is its text's bytes.</summary>

@@ -62,6 +62,15 @@ namespace DevOperate
         {
             return dm.Write(sAddressName, iValue);
         }
+
+        // How the link page finds a device's parameters in its table: by their code (as
+        // DevInterface.Read/Write take it), what they act on (INPUT_A_MUTE, OUTPUT_A_GAIN …),
+        // whether they may be set ("0": not) and the kind of value they take ("O" bool,
+        // "I" int, "F" float, "D" double, "S" text).
+        public ushort code { get; set; }
+        public string attribute { get; set; } = "";
+        public string ctrllevel { get; set; } = "0";
+        public string paramtype { get; set; } = "";
     }
 
     /// <summary>One value a parameter can be set to.</summary>

@@ -544,16 +544,16 @@ namespace WpfApp.LinkPage
                 MainWindow wnd = (MainWindow)Application.Current.MainWindow;
                 ListCollectionView lisView = (ListCollectionView)wnd.lvwDevices.ItemsSource;
 
-                DataView dataView = lisView.SourceCollection as DataView;
-                // The duplicate check runs only over rows that pass the list's current filter, so
+                // The list holds the device rows, their name under ParameterField.Name. The
+                // duplicate check runs only over rows that pass the list's current filter, so
                 // a hidden device with the same name is not detected. The unchanged name also
                 // matches itself, which leads to a revert to oldname, a no-op.
-                DataRow[] rowsAtFilter = dataView.Table.Select(dataView.RowFilter);
+                DataRow[] rowsAtFilter = lisView.Cast<DataRow>().ToArray();
 
                 string strState = "";
                 foreach (DataRow dr in rowsAtFilter)
                 {
-                    if (txtDevName.Text == (string)dr["DevName"])
+                    if (txtDevName.Text == dr[DataBase.ParameterField.Name] as string)
                     {
                         //此名称已存在
                         strState = "此名称已存在";

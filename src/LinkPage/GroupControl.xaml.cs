@@ -12,7 +12,6 @@ using DevOperate;
 using DevOperate.UControl;
 using DevOperate.MessageDefine;
 using WpfApp.Control;
-using WpfApp.MessageDefine;
 
 namespace WpfApp.LinkPage
 {
@@ -216,9 +215,8 @@ namespace WpfApp.LinkPage
                 txtMainGain.Text = gain.ToString("F2");
                 foreach (DataRow dataRow in rows)
                 {
-                    // These lookups use "I" plus the raw GUID with '-' kept, while AddDevice
-                    // stores keys with '_', so they find nothing unless the GUID has no dashes.
-                    GuidList.TryGetValue("I" + (string)dataRow["ObjectGUID"], out dr);
+                    // The lookups build the key as AddDevice does: "I" plus the GUID with '_' for '-'.
+                    GuidList.TryGetValue("I" + ((string)dataRow["ObjectGUID"]).Replace('-', '_'), out dr);
                     if (dr != null)
                     {
                         dr.SetGain();
@@ -236,7 +234,7 @@ namespace WpfApp.LinkPage
                 DataRow[] drs = MainWindow.Ins._dtLinkInfor.Select("GroupGUID = '" + (string)GroupRow["ID"] + "'");
                 foreach (DataRow dataRow in drs)
                 {
-                    GuidList.TryGetValue("I" + (string)dataRow["ObjectGUID"], out dr);
+                    GuidList.TryGetValue("I" + ((string)dataRow["ObjectGUID"]).Replace('-', '_'), out dr);
                     if (dr != null)
                     {
                         dr.SetItem();
@@ -263,7 +261,7 @@ namespace WpfApp.LinkPage
                 { btnMute.SetState(false); }
                 foreach (DataRow dataRow in rows)
                 {
-                    GuidList.TryGetValue("I" + (string)dataRow["ObjectGUID"], out dr);
+                    GuidList.TryGetValue("I" + ((string)dataRow["ObjectGUID"]).Replace('-', '_'), out dr);
                     if (dr != null)
                     {
                         dr.SetMute();
@@ -289,7 +287,7 @@ namespace WpfApp.LinkPage
                 DataRow[] rows = MainWindow.Ins._dtLinkInfor.Select("GroupGUID = '" + (string)GroupRow["ID"] + "'");
                 foreach (DataRow dataRow in rows)
                 {
-                    GuidList.TryGetValue("I" + (string)dataRow["ObjectGUID"], out dr);
+                    GuidList.TryGetValue("I" + ((string)dataRow["ObjectGUID"]).Replace('-', '_'), out dr);
                     if (dr != null)
                     {
                         dr.SetMute();
@@ -362,7 +360,7 @@ namespace WpfApp.LinkPage
                         {
                             Guid interfaceID = new Guid((string)dataRow["ObjectGUID"]);
                             DeviceRow dr;
-                            GuidList.TryGetValue("I" + (string)dataRow["ObjectGUID"], out dr);
+                            GuidList.TryGetValue("I" + ((string)dataRow["ObjectGUID"]).Replace('-', '_'), out dr);
                             if (dr != null)
                             {
                                 DevInterface iface = MainWindow.Ins.GetInterface(interfaceID);
@@ -437,7 +435,7 @@ namespace WpfApp.LinkPage
                 {
                     Guid iid = new Guid(row["ObjectGUID"] as string);
                     DeviceRow dr;
-                    GuidList.TryGetValue("I" + (string)row["ObjectGUID"], out dr);
+                    GuidList.TryGetValue("I" + ((string)row["ObjectGUID"]).Replace('-', '_'), out dr);
                     if (dr != null)
                     {
                         MainWindow.Ins.GetInterface(iid).Write((ushort)DevParamDefine.A输入_静音, true);
@@ -450,7 +448,7 @@ namespace WpfApp.LinkPage
                 {
                     Guid iid = new Guid(row["ObjectGUID"] as string);
                     DeviceRow dr;
-                    GuidList.TryGetValue("I" + (string)row["ObjectGUID"], out dr);
+                    GuidList.TryGetValue("I" + ((string)row["ObjectGUID"]).Replace('-', '_'), out dr);
                     if (dr != null)
                     {
                         MainWindow.Ins.GetInterface(iid).Write((ushort)DevParamDefine.A输入_静音, false);
@@ -469,7 +467,7 @@ namespace WpfApp.LinkPage
             foreach (DataRow dataRow in rows)
             {
                 DeviceRow dr;
-                GuidList.TryGetValue("I" + (string)dataRow["ObjectGUID"], out dr);
+                GuidList.TryGetValue("I" + ((string)dataRow["ObjectGUID"]).Replace('-', '_'), out dr);
                 if (dr != null)
                 {
                     if (dr.btnMute.Status == '0')

@@ -417,7 +417,7 @@ namespace WpfApp.LinkPage
                     DevInterface iface = MainWindow.Ins.GetInterface(iid);
                     if (null != dm && null != iface)
                     {
-                        foreach (ParamsDefine pm in dm.Params)
+                        foreach (ParamsDefine pm in dm.ParamsTable)
                         {
                             if (pm.attribute.Contains("INPUT_A_MUTE") && "0" != pm.ctrllevel)
                             {

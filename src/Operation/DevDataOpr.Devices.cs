@@ -124,7 +124,7 @@ namespace WpfApp.Operation
             string key = (string)row[ParameterField.guid];
             _devices.Tables.Add(row.Table);
             deviceGuid.Add(row);
-            DevInterface link = new DevInterface { Key = key, IPEndPoint = new IPEndPoint(IPAddress.Parse((string)row["ip"]), Const.SocketPort) };
+            DevInterface link = new DevOperate.DevOperate { Key = key, IPEndPoint = new IPEndPoint(IPAddress.Parse((string)row["ip"]), Const.SocketPort) };
             DevMess dm = new Dev_6C(link) { Row = row };
             dm.InfoAnswered += Device_InfoAnswered;
             dm.ParamChanged += (d, param) =>
