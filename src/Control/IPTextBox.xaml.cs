@@ -70,5 +70,24 @@ namespace WpfApp.Control
         {
 
         }
+
+        /// <summary>The address in the four boxes, dotted ("192.168.1.10"); an empty box counts as 0.</summary>
+        public string GetIP()
+        {
+            TextBox[] boxes = { txt1, txt2, txt3, txt4 };
+            string[] parts = new string[boxes.Length];
+            for (int i = 0; i < boxes.Length; i++)
+                parts[i] = string.IsNullOrWhiteSpace(boxes[i].Text) ? "0" : boxes[i].Text.Trim();
+            return string.Join(".", parts);
+        }
+
+        /// <summary>Shows a dotted address in the four boxes, a part each; missing parts are left empty.</summary>
+        public void SetIP(string ip)
+        {
+            string[] parts = (ip ?? "").Split('.');
+            TextBox[] boxes = { txt1, txt2, txt3, txt4 };
+            for (int i = 0; i < boxes.Length; i++)
+                boxes[i].Text = i < parts.Length ? parts[i].Trim() : "";
+        }
     }
 }

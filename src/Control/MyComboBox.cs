@@ -201,5 +201,26 @@ namespace WpfApp.Control
         {
             
         }
+
+        /// <summary>Adds an item that shows content and stands for value (its Tag).</summary>
+        public void AddValue(object content, object value)
+        {
+            Items.Add(new ComboBoxItem { Content = content, Tag = value });
+        }
+
+        /// <summary>Removes the items that stand for value.</summary>
+        public void RemoveValue(object value)
+        {
+            for (int i = Items.Count - 1; i >= 0; i--)
+                if (Items[i] is ComboBoxItem item && Equals(item.Tag, value))
+                    Items.RemoveAt(i);
+        }
+
+        /// <summary>The value the selected item stands for (its Tag, else the item itself); default when none is selected or it is no T.</summary>
+        public T GetSelectedItem<T>()
+        {
+            object value = SelectedItem is ComboBoxItem item && item.Tag != null ? item.Tag : SelectedItem;
+            return value is T t ? t : default(T);
+        }
     }
 }

@@ -343,6 +343,64 @@ namespace DevOperate
         }
 
         #endregion
+
+        #region Lock reports
+
+        /// <summary>Told, with the device's address, the lock state the device reported.</summary>
+        public delegate void UnLockAck(string key, MessPacket.DeviceLock_UnlockAck unLockAck);
+
+        private readonly List<Tuple<UnLockAck, SynchronizationContext>> _unLockAcks = new List<Tuple<UnLockAck, SynchronizationContext>>();
+
+        /// <summary>
+        /// Raised when the device reports its lock state (LockOutKey) of its own accord, on the
+        /// thread (synchronization context) each handler was added on.
+        /// </summary>
+        public event UnLockAck UnLockAckEvents
+        {
+            add
+            {
+                lock (_unLockAcks)
+                {
+                    if (_unLockAcks.Count == 0)
+                        Link.Received += Link_LockReported;
+                    _unLockAcks.Add(Tuple.Create(value, SynchronizationContext.Current));
+                }
+            }
+            remove
+            {
+                lock (_unLockAcks)
+                {
+                    int i = _unLockAcks.FindIndex(t => t.Item1 == value);
+                    if (i >= 0)
+                        _unLockAcks.RemoveAt(i);
+                    if (i >= 0 && _unLockAcks.Count == 0)
+                        Link.Received -= Link_LockReported;
+                }
+            }
+        }
+
+        private void Link_LockReported(DevInterface link, DataFrame frame)
+        {
+            if (frame.Command != FrameCmd.Write || frame.IsReply || DataFrame.DecodeParam(frame.Data, out object value) != LockOutKey)
+                return;
+            MessPacket.DeviceLock_UnlockAck ack = new MessPacket.DeviceLock_UnlockAck
+            {
+                status = value as bool? == true ? MessPacket.DeviceLock_UnlockAck.Locked : MessPacket.DeviceLock_UnlockAck.Unlocked
+            };
+            string address = link.IPEndPoint?.Address.ToString() ?? link.PortName;
+            List<Tuple<UnLockAck, SynchronizationContext>> handlers;
+            lock (_unLockAcks)
+                handlers = new List<Tuple<UnLockAck, SynchronizationContext>>(_unLockAcks);
+            foreach (Tuple<UnLockAck, SynchronizationContext> h in handlers)
+            {
+                if (h.Item2 != null)
+                    h.Item2.Post(_ => h.Item1(address, ack), null);
+                else
+                    h.Item1(address, ack);
+            }
+        }
+
+        #endregion
     }
 
     /// <summary>The version a device's DSP reported; DesDsp is its text's bytes.</summary>

@@ -36,8 +36,9 @@ namespace WpfApp.Form.SubForm
 
         private void hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
         {
-            // Hands the link's URI to the shell, so the system's default handler opens it.
-            Process.Start(e.Uri.ToString());
+            // Hands the link's URI to the shell, so the system's default handler opens it (on .NET
+            // only with UseShellExecute, which Process.Start(string) leaves off).
+            Process.Start(new ProcessStartInfo(e.Uri.ToString()) { UseShellExecute = true });
         }
 
     }

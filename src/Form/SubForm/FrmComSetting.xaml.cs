@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using AppHelper.Lib;
-using AppHelper.Common;
 using WpfApp.Control;
 using WpfApp.BLL;
 using DevOperate;

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Net.Sockets;
 using Base.AppHelper;
 using Microsoft.Win32;
-using System.Data.Odbc;
 using WpfApp.Control;
 using DevOperate;
 using AppControl;

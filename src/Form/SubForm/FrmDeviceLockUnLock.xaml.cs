@@ -38,6 +38,8 @@ namespace WpfApp.Form.SubForm
         {
             this.dr = dr;
             dm.UnLockAckEvents += new DevMess.UnLockAck(DataReceive_UnLockAckEvents);
+            // A closed dialog no longer takes acks: setting its DialogResult would throw.
+            this.Closed += (s, e) => dm.UnLockAckEvents -= new DevMess.UnLockAck(DataReceive_UnLockAckEvents);
             InitializeComponent();
         }
 

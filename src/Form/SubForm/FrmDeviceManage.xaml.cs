@@ -13,7 +13,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using WpfApp.Control;
-using WpfApp.ViewModel;
 
 namespace WpfApp.Form.SubForm
 {

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Configuration;
-using AppHelper.Lib;
-using AppHelper.Common;
 using WpfApp.BLL;
 using DevOperate;
 using DevOperate.MessPacket;

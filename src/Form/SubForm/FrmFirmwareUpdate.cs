@@ -23,7 +23,7 @@ namespace WpfApp.Form.SubForm
         /// <summary>
         /// 升级进度属性－即：10% 20%...
         /// </summary>
-        public static readonly DependencyProperty PercentProperty = WpfApp.Control.ControlExtend.RegisterProperty("Percent", typeof(FrmFirmwareUpdate), typeof(double), 0.0);
+        public static readonly DependencyProperty PercentProperty = WpfApp.Control.ControlExtend.RegisterProperty("Percent", typeof(double), typeof(FrmFirmwareUpdate), 0.0);
 
         /// <summary>
         /// 获取或设置升级进度

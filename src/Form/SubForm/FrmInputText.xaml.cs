@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using WpfApp.Control;
-using NetSock;
 using Base.AppHelper;
 
 namespace WpfApp.Form.SubForm
@@ -11,8 +10,8 @@ namespace WpfApp.Form.SubForm
     /// </summary>
     public partial class FrmInputText : FrmWinBase
     {
-        public static readonly DependencyProperty TipProperty = ControlExtend.RegisterProperty("Tip", typeof(FrmInputText), typeof(string), "");
-        public static readonly DependencyProperty TextProperty = ControlExtend.RegisterProperty("Text", typeof(FrmInputText), typeof(string), null);
+        public static readonly DependencyProperty TipProperty = ControlExtend.RegisterProperty("Tip", typeof(string), typeof(FrmInputText), "");
+        public static readonly DependencyProperty TextProperty = ControlExtend.RegisterProperty("Text", typeof(string), typeof(FrmInputText), null);
 
         public string Tip
         {

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using WpfApp.Control;
-using WpfApp.ViewModel;
 
 namespace WpfApp.Form.SubForm
 {

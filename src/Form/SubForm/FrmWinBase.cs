@@ -152,5 +152,26 @@ namespace WpfApp.Form.SubForm
         private void ApplyTemplateParts()
         {
         }
+
+        /// <summary>A window of the given kind.</summary>
+        public FrmWinBase(Base.AppHelper.FrmType type)
+            : this()
+        {
+            FormType = type;
+        }
+
+        /// <summary>What kind of window this is.</summary>
+        public Base.AppHelper.FrmType FormType { get; }
+
+        /// <summary>
+        /// How many dialog levels the dialog accepted last asks to close: 1 is itself.
+        /// </summary>
+        public static int PopAccCountNumber { get; set; }
+
+        /// <summary>Tells the user of an error in what was entered, under the window's title.</summary>
+        public void ErrorMess(string message)
+        {
+            FrmMessageBox.Show(message, Title, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+        }
     }
 }
