@@ -139,6 +139,9 @@ namespace WpfApp
         {
             return CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "en";
         }
+
+        /// <summary>A handler of CurDeviceChanged, as a type of its own (the device's key, row and DevMess).</summary>
+        public delegate void CurDeviceChangedEventHandler(string guid, DataRow dr, DevMess dm);
     }
 
     /// <summary>The logged-in user.</summary>

@@ -143,5 +143,46 @@ namespace WpfApp.Control
         private void TextBox_GotFocus(object sender, RoutedEventArgs e)
         {
         }
+
+        /// <summary>The box's text box: the box itself.</summary>
+        public TextBox tx
+        {
+            get { return this; }
+        }
+
+        /// <summary>Where the box shows a reading: the box itself.</summary>
+        public TextBox txtCAMP
+        {
+            get { return this; }
+        }
+
+        /// <summary>The box's limit, shown as its tool tip.</summary>
+        public TextBlock limit
+        {
+            get
+            {
+                TextBlock tip = ToolTip as TextBlock;
+                if (tip == null)
+                    ToolTip = tip = new TextBlock();
+                return tip;
+            }
+        }
+
+        public void SetText(string text)
+        {
+            Text = text;
+        }
+
+        public void ClearText()
+        {
+            base.Text = "";
+        }
+
+        /// <summary>The number the box shows; 0 when its text is not a number.</summary>
+        public double GetValue()
+        {
+            double value;
+            return double.TryParse(base.Text, out value) ? value : 0;
+        }
     }
 }

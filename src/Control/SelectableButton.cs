@@ -180,5 +180,17 @@ namespace WpfApp.Control
             if (ClickToSelect)
                 this.IsSelected = true;
         }
+
+        /// <summary>Selects the button or not (IsSelected).</summary>
+        public void SetSelectable(bool selected)
+        {
+            IsSelected = selected;
+        }
+
+        /// <summary>Shows which of its two states the button is in: selected for true (IsSelected).</summary>
+        public void SetIndex(bool index)
+        {
+            IsSelected = index;
+        }
     }
 }

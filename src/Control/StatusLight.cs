@@ -80,5 +80,27 @@ namespace WpfApp.Control
                 SetValue(OnlineProperty, value);
             }
         }
+
+        /// <summary>Lights the light in a colour (OnlineColor, Online).</summary>
+        public Color Light
+        {
+            get { return (OnlineColor as SolidColorBrush)?.Color ?? Colors.Transparent; }
+            set
+            {
+                OnlineColor = new SolidColorBrush(value);
+                Online = true;
+            }
+        }
+
+        /// <summary>Lights the light or puts it out (Online).</summary>
+        public void SetButtonSelectable(bool selectable)
+        {
+            Online = selectable;
+        }
+
+        public void SetButtonOpacity(double opacity)
+        {
+            Opacity = opacity;
+        }
     }
 }

@@ -343,6 +343,32 @@ namespace DevOperate
         }
 
         #endregion
+
+        #region The amplifier's device settings
+
+        /// <summary>Parameter keys of the power LED (1 on, 0 off) and of the system's reset state (1 on, 0 off).</summary>
+        public const string PwrLedKey = "PWR_LED", SysStatusKey = "SYS_STATUS";
+
+        /// <summary>The device whose settings the device setting page sets: this one.</summary>
+        public DevMess device
+        {
+            get { return this; }
+        }
+
+        /// <summary>Whether the power LED is on; setting it writes PWR_LED in the background.</summary>
+        public bool pwrLed
+        {
+            get { return Convert.ToInt32(Value(PwrLedKey) ?? 0) == 1; }
+            set { Task.Run(() => Write(PwrLedKey, value ? 1 : 0)); }
+        }
+
+        /// <summary>Starts (true) or ends the reset of the device's system (SYS_STATUS); true when the device keeps it.</summary>
+        public bool ReSystem(bool on)
+        {
+            return Write(SysStatusKey, on ? 1 : 0);
+        }
+
+        #endregion
     }
 
     /// <summary>The version a device's DSP reported; DesDsp is its text's bytes.</summary>

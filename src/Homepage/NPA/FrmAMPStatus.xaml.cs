@@ -12,7 +12,7 @@ using System.Windows.Media;
 using System.Windows.Input;
 using WpfApp.Operation;
 using WpfApp.Homepage.NPA;
-using WpfApp.Data;
+using static WpfApp.Homepage.NPA.AmpKeys;
 
 namespace WpfApp.Homepage.NPA
 {
@@ -2010,8 +2010,8 @@ namespace WpfApp.Homepage.NPA
         }
 
         /// <summary>
-        /// Enables or disables power limiting for the channel, using the same last-digit device
-        /// remapping as the text boxes.
+        /// Turns power limiting for the channel the other way from what its button shows, using the
+        /// same last-digit device remapping as the text boxes.
         /// </summary>
         private void btnLimit_Click(object sender, RoutedEventArgs e)
         {
@@ -2030,7 +2030,7 @@ namespace WpfApp.Homepage.NPA
                 case 21:
                 case 22:
                 case 23:
-                    cAMP.WholeInstance.SetPowerEnabled(ch, btn.IsSelected);
+                    cAMP.WholeInstance.SetPowerEnabled(ch, !btn.IsSelected);
                     break;
             }
         }
@@ -2048,8 +2048,8 @@ namespace WpfApp.Homepage.NPA
                 case 52:
                 case 53:
                     // A single OutputMode flag is shared by the whole device, so every accepted
-                    // output-mode button sets the same value.
-                    cAMP.WholeInstance.OutputMode = btn.IsSelected;
+                    // output-mode button turns the same value the other way from what it shows.
+                    cAMP.WholeInstance.OutputMode = !btn.IsSelected;
                     break;
             }
         }
@@ -2362,11 +2362,11 @@ namespace WpfApp.Homepage.NPA
                 case "Chan53":
                     if (val != 0)
                     {
-                        OutModeButtonMap[ch].Text.Text = GetText("OutMode1");
+                        OutModeButtonMap[ch].Text = GetText("OutMode1");
                     }
                     else
                     {
-                        OutModeButtonMap[ch].Text.Text = GetText("OutMode2");
+                        OutModeButtonMap[ch].Text = GetText("OutMode2");
                     }
                     break;
             }
@@ -2549,16 +2549,16 @@ namespace WpfApp.Homepage.NPA
                         tbxChan50.txtCAMP.Text=tbxChan51.txtCAMP.Text=tbxChan52.txtCAMP.Text=tbxChan53.txtCAMP.Text=
                         tbxChan60.txtCAMP.Text=tbxChan61.txtCAMP.Text=tbxChan62.txtCAMP.Text=tbxChan63.txtCAMP.Text=tbxChan70.txtCAMP.Text=
                         tbxChan71.txtCAMP.Text=tbxChan72.txtCAMP.Text=tbxChan73.txtCAMP.Text=dm;
-                        // Chan10 and Chan20 also fill the four temperature boxes of their side, to
-                        // two decimals with a °C suffix.
-                        if (chan.Contains("Chan10"))
+                        // A °C reading for Chan10 or Chan20 fills the four temperature boxes of its
+                        // side, to two decimals with a °C suffix.
+                        if (unit == "°C" && chan.Contains("Chan10"))
                         {
                             tbxTemp0.txtCAMP.Text = val.ToString("0.00") + "°C";
                             tbxTemp1.txtCAMP.Text = val.ToString("0.00") + "°C";
                             tbxTemp2.txtCAMP.Text = val.ToString("0.00") + "°C";
                             tbxTemp3.txtCAMP.Text = val.ToString("0.00") + "°C";
                         }
-                        else if (chan.Contains("Chan20"))
+                        else if (unit == "°C" && chan.Contains("Chan20"))
                         {
                             tbxRTemp0.txtCAMP.Text = val.ToString("0.00") + "°C";
                             tbxRTemp1.txtCAMP.Text = val.ToString("0.00") + "°C";

@@ -115,32 +115,6 @@ namespace WpfApp.Homepage.NPA
             get { return _btnMarkElli; }
         }
 
-        private System.Windows.Controls.RowDefinition _rowEnd;
-        private System.Windows.Controls.RowDefinition _rowWorkMode1;
-        private System.Windows.Controls.RowDefinition _rowWorkMode2;
-        private System.Windows.Controls.RowDefinition _rowVirtualMix;
-        private WpfApp.Control.SmallWorkMode _smallWorkMode0;
-        private WpfApp.Control.SmallWorkMode _smallWorkMode1;
-        private WpfApp.Control.SmallSingleLine _smallSingleLine;
-        private System.Windows.Controls.TextBlock _txtPwrLed;
-        private System.Windows.Controls.TextBlock _txtCall;
-        private System.Windows.Controls.Button _btnWork;
-        private WpfApp.Control.SelectableButton _btnPwrLedON;
-        private WpfApp.Control.SelectableButton _btnPwrLedOFF;
-        private WpfApp.Control.SelectableButton _btnInitON;
-        private WpfApp.Control.SelectableButton _btnInitOFF;
-        private System.Windows.Controls.TextBlock _txtInit;
-        private System.Windows.Controls.TextBlock _txtWorkOFF;
-        private System.Windows.Controls.TextBlock _txtWorkON;
-        private WpfApp.Control.StatusLight _slOFF;
-        private WpfApp.Control.StatusLight _slON;
-        private WpfApp.Control.SelectableButton _btnMark;
-        private WpfApp.Control.SelectableButton _btnLink;
-        private WpfApp.Control.SelectableButton _btnLinkType;
-        private System.Windows.Controls.Grid _grdWorkStatus;
-        private WpfApp.Form.MyGrid _myGrid;
-        private System.Windows.Controls.Button _btnMarkElli;
-
         private System.Timers.Timer timerMark;
         private int timerCount = 0;
         private bool reseting = false;

@@ -1,0 +1,40 @@
+extern alias sim;
+
+using System.Net;
+using DevOperate;
+using WpfApp.Homepage.NPA;
+using Xunit;
+using DeviceServer = sim::DeviceSim.DeviceServer;
+
+namespace WpfApp.Tests
+{
+    /// <summary>The amplifier status page's settings, against the stand-in device.</summary>
+    public class AmpStatusTests
+    {
+        [Fact]
+        public void AChannelSettingGoesUnderItsDeviceKeyAndReadsBack()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevMess before = DevMess.CurDevMess;
+                DevMess.CurDevMess = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                try
+                {
+                    cAMP amp = cAMP.WholeInstance;
+
+                    // Box Chan21 is the right side's power of channel 1; Chan60 the right side's voltage of channel 0.
+                    amp.SetPower(Channel.CHAN21, 12.5, true);
+                    Assert.Equal(12.5, device["RCHAN11"]);
+                    Assert.Equal(12.5, amp.GetPower("Chan21"));
+
+                    amp.SetWorkMode(true, Channel.CHAN60, Work_Mode.CVOutput);
+                    Assert.Equal((int)Work_Mode.CVOutput, device["RCHAN30_MODE"]);
+                }
+                finally
+                {
+                    DevMess.CurDevMess = before;
+                }
+            }
+        }
+    }
+}
