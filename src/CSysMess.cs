@@ -161,6 +161,9 @@ namespace WpfApp
                     return DevMess.DevMessList.Values.Select(dm => new DevModel(dm)).ToList();
             }
         }
+
+        /// <summary>A handler of CurDeviceChanged, as a type of its own (the device's key, row and DevMess).</summary>
+        public delegate void CurDeviceChangedEventHandler(string guid, DataRow dr, DevMess dm);
     }
 
     /// <summary>The logged-in user.</summary>

@@ -181,6 +181,18 @@ namespace WpfApp.Control
                 this.IsSelected = true;
         }
 
+        /// <summary>Selects the button or not (IsSelected).</summary>
+        public void SetSelectable(bool selected)
+        {
+            IsSelected = selected;
+        }
+
+        /// <summary>Shows which of its two states the button is in: selected for true (IsSelected).</summary>
+        public void SetIndex(bool index)
+        {
+            IsSelected = index;
+        }
+
         /// <summary>
         /// The text shown beside the button's icon (Text under another name).
         /// </summary>
