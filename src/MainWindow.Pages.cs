@@ -18,5 +18,13 @@ namespace WpfApp
             }
             tabPages.SelectedItem = tab;
         }
+
+        /// <summary>Shows the page of type T, made the first time it is asked for.</summary>
+        public T ShowPage<T>(string title) where T : FrameworkElement, new()
+        {
+            T page = tabPages.Items.OfType<TabItem>().Select(t => t.Content).OfType<T>().FirstOrDefault() ?? new T();
+            ShowPage(title, page);
+            return page;
+        }
     }
 }

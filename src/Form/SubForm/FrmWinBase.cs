@@ -101,7 +101,7 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         public new bool? ShowDialog()
         {
-            return null;
+            return base.ShowDialog();
         }
 
         /// <summary>
