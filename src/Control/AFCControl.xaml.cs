@@ -159,5 +159,28 @@ namespace WpfApp.Control
             }
         }
         #endregion
+
+        #region For the AFC page
+
+        /// <summary>The name the AFC's parameters are kept under on the device ("&lt;ValueCode&gt;.[&lt;channel&gt;].ATT" …).</summary>
+        public string ValueCode { get; set; } = "AFC";
+
+        /// <summary>Whether the AFC's attenuation is bypassed for the channel, as the page read it.</summary>
+        public bool atbyp { get; set; }
+
+        /// <summary>Shows the AFC switch and mode of InChannel as the device holds them ("&lt;InChannel&gt;_AFC_Bypass"), without writing.</summary>
+        public void UpdateClip()
+        {
+            object value = CurMess?.Value(InChannel + "_AFC_Bypass");
+            if (value == null)
+                return;
+            long mode = System.Convert.ToInt64(value);
+            btnOnOff.IsSelected = mode != uint.MaxValue;
+            btnOnOff.Content = btnOnOff.IsSelected ? "开" : "关";
+            btn1.IsSelected = mode == 0;
+            btn2.IsSelected = mode == 2;
+        }
+
+        #endregion
     }
 }

@@ -253,5 +253,69 @@ namespace WpfApp.Control
 		private void PlaceHorizontalTick()
 		{
 		}
+
+		#region For the dynamics pages (limiter, noise gate, extender)
+
+		/// <summary>The texts the chart shows, by their place.</summary>
+		public ChartTexts texts { get; } = new ChartTexts();
+
+		/// <summary>How many points the curve has (SetPoints takes no more; 0: any number).</summary>
+		public int PointCount { get; set; }
+
+		/// <summary>Whether the curve rises from left to right (ForceChangeSortOrder sorts by it).</summary>
+		public bool IsIncrease { get; set; } = true;
+
+		private bool pointValidLimit;
+
+		/// <summary>Flipped to have the chart check its points again: it redraws its line.</summary>
+		public bool PointValidLimit
+		{
+			get { return pointValidLimit; }
+			set
+			{
+				pointValidLimit = value;
+				RedrawLine();
+			}
+		}
+
+		private readonly Dictionary<int, double> lineList = new Dictionary<int, double>();
+
+		/// <summary>Sets the value of one of the chart's lines (a threshold's, a time's …) and redraws.</summary>
+		public void SetLine(int index, double value)
+		{
+			lineList[index] = value;
+			RedrawLine();
+		}
+
+		/// <summary>Clears the points, lines and texts.</summary>
+		public void ClearAll()
+		{
+			posList.Clear();
+			lineList.Clear();
+			texts.Clear();
+			RedrawLine();
+		}
+
+		/// <summary>Sets the curve's points from x, y pairs, numbered from 0.</summary>
+		public void SetPoints(double[] xy)
+		{
+			posList.Clear();
+			for (int i = 0; 2 * i + 1 < xy.Length && (PointCount == 0 || i < PointCount); i++)
+				posList[i] = new Point(xy[2 * i], xy[2 * i + 1]);
+			RedrawLine();
+		}
+
+		/// <summary>Sorts the points by x again, rising or falling as IsIncrease says, and numbers them anew.</summary>
+		public void ForceChangeSortOrder()
+		{
+			List<Point> points = new List<Point>(posList.Values);
+			points.Sort((a, b) => IsIncrease ? a.X.CompareTo(b.X) : b.X.CompareTo(a.X));
+			posList.Clear();
+			for (int i = 0; i < points.Count; i++)
+				posList[i] = points[i];
+			RedrawLine();
+		}
+
+		#endregion
 	}
 }

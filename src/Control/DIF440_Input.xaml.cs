@@ -155,5 +155,62 @@ namespace WpfApp.Control
         SetSignal();
       }
     }
+
+    #region For the DIF440 input page
+
+    private Action<string> _channalChanged;
+    private Action _select;
+
+    /// <summary>Raised with the control's channel once it has taken it (when it is loaded).</summary>
+    public event Action<string> ChannalChanged
+    {
+      add
+      {
+        if (_channalChanged == null)
+          Loaded += RaiseChannalChanged;
+        _channalChanged += value;
+      }
+      remove
+      {
+        _channalChanged -= value;
+        if (_channalChanged == null)
+          Loaded -= RaiseChannalChanged;
+      }
+    }
+
+    private void RaiseChannalChanged(object sender, RoutedEventArgs e)
+    {
+      _channalChanged?.Invoke(Channel);
+    }
+
+    /// <summary>Sets what is done when the user selects the control (presses on it).</summary>
+    public void SetSelectSet(Action select)
+    {
+      if (_select == null)
+        PreviewMouseLeftButtonDown += (s, e) => _select?.Invoke();
+      _select = select;
+    }
+
+    /// <summary>Follows a (new) device: enabled only with one, and then showing its input's state.</summary>
+    public void Reset(string guid, System.Data.DataRow dr, DevMess mess)
+    {
+      IsEnabled = mess != null;
+      if (mess != null && Channel != null)
+        UpdateButton();
+    }
+
+    /// <summary>The device told of the channel's signal: the light is shown again (on the control's thread).</summary>
+    public void ReceiveRefreash(string key)
+    {
+      Dispatcher.BeginInvoke(new Action(SetSignal));
+    }
+
+    /// <summary>The device is off line: the control is disabled until the next Reset.</summary>
+    internal void SetOffLine()
+    {
+      IsEnabled = false;
+    }
+
+    #endregion
   }
 }

@@ -180,5 +180,12 @@ namespace WpfApp.Control
             if (ClickToSelect)
                 this.IsSelected = true;
         }
+
+        /// <summary>Whether the switch the button stands for is on: its selection (IsSelected).</summary>
+        public bool IsOpened
+        {
+            get { return IsSelected; }
+            set { IsSelected = value; }
+        }
     }
 }

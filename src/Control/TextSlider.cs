@@ -240,5 +240,32 @@ namespace WpfApp.Control
                 ResetItems();
             }
         }
+
+        #region For the dynamics pages (extender, limiter, noise gate)
+
+        /// <summary>The key of the device parameter the slider shows.</summary>
+        public string ValueCode { get; set; }
+
+        /// <summary>The slider's header: its Text.</summary>
+        public string Header
+        {
+            get { return Text; }
+            set { Text = value; }
+        }
+
+        /// <summary>Where the slider's handle stands, across or up: its Value.</summary>
+        public double HandleX
+        {
+            get { return Value; }
+            set { Value = value; }
+        }
+
+        public double HandleY
+        {
+            get { return Value; }
+            set { Value = value; }
+        }
+
+        #endregion
     }
 }

@@ -343,6 +343,121 @@ namespace DevOperate
         }
 
         #endregion
+
+        #region For the module pages (limiter, noise gate, AFC, extender, delay, input, DIF440)
+
+        /// <summary>
+        /// The kinds of change a page's OnDeviceChanged is told of, compared with its mess. A page
+        /// is told that the current device changed, with the new current device: the device
+        /// opening, connecting, (re)starting, changing state and having all its parameters, which
+        /// is the current device itself; the device closing, when there is none (null).
+        /// </summary>
+        public static DevMess DevOpen
+        {
+            get { return CurDevMess; }
+        }
+
+        public static DevMess Connected
+        {
+            get { return CurDevMess; }
+        }
+
+        public static DevMess DevInit
+        {
+            get { return CurDevMess; }
+        }
+
+        public static DevMess DevStateChange
+        {
+            get { return CurDevMess; }
+        }
+
+        public static DevMess ParameterAll
+        {
+            get { return CurDevMess; }
+        }
+
+        /// <summary>A parameter of the current device, changed by the device or by the program.</summary>
+        public static DevMess ParamRemote
+        {
+            get { return CurDevMess; }
+        }
+
+        public static DevMess ParamLocal
+        {
+            get { return CurDevMess; }
+        }
+
+        public static DevMess DevClose
+        {
+            get { return null; }
+        }
+
+        /// <summary>The device's key, as the pages name it.</summary>
+        public string PGuid
+        {
+            get { return Key; }
+        }
+
+        /// <summary>The chip group (of a multi-chip device) the pages show.</summary>
+        public byte FGroup { get; set; }
+
+        /// <summary>The value held under key, else read from the device; null when it has none.</summary>
+        public object ValueOrRead(string key)
+        {
+            return Value(key) ?? Read(key);
+        }
+
+        /// <summary>A parameter as a byte (its low 8 bits); 0 when the device has none.</summary>
+        public byte ReadUByte(string key)
+        {
+            return unchecked((byte)Convert.ToInt64(ValueOrRead(key) ?? 0));
+        }
+
+        /// <summary>A parameter as text; empty when the device has none.</summary>
+        public string ReadNote(string key)
+        {
+            return ValueOrRead(key)?.ToString() ?? "";
+        }
+
+        /// <summary>A channel's parameter ("&lt;channel&gt;_&lt;name&gt;") as held; null when not held.</summary>
+        public object AccessParamValue(string name, string channel)
+        {
+            return Value(channel + "_" + name);
+        }
+
+        /// <summary>The ending of the parameters that tell whether a channel has signal ("&lt;channel&gt;_SignalPresence").</summary>
+        public const string SignalPresenceName = "_SignalPresence";
+
+        private Action<string> _readSignalPresence;
+
+        /// <summary>
+        /// Raised with the channel when the device's value of a channel's signal presence
+        /// ("&lt;channel&gt;_SignalPresence") comes in or is written; on the thread the value came on.
+        /// </summary>
+        public event Action<string> ReadSignalPresenceEvent
+        {
+            add
+            {
+                if (_readSignalPresence == null)
+                    ParamChanged += RaiseSignalPresence;
+                _readSignalPresence += value;
+            }
+            remove
+            {
+                _readSignalPresence -= value;
+                if (_readSignalPresence == null)
+                    ParamChanged -= RaiseSignalPresence;
+            }
+        }
+
+        private void RaiseSignalPresence(DevMess dm, string key)
+        {
+            if (key != null && key.EndsWith(SignalPresenceName))
+                _readSignalPresence?.Invoke(key.Substring(0, key.Length - SignalPresenceName.Length));
+        }
+
+        #endregion
     }
 
     /// <summary>The version a device's DSP reported; DesDsp is its text's bytes.</summary>

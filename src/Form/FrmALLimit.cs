@@ -1,6 +1,5 @@
 using AppControl;
 using AppHelper;
-using Data;
 using DevOperate;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using WpfApp.Control;
 using System.Data;
 using DevOperate;
-using System.Windows.Interactivity;
 namespace WpfApp.Form
 {
     /// <summary>

@@ -94,5 +94,54 @@ namespace WpfApp.Form
             var res = this.TryFindResource(key);
             return res == null ? "" : res.ToString();
         }
+
+        #region For the module pages (limiter, noise gate, AFC, extender, DIF440)
+
+        /// <summary>
+        /// The device a window's pages show (attached to the window, read from the page's Owner); a
+        /// window that sets none shows the current device.
+        /// </summary>
+        public static readonly DependencyProperty MessProperty = DependencyProperty.RegisterAttached("Mess", typeof(MessViewer), typeof(FrmBase), new PropertyMetadata(new MessViewer()));
+
+        /// <summary>The models' specs (their parameter definitions), by model.</summary>
+        public static DevSpecs devSpecs { get; } = new DevSpecs();
+
+        /// <summary>The window the page is shown in; the main window while it is in none.</summary>
+        public Window Owner
+        {
+            get { return Window.GetWindow(this) ?? Application.Current?.MainWindow; }
+        }
+
+        /// <summary>Makes the page follow a device: it is enabled only while there is one.</summary>
+        public void Reset(string guid, DataRow dr, DevMess mess)
+        {
+            IsEnabled = mess != null;
+        }
+
+        /// <summary>Makes channel the current input channel and tells the page.</summary>
+        protected void CurrentInChanged(string channel)
+        {
+            DevMess.CurInChannel = channel;
+            OnInChannelChanged();
+        }
+
+        /// <summary>Makes channel the current output channel and tells the page.</summary>
+        protected void CurrentOutChanged(string channel)
+        {
+            DevMess.CurOutChannel = channel;
+            OnOutChannelChanged();
+        }
+
+        /// <summary>The number (Index) of the current input channel in the current device's channel table; 0 when it has none.</summary>
+        protected static int InChannelIndex
+        {
+            get
+            {
+                DataRow row = DevMess.CurDevMess?.DM.GetCurrentRow("In");
+                return row == null ? 0 : (int)row["Index"];
+            }
+        }
+
+        #endregion
     }
 }

@@ -9,7 +9,7 @@ using WpfApp.Control;
 
 namespace WpfApp.Form
 {
-    public class FrmComp : FrmBase, System.Windows.Markup.IComponentConnector
+    public partial class FrmComp : FrmBase
     {
         public static readonly DependencyProperty ChannelTypeProperty = ControlExtend.RegisterProperty("ChannelType", typeof(string), typeof(FrmComp), null);
         public string ChannelType
@@ -25,19 +25,6 @@ namespace WpfApp.Form
             get { return null; }
             set { }
         }
-        SelectableButton _btnCompEnable;
-        TextSlider _sliderComp;
-        TextSlider _sliderRatio;
-        TextSlider _sliderKnee;
-        TextSlider _sliderCompRelease;
-        TextSlider _sliderAttack;
-        Chart _chart;
-        Grid _gridComp;
-
-        MyGrid _myGrid;
-
-        private bool _contentLoaded;
-
         private MyGrid myGrid { get { return null; } }
         private SelectableButton btnCompEnable { get { return null; } }
         private TextSlider sliderComp { get { return null; } }
@@ -148,20 +135,6 @@ namespace WpfApp.Form
 
         void chart_PointMoved(int idx, Point pos, bool update)
         {
-        }
-
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
         }
 
         private bool IsChannelParam(ParamsDefine d)

@@ -522,5 +522,34 @@ namespace WpfApp.Form
         void PathMouseLeave(Object sender, MouseEventArgs e)
         {
         }
+
+        #region For the module pages (noise gate, AFC, extender)
+
+        /// <summary>The elements in the grid: those of the panel it holds; null when it holds no panel.</summary>
+        public UIElementCollection Children
+        {
+            get { return (Content as Panel)?.Children; }
+        }
+
+        /// <summary>What the grid is for (its channel's number): its Channel.</summary>
+        public string Kind
+        {
+            get { return Channel; }
+            set { Channel = value; }
+        }
+
+        /// <summary>The screen's pixels per inch across, at the zoom given in percent (100: as shown).</summary>
+        public double PixelsPerInchX(double percent)
+        {
+            return VisualTreeHelper.GetDpi(this).PixelsPerInchX * percent / 100;
+        }
+
+        /// <summary>The screen's pixels per inch up, at the zoom given in percent.</summary>
+        public double PixelsPerInchY(double percent)
+        {
+            return VisualTreeHelper.GetDpi(this).PixelsPerInchY * percent / 100;
+        }
+
+        #endregion
     }
 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Windows;
 using DevOperate;
-using WpfApp.Classes;
 using WpfApp.Control;
 
 namespace WpfApp.Form.DIF440

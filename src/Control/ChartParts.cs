@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+
+namespace WpfApp.Control
+{
+    /// <summary>The points a chart's curve goes through, in order; ToDoubleArr gives them as x, y pairs for Chart.SetPoints.</summary>
+    public class ChartPointModel
+    {
+        private readonly List<double> _xy = new List<double>();
+
+        public void Add(double x, double y)
+        {
+            _xy.Add(x);
+            _xy.Add(y);
+        }
+
+        public int Count
+        {
+            get { return _xy.Count / 2; }
+        }
+
+        public double[] ToDoubleArr()
+        {
+            return _xy.ToArray();
+        }
+    }
+
+    /// <summary>The texts a chart shows, by their place (0: the module's name, 1: its group, 2: the channel …).</summary>
+    public class ChartTexts
+    {
+        private readonly Dictionary<int, string> _texts = new Dictionary<int, string>();
+
+        public void SetText(int index, string text)
+        {
+            _texts[index] = text;
+        }
+
+        /// <summary>The text at index; empty when none was set.</summary>
+        public string GetText(int index)
+        {
+            return _texts.TryGetValue(index, out string text) ? text : "";
+        }
+
+        public void Clear()
+        {
+            _texts.Clear();
+        }
+    }
+}
