@@ -344,20 +344,15 @@ namespace DevOperate
 
         #endregion
 
-        #region For the module pages (limiter, noise gate, AFC, extender, delay, input, DIF440)
+        #region For the module pages (limiter, noise gate, AFC, extender, DIF440)
 
         /// <summary>
         /// The kinds of change a page's OnDeviceChanged is told of, compared with its mess. A page
         /// is told that the current device changed, with the new current device: the device
-        /// opening, connecting, (re)starting, changing state and having all its parameters, which
-        /// is the current device itself; the device closing, when there is none (null).
+        /// opening, (re)starting and changing state, which is the current device itself; the
+        /// device closing, when there is none (null).
         /// </summary>
         public static DevMess DevOpen
-        {
-            get { return CurDevMess; }
-        }
-
-        public static DevMess Connected
         {
             get { return CurDevMess; }
         }
@@ -368,22 +363,6 @@ namespace DevOperate
         }
 
         public static DevMess DevStateChange
-        {
-            get { return CurDevMess; }
-        }
-
-        public static DevMess ParameterAll
-        {
-            get { return CurDevMess; }
-        }
-
-        /// <summary>A parameter of the current device, changed by the device or by the program.</summary>
-        public static DevMess ParamRemote
-        {
-            get { return CurDevMess; }
-        }
-
-        public static DevMess ParamLocal
         {
             get { return CurDevMess; }
         }

@@ -63,55 +63,13 @@ namespace DevOperate
             return dm.Write(sAddressName, iValue);
         }
 
-        #region For the module pages (limiter, AL delay and input)
+        #region For the module pages (limiter, noise gate, AFC, extender)
 
         /// <summary>The names of an output's compressor and limiter parameters (after "&lt;channel&gt;_").</summary>
         public const string OutCompBypass = "OutCompBypass", OutLimitBypass = "OutLimitBypass", OutLimitRelease = "OutLimitRelease";
 
         /// <summary>The parts of the definition (for a module: its items), as the device's description gives them.</summary>
         public List<Define> defines { get; set; } = new List<Define>();
-
-        /// <summary>The channel the definition is for, and the name of its status (the channel it shows).</summary>
-        public string chan { get; set; }
-        public string DStatusName { get; set; }
-
-        /// <summary>The definition of the port (the channel's connector) the channel sits on.</summary>
-        public ParamsDefine PortDefine { get; set; }
-
-        /// <summary>The keys of the port's parameters: its DC filter's name, bypass and phase inversion.</summary>
-        public string DCName { get; set; }
-        public string DC_BypassName { get; set; }
-        public string DC_invertedName { get; set; }
-        /// <summary>Whether the port's phase is inverted.</summary>
-        public bool DC_inverted { get; set; }
-
-        /// <summary>The key of the channel's delay, whether the delay is on and its value (ms).</summary>
-        public string DelayName { get; set; }
-        public bool delayEnable { get; set; }
-        public float delayValue { get; set; }
-
-        /// <summary>The channel's compressor and noise gate settings, as the device's description gives them.</summary>
-        public string threshold { get; set; }
-        public string ratio { get; set; }
-        public string attack { get; set; }
-        public string release { get; set; }
-        public string softKnee { get; set; }
-        public string hold { get; set; }
-        public string decay { get; set; }
-        public string range { get; set; }
-        /// <summary>Whether the compressor and the noise gate are on.</summary>
-        public bool enable { get; set; }
-        public bool gateEnable { get; set; }
-
-        /// <summary>The value checked gives each definition of the list, by its channel.</summary>
-        public Dictionary<string, bool> GetCheckedValue<T>(Func<T, bool> check, IEnumerable<T> list) where T : ParamsDefine
-        {
-            Dictionary<string, bool> result = new Dictionary<string, bool>();
-            foreach (T d in list ?? Enumerable.Empty<T>())
-                if (d.chan != null)
-                    result[d.chan] = check(d);
-            return result;
-        }
 
         #endregion
     }

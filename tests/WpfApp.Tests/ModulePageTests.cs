@@ -1,0 +1,65 @@
+extern alias sim;
+
+using System;
+using System.IO;
+using System.Net;
+using DevOperate;
+using Xunit;
+using DeviceServer = sim::DeviceSim.DeviceServer;
+
+namespace WpfApp.Tests
+{
+    /// <summary>What the extender and limiter pages send and keep, against the stand-in device.</summary>
+    public class ModulePageTests
+    {
+        [Fact]
+        public void ExtenderDragsReachTheDeviceUnderTheKeysItsCurveIsReadBackFrom()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevMess dm = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                MessViewer mess = new MessViewer(dm);
+
+                // The page gives thousandths of a dB (hundredths for the ratio).
+                Assert.Equal(unchecked((uint)-12500), mess.ExtendCompThreshold("2", -12500));
+                mess.ExtendCompRatio("2", 250);
+                mess.LinkExtend(11, "2", 7);
+
+                Assert.Equal(-12.5f, device["EXTEND[2] [COMP_THRESHOLD]"]);
+                Assert.Equal(2.5f, device["EXTEND[2] [COMP_RATIO]"]);
+                Assert.Equal(-12.5f, mess.ReadFloat("EXTEND[2] [COMP_THRESHOLD]"));
+                Assert.Equal(7, mess.ReadUSHORT("EXTEND[2] [LINK11]"));
+            }
+        }
+
+        [Fact]
+        public void TheLimiterMemoryKeepsTheSentValuesOfEachChannel()
+        {
+            string folder = MemCache.Folder;
+            MemCache.Folder = Path.Combine(Path.GetTempPath(), "WpfApp.Tests." + Guid.NewGuid().ToString("N"));
+            try
+            {
+                using (DeviceServer device = new DeviceServer(0))
+                {
+                    DevMess dm = new DevMess(new DevInterface { Key = "limiter", IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                    Assert.True(dm.Write("OUT1_" + ParamsDefine.OutCompBypass, "1"));
+                    Assert.True(dm.Write("OUT2_" + ParamsDefine.OutLimitRelease, "0.50"));
+
+                    MemCache.SaveMemory(dm, "OUT1", ParamsDefine.OutCompBypass);
+                    MemCache.SaveMemory(dm, "OUT2", ParamsDefine.OutLimitRelease, ParamsDefine.OutLimitBypass);
+
+                    DevFactory memory = DevFactory.Load(MemCache.PathOf(dm));
+                    Assert.Equal("1", memory.Params["OUT1_OutCompBypass"]);
+                    Assert.Equal("0.50", memory.Params["OUT2_OutLimitRelease"]);
+                    Assert.False(memory.Params.ContainsKey("OUT2_OutLimitBypass"));
+                }
+            }
+            finally
+            {
+                if (Directory.Exists(MemCache.Folder))
+                    Directory.Delete(MemCache.Folder, true);
+                MemCache.Folder = folder;
+            }
+        }
+    }
+}
