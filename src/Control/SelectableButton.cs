@@ -181,6 +181,13 @@ namespace WpfApp.Control
                 this.IsSelected = true;
         }
 
+        /// <summary>Whether the switch the button stands for is on: its selection (IsSelected).</summary>
+        public bool IsOpened
+        {
+            get { return IsSelected; }
+            set { IsSelected = value; }
+        }
+
         /// <summary>Selects the button or not (IsSelected).</summary>
         public void SetSelectable(bool selected)
         {

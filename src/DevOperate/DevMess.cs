@@ -344,6 +344,100 @@ namespace DevOperate
 
         #endregion
 
+        #region For the module pages (limiter, noise gate, AFC, extender, DIF440)
+
+        /// <summary>
+        /// The kinds of change a page's OnDeviceChanged is told of, compared with its mess. A page
+        /// is told that the current device changed, with the new current device: the device
+        /// opening, (re)starting and changing state, which is the current device itself; the
+        /// device closing, when there is none (null).
+        /// </summary>
+        public static DevMess DevOpen
+        {
+            get { return CurDevMess; }
+        }
+
+        public static DevMess DevInit
+        {
+            get { return CurDevMess; }
+        }
+
+        public static DevMess DevStateChange
+        {
+            get { return CurDevMess; }
+        }
+
+        public static DevMess DevClose
+        {
+            get { return null; }
+        }
+
+        /// <summary>The device's key, as the pages name it.</summary>
+        public string PGuid
+        {
+            get { return Key; }
+        }
+
+        /// <summary>The chip group (of a multi-chip device) the pages show.</summary>
+        public byte FGroup { get; set; }
+
+        /// <summary>The value held under key, else read from the device; null when it has none.</summary>
+        public object ValueOrRead(string key)
+        {
+            return Value(key) ?? Read(key);
+        }
+
+        /// <summary>A parameter as a byte (its low 8 bits); 0 when the device has none.</summary>
+        public byte ReadUByte(string key)
+        {
+            return unchecked((byte)Convert.ToInt64(ValueOrRead(key) ?? 0));
+        }
+
+        /// <summary>A parameter as text; empty when the device has none.</summary>
+        public string ReadNote(string key)
+        {
+            return ValueOrRead(key)?.ToString() ?? "";
+        }
+
+        /// <summary>A channel's parameter ("&lt;channel&gt;_&lt;name&gt;") as held; null when not held.</summary>
+        public object AccessParamValue(string name, string channel)
+        {
+            return Value(channel + "_" + name);
+        }
+
+        /// <summary>The ending of the parameters that tell whether a channel has signal ("&lt;channel&gt;_SignalPresence").</summary>
+        public const string SignalPresenceName = "_SignalPresence";
+
+        private Action<string> _readSignalPresence;
+
+        /// <summary>
+        /// Raised with the channel when the device's value of a channel's signal presence
+        /// ("&lt;channel&gt;_SignalPresence") comes in or is written; on the thread the value came on.
+        /// </summary>
+        public event Action<string> ReadSignalPresenceEvent
+        {
+            add
+            {
+                if (_readSignalPresence == null)
+                    ParamChanged += RaiseSignalPresence;
+                _readSignalPresence += value;
+            }
+            remove
+            {
+                _readSignalPresence -= value;
+                if (_readSignalPresence == null)
+                    ParamChanged -= RaiseSignalPresence;
+            }
+        }
+
+        private void RaiseSignalPresence(DevMess dm, string key)
+        {
+            if (key != null && key.EndsWith(SignalPresenceName))
+                _readSignalPresence?.Invoke(key.Substring(0, key.Length - SignalPresenceName.Length));
+        }
+
+        #endregion
+
         #region The amplifier's device settings
 
         /// <summary>Parameter keys of the power LED (1 on, 0 off) and of the system's reset state (1 on, 0 off).</summary>
@@ -474,27 +568,10 @@ namespace DevOperate
 
         #endregion
 
-        #region What pages are told about a device, what a command came back with, its mixer
+        #region What a command came back with, the device's mixer
 
-        // The DevMess a page's OnDeviceChanged gets tells what happened: the current device itself
-        // when a device is opened (made current), none when it is closed; the others are passed as
-        // they are when the device layer reports that event.
-
-        /// <summary>A device was opened: the current device.</summary>
-        public static DevMess DevOpen
-        {
-            get { return CurDevMess; }
-        }
-
-        /// <summary>A device was closed: no device.</summary>
-        public static DevMess DevClose
-        {
-            get { return null; }
-        }
-
-        /// <summary>A device's initialisation, its state, its subnet link or its console changed.</summary>
-        public static readonly DevMess DevInit = new DevMess(new DevInterface()), DevStateChange = new DevMess(new DevInterface()),
-            SubnetCommState = new DevMess(new DevInterface()), ConsoleChange = new DevMess(new DevInterface());
+        /// <summary>A device's subnet link or its console changed: markers no device equals.</summary>
+        public static readonly DevMess SubnetCommState = new DevMess(new DevInterface()), ConsoleChange = new DevMess(new DevInterface());
 
         /// <summary>What the last command a page sent through DevCommand came back with (the ParamsDefine of the value the device holds).</summary>
         public object Result { get; set; }

@@ -80,6 +80,16 @@ namespace DevOperate
         public string attribute { get; set; } = "";
         public string ctrllevel { get; set; } = "0";
         public string paramtype { get; set; } = "";
+
+        #region For the module pages (limiter, noise gate, AFC, extender)
+
+        /// <summary>The names of an output's compressor and limiter parameters (after "&lt;channel&gt;_").</summary>
+        public const string OutCompBypass = "OutCompBypass", OutLimitBypass = "OutLimitBypass", OutLimitRelease = "OutLimitRelease";
+
+        /// <summary>The parts of the definition (for a module: its items), as the device's description gives them.</summary>
+        public List<Define> defines { get; set; } = new List<Define>();
+
+        #endregion
     }
 
     /// <summary>One value a parameter can be set to.</summary>
