@@ -26,5 +26,23 @@ namespace WpfApp
             ShowPage(title, page);
             return page;
         }
+
+        private void mnuAutoMix_Click(object sender, RoutedEventArgs e)
+        {
+            ShowPage<WpfApp.Form.FrmAutoMix>("Automix");
+        }
+
+        private void mnuAmpStatus_Click(object sender, RoutedEventArgs e)
+        {
+            ShowPage<WpfApp.Homepage.NPA.FrmAMPStatus>("Amplifier status");
+        }
+
+        /// <summary>The amplifier settings show the current device's work state and buttons when opened.</summary>
+        private void mnuAmpSetting_Click(object sender, RoutedEventArgs e)
+        {
+            WpfApp.Homepage.NPA.FrmDeviceSetting page = ShowPage<WpfApp.Homepage.NPA.FrmDeviceSetting>("Amplifier settings");
+            page.ResetWorkStatus();
+            page.ResetButton();
+        }
     }
 }

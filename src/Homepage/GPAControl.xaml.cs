@@ -23,7 +23,7 @@ namespace WpfApp.Homepage
 
         private void ctrlFIR_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-
+            MainWindow.Ins.ShowPage<WpfApp.Form.FrmNewFIR>("FIR");
         }
     }
 }

@@ -219,7 +219,7 @@ namespace WpfApp.Homepage
 
         private void grdMatrix_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-          
+            MainWindow.Ins.ShowPage<WpfApp.Form.FrmGPAMatrixMix>("Matrix").Init();
         }
 
         
@@ -231,7 +231,8 @@ namespace WpfApp.Homepage
 
         private void grdLock_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-           
+            if (CSysMess.CurDeviceMess != null)
+                new WpfApp.Form.SubForm.FrmDeviceLockUnLock(CSysMess.CurDeviceRow, CSysMess.CurDeviceMess) { Owner = MainWindow.Ins }.ShowDialog();
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Data;
 using AppControl;
 using DevOperate;
 using AppHelper;
+using WpfApp.Form;
 
 namespace WpfApp.Homepage
 {
@@ -74,10 +75,12 @@ namespace WpfApp.Homepage
 
                 private void bdNG_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<FrmALNG>("Noise gate");
                 }
 
                 private void bdAFC_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<FrmAFC>("AFC");
                 }
 
                 /// <summary>
@@ -86,14 +89,17 @@ namespace WpfApp.Homepage
                 /// </summary>
                 private void bdEQ_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<FrmEQ>("EQ");
                 }
 
                 private void bdDelay_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<FrmDelay>("Delay");
                 }
 
                 private void bdExtend_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<FrmExtender>("Extender");
                 }
 
                 private void bdFIR_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -102,10 +108,12 @@ namespace WpfApp.Homepage
 
                 private void bdInput_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<WpfApp.Form.DIF440.FrmInput_DIF440>("Input");
                 }
 
                 private void bdComp_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<FrmComp>("Compressor");
                 }
 
                 /// <summary>
@@ -114,6 +122,7 @@ namespace WpfApp.Homepage
                 /// </summary>
                 private void bdDEQ_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<FrmDEQ>("DEQ").Init();
                 }
 
                 /// <summary>
@@ -122,6 +131,7 @@ namespace WpfApp.Homepage
                 /// </summary>
                 private void ctrlFir_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<FrmNewFIR>("FIR");
                 }
 
                 public void SetFir(string chan)

@@ -5,6 +5,7 @@ using System.Data;
 using AppControl;
 using DevOperate;
 using AppHelper;
+using WpfApp.Form;
 
 namespace WpfApp.Homepage
 {
@@ -88,6 +89,7 @@ namespace WpfApp.Homepage
 
                 private void bdDelay_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<FrmDelay>("Delay");
                 }
 
                 /// <summary>
@@ -96,6 +98,7 @@ namespace WpfApp.Homepage
                 /// </summary>
                 private void bdEQ_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<FrmEQ>("EQ");
                 }
 
                 /// <summary>
@@ -104,22 +107,27 @@ namespace WpfApp.Homepage
                 /// </summary>
                 private void ctrlFIR_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<FrmNewFIR>("FIR");
                 }
 
                 private void bdLimit_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<FrmALLimit>("Limiter").Init();
                 }
 
                 private void bdComp_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<FrmComp>("Compressor");
                 }
 
                 private void bdOutput_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<WpfApp.Form.DIF440.FrmOutput_DIF440>("Output");
                 }
 
                 private void bdDEQ_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
+                    MainWindow.Ins.ShowPage<FrmDEQ>("DEQ").Init();
                 }
         }
 }
