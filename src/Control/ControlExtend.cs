@@ -123,5 +123,24 @@ namespace WpfApp.Control
 			double pos = convert(value);
 			return Math.Abs(convertBack(pos) - value) <= 1e-9 * Math.Max(1, Math.Abs(value)) ? pos : value;
 		}
+
+		/// <summary>
+		/// A text element with the text at the font size.
+		/// </summary>
+		public static System.Windows.Controls.TextBlock TextBlock(string text, double fontSize)
+		{
+			return new System.Windows.Controls.TextBlock { Text = text, FontSize = fontSize, VerticalAlignment = VerticalAlignment.Center };
+		}
+
+		/// <summary>
+		/// A text element with the text at the font size, in the style and with the margin.
+		/// </summary>
+		public static System.Windows.Controls.TextBlock TextBlock(string text, double fontSize, Style style, Thickness margin)
+		{
+			System.Windows.Controls.TextBlock tb = TextBlock(text, fontSize);
+			tb.Style = style;
+			tb.Margin = margin;
+			return tb;
+		}
 	}
 }

@@ -201,5 +201,129 @@ namespace WpfApp.Control
         {
             
         }
+
+        #region Filling the box from lists and tables (added for the dialogs that do so)
+
+        /// <summary>
+        /// The values that stand behind the items, in the order they were added (Add).
+        /// </summary>
+        public System.Collections.Generic.List<object> Values { get; } = new System.Collections.Generic.List<object>();
+
+        /// <summary>
+        /// Adds the value that stands behind the next item.
+        /// </summary>
+        public void Add(object value)
+        {
+            Values.Add(value);
+        }
+
+        /// <summary>
+        /// The items that are ComboBoxItems, in order.
+        /// </summary>
+        public System.Collections.Generic.List<ComboBoxItem> Elements
+        {
+            get { return System.Linq.Enumerable.ToList(System.Linq.Enumerable.OfType<ComboBoxItem>(Items)); }
+        }
+
+        /// <summary>
+        /// The codes of the items, in order: those of the CodeItems the box shows, else those of its ComboBoxItems.
+        /// </summary>
+        public System.Collections.Generic.List<int> CodeTable
+        {
+            get
+            {
+                System.Collections.Generic.List<int> codes = new System.Collections.Generic.List<int>();
+                if (ItemsSource != null)
+                    foreach (CodeItem item in System.Linq.Enumerable.OfType<CodeItem>(ItemsSource))
+                        codes.Add(item.Code);
+                else
+                    Elements.ForEach(i => codes.Add(i.Code));
+                return codes;
+            }
+        }
+
+        /// <summary>
+        /// Fills the box with the names, shown in map's text (a name without text as itself); an
+        /// item's code is its place.
+        /// </summary>
+        public void setSelectList(System.Collections.Generic.IEnumerable<string> names, System.Collections.Generic.Dictionary<string, string> map)
+        {
+            Items.Clear();
+            Values.Clear();
+            int i = 0;
+            foreach (string name in names)
+                Items.Add(new ComboBoxItem { Content = TextOf(map, name), Tag = i++ });
+        }
+
+        /// <summary>
+        /// Fills the box with an item per key, shown in map's text; the item's Tag is the key and text.
+        /// </summary>
+        public void addItem2ComBox(System.Collections.Generic.IEnumerable<string> keys, System.Collections.Generic.Dictionary<string, string> map)
+        {
+            Items.Clear();
+            Values.Clear();
+            foreach (string key in keys)
+                Items.Add(new ComboBoxItem { Content = TextOf(map, key), Tag = new System.Collections.Generic.KeyValuePair<string, string>(key, TextOf(map, key)) });
+        }
+
+        /// <summary>
+        /// Selects the first item (filled by addItem2ComBox) whose key and text match; count gets its
+        /// place, or stays as it was when none does.
+        /// </summary>
+        public void setSelectItem(ref int count, System.Func<System.Collections.Generic.KeyValuePair<string, string>, bool> match)
+        {
+            for (int i = 0; i < Items.Count; i++)
+            {
+                if ((Items[i] as ComboBoxItem)?.Tag is System.Collections.Generic.KeyValuePair<string, string> pair && match(pair))
+                {
+                    SelectedIndex = count = i;
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Fills the box again from definitions (code, text key): an item shows the key and stands for
+        /// the code; the codes listed in fixedArg (comma-separated) cannot be chosen. The place
+        /// chosen before stays chosen while there is an item there; count gets the number of items.
+        /// </summary>
+        public void setItem2ComBox(System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<int, string>> list, ref int count, string fixedArg)
+        {
+            int selected = SelectedIndex;
+            string[] fixedCodes = (fixedArg ?? "").Split(',');
+            Items.Clear();
+            Values.Clear();
+            foreach (System.Collections.Generic.KeyValuePair<int, string> d in list)
+                Items.Add(new ComboBoxItem { Content = d.Value, Tag = d.Key, IsEnabled = System.Array.IndexOf(fixedCodes, d.Key.ToString()) < 0 });
+            count = Items.Count;
+            SelectedIndex = selected < Items.Count ? selected : -1;
+        }
+
+        /// <summary>
+        /// Fills the box with the values of column in a table of the program (DevOperate.OdbcBase),
+        /// one per row told apart by the table's key column (tableKeys), leaving out rows whose
+        /// column does not hold filter; the columns in hidden are not shown.
+        /// </summary>
+        public void ItemFromDataTable(System.Collections.Generic.Dictionary<string, string> tableKeys, string table, string column, string[] hidden, string filter)
+        {
+            Items.Clear();
+            Values.Clear();
+            tableKeys.TryGetValue(table, out string keyColumn);
+            System.Collections.Generic.HashSet<string> keys = new System.Collections.Generic.HashSet<string>();
+            foreach (System.Data.DataRow row in DevOperate.OdbcBase.Instance.ListData[table])
+            {
+                string text = System.Convert.ToString(row[column]);
+                string key = keyColumn == null ? text : System.Convert.ToString(row[keyColumn]);
+                if (System.Array.IndexOf(hidden ?? new string[0], column) < 0 && (string.IsNullOrEmpty(filter) || text.Contains(filter)) && keys.Add(key))
+                    Items.Add(text);
+            }
+        }
+
+        private static string TextOf(System.Collections.Generic.Dictionary<string, string> map, string key)
+        {
+            return map != null && map.TryGetValue(key, out string text) ? text : key;
+        }
+
+        #endregion
     }
 }

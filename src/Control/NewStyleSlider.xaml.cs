@@ -446,5 +446,23 @@ namespace WpfApp.Control
             // Refreshes the text after the binding writes the slider value back to its source.
             UpdateText();
         }
+
+        /// <summary>
+        /// The slider's value (Value).
+        /// </summary>
+        public double SliderValue
+        {
+            get { return Value; }
+            set { Value = value; }
+        }
+
+        /// <summary>
+        /// The text the value box shows.
+        /// </summary>
+        public string ValueString
+        {
+            get { return tbxMainGain.Text; }
+            set { tbxMainGain.Text = value; }
+        }
     }
 }

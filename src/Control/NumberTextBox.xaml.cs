@@ -143,5 +143,72 @@ namespace WpfApp.Control
         private void TextBox_GotFocus(object sender, RoutedEventArgs e)
         {
         }
+
+        #region The box as a number with a description (added for the dialogs that use it so)
+
+        private string _textFormat;
+
+        /// <summary>
+        /// The text the value is described with ({0}: the value), shown as the box's tool tip.
+        /// </summary>
+        public string TextFormat
+        {
+            get { return _textFormat; }
+            set
+            {
+                _textFormat = value;
+                ToolTip = value == null ? null : string.Format(value, Value);
+            }
+        }
+
+        /// <summary>
+        /// The number in the box (Text); 0 when the text is not a number.
+        /// </summary>
+        public double Value
+        {
+            get { return double.TryParse(Text, out double v) ? v : 0; }
+            set
+            {
+                Text = value.ToString();
+                if (_textFormat != null)
+                    ToolTip = string.Format(_textFormat, value);
+            }
+        }
+
+        /// <summary>
+        /// The text box the number is typed in: the box itself.
+        /// </summary>
+        public TextBox txt
+        {
+            get { return this; }
+        }
+
+        /// <summary>
+        /// The box with its limits: the box itself.
+        /// </summary>
+        public NumberTextBox numBox
+        {
+            get { return this; }
+        }
+
+        /// <summary>
+        /// The largest number allowed (MaxValue).
+        /// </summary>
+        public double maxNumValue
+        {
+            get { return MaxValue; }
+            set { MaxValue = value; }
+        }
+
+        /// <summary>
+        /// The smallest number allowed (MinValue).
+        /// </summary>
+        public double minNumValue
+        {
+            get { return MinValue; }
+            set { MinValue = value; }
+        }
+
+        #endregion
     }
 }

@@ -180,5 +180,14 @@ namespace WpfApp.Control
             if (ClickToSelect)
                 this.IsSelected = true;
         }
+
+        /// <summary>
+        /// Whether the button is shown selected (IsSelected).
+        /// </summary>
+        public bool IsButtonSelected
+        {
+            get { return IsSelected; }
+            set { IsSelected = value; }
+        }
     }
 }

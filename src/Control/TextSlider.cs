@@ -240,5 +240,13 @@ namespace WpfApp.Control
                 ResetItems();
             }
         }
+
+        /// <summary>
+        /// How finely the value goes, from its Step: 1 in whole numbers, 2 in tenths, 3 in hundredths.
+        /// </summary>
+        public int Scale
+        {
+            get { return Step >= 1 ? 1 : Step >= 0.1 ? 2 : 3; }
+        }
     }
 }

@@ -343,6 +343,111 @@ namespace DevOperate
         }
 
         #endregion
+
+        #region What the PA dialogs read of a device (FrmCamera, FrmChannelCopy)
+
+        /// <summary>The data set the program's device rows are kept in, and the table of the parameter definitions.</summary>
+        public const string DBName = "device", ParamsDefineDBName = "paramsdefine";
+
+        /// <summary>Parameter keys of the device's bus address and of its LED (channel lock) word.</summary>
+        public const string AddressKey = "ADDRESS", LedKey = "LED";
+
+        /// <summary>The current device.</summary>
+        public static DevMess GetCurInfo()
+        {
+            return CurDevMess;
+        }
+
+        /// <summary>The device's name (DevName).</summary>
+        public string name
+        {
+            get { return DevName; }
+        }
+
+        /// <summary>The device's family (GetDevGrade).</summary>
+        public int grade
+        {
+            get { return GetDevGrade(); }
+        }
+
+        /// <summary>The family (DevGrade) the device's model belongs to, as a number; 0 when it is none of them.</summary>
+        public int GetDevGrade()
+        {
+            string model = Row != null && Row.Table.Columns.Contains("model") ? Row["model"] as string : null;
+            return Enum.TryParse(model, true, out DevGrade g) ? (int)g : (int)DevGrade.None;
+        }
+
+        /// <summary>The user's class on the device (UserRight): 0 may do everything, 0xFE only read, 0xFF nothing.</summary>
+        public int UserClass
+        {
+            get { return UserRight == DevOperate.Info.Right.All ? 0 : UserRight == DevOperate.Info.Right.Read ? 0xFE : 0xFF; }
+        }
+
+        /// <summary>The device's address on its bus (parameter ADDRESS; 1 when it was not read).</summary>
+        public int Address
+        {
+            get { return Convert.ToInt32(Value(AddressKey) ?? 1); }
+        }
+
+        /// <summary>The bus address as the one byte frames carry it.</summary>
+        public byte Address1
+        {
+            get { return (byte)Address; }
+        }
+
+        /// <summary>The number of the current input channel (the digits of CurInChannel; 0 when it has none).</summary>
+        public int ChannelNo
+        {
+            get
+            {
+                string digits = new string((CurInChannel ?? "").Where(char.IsDigit).ToArray());
+                return digits.Length == 0 ? 0 : int.Parse(digits);
+            }
+        }
+
+        /// <summary>The device's LED words (parameter LED): bit n of the first is set while channel n is locked.</summary>
+        public int[] Led
+        {
+            get { return new[] { Convert.ToInt32(Value(LedKey) ?? 0) }; }
+        }
+
+        /// <summary>How many channels of each kind the device has (rows of DM by Type).</summary>
+        public int InputNum
+        {
+            get { return ChannelCount("In"); }
+        }
+
+        public int Aux
+        {
+            get { return ChannelCount("Aux"); }
+        }
+
+        public int Bluetooth
+        {
+            get { return ChannelCount("Bluetooth"); }
+        }
+
+        public int LinkNo
+        {
+            get { return ChannelCount("Link"); }
+        }
+
+        public int Out
+        {
+            get { return ChannelCount("Out"); }
+        }
+
+        public int Zone
+        {
+            get { return ChannelCount("Zone"); }
+        }
+
+        private int ChannelCount(string type)
+        {
+            return DM.Table.Rows.Cast<DataRow>().Count(r => (string)r["Type"] == type);
+        }
+
+        #endregion
     }
 
     /// <summary>The version a device's DSP reported; DesDsp is its text's bytes.</summary>

@@ -62,6 +62,59 @@ namespace DevOperate
         {
             return dm.Write(sAddressName, iValue);
         }
+
+        #region What the regulator and channel dialogs read and set of a parameter
+
+        /// <summary>The channel (or regulator title) the parameter belongs to.</summary>
+        public string Channel { get; set; }
+        /// <summary>For a port setting: the port, the address on it (by place) and the protocol used.</summary>
+        public int Port { get; set; }
+        public int Address { get; set; }
+        public int Protocol { get; set; }
+        /// <summary>The kind of parameter (8: a choice of a channel's source).</summary>
+        public int ParamType { get; set; }
+        /// <summary>The parameter's name, as the dialogs look it up.</summary>
+        public string ParamName { get; set; }
+        /// <summary>The channel key the parameter is written under.</summary>
+        public string Tag { get; set; }
+        /// <summary>A note: what the parameter stands for.</summary>
+        public string Remaind { get; set; }
+        /// <summary>The sources a source choice can take, by name.</summary>
+        public Dictionary<string, uint> m_Src { get; set; } = new Dictionary<string, uint>();
+        /// <summary>The ranges of the parameter's sliders.</summary>
+        public List<SubSliderBar> SubSliderBarList { get; set; } = new List<SubSliderBar>();
+        /// <summary>What the parameter is shown with: its name and its unit.</summary>
+        public List<string> BindInfo { get; set; } = new List<string>();
+        /// <summary>The parameter's other properties, by name.</summary>
+        public Dictionary<string, string> Properties { get; } = new Dictionary<string, string>();
+        /// <summary>The values its next command carries, by slot or name (Commd), as sent by WpfApp.Commonality.TcpOperate.</summary>
+        public Dictionary<string, object> DevValues { get; } = new Dictionary<string, object>();
+
+        /// <summary>A property's text; empty when it has none.</summary>
+        public string GetProperty(string name)
+        {
+            return Properties.TryGetValue(name, out string text) ? text : "";
+        }
+
+        /// <summary>The value in a slot of the next command; 0 when there is none.</summary>
+        public int GetDevValue(int slot)
+        {
+            return DevValues.TryGetValue(slot.ToString(), out object v) ? Convert.ToInt32(v) : 0;
+        }
+
+        /// <summary>Puts a value in a slot of the next command.</summary>
+        public void Commd(int slot, int value)
+        {
+            DevValues[slot.ToString()] = value;
+        }
+
+        /// <summary>Puts a value under a name in the next command.</summary>
+        public void Commd(string key, uint value)
+        {
+            DevValues[key] = value;
+        }
+
+        #endregion
     }
 
     /// <summary>One value a parameter can be set to.</summary>

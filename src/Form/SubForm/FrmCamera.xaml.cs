@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Windows.Interop;
 using System.Windows.Media;
 using Microsoft.Win32;
-using WpfApp.FileOperate;
 using WpfApp.Control;
 using Base.AppHelper;
 using System.Windows.Shapes;
@@ -221,18 +220,18 @@ namespace WpfApp.Form.SubForm
                 switch (slider.Tag.ToString())
                 {
                     case "2-0F":
-                        DataReceive.Instance.AckWaitReadCamera(dm.Address1, 4, (byte)((dm.Channel << 4) + 2), 0x15, 0x0F, ChannelHelper.FloatToIntenger((float)slider.SliderValue));
+                        DataReceive.Instance.AckWaitReadCamera(dm.Address1, 4, (byte)((dm.ChannelNo << 4) + 2), 0x15, 0x0F, ChannelHelper.FloatToIntenger((float)slider.SliderValue));
                         break;
                     case "0-08":
-                        DataReceive.Instance.AckWaitReadCamera(dm.Address1, 4, (byte)((dm.Channel << 4) + 0), 0x15, 0x08, ChannelHelper.FloatToIntenger((float)slider.SliderValue));
+                        DataReceive.Instance.AckWaitReadCamera(dm.Address1, 4, (byte)((dm.ChannelNo << 4) + 0), 0x15, 0x08, ChannelHelper.FloatToIntenger((float)slider.SliderValue));
                         break;
                     case "0-10":
-                        DataReceive.Instance.AckWaitReadCamera(dm.Address1, 4, (byte)((dm.Channel << 4) + 0), 0x15, 0x10, ChannelHelper.FloatToIntenger((float)slider.SliderValue * 10));
+                        DataReceive.Instance.AckWaitReadCamera(dm.Address1, 4, (byte)((dm.ChannelNo << 4) + 0), 0x15, 0x10, ChannelHelper.FloatToIntenger((float)slider.SliderValue * 10));
                         break;
                     default:
                         // For other tags the first character, read as a digit, becomes the
                         // parameter code.
-                        DataReceive.Instance.AckWaitReadCamera(dm.Address1, 4, (byte)((dm.Channel << 4) + 2), 0x15, (byte)(slider.Tag.ToString()[0] - '0'), ChannelHelper.FloatToIntenger((float)slider.SliderValue));
+                        DataReceive.Instance.AckWaitReadCamera(dm.Address1, 4, (byte)((dm.ChannelNo << 4) + 2), 0x15, (byte)(slider.Tag.ToString()[0] - '0'), ChannelHelper.FloatToIntenger((float)slider.SliderValue));
                         break;
                 }
             }

@@ -184,7 +184,7 @@ namespace WpfApp.Form.SubForm
                             int sidx = System.Convert.ToInt32(item.Key.Substring(iarr[idx].Length), 16);
                             // One copy command for each checked target, using the number parsed
                             // from the checkbox key as both source and target index.
-                            DataReceive.Instance.AckCopyTarget((byte)dr[oarr[idx]], (uint)sidx, dm.Address1, (byte)(dm.Channel + 0x10), (uint)sidx);
+                            DataReceive.Instance.AckCopyTarget((byte)dr[oarr[idx]], (uint)sidx, dm.Address1, (byte)(dm.ChannelNo + 0x10), (uint)sidx);
                         }
                     }
                     foreach (StackPanel sp in gridParams.Children)
@@ -194,7 +194,7 @@ namespace WpfApp.Form.SubForm
                         {
                             key = iarr[idx] + idx.ToString("X2");
                             SetKeyIsLock(sp, key);
-                            DataReceive.Instance.AckCopyTarget((byte)dr[oarr[idx]], (uint)idx, dm.Address1, (byte)(dm.Channel + 0x10), (uint)idx);
+                            DataReceive.Instance.AckCopyTarget((byte)dr[oarr[idx]], (uint)idx, dm.Address1, (byte)(dm.ChannelNo + 0x10), (uint)idx);
                             // MiPro sends a single command and stops after the first panel.
                             break;
                         }
@@ -207,7 +207,7 @@ namespace WpfApp.Form.SubForm
                                 if (SetKeyIsLock(sp, key) == true)
                                     continue;
                                 int cmd = System.Convert.ToInt32(rdo.Tag.ToString().Substring("aux,input,fm,link,out,zone,".Length), 16);
-                                DataReceive.Instance.AckCopyTarget((byte)dr[oarr[idx]], (uint)idx, dm.Address1, (byte)(dm.Channel + 0x10), (uint)cmd);
+                                DataReceive.Instance.AckCopyTarget((byte)dr[oarr[idx]], (uint)idx, dm.Address1, (byte)(dm.ChannelNo + 0x10), (uint)cmd);
                             }
                         }
                     }
@@ -291,14 +291,14 @@ namespace WpfApp.Form.SubForm
             lastTime = DateTime.Now;
             _editing = true;
             DevMess dm = mAudio.Fonts.ConvertDevMessByDataRow(dr);
-            gridIn.Children.Add(SetTreeDRO(dm.Input, iarr[0]));
+            gridIn.Children.Add(SetTreeDRO(dm.InputNum, iarr[0]));
             gridIn.Children.Add(SetTreeDRO(dm.Aux, iarr[1]));
             gridIn.Children.Add(SetTreeDRO(dm.Bluetooth, iarr[2]));
             // Only parameter definitions with bit 4 set in Category take part in a copy.
             var chdr = (from d in OdbcBase.Instance.ListData[DevMess.ParamsDefineDBName]
                         where (System.Convert.ToInt32(d["Category"].ToString()) & 4) > 0
                         select d).ToList();
-            gridParams.Children.Add(SetTreeDRO("", chdr, oarr[0] + dm.Link));
+            gridParams.Children.Add(SetTreeDRO("", chdr, oarr[0] + dm.LinkNo));
             gridParams.Children.Add(SetTreeDRO("", chdr, oarr[1] + dm.Out));
             gridParams.Children.Add(SetTreeDRO("", chdr, oarr[2] + dm.Zone));
             _editing = false;

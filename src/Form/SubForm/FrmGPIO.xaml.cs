@@ -9,6 +9,7 @@ using System.Windows.Input;
 using System.Data;
 using DevOperate;
 using AppHelper;
+using AppControl;
 using WpfApp.Control;
 
 namespace WpfApp.Form.SubForm

@@ -1,11 +1,8 @@
 using DevOperate;
-using DevOperate.MessPacket;
 using System.Windows;
 using System.Windows.Controls;
 using WpfApp.Control;
-using AppHelper.Common;
 using System.Collections.Concurrent;
-using WpfApp.BLL;
 
 namespace WpfApp.Form.SubForm
 {

@@ -4,7 +4,6 @@ namespace WpfApp.Form.SubForm
     using System.Windows;
     using WpfApp.Control;
     using WpfApp.Operation;
-    using WpfApp.Operation.Signals;
     using static WpfApp.Operation.AppCommon;
 
     /// <summary>

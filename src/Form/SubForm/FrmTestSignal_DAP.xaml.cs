@@ -2,12 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using WpfApp.Control;
-using AppHelper.Common;
 using System.Collections.Concurrent;
-using WpfApp.BLL;
 using DevOperate;
-using DevOperate.MessPacket;
-using DevOperate.Protocol;
 
 namespace WpfApp.Form.SubForm
 {

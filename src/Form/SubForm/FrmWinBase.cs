@@ -152,5 +152,83 @@ namespace WpfApp.Form.SubForm
         private void ApplyTemplateParts()
         {
         }
+
+        #region Members the sub windows use (dialogs brought into the build)
+
+        /// <summary>
+        /// Makes a window of the given kind.
+        /// </summary>
+        public FrmWinBase(FrmType type) : this()
+        {
+            FormType = type;
+        }
+
+        /// <summary>
+        /// What kind of window this is.
+        /// </summary>
+        public FrmType FormType { get; }
+
+        /// <summary>
+        /// The title shown in the window's title bar (its Title), as a text element.
+        /// </summary>
+        public WindowTitle txtTitle
+        {
+            get { return new WindowTitle(this); }
+        }
+
+        /// <summary>
+        /// The language the program shows, e.g. "en-US" or "zh-CN".
+        /// </summary>
+        protected string currLanguage
+        {
+            get { return System.Globalization.CultureInfo.CurrentUICulture.Name; }
+        }
+
+        /// <summary>
+        /// The parameter row a window edits: the one it found (old) and the one it made (new).
+        /// </summary>
+        protected DataRow oldParamRow;
+        protected DataRow newParamRow;
+
+        /// <summary>
+        /// The text of a resource key; a key without text gives the key itself.
+        /// </summary>
+        public object GetResourceStr(string key)
+        {
+            return TryFindResource(key) ?? key;
+        }
+
+        /// <summary>
+        /// Runs the method on the window's UI thread, later, with the arguments (a method of one
+        /// parameter, such as a DispatcherOperationCallback, gets the first, or null).
+        /// </summary>
+        public void BeginInvoke(Delegate method, params object[] args)
+        {
+            if (method.Method.GetParameters().Length == 1)
+                Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, method, args != null && args.Length > 0 ? args[0] : null);
+            else
+                Dispatcher.BeginInvoke(method, args ?? new object[0]);
+        }
+
+        /// <summary>
+        /// The device a channel dialog works on: the one given by its opener, else the current one.
+        /// </summary>
+        public global::AppControl.Device.DevOpr DevOpr
+        {
+            get { return _devOpr ?? global::AppControl.Device.DevOprMain.CurDevOpr; }
+            set { _devOpr = value; }
+        }
+
+        private global::AppControl.Device.DevOpr _devOpr;
+
+        /// <summary>
+        /// The hardware row of the device a channel dialog works on (DevOpr.Row).
+        /// </summary>
+        protected DataRow DevRow
+        {
+            get { return DevOpr?.Row; }
+        }
+
+        #endregion
     }
 }

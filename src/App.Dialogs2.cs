@@ -1,0 +1,12 @@
+using System;
+using System.IO;
+using AppHelper;
+
+namespace WpfApp
+{
+    public partial class App
+    {
+        /// <summary>The texts the windows show, from the program's language files (system/language).</summary>
+        public static MessageBag MessageBag { get; } = new MessageBag(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "system", "language"));
+    }
+}

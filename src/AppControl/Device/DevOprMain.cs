@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Threading.Tasks;
+using System.Windows;
+using AppHelper;
+using DevOperate;
+
+namespace AppControl.Device
+{
+    /// <summary>
+    /// The channel operations on the current device: its DevOpr (one per device, made the first
+    /// time), its channel parameters, and writing blocks of them to it.
+    /// </summary>
+    public static class DevOprMain
+    {
+        private static readonly Dictionary<string, DevOpr> Oprs = new Dictionary<string, DevOpr>();
+
+        /// <summary>The current device's DevOpr; null when there is no current device.</summary>
+        public static DevOpr CurDevOpr
+        {
+            get { return DevMess.CurDevMess == null ? null : Get(DevMess.CurDevMess); }
+        }
+
+        public static DevOpr Get(DevMess dm)
+        {
+            lock (Oprs)
+            {
+                if (!Oprs.TryGetValue(dm.Key, out DevOpr opr))
+                    Oprs[dm.Key] = opr = new DevOpr(dm);
+                return opr;
+            }
+        }
+
+        /// <summary>The current device's channel parameters, by channel and name; empty without a current device.</summary>
+        public static Dictionary<string, Dictionary<string, object>> CurChnParamDefine
+        {
+            get
+            {
+                DevOpr opr = CurDevOpr;
+                return opr == null ? new Dictionary<string, Dictionary<string, object>>() : opr.ChannelParamsDefineCollections[opr.ID];
+            }
+        }
+
+        /// <summary>The folder the devices' scene data are in.</summary>
+        public static string ScnSearchDir
+        {
+            get { return PathExt.scnInfoDir; }
+        }
+
+        /// <summary>A parameter's value as a preset file keeps it (asText: as the device keeps it, DevOpr.ToText).</summary>
+        public static DataChunk ConstructDataChunk(object value, bool asText)
+        {
+            object v = asText ? DevOpr.ToText(value) : value;
+            return new DataChunk { Type = value?.GetType().Name, Data = Convert.ToString(v, CultureInfo.InvariantCulture) };
+        }
+
+        /// <summary>Tells the user a message, which ends what was being done.</summary>
+        public static void ShowMsgHaveHandled(string message)
+        {
+            MessageBox.Show(message);
+        }
+
+        /// <summary>
+        /// Writes a block (data) to the current device under cmd (and tag, when not 0), in the
+        /// background; when the device keeps it, done runs on the UI thread, else, when remind, the
+        /// user is told (over owner, when it is a window). now: the block is sent at once.
+        /// </summary>
+        public static void WriteCmdBuffer(string cmd, int tag, string data, bool now, Action done, object owner, bool remind = true)
+        {
+            DevMess dm = DevMess.CurDevMess;
+            if (dm == null)
+                return;
+            string key = tag == 0 ? cmd : cmd + tag;
+            Task.Run(() =>
+            {
+                bool kept = dm.Write(key, data);
+                Application.Current?.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    if (kept)
+                        done?.Invoke();
+                    else if (remind)
+                    {
+                        if (owner is Window w)
+                            MessageBox.Show(w, "The device did not take " + cmd + ".");
+                        else
+                            MessageBox.Show("The device did not take " + cmd + ".");
+                    }
+                }));
+            });
+        }
+
+        /// <summary>Reads the channel parameters of the device named name again.</summary>
+        public static void ReadChannelParam(string name)
+        {
+            List<DevMess> all;
+            lock (DevMess.DevMessList)
+                all = new List<DevMess>(DevMess.DevMessList.Values);
+            DevMess dm = all.Find(d => d.DevName == name) ?? DevMess.CurDevMess;
+            if (dm != null)
+                Get(dm).ReadChannelParams();
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System;
+using DevOperate;
+
+namespace WpfApp.Commonality
+{
+    /// <summary>
+    /// The camera tracking of a device: the two camera ports (port, address on it, protocol), the
+    /// number of microphones tracked and the default one. The settings chosen last are the
+    /// statics; Send writes them to a device (CAMTRACK_… parameters). Its camera parameter
+    /// (regulateParams, key CAMTRACK) holds what the device keeps and the manual moves.
+    /// </summary>
+    public class CamTrackProRegulator
+    {
+        public const string Key = "CAMTRACK";
+
+        public CamTrackProRegulator(DevOperateUnracked device)
+        {
+            Device = device;
+            DevMess dm = device.Device;
+            Param = new ParamsDefine
+            {
+                sAddressName = Key,
+                Channel = device.Title,
+                Port = Convert.ToInt32(Read(dm, Key + "_PORT") ?? 0),
+                Address = Convert.ToInt32(Read(dm, Key + "_ADDRESS") ?? 0),
+                Protocol = Convert.ToInt32(Read(dm, Key + "_PROTOCOL") ?? 1),
+            };
+            device.m_deviceParams.regulateParams.Add(Param);
+        }
+
+        public DevOperateUnracked Device { get; }
+        public ParamsDefine Param { get; }
+
+        public string Title
+        {
+            get { return Device.Title; }
+        }
+
+        public static int ReguParNum
+        {
+            get { return CodeManage.g_CamTrackProRegulator.Count; }
+        }
+
+        public static int Port { get; set; }
+        public static int Port2 { get; set; }
+        public static byte Address { get; set; }
+        public static byte Address2 { get; set; }
+        public static byte Protocol { get; set; } = 1;
+        public static byte Protocol2 { get; set; } = 1;
+        public static byte MicNum { get; set; }
+        public static byte DefaultMic { get; set; }
+
+        /// <summary>Writes the settings chosen to the device and keeps those of the first port in Param; true when the device kept them all.</summary>
+        public bool Send()
+        {
+            Param.Port = Port;
+            Param.Address = Address;
+            Param.Protocol = Protocol;
+            DevMess dm = Device.Device;
+            return dm.Write(Key + "_PORT", Port) & dm.Write(Key + "_ADDRESS", (int)Address) & dm.Write(Key + "_PROTOCOL", (int)Protocol)
+                & dm.Write(Key + "_PORT2", Port2) & dm.Write(Key + "_ADDRESS2", (int)Address2) & dm.Write(Key + "_PROTOCOL2", (int)Protocol2)
+                & dm.Write(Key + "_MICNUM", (int)MicNum) & dm.Write(Key + "_DEFMIC", (int)DefaultMic);
+        }
+
+        private static object Read(DevMess dm, string key)
+        {
+            return dm.Value(key) ?? (dm.MainLinkStatus ? dm.Read(key) : null);
+        }
+    }
+}

@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using DevOperate;
+
+namespace WpfApp.Commonality
+{
+    /// <summary>
+    /// A device's test signal generator: white noise (0), pink noise (1) or a sine (2), its level
+    /// for each, the sine's frequency and the sources it is fed to; each setting is a parameter of
+    /// the device (TEST_SIGNAL_TYPE, TEST_SIGNAL_LEVELn, TEST_SIGNAL_FREQ), written in the
+    /// background.
+    /// </summary>
+    public class TestSignal
+    {
+        /// <summary>The sources the generators can be fed to, by name (every generator's choices).</summary>
+        private static readonly Dictionary<string, uint> Sources = new Dictionary<string, uint>();
+
+        private readonly ParamsDefine _cmd;
+
+        public TestSignal(DevOperateUnracked device)
+        {
+            Device = device;
+            _cmd = new ParamsDefine { sAddressName = RegulatorFormula.TEST_SIGNAL_CMD, m_Src = Sources };
+            device.m_deviceParams.regulateParams.Add(_cmd);
+        }
+
+        public DevOperateUnracked Device { get; }
+
+        public string Title
+        {
+            get { return Device.Title; }
+        }
+
+        public int DevId
+        {
+            get { return Device.code; }
+        }
+
+        /// <summary>Whether the generator is picked out.</summary>
+        public bool Selected { get; set; }
+
+        /// <summary>How many generators there are.</summary>
+        public static int ReguParNum
+        {
+            get { return CodeManage.g_TestSignalRegulator.Count; }
+        }
+
+        /// <summary>The generator's parameter of a formula; null for a formula it has not.</summary>
+        public ParamsDefine GetParams(string formula)
+        {
+            return formula == RegulatorFormula.TEST_SIGNAL_CMD ? _cmd : null;
+        }
+
+        /// <summary>Adds a source the generators can be fed to.</summary>
+        public static void AddSourceMap(string name, uint source)
+        {
+            lock (Sources)
+                Sources[name] = source;
+        }
+
+        /// <summary>Starts the generator of the type on the device with the title; null stops it.</summary>
+        public static void StartOrStopRegulator(string title, byte? type)
+        {
+            Write(title, "TEST_SIGNAL_TYPE", type.HasValue ? (int)type.Value : -1);
+        }
+
+        /// <summary>Sets the level of a generator type (0 white, 1 pink, 2 sine).</summary>
+        public static void SetValue(string title, double level, int type)
+        {
+            Write(title, "TEST_SIGNAL_LEVEL" + type, level);
+        }
+
+        public static void SetSineFrequency(string title, double frequency)
+        {
+            Write(title, "TEST_SIGNAL_FREQ", frequency);
+        }
+
+        private static void Write(string title, string key, object value)
+        {
+            DevMess dm = CodeManage.DeviceOf(title);
+            if (dm != null)
+                Task.Run(() => dm.Write(key, value));
+        }
+    }
+}

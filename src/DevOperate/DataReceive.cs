@@ -1,0 +1,118 @@
+using System.Threading.Tasks;
+
+namespace DevOperate
+{
+    /// <summary>Raised with an answer's key (DataParase) and its code (0: done).</summary>
+    public delegate void RecAckEventsHandler(string key, uint err);
+
+    /// <summary>Raised with the device's key and a camera status report.</summary>
+    public delegate void ReadCameraHandler(string key, ProCameraStatusRead status);
+
+    /// <summary>Raised with the device's key and a camera settings report.</summary>
+    public delegate void ReadCameraSetHandler(string key, ProCameraFunctionSet set);
+
+    /// <summary>
+    /// The answers of the current device (DevMess.CurDevMess) to the PA dialogs' commands, and the
+    /// camera reports it keeps: each command is a parameter written to the device (DevMess.Write),
+    /// each report a parameter read from it (DevMess.Read), in the background. A camera behind the
+    /// device is reached through the device the same way.
+    /// </summary>
+    public class DataReceive
+    {
+        public static DataReceive Instance { get; } = new DataReceive();
+
+        public event RecAckEventsHandler RecAckEvents;
+        public event ReadCameraHandler ReadCameraEvent;
+        public event ReadCameraSetHandler ReadCameraSetEvent;
+
+        /// <summary>The key of a camera channel's status (bytes) on the device.</summary>
+        public static string CameraStatusKey(byte channel)
+        {
+            return "CAMERA" + channel + "_STATUS";
+        }
+
+        /// <summary>The key of a camera channel's settings (bytes) on the device.</summary>
+        public static string CameraSetKey(byte channel)
+        {
+            return "CAMERA" + channel + "_SET";
+        }
+
+        /// <summary>The key a camera setting (the sub-channel byte and the setting's code) is written under.</summary>
+        public static string CameraParamKey(byte subChannel, byte code)
+        {
+            return "CAMERA_" + subChannel.ToString("X2") + "_" + code.ToString("X2");
+        }
+
+        /// <summary>Asks the device again for a camera channel's status; the inputs outside mask are reported off.</summary>
+        public void ResendReadCameraStatus0(int address, byte channel, byte mask)
+        {
+            DevMess dm = DevMess.CurDevMess;
+            if (dm == null)
+                return;
+            Task.Run(() =>
+            {
+                byte[] status = dm.Read(CameraStatusKey(channel)) as byte[];
+                if (status == null)
+                    return;
+                if (status.Length > 1)
+                    status[1] &= mask;
+                ReadCameraEvent?.Invoke(dm.Key, new ProCameraStatusRead { SrcAddr = (byte)address, SrcChannel = channel, SrcStatus = status });
+            });
+        }
+
+        /// <summary>Asks the device again for a camera channel's settings.</summary>
+        public void ResendReadCameraSetStatus0(int address, byte channel, byte mask)
+        {
+            DevMess dm = DevMess.CurDevMess;
+            if (dm == null)
+                return;
+            Task.Run(() =>
+            {
+                byte[] set = dm.Read(CameraSetKey(channel)) as byte[];
+                if (set != null)
+                    ReadCameraSetEvent?.Invoke(dm.Key, new ProCameraFunctionSet { SrcAddr = (byte)address, SrcChannel = channel, SrcStatus = set });
+            });
+        }
+
+        /// <summary>Acknowledges a status report: the reserved byte and the code go back to the device.</summary>
+        public void AckReadCameraStatus(byte address, byte reserved, byte err)
+        {
+            Send("CAMERA_STATUS_ACK", new byte[] { address, reserved, err }, 0);
+        }
+
+        /// <summary>Acknowledges a settings report.</summary>
+        public void AckReadCameraSetStatus(byte address, byte reserved, byte err)
+        {
+            Send("CAMERA_SET_ACK", new byte[] { address, reserved, err }, 0);
+        }
+
+        /// <summary>Writes a camera setting: function func, setting code, of the sub-channel (channel &lt;&lt; 4 plus its part).</summary>
+        public void AckWaitReadCamera(byte address, byte reserved, byte subChannel, byte func, byte code, ushort value)
+        {
+            Send(CameraParamKey(subChannel, code), (int)(short)value, func);
+        }
+
+        /// <summary>
+        /// Copies the settings of a source channel (of the kind the device's table column names) to
+        /// a target channel of the device at dstAddress (its channel byte, the command); the answer
+        /// is reported as CmdCode.CopyTarget.
+        /// </summary>
+        public void AckCopyTarget(byte srcKind, uint srcIndex, byte dstAddress, byte dstChannel, uint cmd)
+        {
+            Send("COPY_TARGET", new byte[] { srcKind, (byte)srcIndex, dstAddress, dstChannel, (byte)cmd }, CmdCode.CopyTarget);
+        }
+
+        /// <summary>Writes value under key to the current device in the background; the answer goes to RecAckEvents.</summary>
+        private void Send(string key, object value, byte cmd)
+        {
+            DevMess dm = DevMess.CurDevMess;
+            if (dm == null)
+                return;
+            Task.Run(() =>
+            {
+                bool kept = dm.Write(key, value);
+                RecAckEvents?.Invoke(DataParase.MakeKey(dm.Key, FunctionKey.CmdCode, cmd), kept ? 0u : DataFrame.Unknown);
+            });
+        }
+    }
+}

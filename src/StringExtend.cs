@@ -1,0 +1,23 @@
+using System;
+
+namespace WpfApp
+{
+    /// <summary>Searches in texts the windows make.</summary>
+    public static class StringExtend
+    {
+        /// <summary>Where value first occurs in text, ignoring case; -1 when it does not.</summary>
+        public static int CInd(this string text, string value)
+        {
+            return text.IndexOf(value, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>Where the first digit of text is; the text's length when it has none.</summary>
+        public static int IntIndexOf(this string text)
+        {
+            for (int i = 0; i < text.Length; i++)
+                if (char.IsDigit(text[i]))
+                    return i;
+            return text.Length;
+        }
+    }
+}
