@@ -12,6 +12,9 @@ namespace AppHelper
         /// <summary>The registry value that holds the user's language.</summary>
         public const string IO_USER_LANGUAGE = "Language";
 
+        /// <summary>How long a preset's name may be, in characters of three bytes.</summary>
+        public const int maxPresetLen = 10;
+
         /// <summary>The language used when the user has chosen none.</summary>
         public const string IO_DEFAULT_LANGUAGE = "English";
 

@@ -181,6 +181,15 @@ namespace WpfApp.Control
                 this.IsSelected = true;
         }
 
+        /// <summary>
+        /// Whether the button is shown selected (IsSelected).
+        /// </summary>
+        public bool IsButtonSelected
+        {
+            get { return IsSelected; }
+            set { IsSelected = value; }
+        }
+
         /// <summary>Whether the switch the button stands for is on: its selection (IsSelected).</summary>
         public bool IsOpened
         {

@@ -241,6 +241,14 @@ namespace WpfApp.Control
             }
         }
 
+        /// <summary>
+        /// How finely the value goes, from its Step: 1 in whole numbers, 2 in tenths, 3 in hundredths.
+        /// </summary>
+        public int Scale
+        {
+            get { return Step >= 1 ? 1 : Step >= 0.1 ? 2 : 3; }
+        }
+
         #region For the dynamics pages (extender, limiter, noise gate)
 
         /// <summary>The key of the device parameter the slider shows.</summary>
