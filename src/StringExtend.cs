@@ -19,5 +19,17 @@ namespace WpfApp
                     return i;
             return text.Length;
         }
+
+        /// <summary>The number the text shows (in the user's notation); 0 when it shows none.</summary>
+        public static double ToDouble(this string text)
+        {
+            return double.TryParse(text, out double value) ? value : 0;
+        }
+
+        /// <summary>The number the text shows, as a float; 0 when it shows none.</summary>
+        public static float ToSingle(this string text)
+        {
+            return (float)text.ToDouble();
+        }
     }
 }

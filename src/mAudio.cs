@@ -11,6 +11,10 @@ namespace WpfApp
         public enum LogEvents
         {
             Warning,
+            /// <summary>A preset was saved, deleted, or used or renamed (a new version of it).</summary>
+            Save,
+            Delete,
+            Version,
         }
 
         /// <summary>Records in the program's log that sender met the event.</summary>
@@ -33,6 +37,13 @@ namespace WpfApp
             {
                 lock (DevMess.DevMessList)
                     return DevMess.DevMessList.Values.FirstOrDefault(d => d.Row == dr);
+            }
+
+            /// <summary>The brushes of a pressed item: its background (the program's Brush_SelectedItemBack) and its text (textBrush).</summary>
+            public static void GetBrushMouseDown(out System.Windows.Media.Brush back, out System.Windows.Media.Brush text)
+            {
+                back = System.Windows.Application.Current?.TryFindResource("Brush_SelectedItemBack") as System.Windows.Media.Brush;
+                text = System.Windows.Application.Current?.TryFindResource("textBrush") as System.Windows.Media.Brush;
             }
         }
     }

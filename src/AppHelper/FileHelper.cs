@@ -37,6 +37,16 @@ namespace AppHelper
                 free = name + "(" + i + ")";
             return free;
         }
+
+        /// <summary>Copies the files of a folder and of its subfolders into another (made as needed), over the files there.</summary>
+        public static void CopyAllDir(string srcDir, string desDir)
+        {
+            Directory.CreateDirectory(desDir);
+            foreach (string file in Directory.GetFiles(srcDir))
+                File.Copy(file, Path.Combine(desDir, Path.GetFileName(file)), true);
+            foreach (string dir in Directory.GetDirectories(srcDir))
+                CopyAllDir(dir, Path.Combine(desDir, Path.GetFileName(dir)));
+        }
     }
 
     /// <summary>Folder clean-up the pages use.</summary>

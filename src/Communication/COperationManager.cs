@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using DevOperate;
 
 namespace WpfApp.Communication
@@ -53,6 +55,30 @@ namespace WpfApp.Communication
         {
             MyLog.WriteLine(type + ": " + message);
         }
+
+        private readonly object _queueLock = new object();
+        private Task _queue = Task.CompletedTask;
+
+        /// <summary>The current device's name, as the log records it; empty when there is none.</summary>
+        public string curGUIDName
+        {
+            get { return CSysMess.CurDeviceMess?.DevName ?? ""; }
+        }
+
+        /// <summary>Writes a command's value to the current device, after the commands and reads before it, off the caller's thread.</summary>
+        public void Write(Str16Cmd cmd)
+        {
+            DevMess dm = CSysMess.CurDeviceMess;
+            if (dm != null && cmd != null)
+                Post(() => dm.Write(cmd.Key, cmd.Value));
+        }
+
+        /// <summary>Runs work after the work posted before it, off the caller's thread.</summary>
+        internal void Post(Action work)
+        {
+            lock (_queueLock)
+                _queue = _queue.ContinueWith(_ => work(), TaskScheduler.Default);
+        }
     }
 
     /// <summary>How an operation ended.</summary>
@@ -70,5 +96,7 @@ namespace WpfApp.Communication
     public enum LogType
     {
         INFO,
+        /// <summary>A setting the user changed.</summary>
+        SETTING,
     }
 }

@@ -142,5 +142,16 @@ namespace WpfApp.Control
 			tb.Margin = margin;
 			return tb;
 		}
+
+		/// <summary>
+		/// Fills the list box with an item for each row of the table, showing the row's column as
+		/// text (the items it had are dropped).
+		/// </summary>
+		public static void ItemFromColumn(this System.Windows.Controls.ListBox box, System.Data.DataTable table, string column)
+		{
+			box.Items.Clear();
+			foreach (System.Data.DataRow row in table.Rows)
+				box.Items.Add(new System.Windows.Controls.ListBoxItem { Content = Convert.ToString(row[column]) });
+		}
 	}
 }

@@ -346,5 +346,29 @@ namespace WpfApp.Control
         }
 
         #endregion
+
+        #region Choosing from code (the input setting page)
+
+        /// <summary>
+        /// Whether a change of the choice is the user's, to be acted upon: false while SelectItem
+        /// chooses from code, so the SelectionChanged handlers that check it leave that alone.
+        /// </summary>
+        public bool isEnableEvent { get; private set; } = true;
+
+        /// <summary>Chooses the item whose Tag is value (compared as text); none when no item has it.</summary>
+        public void SelectItem(object value)
+        {
+            isEnableEvent = false;
+            try
+            {
+                SelectedItem = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OfType<FrameworkElement>(Items), i => System.Convert.ToString(i.Tag) == System.Convert.ToString(value));
+            }
+            finally
+            {
+                isEnableEvent = true;
+            }
+        }
+
+        #endregion
     }
 }

@@ -464,5 +464,19 @@ namespace WpfApp.Control
             get { return tbxMainGain.Text; }
             set { tbxMainGain.Text = value; }
         }
+
+        /// <summary>Raised while the inner slider's thumb is dragged (its ThumbPositionChanged).</summary>
+        public event RoutedPropertyChangedEventHandler<double> ThumbPositionChanged
+        {
+            add { slMainGain.ThumbPositionChanged += value; }
+            remove { slMainGain.ThumbPositionChanged -= value; }
+        }
+
+        /// <summary>Gives the slider the range its value may take.</summary>
+        public void Init(double min, double max)
+        {
+            slMainGain.Minimum = min;
+            slMainGain.Maximum = max;
+        }
     }
 }

@@ -249,5 +249,29 @@ namespace WpfApp.Control
         }
 
         #endregion
+
+        #region As the input setting page names it
+
+        /// <summary>The box's text (Text).</summary>
+        public string Content
+        {
+            get { return Text; }
+            set { Text = value; }
+        }
+
+        /// <summary>The box with its number: the box itself.</summary>
+        public NumberTextBox tbxNumber
+        {
+            get { return this; }
+        }
+
+        /// <summary>Gives the box the range its number may take.</summary>
+        public void Init(double min, double max)
+        {
+            MinValue = min;
+            MaxValue = max;
+        }
+
+        #endregion
     }
 }

@@ -115,5 +115,21 @@ namespace WpfApp.Control
         {
             Opacity = opacity;
         }
+
+        private Status _status = AppControl.Status.OFF;
+
+        /// <summary>What the light shows: OFF puts it out, the others light it green, yellow or red.</summary>
+        public Status Status
+        {
+            get { return _status; }
+            set
+            {
+                _status = value;
+                if (value == AppControl.Status.OFF)
+                    Online = false;
+                else
+                    Light = value == AppControl.Status.Red ? Colors.Red : value == AppControl.Status.Yellow ? Colors.Yellow : Colors.LimeGreen;
+            }
+        }
     }
 }

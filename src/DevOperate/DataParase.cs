@@ -22,6 +22,9 @@ namespace DevOperate
     {
         /// <summary>Copying a channel's settings to other channels.</summary>
         public const byte CopyTarget = 0x21;
+
+        /// <summary>A channel's signal flow (its phase) changed; a source check follows.</summary>
+        public const byte FluxPhase = 0x22;
     }
 
     /// <summary>

@@ -129,6 +129,16 @@ namespace DevOperate
             Send("COPY_TARGET", new byte[] { srcKind, (byte)srcIndex, dstAddress, dstChannel, (byte)cmd }, CmdCode.CopyTarget);
         }
 
+        /// <summary>
+        /// Asks the device at address (0xFF: the current device, whatever its address) to check the
+        /// source of a channel again, for the kind of work page; index is the check's number. The
+        /// request is the channel's parameter "CHECK_SOURCE", its answer goes to RecAckEvents.
+        /// </summary>
+        public void AckTryCheckSource(Page page, byte address, string channel, int index)
+        {
+            Send(DevHelper.ParamKey(channel, "Check Source"), new byte[] { (byte)page, address, (byte)index }, 0);
+        }
+
         /// <summary>Writes value under key to the current device in the background; the answer goes to RecAckEvents.</summary>
         private void Send(string key, object value, byte cmd)
         {

@@ -701,6 +701,31 @@ namespace DevOperate
         {
             get { return Link.IPEndPoint?.Address.ToString(); }
         }
+
+        #region The address of the device's input block (the input setting page's commands)
+
+        /// <summary>Parameter keys of the device's algorithm and board ids.</summary>
+        public const string AlgorithmIDKey = "ALGORITHM_ID", BoardIDKey = "BOARD_ID";
+
+        /// <summary>The id of the algorithm the device runs (parameter ALGORITHM_ID; 0 when it was not read).</summary>
+        public int AlgorithmID
+        {
+            get { return Convert.ToInt32(Value(AlgorithmIDKey) ?? 0); }
+        }
+
+        /// <summary>The id of the device's board (parameter BOARD_ID; 0 when it was not read).</summary>
+        public int BoardID
+        {
+            get { return Convert.ToInt32(Value(BoardIDKey) ?? 0); }
+        }
+
+        /// <summary>The device's index on its bus: its Address.</summary>
+        public int Index
+        {
+            get { return Address; }
+        }
+
+        #endregion
     }
 
     /// <summary>The version a device's DSP reported; DesDsp is its text's bytes.</summary>

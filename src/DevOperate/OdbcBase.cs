@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Threading.Tasks;
+using Base.AppHelper;
 
 namespace DevOperate
 {
@@ -28,6 +30,72 @@ namespace DevOperate
                 rows = rows.Where(r => r.Table.Columns.Contains(column) && Convert.ToString(r[column]) == value);
             }
             return rows.ToArray();
+        }
+
+        /// <summary>
+        /// A table as a DataTable, its rows filtered as Select's are (by up to two values). A name
+        /// "@&lt;file&gt;.&lt;table&gt;" is a table of the program's data file of that name in
+        /// PathHelper.DataPath (made, with the program's tables, when it is not there).
+        /// </summary>
+        public DataTable Select(string table, string[] columns, object value1, object value2)
+        {
+            object[] values = { value1, value2 };
+            if (!table.StartsWith("@"))
+            {
+                DataRow[] rows = Select(table, columns, values);
+                return rows.Length > 0 ? rows.CopyToDataTable() : new DataTable(table);
+            }
+            int dot = table.LastIndexOf('.');
+            string path = System.IO.Path.Combine(PathHelper.DataPath, table.Substring(1, dot - 1));
+            DBHelper.CreateDB(path);
+            List<object> where = new List<object>();
+            for (int i = 0; columns != null && i < columns.Length && i < values.Length; i++)
+                where.AddRange(new[] { columns[i], values[i] });
+            return SqliteHelper<DataTable>.Open(path).Select(table.Substring(dot + 1), where.ToArray());
+        }
+
+        /// <summary>
+        /// Keeps the current device's parameters (the values the program holds of them) in the
+        /// data file at path (DBHelper.ParamsTable), replacing those kept under the same keys.
+        /// </summary>
+        public void UpdateToDB(string path)
+        {
+            DBHelper.CreateDB(path);
+            DevMess dm = DevMess.CurDevMess;
+            if (dm == null)
+                return;
+            List<KeyValuePair<string, object>> values;
+            lock (dm.Params)
+                values = dm.Params.ToList();
+            SqliteHelper<DataTable> db = SqliteHelper<DataTable>.Open(path);
+            DataTable dt = db.Select(DBHelper.ParamsTable);
+            foreach (KeyValuePair<string, object> p in values)
+            {
+                DataRow row = dt.Rows.Cast<DataRow>().FirstOrDefault(r => (string)r["Key"] == p.Key);
+                if (row == null)
+                {
+                    row = dt.NewRow();
+                    row["Key"] = p.Key;
+                    dt.Rows.Add(row);
+                }
+                row["Value"] = DataFrame.EncodeParam(p.Key, p.Value);
+            }
+            db.Update(dt, dt.Columns["Key"]);
+        }
+
+        /// <summary>Writes the parameters kept in the data file at path (UpdateToDB) to the current device, in the background.</summary>
+        public Task UpdateFromDB(string path)
+        {
+            DevMess dm = DevMess.CurDevMess;
+            DataTable dt = SqliteHelper<DataTable>.Open(path).Select(DBHelper.ParamsTable);
+            return Task.Run(() =>
+            {
+                foreach (DataRow row in dt.Rows)
+                {
+                    string key = DataFrame.DecodeParam((byte[])row["Value"], out object value);
+                    dm?.Write(key, value);
+                }
+            });
         }
     }
 

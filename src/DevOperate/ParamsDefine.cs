@@ -143,6 +143,25 @@ namespace DevOperate
         }
 
         #endregion
+
+        #region As the input setting page names them
+
+        /// <summary>The name of a definition that stands for nothing.</summary>
+        public const string None = "None";
+
+        /// <summary>The parameter's name (Name).</summary>
+        public string strName
+        {
+            get { return Name; }
+        }
+
+        /// <summary>The channel the parameter belongs to (Channel).</summary>
+        public string strChannel
+        {
+            get { return Channel; }
+        }
+
+        #endregion
     }
 
     /// <summary>One value a parameter can be set to.</summary>

@@ -164,6 +164,9 @@ namespace WpfApp.Operation
                     foreach (string[] kv in text.Split(';').Select(p => p.Split(new[] { '=' }, 2)).Where(kv => kv.Length == 2))
                         if (row.Table.Columns.Contains(kv[0]))
                             row[kv[0]] = kv[1];
+                    // The device goes by the name it reports (DevMess.DevName), not by the whole answer.
+                    if (row[ParameterField.Name] is string name && name.Length > 0 && deviceBaseMode.TryGetValue(key, out BaseMode mode) && mode is DevMess dm)
+                        dm.Name = name;
                 }
                 else
                     row[item.ToString().ToLowerInvariant()] = text;

@@ -137,7 +137,7 @@ namespace WpfApp.Form.SubForm
             if (comSrcChannel.Tag != null)
                 dr = OdbcBase.Instance.Select(DevMess.DBName, new string[] { "name" }, comSrcDevice.SelectedValue.ToString())[0];
             else
-                dr = new DataTable("t" + DevMess.DBName + " where grade=" + DevMess.GetCurInfo().grade).Select("name = '" + comSrcDevice.SelectedValue.ToString() + "'")[0];
+                dr = OdbcBase.Instance.Select(DevMess.DBName, new string[] { "name" }, comSrcDevice.SelectedValue.ToString())[0];
             SetTree(dr);
         }
 

@@ -11,6 +11,7 @@ using System.Windows.Controls;
 using System.Timers;
 using WpfApp.Control;
 using Base.AppHelper;
+using AppHelper;
 using DevOperate;
 
 namespace WpfApp.Form.SubForm
@@ -150,7 +151,7 @@ namespace WpfApp.Form.SubForm
             this.BeginInvoke(new System.Windows.Threading.DispatcherOperationCallback(delegate
             {
                 string sip = "";
-                switch (text.Substring(5, 11).ToLower())
+                switch (text.Substring(text.IndexOf('.') + 1).ToLower())
                 {
                     case "pa":
                         sip = "Multi";
@@ -159,7 +160,7 @@ namespace WpfApp.Form.SubForm
                         sip = "120T";
                         break;
                     default:
-                        sip = text.Substring(5, 11).ToLower();
+                        sip = text.Substring(text.IndexOf('.') + 1).ToLower();
                         break;
                 }
                 string sdir = fi.DirectoryName + Path.DirectorySeparatorChar + "cover";
@@ -335,7 +336,7 @@ namespace WpfApp.Form.SubForm
 
             DevMess dm = DevMess.GetCurInfo();
             FileInfo fi = new FileInfo(System.IO.Path.Combine(PathHelper.DataPath, "presents.sqlite"));
-            string cf = @".\SaveParams\presents.sqlite";
+            string cf = System.IO.Path.Combine(fi.DirectoryName, "SaveParams", "presents.sqlite");
             DBHelper.CreateDB(cf);
             if (File.Exists(cf))
             {

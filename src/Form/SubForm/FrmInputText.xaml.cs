@@ -43,5 +43,12 @@ namespace WpfApp.Form.SubForm
             this.DialogResult = true;
             this.Hide();
         }
+
+        /// <summary>Readies the dialog before it is shown: the tip it asks with, and an empty text.</summary>
+        public void SetInit(string tip)
+        {
+            Tip = tip;
+            Text = "";
+        }
     }
 }

@@ -102,6 +102,19 @@ namespace WpfApp.Form.SubForm
             fill.ImageSource = image;
         }
 
+        /// <summary>A question to confirm: the content with OK and Cancel; ShowDialog tells whether OK was chosen.</summary>
+        public FrmMessageBox(string content)
+            : this("", content, MessageBoxButtons.OKCancel, MessageBoxIcon.Question)
+        {
+        }
+
+        /// <summary>Shows the box over its owner until a button closes it; true when that was OK or Yes (or the window was closed without a button, which DlgResult takes as OK).</summary>
+        public new bool? ShowDialog()
+        {
+            base.ShowDialog();
+            return DlgResult == System.Windows.Forms.DialogResult.OK || DlgResult == System.Windows.Forms.DialogResult.Yes;
+        }
+
         //property
         public string Tip
         {

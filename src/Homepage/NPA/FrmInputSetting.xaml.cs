@@ -9,7 +9,7 @@ using WpfApp.Communication;
 using WpfApp.Form;
 using WpfApp.Operation;
 using WpfApp.Com;
-using WpfApp.Window;
+using WpfApp.Form.SubForm;
 using WpfApp.Doc;
 using System.Data;
 using DevOperate;
@@ -536,8 +536,9 @@ namespace WpfApp.Homepage.NPA
             if (btn != null)
             {
                 strBtnName = btn.Tag.ToString();
-                // The requested state is the inverse of the button's current state.
-                bool istrue = !btn.Status;
+                // The button flips its state as it is clicked (IsToggle), so the requested state
+                // is its new one, the inverse of the state before the click.
+                bool istrue = btn.IsCheck;
                 StatusLight sll;
                 if (ellList.TryGetValue(strBtnName, out sll))
                 {
@@ -566,7 +567,7 @@ namespace WpfApp.Homepage.NPA
             SelectableButton btn = sender as SelectableButton;
             if (btn != null)
             {
-                bool istrue = !btn.Status;
+                bool istrue = btn.IsCheck;
                 JudgeOpr joprAllInmute = AnalysisInputOffset.SetCommand(AnalysisInputOffset.ParamName.ALLINMUTE, istrue ? "ON" : "OFF");
                 if (joprAllInmute.IsSucceed)
                 {
@@ -588,7 +589,7 @@ namespace WpfApp.Homepage.NPA
             if (btn != null)
             {
                 strBtnName = btn.Tag.ToString();
-                bool istrue = !btn.Status;
+                bool istrue = btn.IsCheck;
                 JudgeOpr jopr = AnalysisInputOffset.SetCommand(AnalysisInputOffset.ParamName.INPHASE, istrue ? "ON" : "OFF", strBtnName);
                 if (jopr.IsSucceed)
                 {

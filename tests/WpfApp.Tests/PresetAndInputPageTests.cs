@@ -1,0 +1,102 @@
+extern alias sim;
+
+using System;
+using System.Collections.Concurrent;
+using System.Data;
+using System.IO;
+using System.Net;
+using Base.AppHelper;
+using DevOperate;
+using WpfApp.Communication;
+using Xunit;
+using DeviceServer = sim::DeviceSim.DeviceServer;
+
+namespace WpfApp.Tests
+{
+    /// <summary>The EQ preset dialog's files and the input setting page's gain commands, against the stand-in device.</summary>
+    public class PresetAndInputPageTests
+    {
+        [Fact]
+        public void APresetSlotAndTheDevicesParametersAreKeptInFilesAndWrittenBack()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "p8-" + Guid.NewGuid().ToString("N"));
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevMess dm = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                DevMess.CurDevMess = dm;
+                try
+                {
+                    // The slot list (FrmEQPresent's presents.sqlite): a missing slot row is added, then found again.
+                    string cf = Path.Combine(dir, "SaveParams", "presents.sqlite");
+                    DBHelper.CreateDB(cf);
+                    SqliteHelper<DataTable> db = SqliteHelper<DataTable>.Open(cf);
+                    DataTable dt = db.Select(DBHelper.ConfigTable, "Type", 225, "Channel", 9);
+                    Assert.Equal(0, dt.Rows.Count);
+                    DataRow dr = dt.NewRow();
+                    dr["Type"] = 225;
+                    dr["Channel"] = 9;
+                    dt.Rows.Add(dr);
+                    dr["Comment"] = "Bgm01=Bgm01.Bgm01";
+                    db.Update(dt, dt.Columns["Type"], dt.Columns["Channel"]);
+                    dt = db.Select(DBHelper.ConfigTable, "Type", 225, "Channel", 9);
+                    dt.Rows[0]["Comment"] = "Bgm01=Bgm01.Hall";
+                    db.Update(dt, dt.Columns["Type"], dt.Columns["Channel"]);
+                    Assert.Equal("Bgm01=Bgm01.Hall", db.Select(DBHelper.ConfigTable, "Type", 225, "Channel", 9).Rows[0]["Comment"]);
+
+                    // The preset itself: the device's parameters, kept and written back.
+                    Assert.True(dm.Write("IN1_GAIN", -6.5));
+                    Assert.True(dm.Write("IN1_MUTE", true));
+                    string preset = Path.Combine(dir, "SaveParams", "Pros", "Hall.sqlite");
+                    OdbcBase.Instance.UpdateToDB(preset);
+                    Assert.True(dm.Write("IN1_GAIN", 0.0));
+                    Assert.True(dm.Write("IN1_MUTE", false));
+                    Assert.True(OdbcBase.Instance.UpdateFromDB(preset).Wait(5000));
+                    Assert.Equal(-6.5, device["IN1_GAIN"]);
+                    Assert.Equal(true, device["IN1_MUTE"]);
+                }
+                finally
+                {
+                    DevMess.CurDevMess = null;
+                    Directory.Delete(dir, true);
+                }
+            }
+        }
+
+        [Fact]
+        public void TheMasterGainIsWrittenWhereThePageReadsItBack()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevMess dm = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                dm.DM.Table.Rows.Add("In", 1, "IN1");
+                dm.DM.Table.Rows.Add("In", 2, "IN2");
+                DevMess.CurDevMess = dm;
+                try
+                {
+                    JudgeOpr gain = AnalysisInputOffset.SetCommand(AnalysisInputOffset.ParamName.GGAIN, (-4.5).ToString());
+                    JudgeOpr mute = AnalysisInputOffset.SetCommand(AnalysisInputOffset.ParamName.INMUTE, "ON", "01");
+                    Assert.True(gain.IsSucceed && mute.IsSucceed);
+                    gain.CmdList.ForEach(COperationManager.GetInstance().Write);
+                    mute.CmdList.ForEach(COperationManager.GetInstance().Write);
+
+                    // As FrmInputSetting.GetGGain reads it: past the two channels' gains.
+                    BlockingCollection<CmdEventArgs> done = new BlockingCollection<CmdEventArgs>();
+                    CommonMethod.Read(Str16.GetCmd(dm.AlgorithmID, dm.BoardID, InOutBoundFlag.enuInBoundFlag_Line, 0, dm.Index, Str16.EAI_ALG_CMD_MISC3, 0,
+                        (int)AnalysisInputOffset.ParamName.INPUT_GAIN + (2 + 1) * 2, AppendType.Value), (o, e) => done.Add(e));
+                    Assert.True(done.TryTake(out CmdEventArgs read, 5000));
+                    Assert.Equal((uint)ErrCode.SUCCESS, read.Err);
+                    string s = CommonMethod.GetBuffData(read.Key)[0].Args[0];
+                    Assert.Equal(-4.5, double.Parse(s.Substring(0, s.Length - 3)));
+
+                    // The second channel's mute lies two offsets past the first's.
+                    Assert.Equal(true, device[Str16.GetCmd(0, 0, InOutBoundFlag.enuInBoundFlag_Line, 0, 1, Str16.EAI_ALG_CMD_MISC3, 0,
+                        (int)AnalysisInputOffset.ParamName.INMUTE + 2, AppendType.Value).Key]);
+                }
+                finally
+                {
+                    DevMess.CurDevMess = null;
+                }
+            }
+        }
+    }
+}
