@@ -7,7 +7,7 @@ namespace AppHelper
 {
     /// <summary>
     /// The texts the windows show, by language and section, read from the program's language files
-    /// (system/language/&lt;language&gt;.xml: Section elements named after the window, with a Text
+    /// (system/Language/&lt;language&gt;.xml: Section elements named after the window, with a Text
     /// element per key). A language without a file, or without the section, shows the texts of
     /// the default language (en-US).
     /// </summary>

@@ -79,7 +79,7 @@ namespace WpfApp.Tests
         [Fact]
         public void EveryDirectionOfAPinHasATextInTheLanguageFile()
         {
-            MessageBag bag = new MessageBag(Path.Combine(AppContext.BaseDirectory, "system", "language"));
+            MessageBag bag = new MessageBag(Path.Combine(AppContext.BaseDirectory, "system", "Language"));
             var gpio = bag.GetMessage("xx-XX", "frmGPIO");
             var common = bag.GetMessage("en-US", "common");
 
