@@ -14,8 +14,7 @@ namespace WpfApp
 {
     /// <summary>
     /// The main window's dialogs: the Device, Settings and Help menu entries that open them, and
-    /// what is done with their results. They are shown with Window.ShowDialog, since
-    /// FrmWinBase.ShowDialog hides it and shows nothing.
+    /// what is done with their results.
     /// </summary>
     public partial class MainWindow
     {
@@ -23,12 +22,6 @@ namespace WpfApp
 
         /// <summary>The link options the connection window reads.</summary>
         public AppOption OptionData { get; } = new AppOption();
-
-        private bool? OpenDialog1(Window dialog)
-        {
-            dialog.Owner = this;
-            return dialog.ShowDialog();
-        }
 
         /// <summary>The virtual device entries show only where the product allows virtual devices.</summary>
         private void mnuDevice_SubmenuOpened(object sender, RoutedEventArgs e)
@@ -51,13 +44,13 @@ namespace WpfApp
             List<NetDev> list = devices.Values.ToList();
             await Task.Run(() => list.ForEach(d => HelperNetInstance.ScanNetWorkDevInstance.ReadNetDevicePara(d)));
             txtState.Text = "";
-            OpenDialog1(new FrmDeviceManage(devices));
+            ShowDialogOf(new FrmDeviceManage(devices));
         }
 
         /// <summary>The link to the devices; the one chosen is taken into use on the current (or chosen) device's link.</summary>
         private void mnuConnection_Click(object sender, RoutedEventArgs e)
         {
-            if (OpenDialog1(new FrmConnection()) == true)
+            if (ShowDialogOf(new FrmConnection()) == true)
             {
                 DevMess dm = DevMess.CurDevMess ?? SelectedDevice;
                 UCom.Apply(dm);
@@ -69,11 +62,11 @@ namespace WpfApp
         private void mnuNewDevice_Click(object sender, RoutedEventArgs e)
         {
             FrmNewDevice model = new FrmNewDevice();
-            if (OpenDialog1(model) != true || model.SelectedID == 0)
+            if (ShowDialogOf(model) != true || model.SelectedID == 0)
                 return;
             string name = DevOprMain.HardWareInfoDict.FirstOrDefault(p => p.Value == model.SelectedID).Key;
             FrmInputText address = new FrmInputText { Tip = "The address of the new " + name + " device:", Text = "127.0.0.1" };
-            if (OpenDialog1(address) != true)
+            if (ShowDialogOf(address) != true)
                 return;
             string ip = address.txtInput.Text.Trim();
             if (!IPAddress.TryParse(ip, out _))
@@ -90,13 +83,13 @@ namespace WpfApp
 
         private void mnuVirtualDevices_Click(object sender, RoutedEventArgs e)
         {
-            OpenDialog1(new FrmVirtualDeviceManage());
+            ShowDialogOf(new FrmVirtualDeviceManage());
         }
 
         /// <summary>The language: the one chosen is in use once the window closes.</summary>
         private void mnuLanguage_Click(object sender, RoutedEventArgs e)
         {
-            if (OpenDialog1(new FrmLanguageSetting()) == true)
+            if (ShowDialogOf(new FrmLanguageSetting()) == true)
                 txtState.Text = "Language: " + LanguageHelper.CurrentLanguage;
         }
 
@@ -112,7 +105,7 @@ namespace WpfApp
                 visible[i] = !_hiddenColumnWidths.ContainsKey(view.Columns[i]);
             }
             FrmColumns columns = new FrmColumns(names, visible);
-            OpenDialog1(columns);
+            ShowDialogOf(columns);
             if (columns.ColumnsVisible == null)
                 return;
             foreach (KeyValuePair<int, bool> c in columns.ColumnsVisible.Where(c => c.Key >= 0 && c.Key < view.Columns.Count))
@@ -133,7 +126,7 @@ namespace WpfApp
 
         private void mnuAbout_Click(object sender, RoutedEventArgs e)
         {
-            OpenDialog1(new FrmAbout());
+            ShowDialogOf(new FrmAbout());
         }
     }
 }

@@ -26,7 +26,7 @@ namespace WpfApp
             return DevMess.CurDevMess;
         }
 
-        /// <summary>Shows a dialog over the main window (as a Window, so that it shows) and gives its result.</summary>
+        /// <summary>Shows a dialog over the main window and gives its result.</summary>
         private bool? ShowDialogOf(Window dialog)
         {
             dialog.Owner = this;

@@ -14,8 +14,7 @@ namespace WpfApp.Control
 {
     /// <summary>
     /// The device dialogs a device's item opens from its context menu, and what is done with
-    /// their results. They are shown with Window.ShowDialog, since FrmWinBase.ShowDialog hides it
-    /// and shows nothing.
+    /// their results.
     /// </summary>
     public partial class DeviceItem
     {

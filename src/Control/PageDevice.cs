@@ -1,7 +1,5 @@
 using System.Data;
 using System.Windows;
-using System.Windows.Media;
-using System.Windows.Media.Media3D;
 using DevOperate;
 using WpfApp.Form;
 
@@ -26,11 +24,9 @@ namespace WpfApp.Control
         /// <summary>The page device of the element.</summary>
         public static PageDevice Of(DependencyObject element)
         {
-            for (DependencyObject d = element; d != null; d = d is Visual || d is Visual3D ? VisualTreeHelper.GetParent(d) ?? LogicalTreeHelper.GetParent(d) : LogicalTreeHelper.GetParent(d))
-            {
-                if (d is FrmBase form)
-                    return new PageDevice(form.CurMess, form.CurRow);
-            }
+            FrmBase form = element.FindParent<FrmBase>();
+            if (form != null)
+                return new PageDevice(form.CurMess, form.CurRow);
             DevMess dm = DevMess.CurDevMess;
             return new PageDevice(dm, dm?.Row);
         }

@@ -160,9 +160,8 @@ namespace WpfApp.Form.SubForm
             // Focus is asked for on Cancel even when that button is collapsed.
             fmb.btnCancel.Focus();
             // ShowDialog blocks until a button handler or the window frame closes the form. Only
-            // after that is DlgResult read. It is called as Window's: FrmWinBase.ShowDialog hides it
-            // and shows nothing.
-            ((Window)fmb).ShowDialog();
+            // after that is DlgResult read.
+            fmb.ShowDialog();
             return fmb.DlgResult;
         }
         #endregion
