@@ -26,7 +26,7 @@ namespace DevOperate
             {
                 DevMess dm;
                 lock (DevMess.DevMessList)
-                    dm = DevMess.DevMessList.Values.FirstOrDefault(d => d.Row != null && d.Row.Table.Columns.Contains("model") && Equals(d.Row["model"], model));
+                    dm = DevMess.DevMessList.Values.FirstOrDefault(d => d.Model != null && d.Model == model);
                 return new DevSpec { paramsDefine = dm == null ? new List<ParamsDefine>() : dm.DevParams.Values.ToList() };
             }
         }

@@ -324,8 +324,7 @@ namespace DevOperate
         {
             get
             {
-                System.Data.DataRow row = Device?.Row;
-                string model = row != null && row.Table.Columns.Contains("model") ? row["model"] as string : null;
+                string model = Device?.Model;
                 if (string.IsNullOrEmpty(model))
                     return MessageDefine.DeviceRole.None;
                 model = model.ToLowerInvariant();

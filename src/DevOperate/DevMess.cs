@@ -370,11 +370,16 @@ namespace DevOperate
             get { return GetDevGrade(); }
         }
 
+        /// <summary>The device's model (its row's "model"); null when it has no row, or its row none.</summary>
+        public string Model
+        {
+            get { return Row != null && Row.Table.Columns.Contains("model") ? Row["model"] as string : null; }
+        }
+
         /// <summary>The family (DevGrade) the device's model belongs to, as a number; 0 when it is none of them.</summary>
         public int GetDevGrade()
         {
-            string model = Row != null && Row.Table.Columns.Contains("model") ? Row["model"] as string : null;
-            return Enum.TryParse(model, true, out DevGrade g) ? (int)g : (int)DevGrade.None;
+            return Enum.TryParse(Model, true, out DevGrade g) ? (int)g : (int)DevGrade.None;
         }
 
         /// <summary>The user's class on the device (UserRight): 0 may do everything, 0xFE only read, 0xFF nothing.</summary>

@@ -45,11 +45,7 @@ namespace WpfApp.Form
         /// <summary>The device's model (its row's "model"); null when its row has none.</summary>
         public string Option
         {
-            get
-            {
-                DataRow row = Mess.Row;
-                return row != null && row.Table.Columns.Contains("model") ? row["model"] as string : null;
-            }
+            get { return Mess.Model; }
         }
     }
 

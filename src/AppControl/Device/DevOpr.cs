@@ -28,7 +28,7 @@ namespace AppControl.Device
         public DevOpr(DevMess dm)
         {
             Mess = dm;
-            string model = dm.Row != null && dm.Row.Table.Columns.Contains("model") ? dm.Row["model"] as string : null;
+            string model = dm.Model;
             model = string.IsNullOrEmpty(model) ? "Device" : model;
             object proid = dm.Row != null && dm.Row.Table.Columns.Contains("proid") ? dm.Row["proid"] : null;
             ID = uint.TryParse(Convert.ToString(proid), out uint id) ? id : 0;

@@ -87,7 +87,7 @@ namespace WpfApp.Homepage.NPA
         /// <summary>The device's group: its model name ("" when there is none).</summary>
         public string DevG
         {
-            get { return Mess?.Row?.Table.Columns.Contains("model") == true ? Mess.Row["model"] as string ?? "" : ""; }
+            get { return Mess?.Model ?? ""; }
         }
 
         /// <summary>Whether the amplifier is a basic FCZ system (two channels a side).</summary>
