@@ -102,8 +102,7 @@ namespace WpfApp
 
         public static DevMess GetMess(string guid)
         {
-            lock (DevMess.DevMessList)
-                return guid != null && DevMess.DevMessList.TryGetValue(guid, out DevMess dm) ? dm : null;
+            return DevMess.Find(guid);
         }
 
         /// <summary>A channel's value: the current device's parameter "key_name", as text.</summary>

@@ -35,8 +35,7 @@ namespace WpfApp
             /// <summary>The device whose row dr is; null when no device has it.</summary>
             public static DevMess ConvertDevMessByDataRow(DataRow dr)
             {
-                lock (DevMess.DevMessList)
-                    return DevMess.DevMessList.Values.FirstOrDefault(d => d.Row == dr);
+                return DevMess.OfRow(dr);
             }
 
             /// <summary>The brushes of a pressed item: its background (the program's Brush_SelectedItemBack) and its text (textBrush).</summary>

@@ -33,9 +33,7 @@ namespace DevOperate
         /// <summary>Writes the device's pending parameters (its CommandParam) to it now, and empties them.</summary>
         public void UpdateDevice(string guid)
         {
-            DevMess dm;
-            lock (DevMess.DevMessList)
-                dm = guid != null && DevMess.DevMessList.TryGetValue(guid, out DevMess d) ? d : null;
+            DevMess dm = DevMess.Find(guid);
             if (dm == null)
                 return;
             List<KeyValuePair<string, object>> pending;

@@ -23,8 +23,7 @@ namespace DevOperate
             {
                 DevMess dm = DevMess.CurDevMess?.Row == row ? DevMess.CurDevMess : null;
                 if (dm == null)
-                    lock (DevMess.DevMessList)
-                        dm = DevMess.DevMessList.Values.FirstOrDefault(d => d.Row == row);
+                    dm = DevMess.OfRow(row);
                 value = dm?.Value(key);
             }
             if (value == null || value is DBNull)

@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using System.Linq;
 using System.Threading.Tasks;
 
 namespace DevOperate
@@ -24,9 +23,7 @@ namespace DevOperate
         {
             Task.Run(() =>
             {
-                DevMess dm;
-                lock (DevMess.DevMessList)
-                    dm = DevMess.DevMessList.Values.FirstOrDefault(d => d.ThisCom == _link);
+                DevMess dm = _link.Device;
                 if (dm == null && DevMess.CurDevMess?.ThisCom == _link)
                     dm = DevMess.CurDevMess;
                 if (dm != null && !_cmd.Send(dm))

@@ -36,6 +36,20 @@ namespace DevOperate
         /// <summary>Every device the program knows, by key.</summary>
         public static Dictionary<string, DevMess> DevMessList { get; } = new Dictionary<string, DevMess>();
 
+        /// <summary>The device with the key in DevMessList; null for none (or a null key).</summary>
+        public static DevMess Find(string key)
+        {
+            lock (DevMessList)
+                return key != null && DevMessList.TryGetValue(key, out DevMess dm) ? dm : null;
+        }
+
+        /// <summary>The first device of DevMessList whose Row is row; null when none has it.</summary>
+        public static DevMess OfRow(DataRow row)
+        {
+            lock (DevMessList)
+                return DevMessList.Values.FirstOrDefault(d => d.Row == row);
+        }
+
         /// <summary>Raised with the new current device.</summary>
         public static event Action<DevMess> CurDevMessChanged;
 

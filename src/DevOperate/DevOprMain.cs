@@ -91,10 +91,7 @@ namespace DevOperate
         /// <summary>Reads the channel parameters of the device named name again.</summary>
         public static void ReadChannelParam(string name)
         {
-            List<DevMess> all;
-            lock (DevMess.DevMessList)
-                all = new List<DevMess>(DevMess.DevMessList.Values);
-            DevMess dm = all.Find(d => d.DevName == name) ?? DevMess.CurDevMess;
+            DevMess dm = GetDataState.FindDevByName(name) ?? DevMess.CurDevMess;
             if (dm != null)
                 Get(dm).ReadChannelParams();
         }

@@ -52,9 +52,7 @@ namespace DevOperate
         /// <summary>Reads the parameters of the channel numbered ch (its "Ch") on the device with the key again, in the background.</summary>
         public static void StartGetData(string guid, object ch)
         {
-            DevMess dm;
-            lock (DevMess.DevMessList)
-                dm = guid != null && DevMess.DevMessList.TryGetValue(guid, out DevMess d) ? d : null;
+            DevMess dm = DevMess.Find(guid);
             DataRow row = dm?.DM.Table.Rows.Cast<DataRow>().FirstOrDefault(r => Equals(r["Ch"], ch));
             if (row != null)
                 ReadChannel(dm, row["Name"] as string);

@@ -54,8 +54,7 @@ namespace DevOperate
         /// <summary>The device an equipment row stands for; null when it is gone.</summary>
         public static DevMess DeviceOf(DataRow equipment)
         {
-            lock (DevMess.DevMessList)
-                return equipment != null && DevMess.DevMessList.TryGetValue((string)equipment["Key"], out DevMess dm) ? dm : null;
+            return equipment != null ? DevMess.Find((string)equipment["Key"]) : null;
         }
 
         /// <summary>The equipment row with the id; null when there is none.</summary>

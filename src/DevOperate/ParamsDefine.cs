@@ -205,9 +205,7 @@ namespace DevOperate
         /// <summary>The parameter definitions of the device whose row this is (its DevParams); empty when no device has the row.</summary>
         public static List<ParamsDefine> GetParamsDefines(this DataRow row)
         {
-            DevMess dm;
-            lock (DevMess.DevMessList)
-                dm = DevMess.DevMessList.Values.FirstOrDefault(d => d.Row == row);
+            DevMess dm = DevMess.OfRow(row);
             return dm == null ? new List<ParamsDefine>() : dm.DevParams.Values.ToList();
         }
     }
