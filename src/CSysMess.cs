@@ -108,17 +108,17 @@ namespace WpfApp
         /// <summary>A channel's value: the current device's parameter "key_name", as text.</summary>
         public static string GetValue(string key, string name)
         {
-            return CurDeviceMess?.Value(key + "_" + name)?.ToString();
+            return CurDeviceMess?.AccessParamValue(name, key)?.ToString();
         }
 
         public static double GetDelay(string key)
         {
-            return Convert.ToDouble(CurDeviceMess?.Value(key + "_Delay") ?? 0.0);
+            return Convert.ToDouble(CurDeviceMess?.AccessParamValue("Delay", key) ?? 0.0);
         }
 
         public static double GetGGain(string key)
         {
-            return Convert.ToDouble(CurDeviceMess?.Value(key + "_GGain") ?? 0.0);
+            return Convert.ToDouble(CurDeviceMess?.AccessParamValue("GGain", key) ?? 0.0);
         }
 
         /// <summary>Reads the current device's parameters again.</summary>

@@ -33,7 +33,7 @@ namespace DevOperate
 
         private string Get(string name)
         {
-            return _dm?.Value(_channel + "_" + name)?.ToString();
+            return _dm?.AccessParamValue(name, _channel)?.ToString();
         }
 
         private void Set(string name, string value)

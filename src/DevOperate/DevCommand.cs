@@ -95,14 +95,14 @@ namespace DevOperate
         /// <summary>The delay the program holds for the channel key: its values as texts, and its bypass.</summary>
         private static ParamsDefine ReadDelay(DevMess dm, string key)
         {
-            Func<string, string> text = name => Convert.ToString(dm.Value(key + "_" + name) ?? 0.0);
+            Func<string, string> text = name => Convert.ToString(dm.AccessParamValue(name, key) ?? 0.0);
             return new ParamsDefine
             {
                 sAddressName = key + "_" + DelayName,
                 Ms = text(DelayName),
                 Cm = text(DelayCmName),
                 Ft = text(DelayFtName),
-                Bypass = Convert.ToByte(dm.Value(key + "_" + BypassName) ?? (byte)0),
+                Bypass = Convert.ToByte(dm.AccessParamValue(BypassName, key) ?? (byte)0),
             };
         }
 

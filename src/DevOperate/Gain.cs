@@ -41,7 +41,7 @@ namespace DevOperate
 
         private object Get(string name)
         {
-            return _dm.Value(Key + "_" + name);
+            return _dm.AccessParamValue(name, Key);
         }
 
         private void Set(string name, object value)

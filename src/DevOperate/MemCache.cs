@@ -33,7 +33,7 @@ namespace DevOperate
             DevFactory memory = File.Exists(path) ? DevFactory.Load(path) : new DevFactory();
             foreach (string name in names)
             {
-                object value = dm.Value(channel + "_" + name);
+                object value = dm.AccessParamValue(name, channel);
                 if (value != null)
                     memory.Params[channel + "_" + name] = value;
             }

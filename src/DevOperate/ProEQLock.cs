@@ -91,7 +91,7 @@ namespace DevOperate
                 if (_dm == null)
                     return null;
                 string key = ProPresetLockParam.LockKey(index);
-                object value = _dm.Value(key) ?? _dm.Read(key);
+                object value = _dm.ValueOrRead(key);
                 return value == null ? null : new PresetLockEntry { LockParam = Convert.ToInt32(value) };
             }
         }
