@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Base.AppHelper;
 using Microsoft.Data.Sqlite;
 
 namespace DataBase
@@ -18,7 +19,7 @@ namespace DataBase
 
         private SqlDataReadWrite(string file)
         {
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WpfApp");
+            string folder = PathHelper.DataPath;
             Directory.CreateDirectory(folder);
             _path = Path.Combine(folder, file);
         }

@@ -1,5 +1,5 @@
-using System;
 using System.IO;
+using Base.AppHelper;
 
 namespace DevOperate
 {
@@ -10,7 +10,7 @@ namespace DevOperate
     public static class MemCache
     {
         /// <summary>Where the memory files are kept.</summary>
-        public static string Folder { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WpfApp", "Memory");
+        public static string Folder { get; set; } = Path.Combine(PathHelper.DataPath, "Memory");
 
         /// <summary>The memory file of a device.</summary>
         public static string PathOf(DevMess dm)
