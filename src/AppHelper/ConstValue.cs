@@ -1,5 +1,5 @@
-using System.Configuration;
 using System.IO;
+using WpfApp.Operation;
 
 namespace AppHelper
 {
@@ -7,7 +7,7 @@ namespace AppHelper
     public static class ConstValue
     {
         /// <summary>The registry key (with its root) the user's choices are kept under.</summary>
-        public static readonly string IO_PelbeNoRegisterKeyPath = @"HKEY_CURRENT_USER\Software\" + (ConfigurationManager.AppSettings["ProName"] ?? "WpfApp");
+        public static readonly string IO_PelbeNoRegisterKeyPath = @"HKEY_CURRENT_USER\Software\" + (AppCommon.ProName ?? "WpfApp");
 
         /// <summary>The registry value that holds the user's language.</summary>
         public const string IO_USER_LANGUAGE = "Language";

@@ -1,4 +1,4 @@
-using System.Configuration;
+using AppHelper;
 
 namespace CommonModule
 {
@@ -8,7 +8,7 @@ namespace CommonModule
         /// <summary>The setting's value; empty when it is not set.</summary>
         public static string ReadConfig(string key)
         {
-            return ConfigurationManager.AppSettings[key] ?? "";
+            return ConfigHelper.Instance.GetConfigStringValue(key, "");
         }
     }
 }
