@@ -13,6 +13,9 @@ namespace DataBase
     /// </summary>
     public class SqlDataFresh
     {
+        /// <summary>The definitions read, by the path of their devices.xml: each file is parsed once.</summary>
+        private static readonly Dictionary<string, XElement> _definitions = new Dictionary<string, XElement>();
+
         private readonly string _folder;
 
         private SqlDataFresh(string folder)
@@ -25,10 +28,16 @@ namespace DataBase
             return new SqlDataFresh(folder);
         }
 
-        /// <summary>Every product definition.</summary>
+        /// <summary>Every product definition (the folder's devices.xml, read on the first call; callers share it and do not change it).</summary>
         public XElement Definitions()
         {
-            return XElement.Load(Path.Combine(_folder, "devices.xml"));
+            string path = Path.Combine(_folder, "devices.xml");
+            lock (_definitions)
+            {
+                if (!_definitions.TryGetValue(path, out XElement definitions))
+                    _definitions[path] = definitions = XElement.Load(path);
+                return definitions;
+            }
         }
 
         /// <summary>Copies each product's name, ProID and the setting named column into the product table.</summary>

@@ -9,14 +9,12 @@ namespace WpfApp.Operation
     /// <summary>The program's device data: the product definitions, and the devices it knows by guid.</summary>
     public class MDBOpen
     {
-        private XElement _allDevice;
-
         public static MDBOpen Inst { get; } = new MDBOpen();
 
         /// <summary>Every product definition (system/device/devices.xml).</summary>
         public XElement AllDevice
         {
-            get { return _allDevice ?? (_allDevice = SqlDataFresh.New("system/device/").Definitions()); }
+            get { return SqlDataFresh.New("system/device/").Definitions(); }
         }
 
         /// <summary>The definition of the product last taken up.</summary>
