@@ -290,7 +290,7 @@ namespace DevOperate
             ParamChanged?.Invoke(this, key);
         }
 
-        /// <summary>Keeps the values that read replies and the device's own reports carry.</summary>
+        /// <summary>Keeps the values that read replies and the device's own reports carry; a report of LockOutKey raises UnLockAckEvents after.</summary>
         private void Link_Received(DevInterface link, DataFrame frame)
         {
             if (frame.IsReply)
@@ -301,6 +301,8 @@ namespace DevOperate
             {
                 string key = DataFrame.DecodeParam(frame.Data, out object value);
                 Set(key, value);
+                if (report && key == LockOutKey)
+                    RaiseUnLockAck(link, value);
             }
         }
 
@@ -604,11 +606,7 @@ namespace DevOperate
             add
             {
                 lock (_unLockAcks)
-                {
-                    if (_unLockAcks.Count == 0)
-                        Link.Received += Link_LockReported;
                     _unLockAcks.Add(Tuple.Create(value, SynchronizationContext.Current));
-                }
             }
             remove
             {
@@ -617,16 +615,13 @@ namespace DevOperate
                     int i = _unLockAcks.FindIndex(t => t.Item1 == value);
                     if (i >= 0)
                         _unLockAcks.RemoveAt(i);
-                    if (i >= 0 && _unLockAcks.Count == 0)
-                        Link.Received -= Link_LockReported;
                 }
             }
         }
 
-        private void Link_LockReported(DevInterface link, DataFrame frame)
+        /// <summary>Tells the handlers of UnLockAckEvents the lock state value the device on link reported.</summary>
+        private void RaiseUnLockAck(DevInterface link, object value)
         {
-            if (frame.Command != FrameCmd.Write || frame.IsReply || DataFrame.DecodeParam(frame.Data, out object value) != LockOutKey)
-                return;
             MessPacket.DeviceLock_UnlockAck ack = new MessPacket.DeviceLock_UnlockAck
             {
                 status = value as bool? == true ? MessPacket.DeviceLock_UnlockAck.Locked : MessPacket.DeviceLock_UnlockAck.Unlocked
