@@ -219,8 +219,7 @@ namespace WpfApp.Operation
         {
             if (address == null)
                 return null;
-            DataRow row = deviceDr.FirstOrDefault(d => d.Key == address).Value;
-            return row == null ? null : LinkOf(row[ParameterField.guid] as string);
+            return deviceDr.TryGet(address, out DataRow row) ? LinkOf(row[ParameterField.guid] as string) : null;
         }
 
         /// <summary>Hands each product ID among the known devices to action, on the thread DevDataOpr was made on.</summary>
@@ -275,6 +274,13 @@ namespace WpfApp.Operation
                         return row;
                 return _opr.NewDeviceRow(address);
             }
+        }
+
+        /// <summary>The row of the device at address, when one was added; unlike the indexer, makes none.</summary>
+        public bool TryGet(string address, out DataRow row)
+        {
+            lock (_rows)
+                return _rows.TryGetValue(address, out row);
         }
 
         /// <summary>Adds a new device's row: it joins the device data with its link.</summary>
