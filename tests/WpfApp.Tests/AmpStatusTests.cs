@@ -1,6 +1,5 @@
 extern alias sim;
 
-using System.Net;
 using DevOperate;
 using WpfApp.Homepage.NPA;
 using Xunit;
@@ -17,7 +16,7 @@ namespace WpfApp.Tests
             using (DeviceServer device = new DeviceServer(0))
             {
                 DevMess before = DevMess.CurDevMess;
-                DevMess.CurDevMess = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                DevMess.CurDevMess = TestDevice.Of(device);
                 try
                 {
                     cAMP amp = cAMP.WholeInstance;

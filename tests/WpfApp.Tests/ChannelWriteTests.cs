@@ -1,7 +1,6 @@
 extern alias sim;
 
 using System.Data;
-using System.Net;
 using DevOperate;
 using Xunit;
 using DeviceServer = sim::DeviceSim.DeviceServer;
@@ -16,7 +15,7 @@ namespace WpfApp.Tests
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                DevMess dm = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                DevMess dm = TestDevice.Of(device);
                 DataRow row = dm.DM.Table.NewRow();
                 row["Name"] = "IN1";
                 row["Limit"] = 6.0;

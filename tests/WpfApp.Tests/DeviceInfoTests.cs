@@ -48,7 +48,7 @@ namespace WpfApp.Tests
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                DevMess present = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                DevMess present = TestDevice.Of(device);
                 DevMess absent = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Parse("127.0.0.3"), device.Port) });
 
                 Assert.True(COperationManager.GetInstance().WriteNetWork(ParamNetWorkCommource.GetStrIP(" 192.168.1.20 "), 2000, present, 0).Succ);

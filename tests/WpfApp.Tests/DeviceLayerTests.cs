@@ -86,14 +86,13 @@ namespace WpfApp.Tests
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                IPEndPoint at = new IPEndPoint(IPAddress.Loopback, device.Port);
-                DevMess writer = new DevMess(new DevInterface { IPEndPoint = at });
+                DevMess writer = TestDevice.Of(device);
 
                 Assert.True(writer.Write("IN1.gain", -3.5));
                 Assert.Equal(-3.5, device["IN1.gain"]);
                 Assert.Equal(-3.5, writer.Params["IN1.gain"]);
 
-                DevMess reader = new DevMess(new DevInterface { IPEndPoint = at });
+                DevMess reader = TestDevice.Of(device);
                 Assert.Equal(-3.5, reader.Read("IN1.gain"));
                 Assert.Null(reader.Read("IN1.none"));
             }
@@ -116,7 +115,7 @@ namespace WpfApp.Tests
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                DevMess dm = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                DevMess dm = TestDevice.Of(device);
                 Assert.False(dm.IsAllMute);
 
                 dm.AllSpeakersOn();
@@ -134,7 +133,7 @@ namespace WpfApp.Tests
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                DevMess present = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                DevMess present = TestDevice.Of(device);
                 DevMess absent = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Parse("127.0.0.3"), device.Port), Timeout = 100 });
 
                 present.Pro_GetSignalAliveBatch();

@@ -3,7 +3,6 @@ extern alias sim;
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Threading;
 using AppControl.Device;
 using AppHelper;
@@ -16,21 +15,13 @@ namespace WpfApp.Tests
     /// <summary>What the GPIO and noise gate dialogs read from and write to a device, against the stand-in; and the texts the GPIO dialog shows.</summary>
     public class DialogDataTests
     {
-        private static DevMess Online(DeviceServer device, string key)
-        {
-            DevMess dm = new DevMess(new DevInterface { Key = key, IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
-            dm.Pro_GetSignalAliveBatch();
-            Assert.True(SpinWait.SpinUntil(() => dm.MainLinkStatus, 5000));
-            return dm;
-        }
-
         [Fact]
         public void GpioPinsAreReadFromTheDeviceAndTheSubmittedSettingsSentBack()
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                Online(device, "writer").Write(DataMessage.DirKey(3), 12);
-                DevMess dm = Online(device, "gpio-test");
+                TestDevice.Online(device, "writer").Write(DataMessage.DirKey(3), 12);
+                DevMess dm = TestDevice.Online(device, "gpio-test");
                 lock (DevMess.DevMessList)
                     DevMess.DevMessList[dm.Key] = dm;
                 try
@@ -61,14 +52,14 @@ namespace WpfApp.Tests
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                DevOpr opr = new DevOpr(Online(device, "ng-1"));
+                DevOpr opr = new DevOpr(TestDevice.Online(device, "ng-1"));
                 opr.GeneralAnalogAudioNGList[1].OpenState = true;
                 opr.GeneralAnalogAudioNGList[1].OpenThreshold = -42.5f;
                 opr.MicAudioNGList[1].CloseThreshold = -77;
                 opr.WriteCmdBuffer(DataReadWrite.ReceipChannelParams, DevOpr.GatesTag, "", true);
                 Assert.True(SpinWait.SpinUntil(() => device[DevOpr.GeneralGatesKey] != null && device[DevOpr.MicGatesKey] != null, 5000));
 
-                DevOpr again = new DevOpr(Online(device, "ng-2"));
+                DevOpr again = new DevOpr(TestDevice.Online(device, "ng-2"));
                 Assert.True(again.GeneralAnalogAudioNGList[1].OpenState);
                 Assert.Equal(-42.5f, again.GeneralAnalogAudioNGList[1].OpenThreshold);
                 Assert.Equal(-77f, again.MicAudioNGList[1].CloseThreshold);

@@ -18,11 +18,6 @@ namespace WpfApp.Tests
     /// <summary>What the device dialogs do, against the stand-in device where one is needed.</summary>
     public class DialogTests
     {
-        private static DevMess DeviceOf(DeviceServer device, string key = null)
-        {
-            return new DevMess(new DevInterface { Key = key, IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
-        }
-
         [Fact]
         public async System.Threading.Tasks.Task TheFirmwareFileReachesTheDeviceInChunks()
         {
@@ -33,7 +28,7 @@ namespace WpfApp.Tests
                 File.WriteAllBytes(path, firmware);
                 try
                 {
-                    UpdateOpr opr = new UpdateOpr(DeviceOf(device)) { BindFilePath = path };
+                    UpdateOpr opr = new UpdateOpr(TestDevice.Of(device)) { BindFilePath = path };
                     await opr.UpdateFirmWare(16, "DSP-Sim");
 
                     Assert.Equal(BtnUpdate.ButtonText[UpdateBtnState.Done], opr.UpdateText);
@@ -55,7 +50,7 @@ namespace WpfApp.Tests
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                DevMess dm = DeviceOf(device, "net-settings-test");
+                DevMess dm = TestDevice.Of(device, "net-settings-test");
                 lock (DevMess.DevMessList)
                     DevMess.DevMessList[dm.Key] = dm;
                 List<byte[]> replies = new List<byte[]>();
@@ -95,7 +90,7 @@ namespace WpfApp.Tests
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                DevMess dm = DeviceOf(device);
+                DevMess dm = TestDevice.Of(device);
                 Assert.True(DevLock.Lock(dm, "1234"));
                 Assert.Equal("1234", device[DevLock.PasswordKey]);
                 Assert.Equal(true, device[DevMess.LockOutKey]);

@@ -2,7 +2,6 @@ extern alias sim;
 
 using System;
 using System.IO;
-using System.Net;
 using DevOperate;
 using Xunit;
 using DeviceServer = sim::DeviceSim.DeviceServer;
@@ -17,7 +16,7 @@ namespace WpfApp.Tests
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                DevMess dm = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                DevMess dm = TestDevice.Of(device);
                 MessViewer mess = new MessViewer(dm);
 
                 // The page gives thousandths of a dB (hundredths for the ratio).
@@ -41,7 +40,7 @@ namespace WpfApp.Tests
             {
                 using (DeviceServer device = new DeviceServer(0))
                 {
-                    DevMess dm = new DevMess(new DevInterface { Key = "limiter", IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                    DevMess dm = TestDevice.Of(device, "limiter");
                     Assert.True(dm.Write("OUT1_" + ParamsDefine.OutCompBypass, "1"));
                     Assert.True(dm.Write("OUT2_" + ParamsDefine.OutLimitRelease, "0.50"));
 

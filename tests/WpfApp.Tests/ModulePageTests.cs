@@ -2,7 +2,6 @@ extern alias sim;
 
 using System;
 using System.IO;
-using System.Net;
 using System.Threading;
 using AppHelper;
 using DevOperate;
@@ -20,7 +19,7 @@ namespace WpfApp.Tests
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                DevMess dm = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                DevMess dm = TestDevice.Of(device);
                 DevMess.CurDevMess = dm;
                 try
                 {
@@ -50,7 +49,7 @@ namespace WpfApp.Tests
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                DevMess dm = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                DevMess dm = TestDevice.Of(device);
                 IAutoMix mixer = dm.CurIMainCtr;
                 mixer.Gain = 5;
                 mixer.MaxOpenMics = 8;

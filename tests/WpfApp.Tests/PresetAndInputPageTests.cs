@@ -4,7 +4,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Data;
 using System.IO;
-using System.Net;
 using Base.AppHelper;
 using DevOperate;
 using WpfApp.Communication;
@@ -22,7 +21,7 @@ namespace WpfApp.Tests
             string dir = Path.Combine(Path.GetTempPath(), "p8-" + Guid.NewGuid().ToString("N"));
             using (DeviceServer device = new DeviceServer(0))
             {
-                DevMess dm = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                DevMess dm = TestDevice.Of(device);
                 DevMess.CurDevMess = dm;
                 try
                 {
@@ -67,7 +66,7 @@ namespace WpfApp.Tests
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                DevMess dm = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                DevMess dm = TestDevice.Of(device);
                 dm.DM.Table.Rows.Add("In", 1, "IN1");
                 dm.DM.Table.Rows.Add("In", 2, "IN2");
                 DevMess.CurDevMess = dm;
