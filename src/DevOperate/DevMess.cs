@@ -337,12 +337,9 @@ namespace DevOperate
             Task.Run(() => Write(AllMuteKey, false));
         }
 
-        /// <summary>The index of the device in the list it was (re)connected from.</summary>
-        public string ReconnectIndex { get; private set; }
-
+        /// <summary>Told the index of the device in the list it was (re)connected from; nothing keeps it.</summary>
         public void ResetReconnect(string index)
         {
-            ReconnectIndex = index;
         }
 
         /// <summary>Asks the device every two seconds whether it is there, so MainLinkStatus follows it.</summary>
@@ -378,12 +375,6 @@ namespace DevOperate
         public string name
         {
             get { return DevName; }
-        }
-
-        /// <summary>The device's family (GetDevGrade).</summary>
-        public int grade
-        {
-            get { return GetDevGrade(); }
         }
 
         /// <summary>The device's model (its row's "model"); null when it has no row, or its row none.</summary>
