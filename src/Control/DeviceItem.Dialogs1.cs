@@ -112,8 +112,13 @@ namespace WpfApp.Control
                 FrmMessageBox.Show("The device did not keep the new names.", FactName);
         }
 
+        private void miLockUnLock_Click(object sender, RoutedEventArgs e)
+        {
+            LockUnLock();
+        }
+
         /// <summary>Locks the device with the password given, or asks it to unlock with it.</summary>
-        private async void miLockUnLock_Click(object sender, RoutedEventArgs e)
+        public async void LockUnLock()
         {
             DevMess dm = Mess;
             if (dm == null)

@@ -2,6 +2,7 @@ using AppHelper;
 using DevOperate;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -231,8 +232,9 @@ namespace WpfApp.Homepage
 
         private void grdLock_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (CSysMess.CurDeviceMess != null)
-                new WpfApp.Form.SubForm.FrmDeviceLockUnLock(CSysMess.CurDeviceRow, CSysMess.CurDeviceMess) { Owner = MainWindow.Ins }.ShowDialog();
+            DevMess dm = CSysMess.CurDeviceMess;
+            DeviceItem item = dm == null ? null : MainWindow.Ins.monitor.Items.FirstOrDefault(i => i.Guid == dm.Key);
+            item?.LockUnLock();
         }
     }
 }
