@@ -115,6 +115,20 @@ namespace WpfApp.LinkPage
             }
         }
 
+        /// <summary>The key of a device's row in GuidList, and its control name: "I" plus the GUID with '_' for '-'.</summary>
+        private static string RowKey(string guid)
+        {
+            return "I" + guid.Replace('-', '_');
+        }
+
+        /// <summary>The row shown for a link row's device (its ObjectGUID); null when there is none.</summary>
+        private DeviceRow RowOf(DataRow row)
+        {
+            DeviceRow dr;
+            GuidList.TryGetValue(RowKey((string)row["ObjectGUID"]), out dr);
+            return dr;
+        }
+
         /// <summary>
         /// The control name is "I" plus the GUID with '-' replaced by '_', which RemoveItem and
         /// AddItem rebuild. GuidList is created only in Loaded, so calling this before the control
@@ -124,7 +138,7 @@ namespace WpfApp.LinkPage
         {
             DeviceRow dir = new DeviceRow(this);
             Guid guid = new Guid(dr["ID"] as string);
-            dir.Name = "I" + guid.ToString().Replace('-', '_');
+            dir.Name = RowKey(guid.ToString());
             dir.SetRow(dr, MainWindow.Ins.GetDevMess(guid), staDevice);
             GuidList.Add(dir.Name, dir);
 
@@ -172,7 +186,7 @@ namespace WpfApp.LinkPage
 
         internal void RemoveItem(string guid)
         {
-            string var = "I" + guid.Replace('-', '_');
+            string var = RowKey(guid);
             if (GuidList.ContainsKey(var))
             {
                 DeviceRow dr = GuidList[var];
@@ -193,7 +207,7 @@ namespace WpfApp.LinkPage
 
         internal void AddItem(string guid, DataRow dr)
         {
-            string var = "I" + guid.Replace('-', '_');
+            string var = RowKey(guid);
             if (!GuidList.ContainsKey(var))
             {
                 AddDevice(dr);
@@ -215,8 +229,7 @@ namespace WpfApp.LinkPage
                 txtMainGain.Text = gain.ToString("F2");
                 foreach (DataRow dataRow in rows)
                 {
-                    // The lookups build the key as AddDevice does: "I" plus the GUID with '_' for '-'.
-                    GuidList.TryGetValue("I" + ((string)dataRow["ObjectGUID"]).Replace('-', '_'), out dr);
+                    dr = RowOf(dataRow);
                     if (dr != null)
                     {
                         dr.SetGain();
@@ -234,7 +247,7 @@ namespace WpfApp.LinkPage
                 DataRow[] drs = MainWindow.Ins._dtLinkInfor.Select("GroupGUID = '" + (string)GroupRow["ID"] + "'");
                 foreach (DataRow dataRow in drs)
                 {
-                    GuidList.TryGetValue("I" + ((string)dataRow["ObjectGUID"]).Replace('-', '_'), out dr);
+                    dr = RowOf(dataRow);
                     if (dr != null)
                     {
                         dr.SetItem();
@@ -261,7 +274,7 @@ namespace WpfApp.LinkPage
                 { btnMute.SetState(false); }
                 foreach (DataRow dataRow in rows)
                 {
-                    GuidList.TryGetValue("I" + ((string)dataRow["ObjectGUID"]).Replace('-', '_'), out dr);
+                    dr = RowOf(dataRow);
                     if (dr != null)
                     {
                         dr.SetMute();
@@ -287,7 +300,7 @@ namespace WpfApp.LinkPage
                 DataRow[] rows = MainWindow.Ins._dtLinkInfor.Select("GroupGUID = '" + (string)GroupRow["ID"] + "'");
                 foreach (DataRow dataRow in rows)
                 {
-                    GuidList.TryGetValue("I" + ((string)dataRow["ObjectGUID"]).Replace('-', '_'), out dr);
+                    dr = RowOf(dataRow);
                     if (dr != null)
                     {
                         dr.SetMute();
@@ -359,8 +372,7 @@ namespace WpfApp.LinkPage
                         foreach (DataRow dataRow in rows)
                         {
                             Guid interfaceID = new Guid((string)dataRow["ObjectGUID"]);
-                            DeviceRow dr;
-                            GuidList.TryGetValue("I" + ((string)dataRow["ObjectGUID"]).Replace('-', '_'), out dr);
+                            DeviceRow dr = RowOf(dataRow);
                             if (dr != null)
                             {
                                 DevInterface iface = MainWindow.Ins.GetInterface(interfaceID);
@@ -434,8 +446,7 @@ namespace WpfApp.LinkPage
                 foreach (DataRow row in rows)
                 {
                     Guid iid = new Guid(row["ObjectGUID"] as string);
-                    DeviceRow dr;
-                    GuidList.TryGetValue("I" + ((string)row["ObjectGUID"]).Replace('-', '_'), out dr);
+                    DeviceRow dr = RowOf(row);
                     if (dr != null)
                     {
                         MainWindow.Ins.GetInterface(iid).Write((ushort)DevParamDefine.A输入_静音, true);
@@ -447,8 +458,7 @@ namespace WpfApp.LinkPage
                 foreach (DataRow row in rows)
                 {
                     Guid iid = new Guid(row["ObjectGUID"] as string);
-                    DeviceRow dr;
-                    GuidList.TryGetValue("I" + ((string)row["ObjectGUID"]).Replace('-', '_'), out dr);
+                    DeviceRow dr = RowOf(row);
                     if (dr != null)
                     {
                         MainWindow.Ins.GetInterface(iid).Write((ushort)DevParamDefine.A输入_静音, false);
@@ -466,8 +476,7 @@ namespace WpfApp.LinkPage
             DataRow[] rows = MainWindow.Ins._dtLinkInfor.Select("GroupGUID = '" + (string)GroupRow["ID"] + "'");
             foreach (DataRow dataRow in rows)
             {
-                DeviceRow dr;
-                GuidList.TryGetValue("I" + ((string)dataRow["ObjectGUID"]).Replace('-', '_'), out dr);
+                DeviceRow dr = RowOf(dataRow);
                 if (dr != null)
                 {
                     if (dr.btnMute.Status == '0')
