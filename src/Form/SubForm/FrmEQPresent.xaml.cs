@@ -84,8 +84,7 @@ namespace WpfApp.Form.SubForm
             if (idx < 0)
                 idx = 0;
             Bgm.BgmCount = Bgm.BgmCount > idx ? Bgm.BgmCount : idx + 1;
-            FileInfo fi = new FileInfo(System.IO.Path.Combine(PathHelper.DataPath, "presents.sqlite"));
-            string sdir = fi.DirectoryName + Path.DirectorySeparatorChar + "SaveParams";
+            string sdir = SaveParamsDir;
             if (!Directory.Exists(sdir))
                 Directory.CreateDirectory(sdir);
             string text = SavePresent(idx, "Bgm0" + (idx + 1), false, sdir + Path.DirectorySeparatorChar + "bgm0" + (idx + 1) + ".sqlite");
@@ -102,7 +101,7 @@ namespace WpfApp.Form.SubForm
                 (lstBox.Items[lstBox.SelectedIndex] as ListBoxItem).Content = stxt;
             }
 
-            string cf = sdir + Path.DirectorySeparatorChar + "presents.sqlite";
+            string cf = PresetsDbPath;
             DBHelper.CreateDB(cf);
             
             // Slot rows are keyed by Type 225 and Channel 9 + idx, so slot 0 is channel 9. A
@@ -143,8 +142,8 @@ namespace WpfApp.Form.SubForm
         {
             if (!isRename)
                 _tempDic.Enqueue(this.Channel + "0" + (idx + 1).ToString("X1"));
-            FileInfo fi = new FileInfo(System.IO.Path.Combine(PathHelper.DataPath, System.IO.Path.Combine("SaveParams", System.IO.Path.Combine("Pros", text + ".sqlite"))));
-            string cf = System.IO.Path.Combine(PathHelper.DataPath, System.IO.Path.Combine("SaveParams", "presents.sqlite"));
+            FileInfo fi = new FileInfo(PresetPath(text));
+            string cf = PresetsDbPath;
             DBHelper.CreateDB(cf);
             OdbcBase.Instance.UpdateToDB(fi.FullName);
             text = "Bgm0" + (idx + 1) + "." + text;
@@ -201,8 +200,7 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
-            FileInfo fi = new FileInfo(System.IO.Path.Combine(PathHelper.DataPath, "presents.sqlite"));
-            string sdir = fi.DirectoryName + Path.DirectorySeparatorChar + "SaveParams";
+            string sdir = SaveParamsDir;
             if (!Directory.Exists(sdir))
                 Directory.CreateDirectory(sdir);
             string text = SavePresent(lstBox.SelectedIndex, "Blank", false, sdir + Path.DirectorySeparatorChar + "bgm0" + (lstBox.SelectedIndex + 1) + ".sqlite");
@@ -219,7 +217,7 @@ namespace WpfApp.Form.SubForm
                 (lstBox.Items[lstBox.SelectedIndex] as ListBoxItem).Content = stxt;
             }
 
-            string cf = sdir + Path.DirectorySeparatorChar + "presents.sqlite";
+            string cf = PresetsDbPath;
             DBHelper.CreateDB(cf);
 
             DataTable dt = SqliteHelper<DataTable>.Open(cf).Select(@"ms_config", "Type", 225, "Channel", 16 - 7 + lstBox.SelectedIndex);
@@ -284,8 +282,7 @@ namespace WpfApp.Form.SubForm
                 // name. Shorter entries are not renamed.
                 if (siList.Length >= 7)
                 {
-                    FileInfo fi = new FileInfo(System.IO.Path.Combine(PathHelper.DataPath, "presents.sqlite"));
-                    string sdir = fi.DirectoryName + Path.DirectorySeparatorChar + "SaveParams";
+                    string sdir = SaveParamsDir;
 
                     DevMess dm = DevMess.GetCurInfo();
                     
@@ -303,7 +300,7 @@ namespace WpfApp.Form.SubForm
                         (lstBox.Items[lstBox.SelectedIndex] as ListBoxItem).Content = stxt;
                     }
 
-                    string cf = sdir + Path.DirectorySeparatorChar + "presents.sqlite";
+                    string cf = PresetsDbPath;
                     DBHelper.CreateDB(cf);
 
                     DataTable dt = SqliteHelper<DataTable>.Open(cf).Select(@"ms_config", "Type", 225, "Channel", 16 - 7 + lstBox.SelectedIndex);
@@ -335,8 +332,7 @@ namespace WpfApp.Form.SubForm
             this.DataContext = this;
 
             DevMess dm = DevMess.GetCurInfo();
-            FileInfo fi = new FileInfo(System.IO.Path.Combine(PathHelper.DataPath, "presents.sqlite"));
-            string cf = System.IO.Path.Combine(fi.DirectoryName, "SaveParams", "presents.sqlite");
+            string cf = PresetsDbPath;
             DBHelper.CreateDB(cf);
             if (File.Exists(cf))
             {
