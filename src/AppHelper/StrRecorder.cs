@@ -2,12 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Base.AppHelper;
 
 namespace AppHelper
 {
     /// <summary>
     /// A table of texts the pages keep between runs (for example which views a page showed), saved
-    /// in the program's data folder (LocalApplicationData/WpfApp/record.txt): a line a row, its
+    /// in the program's data folder (PathHelper.DataPath, LocalApplicationData/WpfApp: record.txt): a line a row, its
     /// cells separated by tabs.
     /// </summary>
     public class StrRecorder
@@ -31,9 +32,8 @@ namespace AppHelper
             {
                 if (_instance == null)
                 {
-                    string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WpfApp");
-                    Directory.CreateDirectory(folder);
-                    _instance = new StrRecorder(Path.Combine(folder, "record.txt"));
+                    Directory.CreateDirectory(PathHelper.DataPath);
+                    _instance = new StrRecorder(Path.Combine(PathHelper.DataPath, "record.txt"));
                 }
                 return _instance;
             }
@@ -42,14 +42,24 @@ namespace AppHelper
         /// <summary>Keeps text (null as empty) in the cell at row and column, and saves the table.</summary>
         public void SetRecord2Str(int row, int column, string text)
         {
+            SetRecords2Str(row, column, text);
+        }
+
+        /// <summary>
+        /// Keeps texts (null as empty) in the cells of row from column on, one a cell, and saves the
+        /// table once.
+        /// </summary>
+        public void SetRecords2Str(int row, int column, params string[] texts)
+        {
             lock (_rows)
             {
                 while (_rows.Count <= row)
                     _rows.Add(new List<string>());
                 List<string> cells = _rows[row];
-                while (cells.Count <= column)
+                while (cells.Count < column + texts.Length)
                     cells.Add("");
-                cells[column] = (text ?? "").Replace('\t', ' ').Replace('\r', ' ').Replace('\n', ' ');
+                for (int i = 0; i < texts.Length; i++)
+                    cells[column + i] = (texts[i] ?? "").Replace('\t', ' ').Replace('\r', ' ').Replace('\n', ' ');
                 File.WriteAllLines(_path, _rows.Select(r => string.Join("\t", r)));
             }
         }

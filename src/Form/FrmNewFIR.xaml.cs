@@ -101,18 +101,19 @@ namespace WpfApp.Form
             // Row 0 holds the view state: columns 1 and 2 hold the magnitude and phase views, 3
             // and 4 the gain range, and 5 to 12 the show buttons for channels 1 to 8. The values
             // are stored as bool strings ("True", "False" or empty for null).
-            StrRecorder.Instance.SetRecord2Str(0, 1, btnMagnitude.IsChecked.ToString());
-            StrRecorder.Instance.SetRecord2Str(0, 2, btnPhase.IsChecked.ToString());
-            StrRecorder.Instance.SetRecord2Str(0, 3, btn72dB.IsChecked.ToString());
-            StrRecorder.Instance.SetRecord2Str(0, 4, btn144dB.IsChecked.ToString());
-            StrRecorder.Instance.SetRecord2Str(0, 5, btnShowCh1.IsChecked.ToString());
-            StrRecorder.Instance.SetRecord2Str(0, 6, btnShowCh2.IsChecked.ToString());
-            StrRecorder.Instance.SetRecord2Str(0, 7, btnShowCh3.IsChecked.ToString());
-            StrRecorder.Instance.SetRecord2Str(0, 8, btnShowCh4.IsChecked.ToString());
-            StrRecorder.Instance.SetRecord2Str(0, 9, btnShowCh5.IsChecked.ToString());
-            StrRecorder.Instance.SetRecord2Str(0, 10, btnShowCh6.IsChecked.ToString());
-            StrRecorder.Instance.SetRecord2Str(0, 11, btnShowCh7.IsChecked.ToString());
-            StrRecorder.Instance.SetRecord2Str(0, 12, btnShowCh8.IsChecked.ToString());
+            StrRecorder.Instance.SetRecords2Str(0, 1,
+                btnMagnitude.IsChecked.ToString(),
+                btnPhase.IsChecked.ToString(),
+                btn72dB.IsChecked.ToString(),
+                btn144dB.IsChecked.ToString(),
+                btnShowCh1.IsChecked.ToString(),
+                btnShowCh2.IsChecked.ToString(),
+                btnShowCh3.IsChecked.ToString(),
+                btnShowCh4.IsChecked.ToString(),
+                btnShowCh5.IsChecked.ToString(),
+                btnShowCh6.IsChecked.ToString(),
+                btnShowCh7.IsChecked.ToString(),
+                btnShowCh8.IsChecked.ToString());
         }
 
         #region Window event

@@ -1,5 +1,5 @@
-using System;
 using System.IO;
+using Base.AppHelper;
 
 namespace Old.Control
 {
@@ -12,15 +12,20 @@ namespace Old.Control
         /// <summary>The FIR of that type the page is on.</summary>
         public int NewFIRIndex { get; set; }
 
-        /// <summary>The folder of the .FIR files (LocalApplicationData/WpfApp/NewFIR/), with its separator at the end; made when first asked for.</summary>
+        private readonly string _filePath;
+
+        /// <summary>Makes the folder of the .FIR files.</summary>
+        public NewFIR()
+        {
+            string folder = Path.Combine(PathHelper.DataPath, "NewFIR");
+            Directory.CreateDirectory(folder);
+            _filePath = folder + Path.DirectorySeparatorChar;
+        }
+
+        /// <summary>The folder of the .FIR files (NewFIR/ in the data folder, LocalApplicationData/WpfApp), with its separator at the end.</summary>
         public string FilePath
         {
-            get
-            {
-                string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WpfApp", "NewFIR");
-                Directory.CreateDirectory(folder);
-                return folder + Path.DirectorySeparatorChar;
-            }
+            get { return _filePath; }
         }
     }
 }
