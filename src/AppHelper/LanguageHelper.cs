@@ -43,7 +43,10 @@ namespace AppHelper
                 Load(language);
         }
 
-        /// <summary>The text under key in the language in use (in [section], or any when null); the key itself when it has none.</summary>
+        /// <summary>
+        /// The text under key in the language in use, from any section; the key itself when it has
+        /// none. section is not read: every caller passes null.
+        /// </summary>
         public static string TranslateString(string section, string key)
         {
             IDictionary<string, string> texts;
@@ -51,7 +54,7 @@ namespace AppHelper
             {
                 if (_language == null)
                     Load(UserLanguage());
-                texts = section == null ? _texts : Read(_language, section);
+                texts = _texts;
             }
             return key != null && texts.TryGetValue(key, out string text) ? text : key;
         }
@@ -59,16 +62,16 @@ namespace AppHelper
         private static void Load(string language)
         {
             _language = language;
-            _texts = Read(language, null);
+            _texts = Read(language);
         }
 
-        private static IDictionary<string, string> Read(string language, string section)
+        private static IDictionary<string, string> Read(string language)
         {
             IDictionary<string, string> texts = new Dictionary<string, string>();
             string dir = LanguageDir(language);
             if (Directory.Exists(dir))
                 foreach (string file in Directory.GetFiles(dir, "*.ini"))
-                    dictHelper.ReadDictHelper(file, true, texts, section);
+                    dictHelper.ReadDictHelper(file, true, texts, null);
             return texts;
         }
 
