@@ -226,16 +226,11 @@ namespace WpfApp.Control
         #region Filling the box from lists and tables (added for the dialogs that do so)
 
         /// <summary>
-        /// The values that stand behind the items, in the order they were added (Add).
-        /// </summary>
-        public System.Collections.Generic.List<object> Values { get; } = new System.Collections.Generic.List<object>();
-
-        /// <summary>
-        /// Adds the value that stands behind the next item.
+        /// Told the value that stands behind the next item; nothing reads such values, so none is
+        /// kept.
         /// </summary>
         public void Add(object value)
         {
-            Values.Add(value);
         }
 
         /// <summary>
@@ -270,7 +265,6 @@ namespace WpfApp.Control
         public void setSelectList(System.Collections.Generic.IEnumerable<string> names, System.Collections.Generic.Dictionary<string, string> map)
         {
             Items.Clear();
-            Values.Clear();
             int i = 0;
             foreach (string name in names)
                 Items.Add(new ComboBoxItem { Content = TextOf(map, name), Tag = i++ });
@@ -282,7 +276,6 @@ namespace WpfApp.Control
         public void addItem2ComBox(System.Collections.Generic.IEnumerable<string> keys, System.Collections.Generic.Dictionary<string, string> map)
         {
             Items.Clear();
-            Values.Clear();
             foreach (string key in keys)
                 Items.Add(new ComboBoxItem { Content = TextOf(map, key), Tag = new System.Collections.Generic.KeyValuePair<string, string>(key, TextOf(map, key)) });
         }
@@ -313,7 +306,6 @@ namespace WpfApp.Control
             int selected = SelectedIndex;
             string[] fixedCodes = (fixedArg ?? "").Split(',');
             Items.Clear();
-            Values.Clear();
             foreach (System.Collections.Generic.KeyValuePair<int, string> d in list)
                 Items.Add(new ComboBoxItem { Content = d.Value, Tag = d.Key, IsEnabled = System.Array.IndexOf(fixedCodes, d.Key.ToString()) < 0 });
             count = Items.Count;
@@ -328,7 +320,6 @@ namespace WpfApp.Control
         public void ItemFromDataTable(System.Collections.Generic.Dictionary<string, string> tableKeys, string table, string column, string[] hidden, string filter)
         {
             Items.Clear();
-            Values.Clear();
             tableKeys.TryGetValue(table, out string keyColumn);
             System.Collections.Generic.HashSet<string> keys = new System.Collections.Generic.HashSet<string>();
             foreach (System.Data.DataRow row in DevOperate.OdbcBase.Instance.ListData[table])
