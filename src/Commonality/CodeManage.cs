@@ -32,13 +32,16 @@ namespace WpfApp.Commonality
             get { Sync(); return _camTracks; }
         }
 
-        /// <summary>The parameters of the current device and of every regulator.</summary>
+        /// <summary>
+        /// The current device's parameters and those of every regulator (regulateParams); its
+        /// otherParams is left empty, as its callers read regulateParams only.
+        /// </summary>
         public static DeviceParams g_DeviceParam
         {
             get
             {
                 Sync();
-                DeviceParams all = new DeviceParams(DevMess.CurDevMess);
+                DeviceParams all = new DeviceParams(DevMess.CurDevMess, false);
                 lock (Devices)
                     all.regulateParams.AddRange(Devices.Values.SelectMany(d => d.m_deviceParams.regulateParams));
                 return all;
@@ -53,11 +56,23 @@ namespace WpfApp.Commonality
                 return Devices.Values.FirstOrDefault(d => d.Title == title)?.Device;
         }
 
+        /// <summary>
+        /// Makes the regulators of the devices not met before. Devices are only added to
+        /// DevMess.DevMessList (or replaced under their key), never taken out, so as many devices
+        /// there as met means none is new.
+        /// </summary>
         private static void Sync()
         {
+            int met;
+            lock (Devices)
+                met = Devices.Count;
             List<DevMess> all;
             lock (DevMess.DevMessList)
+            {
+                if (DevMess.DevMessList.Count == met)
+                    return;
                 all = DevMess.DevMessList.Values.ToList();
+            }
             lock (Devices)
             {
                 foreach (DevMess dm in all.Where(d => !Devices.ContainsKey(d.Key)))
@@ -115,9 +130,15 @@ namespace WpfApp.Commonality
         private readonly DevMess _dm;
 
         public DeviceParams(DevMess dm)
+            : this(dm, true)
+        {
+        }
+
+        /// <summary>The parameters of dm; otherParams gets its defined parameters only when withOtherParams.</summary>
+        internal DeviceParams(DevMess dm, bool withOtherParams)
         {
             _dm = dm;
-            if (dm != null)
+            if (dm != null && withOtherParams)
                 otherParams.AddRange(dm.DevParams.Values);
         }
 
