@@ -20,6 +20,20 @@ namespace WpfApp
             return text.Length;
         }
 
+        /// <summary>
+        /// The digits text ends with, as they stand ("InChannel12": "12", "OUT_2": "2"); empty when
+        /// it ends with none. Each caller reads them as a number its own way.
+        /// </summary>
+        public static string TrailingNumber(this string text)
+        {
+            if (text == null)
+                throw new ArgumentNullException(nameof(text));
+            int start = text.Length;
+            while (start > 0 && char.IsDigit(text[start - 1]))
+                start--;
+            return text.Substring(start);
+        }
+
         /// <summary>The number the text shows (in the user's notation); 0 when it shows none.</summary>
         public static double ToDouble(this string text)
         {

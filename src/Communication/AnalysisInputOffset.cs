@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using DevOperate;
 
 namespace WpfApp.Communication
@@ -51,7 +50,7 @@ namespace WpfApp.Communication
         /// <summary>The number of a channel's key, its last digits ("03", "tbxGain3": 3); -1 when it has none.</summary>
         public static int ChannelIndex(string channel)
         {
-            string digits = new string((channel ?? "").Reverse().TakeWhile(char.IsDigit).Reverse().ToArray());
+            string digits = (channel ?? "").TrailingNumber();
             return digits.Length == 0 ? -1 : int.Parse(digits, CultureInfo.InvariantCulture);
         }
 

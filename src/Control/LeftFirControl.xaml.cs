@@ -216,11 +216,8 @@ namespace WpfApp.Control
         {
             get
             {
-                string id = FIRID ?? "";
-                int start = id.Length;
-                while (start > 0 && char.IsDigit(id[start - 1]))
-                    start--;
-                return start < id.Length && int.TryParse(id.Substring(start), out int n) ? n : 0;
+                string digits = (FIRID ?? "").TrailingNumber();
+                return int.TryParse(digits, out int n) ? n : 0;
             }
         }
 

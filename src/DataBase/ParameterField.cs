@@ -1,5 +1,5 @@
 using System;
-using System.Linq;
+using WpfApp;
 
 namespace DataBase
 {
@@ -18,7 +18,7 @@ namespace DataBase
         /// </summary>
         public static Tuple<string, byte> LookupFrame(string channel)
         {
-            string digits = new string(channel.Reverse().TakeWhile(char.IsDigit).Reverse().ToArray());
+            string digits = channel.TrailingNumber();
             return Tuple.Create(channel.Substring(0, channel.Length - digits.Length), digits.Length == 0 ? (byte)0 : byte.Parse(digits));
         }
     }
