@@ -31,6 +31,7 @@ namespace WpfApp.Control
 
         public DIF440_Channel()
         {
+            _link = new DIF440ChannelLink(this, () => Channel, UpdateButton, SetSignal, false);
             this.InitializeComponent();
         }
 
@@ -64,8 +65,7 @@ namespace WpfApp.Control
 
         #region For the DIF440 output page
 
-        private System.Action<string> _channalChanged;
-        private System.Action _select;
+        private readonly DIF440ChannelLink _link;
 
         /// <summary>The input channels the channel's AFC takes its signal from.</summary>
         public AFCSignals AFC { get; } = new AFCSignals();
@@ -73,51 +73,32 @@ namespace WpfApp.Control
         /// <summary>Raised with the control's channel once it has taken it (when it is loaded).</summary>
         public event System.Action<string> ChannalChanged
         {
-            add
-            {
-                if (_channalChanged == null)
-                    Loaded += RaiseChannalChanged;
-                _channalChanged += value;
-            }
-            remove
-            {
-                _channalChanged -= value;
-                if (_channalChanged == null)
-                    Loaded -= RaiseChannalChanged;
-            }
-        }
-
-        private void RaiseChannalChanged(object sender, RoutedEventArgs e)
-        {
-            _channalChanged?.Invoke(Channel);
+            add { _link.AddChannalChanged(value); }
+            remove { _link.RemoveChannalChanged(value); }
         }
 
         /// <summary>Sets what is done when the user selects the control (presses on it).</summary>
         public void SetSelectSet(System.Action select)
         {
-            if (_select == null)
-                PreviewMouseLeftButtonDown += (s, e) => _select?.Invoke();
-            _select = select;
+            _link.SetSelectSet(select);
         }
 
         /// <summary>Follows a (new) device: enabled only with one, and then showing its output's state.</summary>
         public void Reset(string guid, System.Data.DataRow dr, DevMess mess)
         {
-            IsEnabled = mess != null;
-            if (mess != null)
-                UpdateButton();
+            _link.Reset(mess);
         }
 
         /// <summary>The device told of a channel's signal: the light is shown again (on the control's thread).</summary>
         public void ReceiveRefreash(string key)
         {
-            Dispatcher.BeginInvoke(new System.Action(SetSignal));
+            _link.ReceiveRefreash();
         }
 
         /// <summary>The device is off line: the control is disabled until the next Reset.</summary>
         internal void SetOffLine()
         {
-            IsEnabled = false;
+            _link.SetOffLine();
         }
 
         #endregion

@@ -23,6 +23,7 @@ namespace WpfApp.Control
     private System.Timers.Timer timerLight = new System.Timers.Timer();
     public DIF440_Input()
     {
+      _link = new DIF440ChannelLink(this, () => Channel, UpdateButton, SetSignal, true);
       InitializeComponent();
       // The polling timer starts running as soon as the control is built, before Loaded has set
       // Channel.
@@ -158,57 +159,37 @@ namespace WpfApp.Control
 
     #region For the DIF440 input page
 
-    private Action<string> _channalChanged;
-    private Action _select;
+    private readonly DIF440ChannelLink _link;
 
     /// <summary>Raised with the control's channel once it has taken it (when it is loaded).</summary>
     public event Action<string> ChannalChanged
     {
-      add
-      {
-        if (_channalChanged == null)
-          Loaded += RaiseChannalChanged;
-        _channalChanged += value;
-      }
-      remove
-      {
-        _channalChanged -= value;
-        if (_channalChanged == null)
-          Loaded -= RaiseChannalChanged;
-      }
-    }
-
-    private void RaiseChannalChanged(object sender, RoutedEventArgs e)
-    {
-      _channalChanged?.Invoke(Channel);
+      add { _link.AddChannalChanged(value); }
+      remove { _link.RemoveChannalChanged(value); }
     }
 
     /// <summary>Sets what is done when the user selects the control (presses on it).</summary>
     public void SetSelectSet(Action select)
     {
-      if (_select == null)
-        PreviewMouseLeftButtonDown += (s, e) => _select?.Invoke();
-      _select = select;
+      _link.SetSelectSet(select);
     }
 
-    /// <summary>Follows a (new) device: enabled only with one, and then showing its input's state.</summary>
+    /// <summary>Follows a (new) device: enabled only with one, and then showing its input's state (once it has a channel).</summary>
     public void Reset(string guid, System.Data.DataRow dr, DevMess mess)
     {
-      IsEnabled = mess != null;
-      if (mess != null && Channel != null)
-        UpdateButton();
+      _link.Reset(mess);
     }
 
     /// <summary>The device told of the channel's signal: the light is shown again (on the control's thread).</summary>
     public void ReceiveRefreash(string key)
     {
-      Dispatcher.BeginInvoke(new Action(SetSignal));
+      _link.ReceiveRefreash();
     }
 
     /// <summary>The device is off line: the control is disabled until the next Reset.</summary>
     internal void SetOffLine()
     {
-      IsEnabled = false;
+      _link.SetOffLine();
     }
 
     #endregion
