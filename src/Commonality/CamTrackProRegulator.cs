@@ -64,7 +64,7 @@ namespace WpfApp.Commonality
 
         private static object Read(DevMess dm, string key)
         {
-            return dm.Value(key) ?? (dm.MainLinkStatus ? dm.Read(key) : null);
+            return dm.ValueOrReadLinked(key);
         }
     }
 }

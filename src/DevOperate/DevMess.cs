@@ -504,6 +504,12 @@ namespace DevOperate
             return Value(key) ?? Read(key);
         }
 
+        /// <summary>The value held under key, else read from the device while it answers (MainLinkStatus); null when there is neither.</summary>
+        public object ValueOrReadLinked(string key)
+        {
+            return Value(key) ?? (MainLinkStatus ? Read(key) : null);
+        }
+
         /// <summary>A parameter as a byte (its low 8 bits); 0 when the device has none.</summary>
         public byte ReadUByte(string key)
         {

@@ -96,7 +96,7 @@ namespace DevOperate
         {
             if (dm == null)
                 return null;
-            return dm.Value(key) ?? (dm.MainLinkStatus ? dm.Read(key) : null);
+            return dm.ValueOrReadLinked(key);
         }
 
         /// <summary>How many pins have the DSP's level-2 mode.</summary>

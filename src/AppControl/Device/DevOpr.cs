@@ -148,7 +148,7 @@ namespace AppControl.Device
 
         private object Get(string key)
         {
-            return Mess.Value(key) ?? (Mess.MainLinkStatus ? Mess.Read(key) : null);
+            return Mess.ValueOrReadLinked(key);
         }
 
         private static List<ParamsDefine> NoiseGateDefines(string name)
