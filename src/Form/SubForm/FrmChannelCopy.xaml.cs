@@ -133,11 +133,7 @@ namespace WpfApp.Form.SubForm
             // not add the previous device's items again.
             this.ResetItems();
 
-            DataRow dr;
-            if (comSrcChannel.Tag != null)
-                dr = OdbcBase.Instance.Select(DevMess.DBName, new string[] { "name" }, comSrcDevice.SelectedValue.ToString())[0];
-            else
-                dr = OdbcBase.Instance.Select(DevMess.DBName, new string[] { "name" }, comSrcDevice.SelectedValue.ToString())[0];
+            DataRow dr = OdbcBase.Instance.Select(DevMess.DBName, new string[] { "name" }, comSrcDevice.SelectedValue.ToString())[0];
             SetTree(dr);
         }
 
