@@ -96,19 +96,19 @@ namespace WpfApp
                 _linkPage.staGroup.Children.Add(_linkNoGroup);
                 _linkPage.AddNoGroup();
                 // The rows come in once the group is loaded (it makes its row list then), and
-                // are read again each time the page shows and each time a device is refreshed.
-                _linkNoGroup.Loaded += (s, a) => RefreshLinkPage();
-                DevDataOpr.Inst.Refrshed += row => Dispatcher.BeginInvoke(new Action(RefreshLinkPage));
+                // are read again each time the page shows; a refreshed device's row is read again.
+                _linkNoGroup.Loaded += (s, a) => RefreshLinkPage(_deviceRows.ToList());
+                DevDataOpr.Inst.Refrshed += row => Dispatcher.BeginInvoke(new Action(() => RefreshLinkPage(new[] { row })));
             }
             ShowPage("Link page", _linkPage);
         }
 
-        /// <summary>Puts every listed device into the link page's table and rows, and reads their state.</summary>
-        private void RefreshLinkPage()
+        /// <summary>Puts the listed devices into the link page's table and rows, and reads their state.</summary>
+        private void RefreshLinkPage(IEnumerable<DataRow> devices)
         {
             if (_linkNoGroup.GuidList == null)
                 return;
-            foreach (DataRow dev in _deviceRows.ToList())
+            foreach (DataRow dev in devices)
             {
                 string key = (string)dev[ParameterField.guid];
                 Guid guid = new Guid(key);
