@@ -271,9 +271,15 @@ namespace DevOperate
         /// <summary>Reads every parameter the program knows of the device, in the background.</summary>
         public void ReadDev(DataRow row)
         {
+            ReadKeys("");
+        }
+
+        /// <summary>Reads every parameter the program knows of the device whose key starts with prefix, in the background.</summary>
+        public void ReadKeys(string prefix)
+        {
             List<string> keys;
             lock (Params)
-                keys = Params.Keys.Union(DevParams.Keys).ToList();
+                keys = Params.Keys.Union(DevParams.Keys).Where(k => k.StartsWith(prefix)).ToList();
             Task.Run(() => keys.ForEach(k => Read(k)));
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Threading.Tasks;
 
 namespace DevOperate
 {
@@ -75,10 +74,7 @@ namespace DevOperate
         {
             if (dm == null || string.IsNullOrEmpty(channel))
                 return;
-            List<string> keys;
-            lock (dm.Params)
-                keys = dm.Params.Keys.Union(dm.DevParams.Keys).Where(k => k.StartsWith(channel + "_")).ToList();
-            Task.Run(() => keys.ForEach(k => dm.Read(k)));
+            dm.ReadKeys(channel + "_");
         }
     }
 }
