@@ -28,12 +28,12 @@ namespace DevOperate
             return Write(dm, fac.Params.ToList(), recAckEvent);
         }
 
-        /// <summary>Reads the device's parameters that the program knows (from the start-th on) and saves them to a preset file.</summary>
+        /// <summary>Reads the device's parameters that the program knows (held or defined; from the start-th on) and saves them to a preset file.</summary>
         public static Task SaveFactory(DevMess dm, string path, int start, Action<string, uint> recAckEvent = null)
         {
             List<string> keys;
             lock (dm.Params)
-                keys = dm.Params.Keys.Skip(start).ToList();
+                keys = dm.Params.Keys.Union(dm.DevParams.Keys).Skip(start).ToList();
             return Task.Run(() =>
             {
                 DevFactory fac = new DevFactory();

@@ -9,6 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using DataBase;
 using DevOperate;
+using WpfApp.Control;
 using x450v3_0.Ospreyindex;
 
 namespace WpfApp.Operation
@@ -139,6 +140,55 @@ namespace WpfApp.Operation
             deviceBaseMode[key] = dm;
             lock (DevMess.DevMessList)
                 DevMess.DevMessList[key] = dm;
+            Describe(dm, row["model"] as string);
+        }
+
+        /// <summary>
+        /// Gives a device that has none yet its model's channels (DM) and parameter definitions
+        /// (DevParams), from the model's description (system/device/&lt;model&gt;.xml); a model with
+        /// no description gives none. A definition whose key holds "{In}" or "{Out}" is made for each
+        /// channel of that type, with the channel's name in the key.
+        /// </summary>
+        internal static void Describe(DevMess dm, string model)
+        {
+            DataTable channels = XmlHelper.GetXmlAsDataTable(model, 0, "channel");
+            if (channels == null || dm.DM.Table.Rows.Count > 0)
+                return;
+            foreach (DataRow c in channels.Rows)
+                dm.DM.Table.Rows.Add(c["Type"], int.Parse((string)c["Index"]), c["Name"], c["Annotation"], double.Parse((string)c["Modulus"], System.Globalization.CultureInfo.InvariantCulture),
+                    double.Parse((string)c["Limit"], System.Globalization.CultureInfo.InvariantCulture), c["DevType"]);
+            DataTable defines = XmlHelper.GetXmlAsDataTable(model, 0, "define");
+            foreach (DataRow p in XmlHelper.GetXmlAsDataTable(model, 0, "param")?.Rows.Cast<DataRow>() ?? Enumerable.Empty<DataRow>())
+            {
+                string key = (string)p["key"];
+                string type = new[] { "In", "Out" }.FirstOrDefault(t => key.Contains("{" + t + "}"));
+                IEnumerable<string> names = type == null ? new string[] { null } : dm.DM.Table.Rows.Cast<DataRow>().Where(c => (string)c["Type"] == type).Select(c => (string)c["Name"]);
+                foreach (string channel in names)
+                {
+                    ParamsDefine d = new ParamsDefine
+                    {
+                        sAddressName = type == null ? key : key.Replace("{" + type + "}", channel),
+                        Name = Text(p, "name"),
+                        Channel = channel,
+                        mn类型 = Enum.TryParse(Text(p, "type"), out Param_Type t) ? t : Param_Type.rt_Button,
+                        iValue = uint.TryParse(Text(p, "value"), out uint v) ? v : 0,
+                        code = ushort.TryParse(Text(p, "code"), out ushort code) ? code : (ushort)0,
+                        attribute = Text(p, "attribute"),
+                        ctrllevel = Text(p, "ctrllevel") == "" ? "0" : Text(p, "ctrllevel"),
+                        paramtype = Text(p, "paramtype"),
+                        Row = p,
+                    };
+                    d.defines.AddRange(defines?.Rows.Cast<DataRow>().Where(r => Text(r, "param") == key)
+                        .Select(r => new Define { Name = Text(r, "name"), dType = Text(r, "type"), Value = Text(r, "value") }) ?? Enumerable.Empty<Define>());
+                    dm.DevParams[d.sAddressName] = d;
+                }
+            }
+        }
+
+        /// <summary>A description row's text in a column; empty when it has no such column or value.</summary>
+        private static string Text(DataRow row, string column)
+        {
+            return row.Table.Columns.Contains(column) ? row[column] as string ?? "" : "";
         }
 
         /// <summary>From now on the answers of key's device complete a refresh.</summary>
@@ -164,9 +214,14 @@ namespace WpfApp.Operation
                     foreach (string[] kv in text.Split(';').Select(p => p.Split(new[] { '=' }, 2)).Where(kv => kv.Length == 2))
                         if (row.Table.Columns.Contains(kv[0]))
                             row[kv[0]] = kv[1];
-                    // The device goes by the name it reports (DevMess.DevName), not by the whole answer.
-                    if (row[ParameterField.Name] is string name && name.Length > 0 && deviceBaseMode.TryGetValue(key, out BaseMode mode) && mode is DevMess dm)
-                        dm.Name = name;
+                    // The device goes by the name it reports (DevMess.DevName), not by the whole answer,
+                    // and, once its model is known, has the model's channels and definitions.
+                    if (deviceBaseMode.TryGetValue(key, out BaseMode mode) && mode is DevMess dm)
+                    {
+                        if (row[ParameterField.Name] is string name && name.Length > 0)
+                            dm.Name = name;
+                        Describe(dm, row["model"] as string);
+                    }
                 }
                 else
                     row[item.ToString().ToLowerInvariant()] = text;
