@@ -272,13 +272,14 @@ namespace WpfApp.Control
 
                 if (this.NetDevics != null)
                 {
-                    // The row is captured before the asynchronous call so the worker gets the row
-                    // current at this moment.
+                    // The row is captured before the asynchronous call so the queued call gets the
+                    // row current at this moment. It runs on the item's own thread, since it reads
+                    // the item's Mess and Index.
                     DataRow temp = this.Row;
-                    new Action(() =>
+                    this.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         Inst_ReadDevFinished(temp);
-                    }).BeginInvoke(null, null);
+                    }));
                 }
             }
         }

@@ -114,7 +114,7 @@ namespace WpfApp.Control
             // Template parts are looked up on Loaded rather than in OnApplyTemplate, so the part
             // properties stay null until the control has loaded.
             this.Loaded += new RoutedEventHandler(NewSlider_Loaded);
-
+            this.ValueChanged += TextSlider_ValueChanged;
         }
 
         void NewSlider_Loaded(object sender, RoutedEventArgs e)
@@ -272,11 +272,31 @@ namespace WpfApp.Control
         /// </summary>
         private void TextSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            
+            // The hidden PART_Slider's ValueChanged bubbles up here too; only this slider's own
+            // change is reported.
+            if (e.OriginalSource != this)
+                return;
+            if (_txtValue != null)
+                UpdateText();
+            // While the thumb is dragged each move goes to ThumbPositionChanged, and the whole drag
+            // to SliderValueChanged when it ends (UpdateValue); any other change goes there at once.
+            if (_thumb != null && _thumb.IsDragging)
+            {
+                if (ThumbPositionChanged != null)
+                    ThumbPositionChanged(this, e);
+            }
+            else if (SliderValueChanged != null)
+                SliderValueChanged(this, e);
         }
 
+        /// <summary>
+        /// Once the thumb is let go, reports the change from the value before the drag or the
+        /// typing (oldval) through SliderValueChanged.
+        /// </summary>
         public void UpdateValue()
         {
+            if (!_thumb.IsDragging && SliderValueChanged != null)
+                SliderValueChanged(this, new RoutedPropertyChangedEventArgs<double>(oldval, Value));
         }
 
         #region AfterChangValue

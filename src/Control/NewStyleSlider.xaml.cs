@@ -51,19 +51,22 @@ namespace WpfApp.Control
         #region NewSlider.ValueConvert TextToSlider
         /// <summary>
         /// Forwards to the inner slider, so this cannot be set before the constructor has created
-        /// slMainGain.
+        /// slMainGain. Where no converter is set, the value passes unchanged.
         /// </summary>
         public NewSlider.ValueConvert TextToSlider
         {
-            get { return slMainGain.TextToSlider; }
+            get { return slMainGain.TextToSlider ?? (v => v); }
             set { slMainGain.TextToSlider = value; }
         }
         #endregion
 
         #region NewSlider.ValueConvert SliderToText
+        /// <summary>
+        /// Forwards to the inner slider; where no converter is set, the value passes unchanged.
+        /// </summary>
         public NewSlider.ValueConvert SliderToText
         {
-            get { return slMainGain.SliderToText; }
+            get { return slMainGain.SliderToText ?? (v => v); }
             set { slMainGain.SliderToText = value; }
         }
         #endregion

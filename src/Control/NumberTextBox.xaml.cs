@@ -132,9 +132,13 @@ namespace WpfApp.Control
                 Text = "-0";
             if (Text == "+")
                 Text = "+0";
-            // Throws FormatException on any other text that is not a number, and then the binding
-            // is not pushed.
-            double sVal = Convert.ToDouble(Text);
+            // Any other text that is not a number goes back to the box's last number, and the
+            // binding is not pushed.
+            if (!double.TryParse(Text, out double sVal))
+            {
+                Text = lastNumber;
+                return;
+            }
             // Pushes the text to the bound source only when the box has a binding.
             if (GetBindingExpression(TextProperty) != null)
                 GetBindingExpression(TextProperty).UpdateSource();
@@ -142,7 +146,13 @@ namespace WpfApp.Control
 
         private void TextBox_GotFocus(object sender, RoutedEventArgs e)
         {
+            lastNumber = Text;
         }
+
+        /// <summary>
+        /// The text the box had when it got focus, which text that is not a number goes back to.
+        /// </summary>
+        private string lastNumber;
 
         /// <summary>The box's text field: the box itself.</summary>
         public TextBox txt

@@ -27,8 +27,8 @@ namespace WpfApp.Control
         #region p[
 
         /// <summary>
-        /// Both parts stay null until something assigns them; Loaded dereferences them without a
-        /// check.
+        /// Both parts are NewSlider's, taken on Loaded after NewSlider has looked them up; they stay
+        /// null until then.
         /// </summary>
         private Slider _slider;
         protected Slider slider
@@ -148,7 +148,7 @@ namespace WpfApp.Control
 
         public TextSlider()
         {
-
+            this.Loaded += TextSlider_Loaded;
 
         }
 
@@ -169,6 +169,8 @@ namespace WpfApp.Control
         bool init = true;
         private void TextSlider_Loaded(object sender, RoutedEventArgs e)
         {
+            _slider = base.slider;
+            _txtValue = base.txtValue;
             if (init)
             {
                 // Before the slider handles Left or Right, the value is first pulled from the text
