@@ -53,7 +53,10 @@ namespace DevOperate
             return Task.Run(() =>
             {
                 foreach (KeyValuePair<string, object> p in items)
-                    recAckEvent?.Invoke(dm.Key, dm.Write(p.Key, p.Value) ? DataFrame.Ok : DataFrame.Unknown);
+                {
+                    bool kept = dm.Write(p.Key, p.Value);
+                    recAckEvent?.Invoke(dm.Key, kept ? DataFrame.Ok : DataFrame.Unknown);
+                }
             });
         }
     }

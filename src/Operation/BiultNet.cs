@@ -46,6 +46,12 @@ namespace WpfApp.Operation
             bRefreshWorker.ProgressChanged += bRefreshWorker_ProgressChanged;
             bRefreshWorker.RunWorkerCompleted
                 += bRefreshWorker_RunWorkerCompleted;
+            // Each refresh that brings a device's product ID initialises that product's device.
+            DevDataOpr.Inst.Refrshed += row =>
+            {
+                if (uint.TryParse(row["proid"] as string, out uint proid))
+                    _win.Dispatcher.BeginInvoke(new Action(() => InitiDevice(proid)));
+            };
         }
         private int round;
         private void bRefreshWorker_DoWork(object sender, DoWorkEventArgs e)
@@ -295,7 +301,8 @@ namespace WpfApp.Operation
         }
         /// <summary>
         /// Loads the product row for proid. For every preset tab whose entry is "values", it shows
-        /// all context-menu items. Tabs with no entry are left as they are.
+        /// all context-menu items. Tabs with no entry are left as they are; a proid with no
+        /// product row is passed over.
         /// </summary>
         public void InitiDevice(uint proid)
         {
@@ -307,6 +314,7 @@ namespace WpfApp.Operation
                 WpfApp.Operation.MDBOpen.Inst.DefDev = WpfApp.Operation.MDBOpen.Inst.AllDevice.Element(g);
                 libnew = DataBase.SqlDataReadWrite.New("product.sqlite").GetRow("product", g);
             });
+            if (libnew == null) return;
             foreach (System.Windows.Controls.Control c in _win.TabPreset.Items)
             {
                 if (libnew.Element(c.Name)==null) continue;

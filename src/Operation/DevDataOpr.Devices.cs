@@ -46,7 +46,8 @@ namespace WpfApp.Operation
         private static readonly Information[] RefreshItems = { Information.DEVICE, Information.VERSIONBOOT, Information.VERSIONDSP0, Information.VERSIONDSP1 };
 
         private readonly DataSet _devices = new DataSet("device");
-        private readonly HashSet<Information> _answered = new HashSet<Information>();
+        /// <summary>The items each device being refreshed has answered so far, by its key.</summary>
+        private readonly Dictionary<string, HashSet<Information>> _answered = new Dictionary<string, HashSet<Information>>();
         /// <summary>The thread DevDataOpr was made on, where GetDevAction's callbacks run.</summary>
         private readonly SynchronizationContext _context;
         private readonly BackgroundWorker bWorker = new BackgroundWorker();
@@ -147,11 +148,11 @@ namespace WpfApp.Operation
             ReadingKey = key;
             _currentKey = key;
             lock (_answered)
-                _answered.Clear();
+                _answered[key] = new HashSet<Information>();
         }
 
         /// <summary>
-        /// Puts an answer into the device's row ("name=…;proid=…;model=…" for DEVICE); when the
+        /// Puts an answer into the device's row ("name=…;proid=…;model=…" for DEVICE); when a
         /// device being refreshed has answered every item, its row is Normal and Refrshed raised.
         /// </summary>
         private void Device_InfoAnswered(string key, Information item, string text)
@@ -170,14 +171,15 @@ namespace WpfApp.Operation
                 }
                 else
                     row[item.ToString().ToLowerInvariant()] = text;
-                if (key != ReadingKey)
+                if (!_answered.TryGetValue(key, out HashSet<Information> answered))
                     return;
-                _answered.Add(item);
-                if (!RefreshItems.All(_answered.Contains))
+                answered.Add(item);
+                if (!RefreshItems.All(answered.Contains))
                     return;
-                _answered.Clear();
+                _answered.Remove(key);
+                if (_answered.Count == 0)
+                    tmTimeOut.Stop();
             }
-            tmTimeOut.Stop();
             row["_ECODE"] = ErrorCode.Normal;
             Refrshed?.Invoke(row);
         }

@@ -56,17 +56,23 @@ namespace WpfApp.Operation
             }
         }
         /// <summary>
-        /// First, every row of the table being read is stamped TimeOut and published. Any exception
-        /// ends that loop silently, including calling Refrshed when it has no subscribers.
+        /// First, every row of each device whose refresh has not been answered in full is stamped
+        /// TimeOut and published (other operations arm the timer too, but stamp no device). Any
+        /// exception ends a device's loop silently, including calling Refrshed when it has no subscribers.
         /// </summary>
         private void TmTimeOut_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-
-            if (deviceTables.ContainsKey(ReadingKey))
+            string[] waiting;
+            lock (_answered)
+            {
+                waiting = _answered.Keys.ToArray();
+                _answered.Clear();
+            }
+            foreach (string key in waiting.Where(deviceTables.ContainsKey))
             {
                 try
                 {
-                    foreach (DataRow d in deviceTables[ReadingKey].Rows)
+                    foreach (DataRow d in deviceTables[key].Rows)
                     {
                         DevDataOpr.Inst._readData = d;
                         d["_ECODE"] = DataBase.ErrorCode.TimeOut;
@@ -168,6 +174,17 @@ namespace WpfApp.Operation
             }
 
         }
+
+        /// <summary>
+        /// Shows the progress window, which the device operation reports to, while operation runs;
+        /// it is hidden when the operation ends.
+        /// </summary>
+        private void ShowProgress(System.Threading.Tasks.Task operation)
+        {
+            WpfApp.Form.SubForm.FrmProgress progress = FrmProgress;
+            operation.ContinueWith(t => progress.Dispatcher.BeginInvoke(new Action(progress.Hide)));
+            progress.ShowDialog();
+        }
         #endregion
         /// <summary>
         /// 向录音机发送数据包后是否接受到确认
@@ -228,8 +245,19 @@ namespace WpfApp.Operation
             tmTimeOut.Interval = 40;
             tmTimeOut.Enabled = true;
             _currentKey = dm.GetAskMode().Key;
-            DevOperate.DevPreset.LoadFactory(dm, path, 0, recAckEvent: RecAckEvents);
+            System.Threading.Tasks.Task load;
+            try
+            {
+                load = DevOperate.DevPreset.LoadFactory(dm, path, 0, recAckEvent: RecAckEvents);
+            }
+            catch (System.Xml.XmlException e)
+            {
+                // A file that is not a preset (not XML) is told to the user; nothing is written.
+                DevOperate.DevOprMain.ShowMsgHaveHandled(path + ": " + e.Message);
+                return;
+            }
             var devInf = dm.GetProDevInf();//测试设备使用协议版本和设备实际的协议版本是否一致
+            ShowProgress(load);
         }
         /// <summary>
         /// 预设工程所有参数
@@ -259,7 +287,7 @@ namespace WpfApp.Operation
             tmTimeOut.Enabled = true;
             _readMark = ReadMark.SaveFact;
             _savePath = fileName;
-            DevOperate.DevPreset.SaveFactory(dm, fileName, 0, recAckEvent: RecAckEvents);
+            ShowProgress(DevOperate.DevPreset.SaveFactory(dm, fileName, 0, recAckEvent: RecAckEvents));
         }
         private System.Diagnostics.Stopwatch stopwatch;
         public bool IsCancel;
@@ -709,6 +737,7 @@ namespace WpfApp.Operation
             // netDev's address takes precedence over the row's ip column.
             addr.IPEndPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Parse(netDev == null ? row["ip"] as string : netDev.Address), Const.SocketPort);
 
+            knowRefresh(key);
             // Four information queries are sent in this order before the timeout is armed below.
             this.deviceBaseMode[key].AMBA(addr, Information.DEVICE, 32, 4, StaticClass.x450Errors, null);
             this.deviceBaseMode[key].AMBA(addr, Information.VERSIONBOOT, 32, 4, StaticClass.x450Errors, null);
@@ -717,7 +746,6 @@ namespace WpfApp.Operation
 
             IsTimeOut = false;
             deviceTables.TryGetValue(key, out _readTable);
-            knowRefresh(key);
 
 
             _readMark = ReadMark.Refresh;

@@ -73,6 +73,24 @@ namespace WpfApp.Tests
             }
         }
 
+        [Fact]
+        public void TheRefreshOfTwoDevicesCompletesBoth()
+        {
+            using (DeviceServer first = new DeviceServer(0))
+            using (DeviceServer second = new DeviceServer(0))
+            {
+                // Two spellings of 127.0.0.1, where both stand-ins listen: two devices to the program,
+                // each reached at the port set when its refresh is sent.
+                DataRow a = DevDataOpr.Inst.AddDevice("127.1");
+                DataRow b = DevDataOpr.Inst.AddDevice("127.0.1");
+                Const.SocketPort = first.Port;
+                DevDataOpr.Inst.Refresh(a);
+                Const.SocketPort = second.Port;
+                DevDataOpr.Inst.Refresh(b);
+                Assert.True(SpinWait.SpinUntil(() => ErrorCode.Normal.Equals(a["_ECODE"]) && ErrorCode.Normal.Equals(b["_ECODE"]), 5000));
+            }
+        }
+
         private static bool WaitFor(BlockingCollection<Tuple<DataRow, ErrorCode>> reports, DataRow row, ErrorCode code)
         {
             while (reports.TryTake(out Tuple<DataRow, ErrorCode> r, 5000))

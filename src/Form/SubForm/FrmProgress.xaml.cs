@@ -180,7 +180,7 @@ namespace WpfApp.Form.SubForm
         {
             // Declared with "new", so it hides Window.ShowDialog; a call made through a Window
             // reference still runs the base method.
-            return null;
+            return base.ShowDialog();
         }
         /// <summary>
         /// 当属性改变时
