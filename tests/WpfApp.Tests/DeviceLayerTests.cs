@@ -3,6 +3,7 @@ extern alias sim;
 using System;
 using System.Collections.Concurrent;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
@@ -59,6 +60,12 @@ namespace WpfApp.Tests
                     Assert.Equal("DSP", row["model"]);
                     Assert.Equal("DSP0 1.2.0", row["versiondsp0"]);
                     Assert.Equal("DSP1 1.2.0", row["versiondsp1"]);
+                    // The model it reported gives it the model's channels and parameter definitions.
+                    DevMess dm = DevMess.OfRow(row);
+                    Assert.Equal(16, dm.InputNum);
+                    Assert.Equal(16, dm.Out);
+                    Assert.Equal("IN2", dm.DevParams["IN2_Delay"].Channel);
+                    Assert.NotEmpty(new DevSpecs()["DSP"].paramsDefine[0].defines);
 
                     // Nothing listens at 127.0.0.2.
                     DataRow silent = DevDataOpr.Inst.AddDevice("127.0.0.2");
@@ -88,6 +95,27 @@ namespace WpfApp.Tests
                 Const.SocketPort = second.Port;
                 DevDataOpr.Inst.Refresh(b);
                 Assert.True(SpinWait.SpinUntil(() => ErrorCode.Normal.Equals(a["_ECODE"]) && ErrorCode.Normal.Equals(b["_ECODE"]), 5000));
+            }
+        }
+
+        [Fact]
+        public void APresetSavedRightAfterStartHoldsTheDevicesParameters()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "f7-" + Guid.NewGuid().ToString("N") + ".xml");
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                Assert.True(TestDevice.Of(device).Write("OUT3_Delay", 12.5));
+                DevMess dm = TestDevice.Of(device);
+                DevDataOpr.Describe(dm, "DSP");
+                try
+                {
+                    Assert.True(DevPreset.SaveFactory(dm, path, 0).Wait(5000));
+                    Assert.Equal(12.5, DevFactory.Load(path).Params["OUT3_Delay"]);
+                }
+                finally
+                {
+                    File.Delete(path);
+                }
             }
         }
 
