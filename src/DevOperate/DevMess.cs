@@ -664,10 +664,23 @@ namespace DevOperate
             get { return ChannelNames("In").Select(n => new ProMixer(this) { Name = n }).ToList(); }
         }
 
-        /// <summary>Turns automatic mixer index on or off, in the background (parameter "AUTOMIX&lt;index&gt;_ENABLE").</summary>
+        /// <summary>
+        /// Turns automatic mixer index on or off, in the background: the device's mixer (CurIMainCtr,
+        /// its only one) under the key the automix page reads, "AM_ENABLE".
+        /// </summary>
         public void SetAutoMix(bool enable, uint index)
         {
-            Task.Run(() => Write(DevHelper.ParamKey("AUTOMIX" + index, "Enable"), enable));
+            Task.Run(() => CurIMainCtr.EnableAM = enable);
+        }
+
+        /// <summary>
+        /// Whether a home page block is on: its bypass parameter key holds 0 (read from the device
+        /// while it answers, when not held); off when the device has no value for it.
+        /// </summary>
+        public bool BlockOn(string key)
+        {
+            object value = ValueOrReadLinked(key);
+            return value != null && Convert.ToInt64(value) == 0;
         }
 
         /// <summary>The work modes of the device's amplifier: its WorkMode, once the device has reported one.</summary>

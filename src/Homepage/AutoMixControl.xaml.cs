@@ -1,6 +1,7 @@
 using AppHelper;
 using DevOperate;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -30,12 +31,19 @@ namespace WpfApp.Homepage
             }
         }
 
+        /// <summary>Whether the current device is locked (its lock report, LOCK_OUT); a locked device's auto-mix is not changed.</summary>
         private bool GetIsLock()
         {
-            // Always true, so the click handler never changes the auto-mix state.
-            return true;
+            return CSysMess.CurDeviceMess.GetIsLockOut();
         }
 
+
+        /// <summary>Shows the device's auto-mix as on (Auto in blue) or off (Off in blue).</summary>
+        private void ShowAuto(bool enable)
+        {
+            UpdateViewManager.UPdateBorder(borderAuto, enable);
+            UpdateViewManager.UPdateBorder(bdOffAuto, !enable);
+        }
 
         private void bdAuto_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
@@ -47,13 +55,19 @@ namespace WpfApp.Homepage
                     // opposite state.
                     bool enable = borderAuto.Background == UiHelper.BrushBlue ? false : true;
                     CSysMess.CurDeviceMess.SetAutoMix(enable, 0u);
+                    // The device has one mixer, so every input's block shows its new state.
+                    foreach (AutoMixControl auto in ((Panel)this.Parent).Children.OfType<AutoMixControl>())
+                    {
+                        auto.ShowAuto(enable);
+                    }
                 }
             }
         }
 
         /// <summary>
-        /// Resets every input cell to the off look, then marks the first item.Num cells as on;
-        /// returns early with nothing changed when no device or no mixer named chan.
+        /// Shows the device's auto-mix as on (Auto) or off (Off), resets every input cell to the off
+        /// look, then marks the first item.Num cells as on; returns early with nothing changed when
+        /// no device or no mixer named chan.
         /// </summary>
         public void ResetAutoMix(string chan)
         {
@@ -61,6 +75,8 @@ namespace WpfApp.Homepage
 
             ProMixer item = CSysMess.CurDeviceMess.LisAutoMix.Find(d => d.Name == chan);
             if (item == null) return;
+
+            this.ShowAuto(CSysMess.CurDeviceMess.CurIMainCtr.EnableAM);
 
             foreach (var border in this.borderMap)
             {

@@ -19,12 +19,16 @@ namespace WpfApp.Homepage
         {
         }
 
+        /// <summary>Paints the picture again for the lock state and shows it.</summary>
         public void Redraw(bool islock) {
             this.BuildGraphics(islock);
+            this.InvalidateVisual();
         }
 
+        /// <summary>The picture: clear, greyed while the device is locked.</summary>
         private void PaintToGraphics(System.Drawing.Graphics gra, bool islock)
         {
+            gra.Clear(islock ? System.Drawing.Color.FromArgb(128, System.Drawing.Color.Gray) : System.Drawing.Color.Transparent);
         }
         /// <summary>
         /// wbmp is the WPF image; bmp and gra are the System.Drawing surface painted first and then
@@ -37,8 +41,13 @@ namespace WpfApp.Homepage
         private int height;
         private bool IsLock;
 
+        /// <summary>Shows the picture last painted, once there is one.</summary>
         protected override void OnRender(System.Windows.Media.DrawingContext dc)
         {
+            if (this.wbmp != null)
+            {
+                dc.DrawImage(this.wbmp, new Rect(0, 0, this.width, this.height));
+            }
         }
 
         private void BuildGraphics(bool islock)

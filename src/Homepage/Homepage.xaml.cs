@@ -77,17 +77,89 @@ namespace WpfApp.Homepage
 
         /// <summary>
         /// 设备首页初始化首页图标
+        /// Gives the strips the current device's channels (strip i the channel of Index i; strips
+        /// beyond its channels are hidden) and shows each block's state as the device holds it.
         /// </summary>
         public void ResetHomePage()
         {
+            DevMess dm = CSysMess.CurDeviceMess;
+            if (dm == null)
+            {
+                return;
+            }
+            this.InputControlMap = new Dictionary<string, InputControl>();
+            this.AutoControlMap = new Dictionary<string, AutoMixControl>();
+            this.OutputControlMap = new Dictionary<string, OutputControl>();
+            this.GPAControlMap = new Dictionary<string, GPAControl>();
+            for (int i = 0; this.FindName("inControl" + i) is InputControl input; i++)
+            {
+                string chan = dm.DM.GetCurrentRow("In", i)?["Name"] as string;
+                AutoMixControl auto = (AutoMixControl)this.FindName("autoControl" + i);
+                input.Tag = chan;
+                input.Visibility = auto.Visibility = chan == null ? Visibility.Collapsed : Visibility.Visible;
+                if (chan == null)
+                {
+                    continue;
+                }
+                this.InputControlMap[chan] = input;
+                this.AutoControlMap[chan] = auto;
+                this.ResetInputOutput(chan, CSysMess.GetGGain(chan));
+                // The AFC's mode: off is uint.MaxValue, as the AFC page writes it.
+                object afc = dm.ValueOrReadLinked(chan + "_AFC_Bypass");
+                this.ResetAFC(chan, afc != null && System.Convert.ToInt64(afc) != uint.MaxValue, 0);
+                // The noise gate and extender pages key their switches by the channel's number.
+                this.ResetNGLine(chan, 0, 0, 0, dm.BlockOn("ALNG_BYPASS" + i));
+                this.ResetEQ(chan);
+                this.ResetDelay(chan, dm.BlockOn(chan + "_" + DevCommand.BypassName), CSysMess.GetDelay(chan));
+                this.ResetCompLine(chan, 0, 0, 0, 0, 0, dm.BlockOn(chan + "_COMP_BYPASS"));
+                this.ResetExtendLine(chan, 0, 0, 0, 0, 0, dm.BlockOn(MessViewer.ExtendKey(i.ToString(), "BYPASS")));
+                this.ResetNewFIR(chan);
+            }
+            for (int i = 0; this.FindName("outControl" + i) is OutputControl output; i++)
+            {
+                string chan = dm.DM.GetCurrentRow("Out", i)?["Name"] as string;
+                GPAControl gpa = (GPAControl)this.FindName("gpaControl" + i);
+                output.Tag = chan;
+                output.Visibility = gpa.Visibility = chan == null ? Visibility.Collapsed : Visibility.Visible;
+                output.npaControl.ResetMode();
+                if (chan == null)
+                {
+                    continue;
+                }
+                this.OutputControlMap[chan] = output;
+                this.GPAControlMap[chan] = gpa;
+                this.ResetInputOutput(chan, CSysMess.GetGGain(chan));
+                this.ResetEQ(chan);
+                this.ResetDelay(chan, dm.BlockOn(chan + "_" + DevCommand.BypassName), CSysMess.GetDelay(chan));
+                this.ResetCompLine(chan, 0, 0, 0, 0, 0, dm.BlockOn(chan + "_" + ParamsDefine.OutCompBypass));
+                this.ResetLimitLine(chan, 0, 0, 0, dm.BlockOn(chan + "_" + ParamsDefine.OutLimitBypass));
+                this.ResetNewFIR(chan);
+            }
+            this.npaControl0.ResetMode();
+            this.npaControl1.ResetMode();
+            this.ResetChannelName();
+            this.ResetAutoMix();
         }
 
         /// <summary>
         /// 通道名称初始化
+        /// Shows each strip's channel by its label (the channel's Annotation).
         /// </summary>
         public void ResetChannelName()
         {
-           
+            DevMess dm = CSysMess.CurDeviceMess;
+            foreach (DataRow row in dm.DM.Table.Rows)
+            {
+                string chan = (string)row["Name"];
+                if (this.InputControlMap.ContainsKey(chan))
+                {
+                    this.InputControlMap[chan].ResetChannelName(row["Annotation"] as string);
+                }
+                if (this.OutputControlMap.ContainsKey(chan))
+                {
+                    this.OutputControlMap[chan].ResetChannelName(row["Annotation"] as string);
+                }
+            }
         }
 
 
@@ -100,16 +172,31 @@ namespace WpfApp.Homepage
 
         public void ResetNGLine(string chan, double value, double min, double max, bool enabled)
         {
+            this.InputControlMap[chan].ResetNGLine(value, min, max, enabled);
          }
 
         public void ResetInputOutput(string chan, double gain)
         {
-            
+            if (this.InputControlMap.ContainsKey(chan))
+            {
+                this.InputControlMap[chan].ResetInput(chan, gain);
+            }
+            else
+            {
+                this.OutputControlMap[chan].ResetOutput(chan, gain);
+            }
         }
 
         public void ResetDelay(string chan, bool enabled, double delay)
         {
-           
+            if (this.InputControlMap.ContainsKey(chan))
+            {
+                this.InputControlMap[chan].ResetDelay(enabled, delay);
+            }
+            else
+            {
+                this.OutputControlMap[chan].ResetDelay(enabled, delay);
+            }
         }
 
         public void ResetLockIcon()
@@ -119,24 +206,38 @@ namespace WpfApp.Homepage
 
         public void ResetAFC(string chan,bool enabled,uint level)
         {
-           
+            this.InputControlMap[chan].ResetAFC(enabled, level);
         }
 
         public void ResetEQ(string chan)
         {
-           
+            if (this.InputControlMap.ContainsKey(chan))
+            {
+                this.InputControlMap[chan].ResetEQ();
+            }
+            else
+            {
+                this.OutputControlMap[chan].ResetEQ();
+            }
         }
 
         ////Extend	
         public void ResetExtendLine(string chan, double ratio, double value, double knee, double min, double max, bool enabled)
         {
-         
+            this.InputControlMap[chan].ResetExtendLine(value, ratio, knee, min, max, enabled);
         }
 
         ////Comp
         public void ResetCompLine(string chan, double ratio, double value, double knee, double min, double max, bool enabled)
         {
-
+            if (this.InputControlMap.ContainsKey(chan))
+            {
+                this.InputControlMap[chan].ResetCompLine(value, ratio, knee, min, max, enabled);
+            }
+            else
+            {
+                this.OutputControlMap[chan].ResetCompLine(value, ratio, knee, min, max, enabled);
+            }
         }
 
         ////Limit
@@ -149,21 +250,33 @@ namespace WpfApp.Homepage
 
         public void ResetAutoMix()
         {
-          
+            foreach (string chan in this.AutoControlMap.Keys)
+            {
+                this.ResetAutoMix(chan);
+            }
         }
 
         public void ResetAutoMix(string chan)
         {
-          
+            this.AutoControlMap[chan].ResetAutoMix(chan);
         }
 
         #endregion
 
         #region NewFIR
 
+        /// <summary>Shows the FIR setting of the channel in its strip's FIR block (and its GPA's, for an output).</summary>
         public void ResetNewFIR(string chan)
         {
-
+            if (this.InputControlMap.ContainsKey(chan))
+            {
+                this.InputControlMap[chan].SetFir(chan);
+            }
+            else
+            {
+                this.OutputControlMap[chan].SetFir(chan);
+                this.GPAControlMap[chan].SetFir(chan);
+            }
         }
 
         #endregion
@@ -181,7 +294,7 @@ namespace WpfApp.Homepage
 
         public void ResetLimitLine(string chan,double value,double min,double max,bool enabled)
         {
-            
+            this.OutputControlMap[chan].ResetLimitLine(value, min, max, enabled);
         }
 
 

@@ -32,45 +32,64 @@ namespace WpfApp.Homepage
                 {
                 }
 
+                /// <summary>Shows the channel's name at the head of the strip and in its input block.</summary>
                 public void ResetChannelName(string name)
                 {
+                        this.txtChannel.Text = name;
+                        this.txtInputName.Text = name;
                 }
 
                 /// <summary>
-                /// Always reports locked as written, so any caller branching on it takes only the
-                /// locked path.
+                /// Whether the current device is locked (its lock report, LOCK_OUT); not locked when
+                /// there is no device.
                 /// </summary>
                 private bool GetIsLock()
                 {
-                        return true;
+                        return CSysMess.CurDeviceMess?.GetIsLockOut() == true;
                 }
 
                 public void ResetNGLine(double value, double min, double max, bool enabled)
                 {
+                        UpdateViewManager.UPdateBorder(this.bdNG, enabled);
                 }
 
+                /// <summary>
+                /// Shows whether the EQ of the strip's channel (its Tag) is on ("&lt;channel&gt;_EQ_BYPASS"
+                /// 0) and redraws its picture as the device's lock has it.
+                /// </summary>
                 public void ResetEQ()
                 {
+                        DevMess dm = CSysMess.CurDeviceMess;
+                        if (dm == null || this.Tag == null)
+                                return;
+                        UpdateViewManager.UPdateBorder(this.borderEQ, dm.BlockOn(this.Tag + "_EQ_BYPASS"));
+                        this.borderEQPic.Redraw(this.GetIsLock());
                 }
 
                 public void ResetDelay(bool enabled, double delay)
                 {
+                        UpdateViewManager.UPdateBorder(this.bdDelay, enabled);
                 }
 
+                /// <summary>Shows the input's gain (dB) in its block.</summary>
                 public void ResetInput(string chan, double gain)
                 {
+                        this.txtInput.Text = gain.ToString("0.0") + "dB";
                 }
 
                 public void ResetAFC(bool enabled, uint level)
                 {
+                        UpdateViewManager.UPdateBorder(this.bdAFC, enabled);
                 }
 
                 public void ResetCompLine(double value, double ratio, double knee, double min, double max, bool enabled)
                 {
+                        UpdateViewManager.UPdateBorder(this.bdComp, enabled);
                 }
 
                 internal void ResetExtendLine(double value, double ratio, double knee, double min, double max, bool enabled)
                 {
+                        UpdateViewManager.UPdateBorder(this.bdExtend, enabled);
                 }
 
                 private void bdNG_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -136,6 +155,7 @@ namespace WpfApp.Homepage
 
                 public void SetFir(string chan)
                 {
+                        this.ctrlFir.SetFir(chan);
                 }
         }
 }

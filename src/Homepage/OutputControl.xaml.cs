@@ -40,9 +40,13 @@ namespace WpfApp.Homepage
                         return true;
                 }
 
+                /// <summary>
+                /// Whether the current device is locked (its lock report, LOCK_OUT); not locked when
+                /// there is no device.
+                /// </summary>
                 private bool GetIsLock()
                 {
-                        return true;
+                        return CSysMess.CurDeviceMess?.GetIsLockOut() == true;
                 }
 
                 /// <summary>
@@ -54,21 +58,36 @@ namespace WpfApp.Homepage
                 }
 
 
+                /// <summary>Shows the channel's name at the head of the strip and in its output block.</summary>
                 public void ResetChannelName(string name)
                 {
+                        this.txtChannel.Text = name;
+                        this.txtOutputName.Text = name;
                 }
 
 
+                /// <summary>
+                /// Shows whether the EQ of the strip's channel (its Tag) is on ("&lt;channel&gt;_EQ_BYPASS"
+                /// 0) and redraws its picture as the device's lock has it.
+                /// </summary>
                 public void ResetEQ()
                 {
+                        DevMess dm = CSysMess.CurDeviceMess;
+                        if (dm == null || this.Tag == null)
+                                return;
+                        UpdateViewManager.UPdateBorder(this.borderEQ, dm.BlockOn(this.Tag + "_EQ_BYPASS"));
+                        this.borderEQPic.Redraw(this.GetIsLock());
                 }
 
+                /// <summary>Shows the output's gain (dB) in its block.</summary>
                 public void ResetOutput(string chan, double gain)
                 {
+                        this.txtOutput.Text = gain.ToString("0.0") + "dB";
                 }
 
                 public void ResetDelay(bool enabled, double delay)
                 {
+                        UpdateViewManager.UPdateBorder(this.bdDelay, enabled);
                 }
 
                 public void ResetALLimitLine(double comp, double ratio, double knee, double clip, double min, double max, bool enabled, bool clipEnable)
@@ -77,14 +96,17 @@ namespace WpfApp.Homepage
 
                 public void ResetCompLine(double value, double ratio, double knee, double min, double max, bool enabled)
                 {
+                        UpdateViewManager.UPdateBorder(this.bdComp, enabled);
                 }
 
                 public void SetFir(string chan)
                 {
+                        this.ctrlFir.SetFir(chan);
                 }
 
                 public void ResetLimitLine(double value, double min, double max, bool enabled)
                 {
+                        UpdateViewManager.UPdateBorder(this.bdLimit, enabled);
                 }
 
                 private void bdDelay_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
