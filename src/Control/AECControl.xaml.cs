@@ -179,15 +179,13 @@ namespace WpfApp.Control
             // A click before ResetButton has run does nothing.
             if (localBtnList == null) 
                 return;
-            // A null channel passes this test, because only string.Empty counts as unset.
-            if (OutChannel != string.Empty && InChannel != string.Empty)
+            if (!string.IsNullOrEmpty(OutChannel) && !string.IsNullOrEmpty(InChannel))
             {
                 foreach (var s in localBtnList)
                 {
                     s.Value.IsSelected = false;
                 }
-                // InChannel indexes the remote map, so it must be a key "0" to "15". A null value
-                // throws.
+                // InChannel indexes the remote map, so it must be a key "0" to "15".
                 remoteBtnList[InChannel].IsSelected = false;
                 (sender as SelectableButton).IsSelected = true;
                 // The Tag is set in XAML as a string, so "as string" yields the key text, for
@@ -205,7 +203,7 @@ namespace WpfApp.Control
         {
             if (remoteBtnList == null)
                 return;
-            if (OutChannel != string.Empty && InChannel != string.Empty)
+            if (!string.IsNullOrEmpty(OutChannel) && !string.IsNullOrEmpty(InChannel))
             {
                 foreach (var s in remoteBtnList)
                 {
@@ -246,7 +244,7 @@ namespace WpfApp.Control
         {
             // Unlike the other click handlers, this one has no null check on the maps, so it needs
             // ResetButton to have run.
-            if (OutChannel != string.Empty && InChannel != string.Empty)
+            if (!string.IsNullOrEmpty(OutChannel) && !string.IsNullOrEmpty(InChannel))
             {
                 foreach (var s in localBtnList)
                 {

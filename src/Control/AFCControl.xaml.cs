@@ -37,7 +37,7 @@ namespace WpfApp.Control
         /// </summary>
         private void btnOnOff_Click(object sender, RoutedEventArgs e)
         {
-            if (InChannel != string.Empty)
+            if (!string.IsNullOrEmpty(InChannel))
             {
                 // The button flips first, and SetAFCBypass then sets it again to match the value
                 // that is sent.
@@ -56,7 +56,7 @@ namespace WpfApp.Control
         /// </summary>
         private void btn1_Click(object sender, RoutedEventArgs e)
         {
-            if (InChannel != string.Empty)
+            if (!string.IsNullOrEmpty(InChannel))
             {
                 btn1.IsSelected = true;
                 btn2.IsSelected = false;
@@ -71,7 +71,7 @@ namespace WpfApp.Control
         /// </summary>
         private void btn2_Click(object sender, RoutedEventArgs e)
         {
-            if (InChannel != string.Empty)
+            if (!string.IsNullOrEmpty(InChannel))
             {
                 btn2.IsSelected = true;
                 btn1.IsSelected = false;
@@ -138,14 +138,14 @@ namespace WpfApp.Control
                     btn2.IsSelected = false;
                     // Both branches of chanLink give "AFC_Bypass", so chanLink does not change the
                     // parameter name.
-                    CurMess.ControlParam(chanLink ? "AFC_Bypass" : "AFC_Bypass", val, channel);
+                    CurMess?.ControlParam(chanLink ? "AFC_Bypass" : "AFC_Bypass", val, channel);
                     break;
                 case 0://Audio Source
                     btnOnOff.IsSelected = true;
                     btnOnOff.Content = "开";
                     btn1.IsSelected = true;
                     btn2.IsSelected = false;
-                    CurMess.ControlParam(chanLink ? "AFC_Bypass" : "AFC_Bypass", val, channel);
+                    CurMess?.ControlParam(chanLink ? "AFC_Bypass" : "AFC_Bypass", val, channel);
                     break;
                 case 1://Reference
                     btnOnOff.IsSelected = true;
@@ -154,7 +154,7 @@ namespace WpfApp.Control
                     btn2.IsSelected = true;                    
                     // The device receives 2 for the reference mode, not the value 1 that chose
                     // this case.
-                    CurMess.ControlParam(chanLink ? "AFC_Bypass" : "AFC_Bypass", 2, channel);
+                    CurMess?.ControlParam(chanLink ? "AFC_Bypass" : "AFC_Bypass", 2, channel);
                     break;
             }
         }
@@ -171,7 +171,7 @@ namespace WpfApp.Control
         /// <summary>Shows the AFC switch and mode of InChannel as the device holds them ("&lt;InChannel&gt;_AFC_Bypass"), without writing.</summary>
         public void UpdateClip()
         {
-            object value = CurMess?.Value(InChannel + "_AFC_Bypass");
+            object value = CurMess?.ValueOrRead(InChannel + "_AFC_Bypass");
             if (value == null)
                 return;
             long mode = System.Convert.ToInt64(value);

@@ -114,7 +114,7 @@ namespace WpfApp.Control
                 }
             }
 
-            var aec = CurMess.DevParams.Values.FirstOrDefault(p => p.sAddressName == "AEC_OUTPUT_MASK");
+            var aec = CurMess?.DevParams.Values.FirstOrDefault(p => p.sAddressName == "AEC_OUTPUT_MASK");
             if (aec == null)
                 return;
 
@@ -139,7 +139,7 @@ namespace WpfApp.Control
                 }
             }
 
-            var aec = CurMess.DevParams.Values.FirstOrDefault(p => p.sAddressName == "AEC_INPUT_MASK");
+            var aec = CurMess?.DevParams.Values.FirstOrDefault(p => p.sAddressName == "AEC_INPUT_MASK");
             if (aec == null)
                 return;
 

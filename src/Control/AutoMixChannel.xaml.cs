@@ -78,46 +78,95 @@ namespace WpfApp.Control
         public AutoMixChannel()
         {
             InitializeComponent();
+            CSysMess.CurDeviceChanged += CSysMess_CurDeviceChanged;
         }
 
+        /// <summary>The names of the channel's automix parameters ("&lt;channel&gt;_AUTOMIX_&lt;name&gt;" on the device).</summary>
+        private const string GainName = "Gain", PRName = "PR", ExName = "Ex", BypassName = "Bypass", MuteName = "Mute", PREnableName = "PR Enable";
+
+        /// <summary>The key of the channel's automix parameter name on the device (e.g. "IN1_AUTOMIX_GAIN").</summary>
+        private string ParamKey(string name)
+        {
+            return DevHelper.ParamKey((string)CurRow["Name"], "AutoMix " + name);
+        }
+
+        /// <summary>The value the current device holds for the channel's parameter name (read from it while it answers); null when there is none.</summary>
+        private object Held(string name)
+        {
+            return CurMess.ValueOrReadLinked(ParamKey(name));
+        }
+
+        /// <summary>Writes the channel's parameter name to the current device; nothing without a device that has the channel.</summary>
+        private void Send(string name, object value)
+        {
+            if (CurRow != null)
+                CurMess.Write(ParamKey(name), value);
+        }
+
+        /// <summary>Shows the channel's automix values as the current device holds them; a value it does not hold leaves its control as it is.</summary>
         public void ResetButton()
         {
+            if (CurRow == null)
+                return;
+            object value;
+            if ((value = Held(GainName)) != null)
+                sliderGain.Value = tbxGain.Value = Convert.ToDouble(value);
+            if ((value = Held(PRName)) != null)
+                sliderPR.Value = Convert.ToDouble(value);
+            if ((value = Held(ExName)) != null)
+                sliderEx.Value = Convert.ToDouble(value);
+            btnBypass.IsSelected = Held(BypassName) as bool? == true;
+            btnMute.IsSelected = Held(MuteName) as bool? == true;
+            btnPR.IsSelected = Held(PREnableName) as bool? == true;
         }
 
         private void AutoMixChannel_Loaded(object sender, RoutedEventArgs e)
         {
+            ResetButton();
         }
 
         private void SliderPR_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            Send(PRName, e.NewValue);
         }
 
         private void SliderEx_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            Send(ExName, e.NewValue);
         }
 
         private void SliderGain_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            tbxGain.Value = e.NewValue;
+            Send(GainName, e.NewValue);
         }
 
         private void CSysMess_CurDeviceChanged(string guid, DataRow dr, DevMess dm)
         {
+            Dispatcher.BeginInvoke(new Action(ResetButton));
         }
 
+        /// <summary>The buttons toggle (IsToggle), so each click sends the state it leaves the button in.</summary>
         private void btnMute_Click(object sender, RoutedEventArgs e)
         {
+            Send(MuteName, btnMute.IsSelected);
         }
 
         private void btnBypass_Click(object sender, RoutedEventArgs e)
         {
+            Send(BypassName, btnBypass.IsSelected);
         }
 
+        /// <summary>A typed gain goes to the slider, which sends it.</summary>
         private void tbxGain_LostFocus(object sender, RoutedEventArgs e)
         {
+            sliderGain.Value = tbxGain.Value;
         }
 
         private void tbxGain_KeyDown(object sender, KeyEventArgs e)
         {
+            if (e.Key == Key.Enter)
+                sliderGain.Value = tbxGain.Value;
         }
 
         private void tbxGain_PreviewKeyDown(object sender, KeyEventArgs e)
@@ -126,6 +175,7 @@ namespace WpfApp.Control
 
         private void btnPR_Click(object sender, RoutedEventArgs e)
         {
+            Send(PREnableName, btnPR.IsSelected);
         }
 
         public void SetLanguage()

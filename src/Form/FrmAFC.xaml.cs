@@ -18,6 +18,7 @@ namespace WpfApp.Form
         public FrmAFC()
         {
             InitializeComponent();
+            Loaded += FrmAFC_Loaded;
         }
         protected override void OnOutChannelChanged()
         {

@@ -72,6 +72,17 @@ namespace WpfApp.Form
             };
             // The first output is preselected when the form is built.
             btnOut1.IsSelected = true;
+            // Input strip n shows the device's channel IN<n+1>.
+            for (int i = 0; i < AutoInList.Length; i++)
+                AutoInList[i].Channel = "IN" + (i + 1);
+        }
+
+        /// <summary>An output button makes its output (the current device's output channel at the button's place) the current output channel, and only that button selected.</summary>
+        private void btnOut_Click(object sender, RoutedEventArgs e)
+        {
+            foreach (SelectableButton b in AutoOutList)
+                b.IsSelected = b == sender;
+            CurrentOutChanged(CurMess?.DM.GetCurrentRow("Out", Array.IndexOf(AutoOutList, sender))?["Name"] as string);
         }
 
         private void CSysMess_CurDeviceChanged(string guid, DataRow dr, DevMess dm)
@@ -122,16 +133,16 @@ namespace WpfApp.Form
             }
             if (isflow)
                 return;
-            if(InChannel!=null)
+            if(InChannel!=null && CurMess!=null)
             {
-                // InChannel comes from DevMess.CurInChannel; the indexer and the cast assume that
-                // key exists and holds a ProMixer.
-                var ctrl = DevMess.DevMessList[InChannel].CurControl as DevOperate.ProMixer;
+                // InChannel comes from DevMess.CurInChannel, a channel of the current device,
+                // whose mixer is set.
+                var ctrl = CurMess.CurControl as DevOperate.ProMixer;
                 ctrl.Gain = amIn0.Gain;
                 ctrl.Ratio = amIn0.Ratio;
                 ctrl.Time = amIn0.Time;
-                // The Tag must parse as a byte here; ResetButton sets it to "Exc" and the slider
-                // handler can set it to null, and both make byte.Parse throw.
+                // The Tag holds the number of mics; ResetButton sets it back to 8 whenever the
+                // slider handler has cleared it.
                 ctrl.MaxOpenMics = byte.Parse(btnExcu.Tag.ToString());
                 ctrl.EnableAM = true;
             }
@@ -142,9 +153,9 @@ namespace WpfApp.Form
                     var ctrl = item.Value.CurIMainCtr as DevOperate.ProMixer;
                     ctrl.Ratio = sliderRatio.Value;
                     ctrl.Time = (int)sliderTime.Value;
-                    // Only the mixer whose key equals OutChannel gets automatic mixing; every
-                    // other mixer has it turned off.
-                    if(item.Key.Equals(OutChannel))
+                    // Only a mixer that feeds OutChannel gets automatic mixing; every other mixer
+                    // has it turned off.
+                    if(ctrl.Output.Contains(OutChannel))
                     {
                         mOutSwitch = true;
                         // Mixing turns on only when no unselected mode entry names a connected
@@ -206,12 +217,13 @@ namespace WpfApp.Form
         {
             if(InChannel!=null)
             {
-                DevMess.DevMessList[InChannel].CurIMainCtr.InputReset();
+                CurMess?.CurIMainCtr.InputReset();
             }
             else if(OutChannel!=null)
             {
                 // mOutSwitch is set only by the output branch of btnExcu_Click, so this path
-                // undoes that per-output setup; otherwise the whole mixer at OutChannel is reset.
+                // undoes that per-output setup; otherwise the whole mixer of the current device
+                // (whose output OutChannel is) is reset.
                 if(mOutSwitch)
                 {
                     foreach(var item in DevMess.DevMessList.Where(d=>d.Value.CurIMainCtr is DevOperate.ProMixer && ((DevOperate.ProMixer)d.Value.CurIMainCtr).Output.Contains(OutChannel)).ToList())
@@ -226,8 +238,8 @@ namespace WpfApp.Form
                 }
                 else
                 {
-                    var ctrl = DevMess.DevMessList[OutChannel].CurIMainCtr as DevOperate.ProMixer;
-                    ctrl.ResetControl();
+                    var ctrl = CurMess?.CurIMainCtr as DevOperate.ProMixer;
+                    ctrl?.ResetControl();
                 }
                 
 
@@ -263,7 +275,7 @@ namespace WpfApp.Form
         }
         private void ResetButton()
         {
-            btnExcu.Tag = "Exc";
+            btnExcu.Tag = "8";
             btnReset.Tag = null;
             btnExcu.Content = GetText("Excu");
         }
@@ -275,16 +287,15 @@ namespace WpfApp.Form
                 btnExcu.Tag = null;
            
             ((TextSlider)sender).Value = (Math.Round(((TextSlider)sender).Value * 10, 0)) / 10;
-            // ResetButton sets the Tag back to "Exc" at once, so the null set above never lasts
+            // ResetButton sets the Tag back to "8" at once, so the null set above never lasts
             // past this handler.
             ResetButton();
         }
         private void btnSenior_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
-            // Visibility follows the button text rather than IsSelected, so it relies on the
-            // selectable button changing its text when toggled.
-            grdSetting.Visibility = btnSenior.Contect.Equals(GetText("Senior"))? Visibility.Collapsed : Visibility.Visible;
-            msvOutPut.CanScroll = !btnSenior.Contect.Equals(GetText("Senior"));
+            // The button toggles (IsToggle): selected shows the settings.
+            grdSetting.Visibility = e.NewValue ? Visibility.Visible : Visibility.Collapsed;
+            msvOutPut.CanScroll = e.NewValue;
         }
     }
 }
