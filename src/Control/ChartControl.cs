@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
@@ -50,10 +51,11 @@ namespace WpfApp.Control
 		{
 			get
 			{
-				return null;
+				return (Brush)GetValue(LineBrushProperty);
 			}
 			set
 			{
+				SetValue(LineBrushProperty, value);
 			}
 		}
 
@@ -72,10 +74,11 @@ namespace WpfApp.Control
 		{
 			get
 			{
-				return true;
+				return (bool)GetValue(ShowNodeProperty);
 			}
 			set
 			{
+				SetValue(ShowNodeProperty, value);
 			}
 		}
 
@@ -83,10 +86,11 @@ namespace WpfApp.Control
 		{
 			get
 			{
-				return 0;
+				return (double)GetValue(TickFrequencyProperty);
 			}
 			set
 			{
+				SetValue(TickFrequencyProperty, value);
 			}
 		}
 
@@ -105,10 +109,11 @@ namespace WpfApp.Control
 		{
 			get
 			{
-				return 0;
+				return (double)GetValue(MaxValueProperty);
 			}
 			set
 			{
+				SetValue(MaxValueProperty, value);
 			}
 		}
 
@@ -127,10 +132,11 @@ namespace WpfApp.Control
 		{
 			get
 			{
-				return 0;
+				return (double)GetValue(MinValueProperty);
 			}
 			set
 			{
+				SetValue(MinValueProperty, value);
 			}
 		}
 
@@ -160,9 +166,11 @@ namespace WpfApp.Control
 		{
 			add
 			{
+				pointMoved += value;
 			}
 			remove
 			{
+				pointMoved -= value;
 			}
 		}
 
@@ -204,34 +212,120 @@ namespace WpfApp.Control
 				// Tick positions depend on the canvas size, so they are rebuilt after each resize
 				// rather than once at load.
 				ResetTicks();
+				RedrawLine();
 			};
 		}
 
 		protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
 		{
+			base.OnPropertyChanged(e);
+			if (e.Property == MinValueProperty || e.Property == MaxValueProperty || e.Property == TickFrequencyProperty)
+			{
+				ResetTicks();
+				RedrawLine();
+			}
 		}
 
+		/// <summary>Labels the values from MinValue to MaxValue, TickFrequency apart, up the left and along the bottom.</summary>
 		private void ResetTicks()
 		{
+			foreach (TextBlock t in vTxtList)
+				canV.Children.Remove(t);
+			foreach (TextBlock t in hTxtList)
+				canH.Children.Remove(t);
+			vTxtList.Clear();
+			hTxtList.Clear();
+			for (double v = MinValue; TickFrequency > 0 && v <= MaxValue; v += TickFrequency)
+			{
+				AddVerticalTick(new TextBlock { Text = v.ToString(), Tag = v });
+				AddHorizontalTick(new TextBlock { Text = v.ToString(), Tag = v });
+			}
 		}
 
 		private void Timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
 		{
 		}
 
+		/// <summary>
+		/// Draws the points as a plain line, in the order of their x, with a node on each (when
+		/// ShowNode) that can be dragged.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void RedrawLine() { }
+		private void RedrawLine()
+		{
+			PolyLineSegment line = new PolyLineSegment();
+			foreach (Point p in posList.Values.OrderBy(p => p.X))
+				line.Points.Add(ToPixel(p));
+			pathLine.Stroke = LineBrush;
+			pathLine.Data = line.Points.Count == 0 ? null : new PathGeometry(new[] { new PathFigure(line.Points[0], new[] { line }, false) });
 
+			foreach (int idx in ellipseList.Keys.ToList())
+			{
+				if (!ShowNode || !posList.ContainsKey(idx))
+				{
+					canvas.Children.Remove(ellipseList[idx]);
+					ellipseList.Remove(idx);
+				}
+			}
+			if (!ShowNode)
+				return;
+			foreach (KeyValuePair<int, Point> p in posList)
+			{
+				if (!ellipseList.TryGetValue(p.Key, out MyChartNode node))
+				{
+					node = new MyChartNode { Width = 10, Height = 10, Tag = p.Key };
+					node.MouseDown += Ellipse_MouseDown;
+					ellipseList[p.Key] = node;
+					canvas.Children.Add(node);
+				}
+				node.Ellipse.Fill = LineBrush;
+				Canvas.SetLeft(node, ToPixel(p.Value).X - node.Width / 2);
+				Canvas.SetTop(node, ToPixel(p.Value).Y - node.Height / 2);
+			}
+		}
+
+		/// <summary>Where a value (x, y) stands on the canvas: MinValue at the left and bottom, MaxValue at the right and top.</summary>
+		private Point ToPixel(Point value)
+		{
+			double range = MaxValue - MinValue;
+			return new Point((value.X - MinValue) / range * canvas.ActualWidth, (MaxValue - value.Y) / range * canvas.ActualHeight);
+		}
+
+		/// <summary>The value (x, y) at a place on the canvas.</summary>
+		private Point ToValue(Point pixel)
+		{
+			double range = MaxValue - MinValue;
+			return new Point(MinValue + pixel.X / canvas.ActualWidth * range, MaxValue - pixel.Y / canvas.ActualHeight * range);
+		}
+
+		/// <summary>A node pressed starts its drag.</summary>
 		private void Ellipse_MouseDown(object sender, MouseButtonEventArgs e)
 		{
+			pressEllipse = (MyChartNode)sender;
+			canvas.CaptureMouse();
+			e.Handled = true;
 		}
 
+		/// <summary>While a node is dragged, its point follows the mouse and PointMoved tells of each move (update false).</summary>
 		private void canvas_PreviewMouseMove(object sender, MouseEventArgs e)
 		{
+			if (pressEllipse == null)
+				return;
+			int idx = (int)pressEllipse.Tag;
+			posList[idx] = ToValue(e.GetPosition(canvas));
+			RedrawLine();
+			pointMoved?.Invoke(idx, posList[idx], false);
 		}
 
+		/// <summary>Letting go of a node ends its drag: PointMoved tells of its last place (update true).</summary>
 		private void canvas_PreviewMouseUp(object sender, MouseButtonEventArgs e)
 		{
+			if (pressEllipse == null)
+				return;
+			int idx = (int)pressEllipse.Tag;
+			pressEllipse = null;
+			canvas.ReleaseMouseCapture();
+			pointMoved?.Invoke(idx, posList[idx], true);
 		}
 
 		private void canvas_MouseEnter(object sender, MouseEventArgs e)
@@ -242,12 +336,20 @@ namespace WpfApp.Control
 		{
 		}
 
+		/// <summary>Puts a label (its Tag the value) up the left, level with its value.</summary>
 		private void AddVerticalTick(TextBlock d)
 		{
+			vTxtList.Add(d);
+			canV.Children.Add(d);
+			Canvas.SetTop(d, ToPixel(new Point(MinValue, (double)d.Tag)).Y);
 		}
 
+		/// <summary>Puts a label (its Tag the value) along the bottom, under its value.</summary>
 		private void AddHorizontalTick(TextBlock d)
 		{
+			hTxtList.Add(d);
+			canH.Children.Add(d);
+			Canvas.SetLeft(d, ToPixel(new Point((double)d.Tag, MinValue)).X);
 		}
 
 		private void PlaceHorizontalTick()
@@ -262,7 +364,7 @@ namespace WpfApp.Control
 		/// <summary>How many points the curve has (SetPoints takes no more; 0: any number).</summary>
 		public int PointCount { get; set; }
 
-		/// <summary>Whether the curve rises from left to right (ForceChangeSortOrder sorts by it).</summary>
+		/// <summary>Whether the curve rises from left to right.</summary>
 		public bool IsIncrease { get; set; } = true;
 
 		private bool pointValidLimit;
@@ -305,14 +407,9 @@ namespace WpfApp.Control
 			RedrawLine();
 		}
 
-		/// <summary>Sorts the points by x again, rising or falling as IsIncrease says, and numbers them anew.</summary>
+		/// <summary>Draws the line again through the points in the order of their x; each point keeps its number, as PointMoved gives it back.</summary>
 		public void ForceChangeSortOrder()
 		{
-			List<Point> points = new List<Point>(posList.Values);
-			points.Sort((a, b) => IsIncrease ? a.X.CompareTo(b.X) : b.X.CompareTo(a.X));
-			posList.Clear();
-			for (int i = 0; i < points.Count; i++)
-				posList[i] = points[i];
 			RedrawLine();
 		}
 

@@ -72,6 +72,15 @@ namespace WpfApp.Control
                     Output.Add(y);
                 }
             }
+
+            /// <summary>The curve's points as x, y pairs (input, output), as Chart.SetPoints takes them.</summary>
+            public double[] ToDoubleArr()
+            {
+                ChartPointModel model = new ChartPointModel();
+                for (int i = 0; i < Input.Count; i++)
+                    model.Add(Input[i], Output[i]);
+                return model.ToDoubleArr();
+            }
         }
     }
 }
