@@ -89,8 +89,8 @@ namespace WpfApp.Control
             DevMess dm = DevMess.CurDevMess;
             if (dm == null || Channel == null)
                 return;
-            CompBypassSelect = Convert.ToInt32(dm.Value(Channel + "_" + ParamsDefine.OutCompBypass) ?? 0) != 0;
-            LimitBypassSelect = Convert.ToInt32(dm.Value(Channel + "_" + ParamsDefine.OutLimitBypass) ?? 0) != 0;
+            CompBypassSelect = Convert.ToInt32(dm.ValueOrReadLinked(Channel + "_" + ParamsDefine.OutCompBypass) ?? 0) != 0;
+            LimitBypassSelect = Convert.ToInt32(dm.ValueOrReadLinked(Channel + "_" + ParamsDefine.OutLimitBypass) ?? 0) != 0;
         }
 
         /// <summary>Shows the sliders' values as the current device holds them; one it does not hold is left as it is.</summary>
@@ -100,13 +100,22 @@ namespace WpfApp.Control
             if (dm == null || Channel == null)
                 return;
             _reseting = true;
-            foreach (TextSlider s in new[] { SliderThrd, SliderRatio, SliderKnee, SliderAttack, SliderRelease, SliderLimit, SliderClipRelease })
+            ShowValues(dm, SliderThrd, SliderRatio, SliderKnee, SliderAttack, SliderRelease, SliderLimit, SliderClipRelease);
+            _reseting = false;
+        }
+
+        /// <summary>
+        /// Shows the sliders' values as the device holds them under their keys (ValueCode), read
+        /// from it while it answers; one it does not hold is left as it is.
+        /// </summary>
+        internal static void ShowValues(DevMess dm, params TextSlider[] sliders)
+        {
+            foreach (TextSlider s in sliders)
             {
-                object value = dm.Value(s.ValueCode);
+                object value = dm.ValueOrReadLinked(s.ValueCode);
                 if (value != null)
                     s.Value = Convert.ToDouble(value);
             }
-            _reseting = false;
         }
 
         /// <summary>Makes the switches and sliders read-only (the page is disabled).</summary>

@@ -39,9 +39,10 @@ namespace WpfApp.Control
             get { return Nm != null && Nm.Length > 1 ? Nm[1].ToString() : "1"; }
         }
 
-        private string ThresholdKey => $"ALNG_GROUP{Group}_THRESHOLD_VALUE{Ch}";
-        private string AttackKey => $"ALNG_GROUP{Group}_ATTACK_TIME{Ch}";
-        private string ReleaseKey => $"ALNG_GROUP{Group}_RELEASE_TIME{Ch}";
+        /// <summary>The keys of the group's threshold (thousandths of a dB), attack and release (ms) for the channel.</summary>
+        internal string ThresholdKey => $"ALNG_GROUP{Group}_THRESHOLD_VALUE{Ch}";
+        internal string AttackKey => $"ALNG_GROUP{Group}_ATTACK_TIME{Ch}";
+        internal string ReleaseKey => $"ALNG_GROUP{Group}_RELEASE_TIME{Ch}";
         private string BypassKey => $"ALNG_GROUP{Group}_BYPASS";
 
         /// <summary>Whether the gate is on.</summary>
@@ -103,7 +104,7 @@ namespace WpfApp.Control
             if (dm == null)
                 return;
             _reseting = true;
-            object threshold = dm.Value(ThresholdKey), attack = dm.Value(AttackKey), release = dm.Value(ReleaseKey), bypass = dm.Value(BypassKey);
+            object threshold = dm.ValueOrReadLinked(ThresholdKey), attack = dm.ValueOrReadLinked(AttackKey), release = dm.ValueOrReadLinked(ReleaseKey), bypass = dm.ValueOrReadLinked(BypassKey);
             if (threshold != null)
                 SliderThrd.Value = Convert.ToDouble(threshold) / 1000.0;
             if (attack != null)

@@ -148,7 +148,7 @@ namespace WpfApp.Form
             // programmatic updates from being handled as user edits.
             if (lockControl) return;
             if (!this.IsVisible) return;                        // 控件Visible时才有效
-            
+            CommandSender(ch, ALLimitControl.CompKnee, e.NewValue);
         }
 
         /// <summary>
@@ -160,6 +160,7 @@ namespace WpfApp.Form
         {
             if (lockControl) return;
             if (!this.IsVisible) return;                        // 控件Visible时才有效
+            CommandSender(ch, ALLimitControl.CompAttack, e.NewValue);
             // Flipping the flag only toggles it, so the new value carries no meaning of its own.
             // It forces a change notification on the chart, presumably so the chart rechecks its
             // points against the new slider value.
@@ -175,6 +176,7 @@ namespace WpfApp.Form
         {
             if (lockControl) return;
             if (!this.IsVisible) return;                        // 控件Visible时才有效
+            CommandSender(ch, ALLimitControl.CompRelease, e.NewValue);
             chart.PointValidLimit = (!chart.PointValidLimit);
         }
 
@@ -187,6 +189,7 @@ namespace WpfApp.Form
         {
             if (lockControl) return;
             if (!this.IsVisible) return;                        // 控件Visible时才有效
+            CommandSender(ch, ALLimitControl.CompRatio, e.NewValue);
             chart.PointValidLimit = (!chart.PointValidLimit);
         }
 
@@ -199,6 +202,7 @@ namespace WpfApp.Form
         {
             if (lockControl) return;
             if (!this.IsVisible) return;                        // 控件Visible时才有效
+            CommandSender(ch, ALLimitControl.CompThreshold, e.NewValue);
             chart.PointValidLimit = (!chart.PointValidLimit);
         }
 
@@ -211,7 +215,7 @@ namespace WpfApp.Form
         {
             if (lockControl) return;
             if (!this.IsVisible) return;                        // 控件Visible时才有效
-            
+            CommandSender(ch, ParamsDefine.OutLimitRelease, e.NewValue);
         }
 
         /// <summary>
@@ -223,6 +227,7 @@ namespace WpfApp.Form
         {
             if (lockControl) return;
             if (!this.IsVisible) return;                        // 控件Visible时才有效
+            CommandSender(ch, ALLimitControl.Limit, e.NewValue);
         }
         #endregion
 
@@ -238,11 +243,12 @@ namespace WpfApp.Form
 
         private void SliderResetLine(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            // Returns when no device is open. When a device is open, the method also does nothing.
+            // Returns when no device is open; else the chart follows the sliders.
             if (!Data.GlobalVar.IsDeviceOpen)
             {
                 return;
             }
+            ResetLine();
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Windows;
 
 namespace WpfApp.Form
 {
@@ -12,5 +13,18 @@ namespace WpfApp.Form
 
         /// <summary>The places (Index) of the gates that are on.</summary>
         private readonly List<int> openedIndexes = new List<int>();
+
+        /// <summary>
+        /// Each time the page is shown it reads the current device's gates. (The page is the noise
+        /// gate page, FrmANG, which OnDeviceChanged leaves to whoever shows it.)
+        /// </summary>
+        private void FrmBase_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (!IsVisible || CurMess == null)
+                return;
+            ResetButton();
+            ResetSmallNG();
+            ResetLine();
+        }
     }
 }

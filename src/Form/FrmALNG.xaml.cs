@@ -48,7 +48,7 @@ namespace WpfApp.Form
         ALNGControl alNG7 => _alNG7;
 
 
-        Dictionary<string, ALNGControl> alNGMap;
+        Dictionary<string, ALNGControl> alNGMap = new Dictionary<string, ALNGControl>();
 
         /// <summary>
         /// Placeholder ranges; the comments say the device supplies the real range before the
@@ -67,6 +67,9 @@ namespace WpfApp.Form
         {
             
             InitializeComponent();
+            // Each gate under its group's name parameter ("ALNG_G<n>_NAME"), as the device tells of its groups.
+            foreach (ALNGControl v in new[] { alNG0, alNG1, alNG2, alNG3, alNG4, alNG5, alNG6, alNG7 })
+                alNGMap["ALNG_" + v.Nm + "_NAME"] = v;
         }
 
 
@@ -78,10 +81,15 @@ namespace WpfApp.Form
 
         void SliderThrd_SliderValueChanged(string ch, RoutedPropertyChangedEventArgs<double> e)
         {
+            // In thousandths of a dB, as ResetButton reads it.
+            MessViewer mess = (MessViewer)Owner.GetValue(FrmBase.MessProperty);
+            mess.WriteShort(alNGMap.Values.First(v => v.Ch == ch).ThresholdKey, Convert.ToInt32(e.NewValue * 1000));
         }
 
         void SliderRelease_SliderValueChanged(string ch, RoutedPropertyChangedEventArgs<double> e)
         {
+            MessViewer mess = (MessViewer)Owner.GetValue(FrmBase.MessProperty);
+            mess.WriteShort(alNGMap.Values.First(v => v.Ch == ch).ReleaseKey, Convert.ToInt32(e.NewValue));
             // Only the channel shown in this window moves the chart, and unchanged values are
             // ignored to avoid redundant redraws.
             if (ch == InChannel + "" && e.OldValue != e.NewValue)
@@ -92,6 +100,8 @@ namespace WpfApp.Form
 
         private void SliderAttack_SliderValueChanged(string ch, RoutedPropertyChangedEventArgs<double> e)
         {
+            MessViewer mess = (MessViewer)Owner.GetValue(FrmBase.MessProperty);
+            mess.WriteShort(alNGMap.Values.First(v => v.Ch == ch).AttackKey, Convert.ToInt32(e.NewValue));
             if (ch == InChannel + "" && e.OldValue != e.NewValue)
             {
                 chart.SetLine(5, (double)e.NewValue);
@@ -223,7 +233,7 @@ namespace WpfApp.Form
                     v.VertValue = 0;
                     v.TimeValue = null;
                     v.IsOpened = false;
-                    openedIndexes.RemoveAt(v.Index);
+                    openedIndexes.Remove(v.Index);
                 }
                 else
                 {

@@ -1,3 +1,5 @@
+using System.Windows;
+
 namespace WpfApp.Form
 {
     public partial class FrmExtender
@@ -6,6 +8,13 @@ namespace WpfApp.Form
         private new static int InChannel
         {
             get { return InChannelIndex; }
+        }
+
+        /// <summary>Each time the page is shown it reads the current channel's extender from the device.</summary>
+        private void FrmBase_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (IsVisible)
+                OnInChannelChanged();
         }
     }
 }

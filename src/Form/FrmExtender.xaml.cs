@@ -28,6 +28,11 @@ namespace WpfApp.Form
         }
         void SliderResetLine(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            // The slider's value goes to the device under its key (ValueCode, set once the page
+            // has read it), so that ResetLine reads it back.
+            string key = (sender as TextSlider)?.ValueCode;
+            if (key != null)
+                ((MessViewer)Owner.GetValue(FrmBase.MessProperty)).Mess?.Write(key, e.NewValue);
             ResetLine();
         }
         private void SliderKnee_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
@@ -218,6 +223,13 @@ namespace WpfApp.Form
                 double attack = mess.ReadFloat($"EXTEND[{InChannel}] [{type}_ATTACK]");
                 double release = mess.ReadFloat($"EXTEND[{InChannel}] [{type}_RELEASE]");
 
+                // The keys are set before the values, so that a slider's change is written under
+                // the key its value was read from.
+                sliderComp.ValueCode = $"EXTEND[{InChannel}] [{type}_THRESHOLD]";
+                sliderKnee.ValueCode = $"EXTEND[{InChannel}] [{type}_WIDTH]";
+                sliderRatio.ValueCode = $"EXTEND[{InChannel}] [{type}_RATIO]";
+                sliderAttack.ValueCode = $"EXTEND[{InChannel}] [{type}_ATTACK]";
+                sliderCompRelease.ValueCode = $"EXTEND[{InChannel}] [{type}_RELEASE]";
                 sliderComp.HandleX = threshold;
                 sliderKnee.HandleX = kneeWidth;
                 sliderRatio.HandleY = ratio;
@@ -230,16 +242,12 @@ namespace WpfApp.Form
                 sliderRatio.Header = "压缩比: " + ratio + " :1";
                 sliderAttack.Header = "起冲时间: " + (int)attack + " ms";
                 sliderCompRelease.Header = "释放时间: " + (int)release + " ms";
-                sliderComp.ValueCode = "EXTEND[" + InChannel + $"] {type}_THRESHOLD";
-                sliderKnee.ValueCode = "EXTEND[" + InChannel + $"] {type}_WIDTH";
-                sliderRatio.ValueCode = "EXTEND[" + InChannel + $"] {type}_RATIO";
-                sliderAttack.ValueCode = "EXTEND[" + InChannel + $"] {type}_RELEASE";
-                sliderCompRelease.ValueCode = "EXTEND[" + InChannel + $"] {type}_ATTACK";
                 var curve = Curve.Extender.Get();
                 if (curve.InCurve(curve, threshold, ratio, kneeWidth, attack, release))
                 {
                     // The boolean tells Run whether the COMP or the LIMIT curve is drawn.
                     curve.Run(threshold, ratio, kneeWidth, attack, release,type.Equals("COMP"), 64, 16);
+                    chart.SetPoints(curve.ToDoubleArr());
                 }
 
 
@@ -257,8 +265,8 @@ namespace WpfApp.Form
 
         private void btnCompEnable_Click(object sender, RoutedEventArgs e)
         {
-            ResetButton();
-            ResetLine();
+            // Switches the extender over (bypass 0: on); SetExtendBypass reads it back.
+            SetExtendBypass(InChannel + "", (uint)(btnCompEnable.IsOpened ? 1 : 0));
         }
 
         /// <summary>

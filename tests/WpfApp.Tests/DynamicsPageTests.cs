@@ -3,12 +3,13 @@ extern alias sim;
 using System;
 using System.IO;
 using DevOperate;
+using WpfApp.Control;
 using Xunit;
 using DeviceServer = sim::DeviceSim.DeviceServer;
 
 namespace WpfApp.Tests
 {
-    /// <summary>What the extender and limiter pages send and keep, against the stand-in device.</summary>
+    /// <summary>What the dynamics pages (extender, compressor, limiter, noise gate) send, keep and draw, against the stand-in device.</summary>
     public class DynamicsPageTests
     {
         [Fact]
@@ -29,6 +30,41 @@ namespace WpfApp.Tests
                 Assert.Equal(-12.5f, mess.ReadFloat("EXTEND[2] [COMP_THRESHOLD]"));
                 Assert.Equal(7, mess.ReadUSHORT("EXTEND[2] [LINK11]"));
             }
+        }
+
+        [Fact]
+        public void APageOpenedAfreshShowsTheCompressorTheDeviceHolds()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                // What the limiter or compressor page wrote earlier (CommandSender, WriteSlider) …
+                Assert.True(TestDevice.Of(device).Write("OUT3_" + ALLimitControl.CompThreshold, -20.0));
+
+                // … a page holding nothing yet reads from the device (ResetSmallComp, ShowValues).
+                DevMess fresh = TestDevice.Online(device, "dynamics-fresh");
+                Assert.Null(fresh.Value("OUT3_" + ALLimitControl.CompThreshold));
+                Assert.Equal(-20.0, fresh.ValueOrReadLinked("OUT3_" + ALLimitControl.CompThreshold));
+            }
+        }
+
+        [Fact]
+        public void TheNoiseGateThresholdComesBackInThousandthsOfADb()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                // The threshold handler writes it as the gate's ResetButton reads it.
+                Assert.True(new MessViewer(TestDevice.Of(device)).WriteShort("ALNG_GROUP3_THRESHOLD_VALUE2", Convert.ToInt32(-12.5 * 1000)));
+                Assert.Equal(-12.5, new MessViewer(TestDevice.Of(device)).ReadSHORT("ALNG_GROUP3_THRESHOLD_VALUE2") / 1000.0);
+            }
+        }
+
+        [Fact]
+        public void TheCompressorCurveGoesToTheChartAsInputOutputPairs()
+        {
+            Curve.Extender curve = Curve.Extender.Get();
+            curve.Run(-20, 4, 0, 10, 100, 3, 8);
+            // Below the threshold the level passes; above it, it rises by a quarter.
+            Assert.Equal(new double[] { -28, -28, -20, -20, -12, -18 }, curve.ToDoubleArr());
         }
 
         [Fact]
