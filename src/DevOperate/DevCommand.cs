@@ -7,7 +7,8 @@ namespace DevOperate
 {
     /// <summary>
     /// A command to a device: a value written under a parameter key (DevMess.Write). Its static
-    /// members send the delay commands of the delay page to the current device, in the background.
+    /// members send the delay commands of the delay page to the current device, in the background,
+    /// and convert a delay between its units (ms, cm, ft).
     /// A channel's delay is kept under "&lt;channel&gt;_Delay" in ms (as CSysMess.GetDelay reads it), with
     /// "_DelayCm", "_DelayFt" and "_DelayBypass" beside it; the channel is its type in capitals and its
     /// number from 1 ("IN1" for input 0), with ".&lt;sub&gt;.&lt;sub&gt;" after it for sub-channels other than 1.1.
@@ -92,18 +93,86 @@ namespace DevOperate
             });
         }
 
-        /// <summary>The delay the program holds for the channel key: its values as texts, and its bypass.</summary>
-        private static ParamsDefine ReadDelay(DevMess dm, string key)
+        /// <summary>The delay of the channel key as held, else read from the device while it answers: its values as texts, and its bypass.</summary>
+        public static ParamsDefine ReadDelay(DevMess dm, string key)
         {
-            Func<string, string> text = name => Convert.ToString(dm.AccessParamValue(name, key) ?? 0.0);
+            Func<string, string> text = name => Convert.ToString(dm.ValueOrReadLinked(key + "_" + name) ?? 0.0);
             return new ParamsDefine
             {
                 sAddressName = key + "_" + DelayName,
                 Ms = text(DelayName),
                 Cm = text(DelayCmName),
                 Ft = text(DelayFtName),
-                Bypass = Convert.ToByte(dm.AccessParamValue(BypassName, key) ?? (byte)0),
+                Bypass = Convert.ToByte(dm.ValueOrReadLinked(key + "_" + BypassName) ?? (byte)0),
             };
+        }
+
+        /// <summary> ** 按比例切换单位刷新UI，但精度会有损失 ** </summary>
+        ///<param name="val"> ** 毫秒 ** </param>
+        ///<returns> ** 厘米 ** </returns>
+        public static double MsToCm(double val)
+        {
+            // Converts milliseconds to centimetres at the speed of sound, 0.00034320552083335 km
+            // (about 34.32 cm) per ms. Example: 10 ms gives about 343.2 cm.
+            return val*0.00034320552083335*100000;
+        }
+
+        public static double MsToFt(double val)
+        {
+            // One foot is 12 × 2.54 = 30.48 cm, so feet come from centimetres. Example: 10 ms ≈
+            // 343.2 cm ≈ 11.26 ft.
+            var i = MsToCm(val)/(12*2.54);
+            return i;
+        }
+
+        public static double CmToMs(double val)
+        {
+            // Inverse of MsToCm, but the input and the constants are cast to float. A value
+            // converted to cm and back therefore need not match the original double exactly.
+            // Example: 343.2 cm gives about 10 ms.
+            var f = (float) val/(0.00034320552083335f*100000);
+            return f;
+        }
+
+        public static double FtToMs(double val)
+        {
+            // Feet go to centimetres (× 30.48) and then through CmToMs, so this inherits the float
+            // rounding of CmToMs.
+            var f = (float) CmToMs(val*12*2.54);
+            return f;
+        }
+
+        /// <summary>
+        /// Any unit other than cm or ft, including null, is returned unchanged as milliseconds.
+        /// </summary>
+        public static double OtherToMs(double currentV, string unit)
+        {
+            double temps;
+            switch (unit)
+            {
+                case "cm":
+                    return CmToMs(currentV);
+                case "ft":
+                    return FtToMs(currentV);
+                default:
+                    temps = currentV;
+                    return temps;
+            }
+        }
+
+        public static double MsToOther(double currentV, string unit)
+        {
+            double temps;
+            switch (unit)
+            {
+                case "cm":
+                    return MsToCm(currentV);
+                case "ft":
+                    return MsToFt(currentV);
+                default:
+                    temps = currentV;
+                    return temps;
+            }
         }
 
         private static float ToNumber(string text)

@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using AppControl;
 using AppHelper;
 using DevOperate;
+using static DevOperate.DevCommand;
 using WpfApp.Control;
 using WpfApp.Control.sysDefine;
 
@@ -345,6 +347,12 @@ namespace WpfApp.Form
         private List<SelectableButton> btnRefreshList = new List<SelectableButton>();
         private Dictionary<string, SelectableButton> btnMap = new Dictionary<string, SelectableButton>();
 
+        /// <summary>Set while the sliders show what the device holds, so that their change is not sent back.</summary>
+        private bool showingDelay;
+
+        /// <summary>The channels (their mute buttons' first Tag part) whose delay this page has muted.</summary>
+        private readonly HashSet<string> mutedChannels = new HashSet<string>();
+
         /// <summary>
         /// The delayUnit config must list at least one unit. Its first entry picks the initial
         /// unit, and only listed units are enabled. Both the lists and maps are keyed by channel
@@ -470,6 +478,7 @@ namespace WpfApp.Form
             btnMap.Add("btnMuteChn15", btnMuteChn15);
 
             sliderChn0.initComplete();
+            OnDeviceChanged(CurMess?.Key, CurRow, CurMess);
         }
 
         /// <summary>
@@ -502,9 +511,9 @@ namespace WpfApp.Form
         /// </summary>
         private void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            // Writing the same value back, as device echoes do, would otherwise send another
-            // command.
-            if (e.NewValue == e.OldValue)
+            // Writing the same value back, or showing what the device holds, would otherwise send
+            // another command.
+            if (e.NewValue == e.OldValue || showingDelay)
             {
                 return;
             }
@@ -549,7 +558,7 @@ namespace WpfApp.Form
                             {
                                 Dispatcher.Invoke(new Action<DelayStatus>(s =>
                                 {
-                                    sliderChn0.Value = Convert.ToDouble(s.Ms);
+                                    ShowDelay(slider, s.Ms, s.Bypass);
                                 }), status);
                             });
                         break;
@@ -572,7 +581,7 @@ namespace WpfApp.Form
                             {
                                 Dispatcher.Invoke(new Action<DelayStatus>(s =>
                                 {
-                                    sliderChn0.Value = Convert.ToDouble(s.Ms);
+                                    ShowDelay(slider, s.Ms, s.Bypass);
                                 }), status);
                             });
                         });
@@ -588,7 +597,7 @@ namespace WpfApp.Form
                                 Dispatcher.Invoke(new Action<DevMess>(m =>
                                 {
                                     ParamsDefine delayVal = (ParamsDefine) m.Result;
-                                    sliderChn0.Value = Convert.ToDouble(delayVal.Ms);
+                                    ShowDelay(SliderOf(baseLinkData.OutCh, baseLinkData.OutType), delayVal.Ms, delayVal.Bypass);
                                 }), mess);
                             });
                         }
@@ -615,7 +624,7 @@ namespace WpfApp.Form
                             {
                                 Dispatcher.Invoke(new Action<DelayStatus>(s =>
                                 {
-                                    sliderChn0.Value = Convert.ToDouble(s.Ms);
+                                    ShowDelay(slider, s.Ms, s.Bypass);
                                 }), status);
                             });
                         });
@@ -629,7 +638,7 @@ namespace WpfApp.Form
                                 Dispatcher.Invoke(new Action<DevMess>(m =>
                                 {
                                     ParamsDefine delayVal = (ParamsDefine) m.Result;
-                                    sliderChn0.Value = Convert.ToDouble(delayVal.Ms);
+                                    ShowDelay(SliderOf(baseLinkData.InCh, baseLinkData.InType), delayVal.Ms, delayVal.Bypass);
                                 }), mess);
                             });
                         }
@@ -643,36 +652,59 @@ namespace WpfApp.Form
                     {
                         Dispatcher.Invoke(new Action<DelayStatus>(s =>
                         {
-                            sliderChn0.Value = Convert.ToDouble(s.Ms);
+                            ShowDelay(slider, s.Ms, s.Bypass);
                         }), status);
                     });
             }
         }
 
         /// <summary>
-        /// Delay values and link-change notifications for this screen are both routed into
-        /// ResetSlider, which filters by channel.
+        /// Shows on slider (none: nothing) a delay the device holds, given in ms, in the selected
+        /// unit, without sending it back; mute and refresh restore from it (defTime, defBypass).
+        /// </summary>
+        private void ShowDelay(TextSlider slider, string ms, byte bypass)
+        {
+            if (slider == null)
+            {
+                return;
+            }
+            showingDelay = true;
+            slider.Value = MsToOther(GlobalClass.GetFloatFromStr(ms), Unit);
+            showingDelay = false;
+            defTime = GlobalClass.GetFloatFromStr(ms);
+            defBypass = bypass;
+        }
+
+        /// <summary>The slider of channel ch of type type; null when this page shows none (its sliders are the inputs).</summary>
+        private TextSlider SliderOf(int ch, string type)
+        {
+            TextSlider slider;
+            return type == AppConst.Input && txtsliderMap.TryGetValue(ch.ToString(), out slider) ? slider : null;
+        }
+
+        /// <summary>
+        /// The current device changed (guid, dr and mess are the new one; mess is null when there is
+        /// none): each channel's delay is read from it and shown.
         /// </summary>
         protected override void OnDeviceChanged(string guid, DataRow dr, DevMess mess)
         {
-            switch (guid)
+            if (mess == null)
             {
-                case Params.Delay:
-                case Params.InSignalDelay:
-                    ResetSlider(dr, mess);
-                    break;
-                case Command.IN_CH_LINKED:
-                case Command.OUT_CH_LINKED:
-                case Command.IN_OUT_CH_LINKED:
-                    ResetSlider(dr, mess);
-                    break;
+                return;
             }
+            Task.Run(() =>
+            {
+                foreach (var pair in txtsliderMap)
+                {
+                    ParamsDefine held = DevCommand.ReadDelay(mess, DevCommand.ChannelKey(AppConst.Input, int.Parse(pair.Key)));
+                    Dispatcher.Invoke(new Action(() => ShowDelay(pair.Value, held.Ms, held.Bypass)));
+                }
+            });
         }
 
         /// <summary>
         /// The first switch decides whether the update applies to this screen. The second applies
-        /// it in the given unit. The unit defaults to ms, and OnDeviceChanged never passes another,
-        /// so the cm and ft branches run only for explicit callers.
+        /// it in the given unit. The unit defaults to ms.
         /// </summary>
         public void ResetSlider(DataRow dr, DevMess mess, string unit = "ms")
         {
@@ -938,19 +970,16 @@ namespace WpfApp.Form
         }
 
         /// <summary>
-        /// Toggles a shared mute state. The first press sends bypass 1. The next press restores the
-        /// last defBypass read from the device. ModeType is a single shared flag, so per-channel
-        /// buttons and the mute-all button toggle the same state.
+        /// Toggles the channel's own mute state. The first press sends bypass 1. The next press
+        /// restores the last defBypass read from the device.
         /// </summary>
         private void btnMuteClick(object sender, RoutedEventArgs e)
         {
             var str = (string) ((SelectableButton) sender).Tag;
             string[] channel = str.Split(',');
-            // ModeType true means a mute is active, so this press restores.
-            if (SystemConst.btnDelayMuteReservedMode.ModeType)
+            // A channel this page has muted is restored by this press.
+            if (mutedChannels.Remove(channel[0]))
             {
-                var mode = SystemConst.btnDelayMuteReservedMode;
-                mode.ModeType = false;
                 if (SystemConst.ControlLinkMode.IsLinked)
                 {
                     switch (SystemConst.ControlLinkMode.LinkType)
@@ -975,7 +1004,7 @@ namespace WpfApp.Form
             }
             else
             {
-                SystemConst.btnDelayMuteReservedMode.ModeType = true;
+                mutedChannels.Add(channel[0]);
                 if (SystemConst.ControlLinkMode.IsLinked)
                 {
                     switch (SystemConst.ControlLinkMode.LinkType)
@@ -1207,85 +1236,25 @@ namespace WpfApp.Form
             }.ShowDialog();
         }
 
-        /// <summary> ** 按比例切换单位刷新UI，但精度会有损失 ** </summary>
-        ///<param name="val"> ** 毫秒 ** </param>
-        ///<returns> ** 厘米 ** </returns>
-        private double MsToCm(double val)
-        {
-            // Converts milliseconds to centimetres using the constant scale factor
-            // (0.00034320552083335 × 10 × 39.37, about 0.1351 per ms). Example: 10 ms gives about
-            // 1.35 cm. The result is only as precise as that constant, so repeated unit switches
-            // can drift.
-            return val*0.00034320552083335*10*39.37;
-        }
-
-        private double MsToFt(double val)
-        {
-            // One foot is 12 × 2.54 = 30.48 cm, so feet come from centimetres. Example: 10 ms ≈
-            // 1.351 cm ≈ 0.0443 ft.
-            var i = MsToCm(val)/(12*2.54);
-            return i;
-        }
-
-        private double CmToMs(double val)
-        {
-            // Inverse of MsToCm, but the input and the constants are cast to float. A value
-            // converted to cm and back therefore need not match the original double exactly.
-            // Example: 1.35 cm gives about 9.99 ms.
-            var f = (float) val/(0.00034320552083335f*10*39.37f);
-            return f;
-        }
-
-        private double FtToMs(double val)
-        {
-            // Feet go to centimetres (× 30.48) and then through CmToMs, so this inherits the float
-            // rounding of CmToMs.
-            var f = (float) CmToMs(val*12*2.54);
-            return f;
-        }
-
         /// <summary>
-        /// Any unit other than cm or ft, including null, is returned unchanged as milliseconds.
+        /// Shows the sliders' values and ranges in unit instead of the selected unit (through ms, so
+        /// the selected unit again changes nothing), sending nothing: the delays stay as they are.
         /// </summary>
-        public double OtherToMs(double currentV, string unit)
+        private void ShowInUnit(string unit)
         {
-            double temps;
-            switch (unit)
+            showingDelay = true;
+            foreach (var slider in txtsliderList)
             {
-                case "cm":
-                    return CmToMs(currentV);
-                case "ft":
-                    return FtToMs(currentV);
-                default:
-                    temps = currentV;
-                    return temps;
+                var v = MsToOther(OtherToMs(slider.Value, Unit), unit);
+                slider.Maximum = MsToOther(OtherToMs(slider.Maximum, Unit), unit);
+                slider.Value = v;
             }
-        }
-
-        public double MsToOther(double currentV, string unit)
-        {
-            double temps;
-            switch (unit)
-            {
-                case "cm":
-                    return MsToCm(currentV);
-                case "ft":
-                    return MsToFt(currentV);
-                default:
-                    temps = currentV;
-                    return temps;
-            }
+            showingDelay = false;
         }
 
         private void btnMs_Click(object sender, RoutedEventArgs e)
         {
-            foreach (var slider in txtsliderList)
-            {
-                // This assumes the previous unit was cm or ft. If ms was already selected, the ft
-                // branch runs and the ms values are treated as feet and rescaled.
-                var v = btnCm.IsSelected ? CmToMs(slider.Value) : FtToMs(slider.Value);
-                slider.Value = v;
-            }
+            ShowInUnit("ms");
             // The unit buttons are updated only after the sliders are rescaled, because the
             // conversion direction is read from the currently selected button.
             btnMs.IsSelected = true;
@@ -1294,27 +1263,14 @@ namespace WpfApp.Form
 
         private void btnCm_Click(object sender, RoutedEventArgs e)
         {
-            foreach (var slider in txtsliderList)
-            {
-                // Feet go through milliseconds before centimetres, so two conversions with float
-                // rounding apply to each value. If cm was already selected, the value is treated
-                // as feet.
-                var v = btnMs.IsSelected ? MsToCm(slider.Value) : MsToCm(FtToMs(slider.Value));
-                slider.Value = v;
-            }
+            ShowInUnit("cm");
             btnCm.IsSelected = true;
             btnMs.IsSelected = btnFt.IsSelected = false;
         }
 
         private void btnFt_Click(object sender, RoutedEventArgs e)
         {
-            foreach (var slider in txtsliderList)
-            {
-                // Centimetres go through milliseconds before feet. If ft was already selected, the
-                // value is treated as centimetres.
-                var v = btnMs.IsSelected ? MsToFt(slider.Value) : MsToFt(CmToMs(slider.Value));
-                slider.Value = v;
-            }
+            ShowInUnit("ft");
             btnFt.IsSelected = true;
             btnCm.IsSelected = btnMs.IsSelected = false;
         }

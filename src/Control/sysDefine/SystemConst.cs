@@ -14,7 +14,7 @@ namespace WpfApp.Control.sysDefine
         /// <summary>How the channels are linked now.</summary>
         public static readonly LinkMode ControlLinkMode = new LinkMode();
 
-        /// <summary>Whether the delay page's mute is on (ModeType), shared by its per-channel and mute-all buttons.</summary>
+        /// <summary>Whether the delay page's mute-all is on (ModeType); each channel's mute button keeps its own.</summary>
         public static readonly ReservedMode btnDelayMuteReservedMode = new ReservedMode();
 
         /// <summary>The items of the setting key in App.config's appSettings, separated by commas (e.g. delayUnit = "ms,cm,ft"); empty when it is not set.</summary>
