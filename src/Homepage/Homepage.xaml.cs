@@ -107,11 +107,12 @@ namespace WpfApp.Homepage
                 // The AFC's mode: off is uint.MaxValue, as the AFC page writes it.
                 object afc = dm.ValueOrReadLinked(chan + "_AFC_Bypass");
                 this.ResetAFC(chan, afc != null && System.Convert.ToInt64(afc) != uint.MaxValue, 0);
-                // The noise gate and extender pages key their switches by the channel's number.
-                this.ResetNGLine(chan, 0, 0, 0, dm.BlockOn("ALNG_BYPASS" + i));
+                // The noise gate and extender pages key their switches by the channel's number
+                // (the noise gate page's gate G<n> is input n).
+                this.ResetNGLine(chan, 0, 0, 0, dm.BlockOn("ALNG_GROUP" + (i + 1) + "_BYPASS"));
                 this.ResetEQ(chan);
                 this.ResetDelay(chan, dm.BlockOn(chan + "_" + DevCommand.BypassName), CSysMess.GetDelay(chan));
-                this.ResetCompLine(chan, 0, 0, 0, 0, 0, dm.BlockOn(chan + "_COMP_BYPASS"));
+                this.ResetCompLine(chan, 0, 0, 0, 0, 0, SwitchOn(dm, chan + "_" + ParamsDefine.OutCompBypass));
                 this.ResetExtendLine(chan, 0, 0, 0, 0, 0, dm.BlockOn(MessViewer.ExtendKey(i.ToString(), "BYPASS")));
                 this.ResetNewFIR(chan);
             }
@@ -131,8 +132,8 @@ namespace WpfApp.Homepage
                 this.ResetInputOutput(chan, CSysMess.GetGGain(chan));
                 this.ResetEQ(chan);
                 this.ResetDelay(chan, dm.BlockOn(chan + "_" + DevCommand.BypassName), CSysMess.GetDelay(chan));
-                this.ResetCompLine(chan, 0, 0, 0, 0, 0, dm.BlockOn(chan + "_" + ParamsDefine.OutCompBypass));
-                this.ResetLimitLine(chan, 0, 0, 0, dm.BlockOn(chan + "_" + ParamsDefine.OutLimitBypass));
+                this.ResetCompLine(chan, 0, 0, 0, 0, 0, SwitchOn(dm, chan + "_" + ParamsDefine.OutCompBypass));
+                this.ResetLimitLine(chan, 0, 0, 0, SwitchOn(dm, chan + "_" + ParamsDefine.OutLimitBypass));
                 this.ResetNewFIR(chan);
             }
             this.npaControl0.ResetMode();
@@ -145,6 +146,12 @@ namespace WpfApp.Homepage
         /// 通道名称初始化
         /// Shows each strip's channel by its label (the channel's Annotation).
         /// </summary>
+        /// <summary>Whether a switch the compressor and limiter pages write (non-zero: on) is on; off when the device has no value for it.</summary>
+        private static bool SwitchOn(DevMess dm, string key)
+        {
+            return System.Convert.ToInt64(dm.ValueOrReadLinked(key) ?? 0) != 0;
+        }
+
         public void ResetChannelName()
         {
             DevMess dm = CSysMess.CurDeviceMess;

@@ -33,6 +33,12 @@ namespace WpfApp.Homepage
                 }
 
                 /// <summary>Shows the channel's name at the head of the strip and in its input block.</summary>
+                /// <summary>A click on the strip makes its channel (its Tag) the current input channel, which the page its block opens shows.</summary>
+                private void ctrl_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+                {
+                        DevMess.CurInChannel = this.Tag as string;
+                }
+
                 public void ResetChannelName(string name)
                 {
                         this.txtChannel.Text = name;
@@ -132,7 +138,7 @@ namespace WpfApp.Homepage
 
                 private void bdComp_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
-                    MainWindow.Ins.ShowPage<FrmComp>("Compressor");
+                    MainWindow.Ins.ShowPage<FrmComp>("Compressor").ChannelType = "In";
                 }
 
                 /// <summary>

@@ -23,6 +23,12 @@ namespace WpfApp.Homepage
                         this.txtOutputName.Text="";
                 }
 
+                /// <summary>A click on the strip makes its channel (its Tag) the current output channel, which the page its block opens shows.</summary>
+                private void ctrl_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+                {
+                        DevMess.CurOutChannel = this.Tag as string;
+                }
+
                 void CSysMess_CurDeviceChanged(string guid, DataRow dr, DevOperate.DevMess dm)
                 {
                 }
@@ -139,7 +145,7 @@ namespace WpfApp.Homepage
 
                 private void bdComp_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
-                    MainWindow.Ins.ShowPage<FrmComp>("Compressor");
+                    MainWindow.Ins.ShowPage<FrmComp>("Compressor").ChannelType = "Out";
                 }
 
                 private void bdOutput_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
