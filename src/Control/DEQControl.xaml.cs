@@ -2,7 +2,10 @@ using Call;
 using DevOperate;
 using System;
 using System.CodeDom.Compiler;
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -100,20 +103,86 @@ namespace WpfApp.Control
         {
         }
 
+        /// <summary>The channel the band is of: Channel, else the current input channel, else the current device's first input.</summary>
+        private string CurChannel
+        {
+            get { return Channel ?? DevMess.Channel ?? CSysMess.CurDev?.DM.GetCurrentRow("In", 0)?["Name"] as string; }
+        }
+
+        /// <summary>
+        /// The key a control's value of this band (XH) of a channel is kept under on the device:
+        /// "channel_DEQn_name", the name being the control's after its prefix (tbxThrd: Thrd).
+        /// </summary>
+        private string Key(string channel, FrameworkElement c)
+        {
+            return channel + "_DEQ" + XH + "_" + c.Name.Substring(3);
+        }
+
+        /// <summary>The controls that hold the band's values (all but the labels).</summary>
+        private IEnumerable<FrameworkElement> ValueControls
+        {
+            get { return grdDEQ.Children.OfType<FrameworkElement>().Where(c => !(c is TextBlock)); }
+        }
+
+        /// <summary>Reads the band of the channel (held, else from the current device) in the background, and shows it.</summary>
         public void LoadDEQ()
         {
+            DevMess dm = CSysMess.CurDev;
+            string channel = CurChannel;
+            if (dm == null || channel == null)
+                return;
+            List<string> keys = ValueControls.Select(c => Key(channel, c)).ToList();
+            Task.Run(() =>
+            {
+                keys.ForEach(k => dm.ValueOrRead(k));
+                Dispatcher.BeginInvoke(new Action(() => ShowDEQ(dm, channel)));
+            });
+        }
+
+        /// <summary>Shows the values the device holds for the band; a control whose value it has not stays as it is.</summary>
+        private void ShowDEQ(DevMess dm, string channel)
+        {
+            reseting = true;
+            foreach (FrameworkElement c in ValueControls)
+            {
+                object value = dm.Value(Key(channel, c));
+                if (value == null)
+                    continue;
+                if (c is NumberTextBox)
+                    ((NumberTextBox)c).Text = value.ToString();
+                else if (c is ComboBox)
+                    ((ComboBox)c).SelectedIndex = Convert.ToInt32(value);
+                else if (c is SelectableButton)
+                    ((SelectableButton)c).IsSelected = Convert.ToInt32(value) != 0;
+            }
+            reseting = false;
+        }
+
+        /// <summary>Writes a value of the band under its control's key to the current device, in the background.</summary>
+        private void Send(FrameworkElement c, object value)
+        {
+            DevMess dm = CSysMess.CurDev;
+            string channel = CurChannel;
+            if (reseting || dm == null || channel == null)
+                return;
+            string key = Key(channel, c);
+            Task.Run(() => dm.Write(key, value));
         }
 
         private void tbx_LostFocus(object sender, RoutedEventArgs e)
         {
+            NumberTextBox box = (NumberTextBox)sender;
+            Send(box, (float)box.GetValue());
         }
 
         private void comMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            Send(comMode, comMode.SelectedIndex);
         }
 
         private void comType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            Send(comType, comType.SelectedIndex);
         }
 
         private void tbx_PreviewKeyDown(object sender, KeyEventArgs e)
@@ -130,6 +199,8 @@ namespace WpfApp.Control
 
         private void btnBypass_Click(object sender, RoutedEventArgs e)
         {
+            btnBypass.IsSelected = !btnBypass.IsSelected;
+            Send(btnBypass, btnBypass.IsSelected ? 1 : 0);
         }
 
 

@@ -14,8 +14,7 @@ namespace WpfApp.Control
     /// </summary>
     private SelectableButton _Btn;
     /// <summary>
-    /// The backing fields are never assigned in the code here, so Btn and Txt return null unless
-    /// set elsewhere in the partial class.
+    /// The button and the text of the view (EQButton.xaml), taken in the constructor.
     /// </summary>
     public SelectableButton Btn
     {
@@ -35,6 +34,9 @@ namespace WpfApp.Control
     public EQButton()
     {
       this.InitializeComponent();
+      StackPanel panel = (StackPanel)this.Content;
+      this._Btn = (SelectableButton)panel.Children[0];
+      this._Txt = (TextBlock)panel.Children[1];
     }
   }
 }

@@ -47,12 +47,17 @@ namespace WpfApp.Control
 
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
         {
-           
+            base.OnRenderSizeChanged(sizeInfo);
+            width = (int)sizeInfo.NewSize.Width;
+            height = (int)sizeInfo.NewSize.Height;
+            Eq.Width = width;
+            Eq.Height = height;
+            RenderSizeChanged?.Invoke();
         }
 
         public void Redraw()
         {
-            
+            InvalidateVisual();
         }
 
         #endregion
@@ -80,9 +85,27 @@ namespace WpfApp.Control
         private System.Drawing.Graphics gra;
         #endregion
 
+        /// <summary>Draws the response the engine computes as a line, and each band's point.</summary>
         protected override void OnRender(DrawingContext dc)
         {
-            
+            // A transparent ground, so that the mouse is caught all over the control.
+            dc.DrawRectangle(Brushes.Transparent, null, new Rect(RenderSize));
+            double[] line = Eq.Line();
+            if (line.Length < 2)
+                return;
+            List<Point> points = new List<Point>();
+            for (int x = 1; x < line.Length; x++)
+                points.Add(new Point(x, line[x]));
+            StreamGeometry geometry = new StreamGeometry();
+            using (StreamGeometryContext ctx = geometry.Open())
+            {
+                ctx.BeginFigure(new Point(0, line[0]), false, false);
+                ctx.PolyLineTo(points, true, false);
+            }
+            Pen pen = new Pen(Brushes.Orange, 1.5);
+            dc.DrawGeometry(null, pen, geometry);
+            foreach (AppControl.MyEqualizer.Peq peq in Eq.Peqs)
+                dc.DrawEllipse(null, pen, new Point(Eq.FreqToX(peq.Freq), Eq.GainToY(peq.Gain)), 4, 4);
         }
 
         private void BuildGraphics()
@@ -99,17 +122,22 @@ namespace WpfApp.Control
         }
         protected override void OnMouseUp(System.Windows.Input.MouseButtonEventArgs e)
         {
-            
+            Eq.MouseUp();
+            ReleaseMouseCapture();
         }
 
         protected override void OnMouseDown(System.Windows.Input.MouseButtonEventArgs e)
         {
-           
+            Point p = e.GetPosition(this);
+            if (Eq.MouseDown(p.X, p.Y))
+                CaptureMouse();
         }
 
         protected override void OnMouseMove(System.Windows.Input.MouseEventArgs e)
         {
-            
+            Point p = e.GetPosition(this);
+            if (Eq.MouseMove(p.X, p.Y))
+                Redraw();
         }
 
         private void UpdateTimer_Elapsed(object sender, ElapsedEventArgs e)
@@ -136,13 +164,22 @@ namespace WpfApp.Control
         {
             
         }
+        /// <summary>Gives band idx the values a channel's band has on the device, and draws it.</summary>
         public void SetEQ(string chan, int idx, DevOperate.Peq peq)
         {
-            
+            Channel = chan;
+            AppControl.MyEqualizer.Peq band = Eq.Peqs[idx];
+            band.Type = peq.Type;
+            band.Freq = peq.Freq;
+            band.Gain = peq.Gain;
+            band.Q = peq.Q;
+            Redraw();
         }
+        /// <summary>Adds the bands up to band idx.</summary>
         public void AddItem(int idx)
         {
-            
+            while (Eq.Peqs.Count <= idx)
+                Eq.Peqs.Add(new AppControl.MyEqualizer.Peq { Index = Eq.Peqs.Count });
         }
 
         #endregion

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -11,6 +13,7 @@ using AppHelper;
 using WpfApp.Control;
 using AppControl;
 using FirmwareUpdate;
+using WpfApp.Form.SubForm;
 
 namespace WpfApp.Form {
     /// <summary>
@@ -55,15 +58,22 @@ namespace WpfApp.Form {
         private Dictionary<byte, int> _HPFIdIndex;
 
         public string Channel {
-            get { return null; }
+            get { return (string)GetValue(ChannelProperty); }
             set {
+                SetValue(ChannelProperty, value);
             }
         }
         public string ChannelType {
-            get { return null; }
+            get { return (string)GetValue(ChannelTypeProperty); }
             set {
+                SetValue(ChannelTypeProperty, value);
             }
         }
+
+        /// <summary>The number of PEQ bands of a channel.</summary>
+        private const int EQCount = 8;
+        /// <summary>The band the page shows (from 0).</summary>
+        private int curIdx;
 
         /// <summary>
         /// Channel defaults to Consts.TYPE_INPUT1. It is registered separately from ChannelType, so
@@ -82,24 +92,23 @@ namespace WpfApp.Form {
             this.IsVisibleChanged += new DependencyPropertyChangedEventHandler(FrmEQ_IsVisibleChanged);
             // WPF raises Loaded again each time the form re-enters the visual tree, so InitiEq
             // runs on every load, not once per instance.
+            // The four myEq handlers are attached on each load, as Unloaded removes them (a tab
+            // chosen again loads the form again).
             this.Loaded += delegate(object s, RoutedEventArgs e) {
+                this.myEq.EqItemChanged += Eq_EqItemChanged;
+                this.myEq.HlpMoved += Eq_HlpMoved;
+                this.myEq.PeqMoved += Eq_PeqMoved;
+                this.myEq.RenderSizeChanged += myEq_RenderSizeChanged;
                 this.InitiEq();
             };
-            // Removes exactly the four myEq handlers that the constructor attaches below. A
-            // handler added there must also be removed here, or myEq keeps a reference back to
-            // this form after unload.
+            // Removes exactly the four myEq handlers that Loaded attaches. A handler added there
+            // must also be removed here, or it is attached twice when the form is loaded again.
             this.Unloaded += delegate(object s1,RoutedEventArgs e1) {
                 this.myEq.EqItemChanged -= Eq_EqItemChanged;
                 this.myEq.HlpMoved -= Eq_HlpMoved;
                 this.myEq.PeqMoved -= Eq_PeqMoved;
                 this.myEq.RenderSizeChanged -= myEq_RenderSizeChanged;
             };
-            // These are attached in the constructor rather than in Loaded, so they are attached
-            // only once for each instance of the form.
-            this.myEq.EqItemChanged += Eq_EqItemChanged;
-            this.myEq.HlpMoved += Eq_HlpMoved;
-            this.myEq.PeqMoved += Eq_PeqMoved;
-            this.myEq.RenderSizeChanged += myEq_RenderSizeChanged;
         }
 
         private void FrmEQ_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e) {
@@ -109,20 +118,73 @@ namespace WpfApp.Form {
         void Eq_HlpMoved(object sender, EventArgs e) {
         }
 
+        /// <summary>Shows each band's frequency under its button.</summary>
         private void ResetButtonText() {
-
+            for (int i = 0; i < EQButtonList.Count; i++)
+                EQButtonList[i].Txt.Text = myEq.Eq.Peqs[i].Freq + "Hz";
         }
+        /// <summary>A band is dragged: the page shows it.</summary>
         void Eq_PeqMoved(object sender, EventArgs e) {
+            curIdx = ((AppControl.MyEqualizer.Peq)sender).Index;
+            ResetEQ();
         }
         /// <summary>EQ控件</summary>
         public AppControl.MyEqualizer Eq { get { return this.myEq; } }
 
-        /// <summary>初始化窗口显示</summary>
+        /// <summary>
+        /// 初始化窗口显示: the band and channel buttons, and the bands of the current channel of
+        /// ChannelType (the device's first of that type when none is current), read in the
+        /// background.
+        /// </summary>
         public void InitiEq() {
+            if (EQButtonList == null) {
+                EQButtonList = new List<WpfApp.Control.EQButton>();
+                for (int i = 0; i < EQCount; i++) {
+                    WpfApp.Control.EQButton b = new WpfApp.Control.EQButton();
+                    b.Btn.Content = "EQ" + (i + 1);
+                    b.Btn.Tag = i;
+                    b.Btn.Click += BtnEQ_Click;
+                    EQButtonList.Add(b);
+                    stackEQButton.Children.Add(b);
+                    myEq.AddItem(i);
+                }
+            }
+            DevMess dm = CurMess;
+            if (dm == null)
+                return;
+            if (btnChanList == null) {
+                btnChanList = new Dictionary<string, SelectableButton>();
+                foreach (DataRow r in dm.DM.Table.Rows) {
+                    SelectableButton b = new SelectableButton { Content = r["Name"], Tag = r["Type"] };
+                    b.Click += SelectableButton_Click;
+                    btnChanList[(string)r["Name"]] = b;
+                    stackChannel.Children.Add(b);
+                }
+            }
+            DataRow row = dm.DM.GetCurrentRow(ChannelType) ?? dm.DM.GetCurrentRow(ChannelType, 0);
+            if (row == null)
+                return;
+            string channel = (string)row["Name"];
+            Channel = channel;
+            ResetChannelButton();
+            Task.Run(() => {
+                Peq[] bands = Enumerable.Range(0, EQCount).Select(i => Peq.Read(dm, channel, i)).ToArray();
+                Dispatcher.BeginInvoke(new Action(() => {
+                    if (channel != Channel)
+                        return;
+                    oldEQ = bands;
+                    for (int i = 0; i < EQCount; i++)
+                        myEq.SetEQ(channel, i, bands[i]);
+                    ResetEQ();
+                }));
+            });
         }
 
-        /// <summary>设备有修改后执行指定操作</summary>
+        /// <summary>设备有修改后执行指定操作: the page shows the new current device's channels and bands.</summary>
         protected override void OnDeviceChanged(string guid, DataRow dr, DevMess mess) {
+            btnChanList = null;
+            stackChannel.Children.Clear();
+            InitiEq();
         }
 
         private void GetMaxMinValues() {
@@ -134,18 +196,24 @@ namespace WpfApp.Form {
 
         /// <summary>EQ按钮选择模式的点击事件</summary>
         private void BtnEQ_Click(object sender, RoutedEventArgs e) {
+            curIdx = (int)((SelectableButton)sender).Tag;
+            ResetEQ();
         }
 
         protected override void OnInChannelChanged()
         {
+            InitiEq();
         }
 
         /// <summary>显示当前选中的通道按钮显示</summary>
         public void ResetChannelButton() {
+            foreach (KeyValuePair<string, SelectableButton> b in btnChanList)
+                b.Value.IsSelected = b.Key == Channel;
         }
 
         /// <summary>输出通道有变化时,刷新</summary>
         protected override void OnOutChannelChanged() {
+            InitiEq();
         }
 
         void myEq_RenderSizeChanged() {
@@ -154,6 +222,11 @@ namespace WpfApp.Form {
 
         /// <summary>EQ发生修改后,刷新对应通道数据</summary>
         void Eq_EqItemChanged(AppControl.EqItem item) {
+            AppControl.MyEqualizer.Peq band = item as AppControl.MyEqualizer.Peq;
+            if (band == null || oldEQ == null)
+                return;
+            UpdateEQ(Channel, ChannelType, oldEQ[band.Index], "Freq", band.Index);
+            UpdateEQ(Channel, ChannelType, oldEQ[band.Index], "Gain", band.Index);
         }
 
         private void ResetButton() {
@@ -177,7 +250,40 @@ namespace WpfApp.Form {
             return 0;
         }
 
+        /// <summary>Shows the current band's values and the curve.</summary>
         private void ResetEQ() {
+            AppControl.MyEqualizer.Peq band = myEq.Eq.Peqs[curIdx];
+            initing = true;
+            EQName.Text = "EQ" + (curIdx + 1);
+            comEQType.SelectedIndex = band.Type;
+            txtFreq.Text = band.Freq.ToString();
+            txtGain.Text = band.Gain.ToString();
+            txtQ.Text = band.Q.ToString();
+            initing = false;
+            for (int i = 0; i < EQButtonList.Count; i++)
+                EQButtonList[i].Btn.IsSelected = i == curIdx;
+            ResetButtonText();
+            myEq.Redraw();
+        }
+
+        /// <summary>
+        /// Gives the current band the value in a box (Freq, Gain or Q), kept between min and max,
+        /// and sends it; a box that holds no number shows the band's value again.
+        /// </summary>
+        private void SetBand(string param, NumberTextBox box, double min, double max) {
+            double value;
+            if (oldEQ != null && double.TryParse(box.Text, out value)) {
+                AppControl.MyEqualizer.Peq band = myEq.Eq.Peqs[curIdx];
+                value = Math.Max(min, Math.Min(max, value));
+                if (param == "Freq")
+                    band.Freq = (float)value;
+                else if (param == "Gain")
+                    band.Gain = (float)value;
+                else
+                    band.Q = (float)value;
+                UpdateEQ(Channel, ChannelType, oldEQ[curIdx], param, curIdx);
+            }
+            ResetEQ();
         }
 
         /// <summary>刷新弹出框的EQ线</summary>
@@ -188,12 +294,15 @@ namespace WpfApp.Form {
         }
 
         private void txtGainLostFocus(object sender, RoutedEventArgs e) {
+            SetBand("Gain", txtGain, minGain, maxGain);
         }
 
         private void txtQLostFocus(object sender, RoutedEventArgs e) {
+            SetBand("Q", txtQ, minQ, maxQ);
         }
 
         private void txtFreqLostFocus(object sender, RoutedEventArgs e) {
+            SetBand("Freq", txtFreq, minFc, maxFc);
         }
 
         private void txtKeyDown(object sender, KeyEventArgs e) {
@@ -208,7 +317,12 @@ namespace WpfApp.Form {
 
         }
 
+        /// <summary>Shows the EQ of the page's channel type in a window of its own.</summary>
         private void btnView_Click(object sender, RoutedEventArgs e) {
+            FrmEQWindow win = new FrmEQWindow();
+            win.frmEQ.ChannelType = ChannelType;
+            win.Owner = Owner;
+            win.Show();
         }
 
         private void btnCopy_Click(object sender, RoutedEventArgs e) {
@@ -254,6 +368,11 @@ namespace WpfApp.Form {
         }
 
         private void comEQType_SelectionChanged(object sender, SelectionChangedEventArgs e) {
+            if (initing || oldEQ == null || comEQType.SelectedIndex < 0)
+                return;
+            myEq.Eq.Peqs[curIdx].Type = comEQType.SelectedIndex;
+            UpdateEQ(Channel, ChannelType, oldEQ[curIdx], "Type", curIdx);
+            myEq.Redraw();
         }
 
         private void comQ_SelectionChanged(object sender, SelectionChangedEventArgs e) {
@@ -276,9 +395,19 @@ namespace WpfApp.Form {
         }
 
         /// <summary>
-        /// chanLink is true when a caller leaves it out.
+        /// chanLink is true when a caller leaves it out. The page's copy of band idx (old) takes
+        /// the band's values and its param (Type, Freq, Gain or Q) is written to the current device
+        /// under the channel's key, in the background.
         /// </summary>
         private void UpdateEQ(string channel, string chantype, Peq old, string param, int idx, bool chanLink = true) {
+            AppControl.MyEqualizer.Peq band = myEq.Eq.Peqs[idx];
+            old.Type = band.Type;
+            old.Freq = band.Freq;
+            old.Gain = band.Gain;
+            old.Q = band.Q;
+            DevMess dm = CurMess;
+            if (dm != null)
+                Task.Run(() => old.Write(dm, channel, idx, param));
         }
         private void UpdateHPF(Hlpf old, string param) {
         }
@@ -320,7 +449,14 @@ namespace WpfApp.Form {
         private void btnHidden_Click(object sender, RoutedEventArgs e) {
         }
 
+        /// <summary>A channel button: its channel becomes the current one of its type, which the page shows.</summary>
         private void SelectableButton_Click(object sender, RoutedEventArgs e) {
+            SelectableButton b = (SelectableButton)sender;
+            ChannelType = (string)b.Tag;
+            if (ChannelType == "In")
+                CurrentInChanged((string)b.Content);
+            else
+                CurrentOutChanged((string)b.Content);
         }
 
         void SelectableButton_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e) {
