@@ -169,10 +169,12 @@ namespace WpfApp.Form {
             ResetChannelButton();
             Task.Run(() => {
                 Peq[] bands = Enumerable.Range(0, EQCount).Select(i => Peq.Read(dm, channel, i)).ToArray();
+                bool bypass = Convert.ToInt64(dm.ValueOrReadLinked(channel + BypassName) ?? 0) != 0;
                 Dispatcher.BeginInvoke(new Action(() => {
                     if (channel != Channel)
                         return;
                     oldEQ = bands;
+                    btnBypass.IsSelected = bypass;
                     for (int i = 0; i < EQCount; i++)
                         myEq.SetEQ(channel, i, bands[i]);
                     ResetEQ();
@@ -334,7 +336,10 @@ namespace WpfApp.Form {
         private void btnReset_Click(object sender, RoutedEventArgs e) {
         }
 
+        /// <summary>Bypasses the channel's EQ, or ends its bypass.</summary>
         private void btnBypass_Click(object sender, RoutedEventArgs e) {
+            btnBypass.IsSelected = !btnBypass.IsSelected;
+            UpdateEQBypass(Channel, ChannelType, (byte)(btnBypass.IsSelected ? 1 : 0));
         }
 
         private void btnHP_Click(object sender, RoutedEventArgs e) {
@@ -383,10 +388,15 @@ namespace WpfApp.Form {
 
         }
 
-        /// <summary>更新EQ对应的值</summary>
+        /// <summary>更新EQ对应的值: writes the channel's EQ bypass (1: bypassed) to the current device, in the background.</summary>
         public void UpdateEQBypass(string channel, string chantype, byte val) {
-
+            DevMess dm = CurMess;
+            if (dm != null && channel != null)
+                Task.Run(() => dm.Write(channel + BypassName, val));
         }
+
+        /// <summary>The ending of a channel's EQ bypass key ("&lt;channel&gt;_EQ_BYPASS"), as the home page reads it.</summary>
+        private const string BypassName = "_EQ_BYPASS";
         /// <summary>更新EQ对应的值</summary>
         public void UpdateTotalEQBypass(string chantype, byte val, bool chanLink) {
         }
