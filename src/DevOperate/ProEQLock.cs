@@ -18,6 +18,9 @@ namespace DevOperate
         public int Store { get; set; }
         public int Recall { get; set; }
 
+        /// <summary>The password a new lock is kept with (written before the lock); null to leave the device's.</summary>
+        public string Password { get; set; }
+
         /// <summary>The key the lock's password is kept under on the device.</summary>
         public string PasswordKey
         {
@@ -37,10 +40,10 @@ namespace DevOperate
             return l;
         }
 
-        /// <summary>Writes Mode, Store and Recall to the device; true when it kept all three.</summary>
+        /// <summary>Writes the password (when there is one), then Mode, Store and Recall to the device; true when it kept them all.</summary>
         public bool Write(DevMess dm)
         {
-            return dm.Write(Channel + "_EQLOCK_MODE", Mode) & dm.Write(Channel + "_EQLOCK_STORE", Store)
+            return (Password == null || dm.Write(PasswordKey, Password)) && dm.Write(Channel + "_EQLOCK_MODE", Mode) & dm.Write(Channel + "_EQLOCK_STORE", Store)
                 & dm.Write(Channel + "_EQLOCK_RECALL", Recall);
         }
     }
@@ -65,6 +68,17 @@ namespace DevOperate
         public static string PasswordKey(int index)
         {
             return "PRESET" + index + "_LOCK_PWD";
+        }
+
+        /// <summary>
+        /// Writes preset index's lock bits to the device, once confirm repeats password: null when
+        /// it does not (nothing is written), else whether the device kept them.
+        /// </summary>
+        public static bool? Lock(DevMess dm, int index, int lockParam, string password, string confirm)
+        {
+            if (password != confirm)
+                return null;
+            return dm.Write(LockKey(index), lockParam);
         }
     }
 

@@ -58,6 +58,31 @@ namespace WpfApp.Form.SubForm
             return sp;
         }
 
+        /// <summary>The current device's name as the source device list shows it: its row's, which a rename of the device leaves as it was.</summary>
+        private static string CurRowName
+        {
+            get { return System.Convert.ToString(DevMess.GetCurInfo().Row?["name"]); }
+        }
+
+        /// <summary>
+        /// The source channel list: a choice for each kind of channel (input, aux, fm) the source
+        /// device has (counts, in that order), its value "input" and the kind's place in hex, as OK reads it.
+        /// </summary>
+        private void SetSrcChannels(params int[] counts)
+        {
+            comSrcChannel.Items.Clear();
+            for (int i = 0; i < iarr.Length; i++)
+                if (counts[i] > 0)
+                    comSrcChannel.Items.Add(new ComboBoxItem { Content = iarr[i], Tag = iarr[0] + i.ToString("X2") });
+        }
+
+        /// <summary>The source device's (row dr's) number of channels of a kind of target (link, out, zone), which a copy command carries as its source kind.</summary>
+        private static byte KindValue(DataRow dr, string kind)
+        {
+            DevMess dm = mAudio.Fonts.ConvertDevMessByDataRow(dr);
+            return (byte)(kind == "link" ? dm.LinkNo : kind == "out" ? dm.Out : dm.Zone);
+        }
+
         /// <summary>Whether the group's key is locked on the current device (GetChannelIsLock); a locked group's choice is disabled.</summary>
         private bool SetKeyIsLock(StackPanel sp, string key)
         {

@@ -19,8 +19,9 @@ namespace WpfApp.Form.SubForm
     public partial class FrmChannelCopy : FrmWinBase
     {
         /// <summary>
-        /// Parallel arrays: the source kind at index idx (input/aux/fm) sends to the table column
-        /// oarr[idx] (link/out/zone).
+        /// Parallel arrays: the source kind at index idx (input/aux/fm) sends to the target kind
+        /// oarr[idx] (link/out/zone), whose number of channels on the source device the copy
+        /// command carries (KindValue).
         /// </summary>
         string[] iarr = new string[] { "input", "aux", "fm" };
         string[] oarr = new string[] { "link", "out", "zone" };
@@ -44,7 +45,7 @@ namespace WpfApp.Form.SubForm
 
             DevMess dm = DevMess.GetCurInfo();
             comSrcDevice.ItemFromDataTable(cmBox.dicTableKeyName, DevMess.DBName, "name", new string[] { "remark" }, "");
-            comSrcDevice.SelectedValue = dm.name;
+            comSrcDevice.SelectedValue = CurRowName;
 
             _checkBoxMap = new Dictionary<string, CheckBox>();
 
@@ -152,7 +153,7 @@ namespace WpfApp.Form.SubForm
                 MessageBox.Show(this.FindResource("UC59_NotSelectSrcChannel").ToString(), mAudio.Fonts.TipHead);
                 mAudio.InvokeEvent(this, mAudio.LogEvents.Warning);
             }
-            else if (comSrcDevice.SelectedItem.ToString() != DevMess.GetCurInfo().name)
+            else if (comSrcDevice.SelectedItem.ToString() != CurRowName)
             {
                 MessageBox.Show(this.FindResource("UC59_SelectDeviceErr").ToString(), mAudio.Fonts.TipHead);
                 mAudio.InvokeEvent(this, mAudio.LogEvents.Warning);
@@ -180,7 +181,7 @@ namespace WpfApp.Form.SubForm
                             int sidx = System.Convert.ToInt32(item.Key.Substring(iarr[idx].Length), 16);
                             // One copy command for each checked target, using the number parsed
                             // from the checkbox key as both source and target index.
-                            DataReceive.Instance.AckCopyTarget((byte)dr[oarr[idx]], (uint)sidx, dm.Address1, (byte)(dm.ChannelNo + 0x10), (uint)sidx);
+                            DataReceive.Instance.AckCopyTarget(KindValue(dr, oarr[idx]), (uint)sidx, dm.Address1, (byte)(dm.ChannelNo + 0x10), (uint)sidx);
                         }
                     }
                     foreach (StackPanel sp in gridParams.Children)
@@ -190,7 +191,7 @@ namespace WpfApp.Form.SubForm
                         {
                             key = iarr[idx] + idx.ToString("X2");
                             SetKeyIsLock(sp, key);
-                            DataReceive.Instance.AckCopyTarget((byte)dr[oarr[idx]], (uint)idx, dm.Address1, (byte)(dm.ChannelNo + 0x10), (uint)idx);
+                            DataReceive.Instance.AckCopyTarget(KindValue(dr, oarr[idx]), (uint)idx, dm.Address1, (byte)(dm.ChannelNo + 0x10), (uint)idx);
                             // MiPro sends a single command and stops after the first panel.
                             break;
                         }
@@ -203,7 +204,7 @@ namespace WpfApp.Form.SubForm
                                 if (SetKeyIsLock(sp, key) == true)
                                     continue;
                                 int cmd = System.Convert.ToInt32(rdo.Tag.ToString().Substring("aux,input,fm,link,out,zone,".Length), 16);
-                                DataReceive.Instance.AckCopyTarget((byte)dr[oarr[idx]], (uint)idx, dm.Address1, (byte)(dm.ChannelNo + 0x10), (uint)cmd);
+                                DataReceive.Instance.AckCopyTarget(KindValue(dr, oarr[idx]), (uint)idx, dm.Address1, (byte)(dm.ChannelNo + 0x10), (uint)cmd);
                             }
                         }
                     }
@@ -233,7 +234,7 @@ namespace WpfApp.Form.SubForm
                         {
                             key = "input" + 6.ToString("X2");
                             SetKeyIsLock(sp, key);
-                            DataReceive.Instance.AckCopyTarget((byte)dr[oarr[idx]], (uint)idx, dstzone, 0x10, (uint)6);
+                            DataReceive.Instance.AckCopyTarget(KindValue(dr, oarr[idx]), (uint)idx, dstzone, 0x10, (uint)6);
                             break;
                         }
                         else
@@ -245,7 +246,7 @@ namespace WpfApp.Form.SubForm
                                 if (SetKeyIsLock(sp, key) == true)
                                     continue;
                                 int cmd = System.Convert.ToInt32(rdo.Tag.ToString().Substring("aux,input,fm,link,out,zone,".Length), 16);
-                                DataReceive.Instance.AckCopyTarget((byte)dr[oarr[idx]], (uint)idx, dstzone, 0x10, (uint)cmd);
+                                DataReceive.Instance.AckCopyTarget(KindValue(dr, oarr[idx]), (uint)idx, dstzone, 0x10, (uint)cmd);
                             }
                         }
                     }
@@ -290,9 +291,11 @@ namespace WpfApp.Form.SubForm
             gridIn.Children.Add(SetTreeDRO(dm.InputNum, iarr[0]));
             gridIn.Children.Add(SetTreeDRO(dm.Aux, iarr[1]));
             gridIn.Children.Add(SetTreeDRO(dm.Bluetooth, iarr[2]));
-            // Only parameter definitions with bit 4 set in Category take part in a copy.
+            SetSrcChannels(dm.InputNum, dm.Aux, dm.Bluetooth);
+            // Only parameter definitions with bit 4 set in Category take part in a copy (one with
+            // no Category takes none).
             var chdr = (from d in OdbcBase.Instance.ListData[DevMess.ParamsDefineDBName]
-                        where (System.Convert.ToInt32(d["Category"].ToString()) & 4) > 0
+                        where (System.Convert.ToInt32(d["Category"] as string) & 4) > 0
                         select d).ToList();
             gridParams.Children.Add(SetTreeDRO("", chdr, oarr[0] + dm.LinkNo));
             gridParams.Children.Add(SetTreeDRO("", chdr, oarr[1] + dm.Out));

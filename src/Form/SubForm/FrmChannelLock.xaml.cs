@@ -42,6 +42,22 @@ namespace WpfApp.Form.SubForm
             // bound.
             if (PresetLock != null)
             {
+                // Lifting a lock asks for its password (FrmSaveUnLock checks it on the device and
+                // unlocks); a new lock keeps the password entered twice.
+                if (PresetLock.Mode != 0 && !PresetLock.IsLock)
+                {
+                    if (new FrmSaveUnLock(PresetLock) { Owner = this }.ShowDialog() != true)
+                        return;
+                }
+                else if (PresetLock.Mode == 0 && PresetLock.IsLock)
+                {
+                    if (tbxPwd.Password != tbxConfirmPwd.Password)
+                    {
+                        MessageBox.Show(this, (string)GetResourceStr("PasswordMismatch"));
+                        return;
+                    }
+                    PresetLock.Password = tbxPwd.Password;
+                }
                 PresetLock.Mode = PresetLock.IsLock ? 1 : 0;
                 PresetLock.Store = PresetLock.IsChange ? 1 : 0;
                 PresetLock.Recall = PresetLock.IsRecall ? 1 : 0;

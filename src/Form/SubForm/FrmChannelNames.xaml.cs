@@ -37,6 +37,10 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void FrmWinBase_Loaded(object sender, RoutedEventArgs e)
         {
+            _inNames = ReadNames("In");
+            _outNames = ReadNames("Out");
+            AddNameBoxes(pnlIn, _inNames, InName_GotFocus, InName_KeyDown);
+            AddNameBoxes(pnlOut, _outNames, OutName_GotFocus, OutName_KeyDown);
         }
         /// <summary>
         /// 确定按钮点击事件
@@ -45,6 +49,9 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
+            WriteNames(pnlIn, _inNames);
+            WriteNames(pnlOut, _outNames);
+            this.Close();
         }
         /// <summary>
         /// 取消按钮点击事件
@@ -53,6 +60,7 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
+            this.Close();
         }
 
         /// <summary>

@@ -116,8 +116,14 @@ namespace WpfApp.Form.SubForm
             /* 预设 */
             presetDir = PathExt.joinPath(PathExt.appDir, (string)DevRow["ExpThemeFile"], ((uint[])DevRow["Thm"])[0]);
             // The preset folder is per theme, under the first entry of "Thm". It is created on
-            // first use so that GetFiles below does not fail.
-            if (!Directory.Exists(presetDir)) Directory.CreateDirectory(presetDir);
+            // first use, with the presets shipped in the device's scene folder, so that GetFiles
+            // below does not fail and the list has them.
+            if (!Directory.Exists(presetDir))
+            {
+                Directory.CreateDirectory(presetDir);
+                foreach (string file in Directory.GetFiles(PathExt.joinPath(PathExt.scnInfoDir, DevRow["ExpThemeFile"] as string), "*.pcs", SearchOption.AllDirectories))
+                    File.Copy(file, PathExt.joinPath(presetDir, Path.GetFileName(file)), true);
+            }
             // ExtansionMap and ChnParamSharedMap are static and keyed by device ID, so the scan
             // runs once per ID per process. Each .scb file found adds an entry, and Dictionary.Add
             // throws on a second one for the same ID.
@@ -226,6 +232,7 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
+            if (lstPresetBox.SelectedIndex == -1) return;
             //提示是否写机器
             if (PromptPopup.ShowFrmInfoPopup((string)GetResourceStr("NEWPARAMTIP"), (string)GetResourceStr("HINT"), (int)DialogButton.OKCancel) != (int)DialogResult2.OK) return;
 
@@ -263,9 +270,10 @@ namespace WpfApp.Form.SubForm
                 root.AppendChild(ele);
             }
             XmlElement Events;
-            string fileContent = doc.OuterXml;
-            // The text is cut at the first Events tag, and only the part from there on is parsed
-            // and sent. If no Events tag exists, a transport error is shown and nothing is
+            // The chosen preset's file is sent.
+            string fileContent = GetChannelFile(PathExt.joinPath(presetDir, (lstPresetBox.SelectedItem as ListBoxItem).Content + ext));
+            // The text is cut at the first Events tag, and the Events element from there on is
+            // parsed and sent. If no Events tag exists, a transport error is shown and nothing is
             // written.
             int index = fileContent.IndexOf("<Events");
             if(index != -1)
@@ -322,7 +330,8 @@ namespace WpfApp.Form.SubForm
             string filePath = PathExt.joinPath(presetDir, chanFile + ext);
             bool succ = KeyCountHelper.KeyCounters["importChanlPresetParam"].OnEvent(null, delegate
             {
-                PathOprHelper.copyFile(filePath, PathExt.joinPath(DevOpr.AppDataPresetDir, PathExt.getFileName(filePath)), true, true);
+                // The preset's copy in the user's folder (where Export puts it) is brought back.
+                PathOprHelper.copyFile(PathExt.joinPath(DevOpr.AppDataPresetDir, PathExt.getFileName(filePath)), filePath, true, true);
             });
         }
 
@@ -518,6 +527,11 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void btnLockPreset_Click(object sender, RoutedEventArgs e)
         {
+            // A locked preset is a read-only file (CusFileExtend.GetChannelParamPresetLockState).
+            if (lstPresetBox.SelectedIndex == -1) return;
+            new FileInfo(PathExt.joinPath(presetDir, (lstPresetBox.SelectedItem as ListBoxItem).Content + ext)).IsReadOnly = true;
+            this.btnLockPreset.IsEnabled = false;
+            this.btnUnLockPreset.IsEnabled = true;
         }
 
         /// <summary>
@@ -527,6 +541,10 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void btnUnLockPreset_Click(object sender, RoutedEventArgs e)
         {
+            if (lstPresetBox.SelectedIndex == -1) return;
+            new FileInfo(PathExt.joinPath(presetDir, (lstPresetBox.SelectedItem as ListBoxItem).Content + ext)).IsReadOnly = false;
+            this.btnLockPreset.IsEnabled = true;
+            this.btnUnLockPreset.IsEnabled = false;
         }
 
         /// <summary>

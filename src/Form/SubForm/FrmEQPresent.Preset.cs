@@ -1,3 +1,4 @@
+using System.Data;
 using System.IO;
 using System.Windows.Controls;
 using Base.AppHelper;
@@ -39,6 +40,16 @@ namespace WpfApp.Form.SubForm
                 int dot = eq < 0 ? -1 : text.IndexOf('.', eq);
                 return dot < 0 ? null : PresetPath(text.Substring(dot + 1));
             }
+        }
+    }
+
+    /// <summary>The EQ preset dialog's slot list: a row a slot in its file's ms_config, of Type 225, the first slot's Channel 9 and each next one's one more.</summary>
+    internal static class PresetSlots
+    {
+        /// <summary>Every slot kept in the slot list at path, in the order they were first saved.</summary>
+        public static DataTable Read(string path)
+        {
+            return SqliteHelper<DataTable>.Open(path).Select(DBHelper.ConfigTable, "Type", 225);
         }
     }
 }

@@ -75,14 +75,14 @@ namespace WpfApp.Form.SubForm
         }
 
         /// <summary>
-        /// Saves the selected slot, or slot 0 if none is selected. BgmCount grows to cover it, so
-        /// saving slot 2 with a count of 1 makes the count 3.
+        /// Saves the selected slot, or a new slot after the last one if none is selected. BgmCount
+        /// grows to cover it, so saving slot 2 with a count of 1 makes the count 3.
         /// </summary>
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
             int idx = lstBox.SelectedIndex;
             if (idx < 0)
-                idx = 0;
+                idx = lstBox.Items.Count;
             Bgm.BgmCount = Bgm.BgmCount > idx ? Bgm.BgmCount : idx + 1;
             string sdir = SaveParamsDir;
             if (!Directory.Exists(sdir))
@@ -145,7 +145,14 @@ namespace WpfApp.Form.SubForm
             FileInfo fi = new FileInfo(PresetPath(text));
             string cf = PresetsDbPath;
             DBHelper.CreateDB(cf);
-            OdbcBase.Instance.UpdateToDB(fi.FullName);
+            // A rename moves the slot's preset to its new name; otherwise the device's values are kept there.
+            if (isRename)
+            {
+                if (SelectedPresetPath != null && File.Exists(SelectedPresetPath))
+                    File.Move(SelectedPresetPath, fi.FullName, true);
+            }
+            else
+                OdbcBase.Instance.UpdateToDB(fi.FullName);
             text = "Bgm0" + (idx + 1) + "." + text;
             this.BeginInvoke(new System.Windows.Threading.DispatcherOperationCallback(delegate
             {
@@ -243,6 +250,8 @@ namespace WpfApp.Form.SubForm
 
         private void btnUse_Click(object sender, RoutedEventArgs e)
         {
+            if (lstBox.SelectedItem == null)
+                return;
             DataTable dt = OdbcBase.Instance.Select(@"@All.mdb.Present_Group", null, null, null);
             // Each comma-separated entry of at least 6 characters is matched as "BGM" plus its
             // first 6 characters. Every group row found queues one channel key.
@@ -278,16 +287,15 @@ namespace WpfApp.Form.SubForm
             if (frm.DialogResult == true)
             {
                 string siList = lstBox.SelectedItem == null ? "" : (lstBox.SelectedItem as ListBoxItem).Content.ToString();
-                // The first 7 characters of the existing entry are kept as a prefix of the new
-                // name. Shorter entries are not renamed.
+                // The slot takes the new name; entries shorter than 7 characters (an empty slot)
+                // are not renamed.
                 if (siList.Length >= 7)
                 {
                     string sdir = SaveParamsDir;
 
                     DevMess dm = DevMess.GetCurInfo();
                     
-                    string siword = siList.Substring(0, 7);
-                    string text = SavePresent(lstBox.SelectedIndex, siword + frm.txtInput.Text, true, sdir + Path.DirectorySeparatorChar + "bgm0" + (lstBox.SelectedIndex + 1) + ".sqlite");
+                    string text = SavePresent(lstBox.SelectedIndex, frm.txtInput.Text, true, sdir + Path.DirectorySeparatorChar + "bgm0" + (lstBox.SelectedIndex + 1) + ".sqlite");
                     string stxt = "Bgm0" + (lstBox.SelectedIndex + 1) + "=" + text;
                     if (lstBox.SelectedItem == null)
                     {
@@ -336,10 +344,9 @@ namespace WpfApp.Form.SubForm
             DBHelper.CreateDB(cf);
             if (File.Exists(cf))
             {
-                SqliteHelper<ListBoxItem> instance = SqliteHelper<ListBoxItem>.Open(cf);
                 try
                 {
-                    DataTable dt = instance.Select(@"ms_config", "Type", 225, "Channel", 16 - 7);
+                    DataTable dt = PresetSlots.Read(cf);
                     lstBox.ItemFromColumn(dt, "Comment");
                 }
                 catch (Exception ex)

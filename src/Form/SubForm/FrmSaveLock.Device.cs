@@ -27,31 +27,31 @@ namespace WpfApp.Form.SubForm
         }
 
         /// <summary>
-        /// Writes the preset's lock bits to the device in the background; its answer goes to
-        /// DataReceive_LockEvents (0: kept).
+        /// Writes the preset's lock bits to the device in the background, once the two password
+        /// entries match (else the user is told and nothing is written); the device's answer goes
+        /// to DataReceive_LockEvents (0: kept).
         /// </summary>
         private void LockPresetMemory(int lockParam)
         {
             DevMess dm = Device;
             int index = Index;
+            string password = tbxPwd.Password, confirm = tbxConfirmPwd.Password;
             Task.Run(() =>
             {
-                bool kept = dm != null && dm.Write(ProPresetLockParam.LockKey(index), lockParam);
-                DataReceive_LockEvents(dm?.Key, kept ? (byte)0 : (byte)1);
+                bool? kept = dm == null ? false : ProPresetLockParam.Lock(dm, index, lockParam, password, confirm);
+                if (kept == null)
+                    Dispatcher.BeginInvoke(new System.Action(() => MessageBox.Show(this, (string)GetResourceStr("PasswordMismatch"))));
+                else
+                    DataReceive_LockEvents(dm?.Key, kept == true ? (byte)0 : (byte)1);
             });
         }
 
         /// <summary>
-        /// Sets the preset's password: the two entries must match; it is written to the device and
-        /// the dialog closes with the device's answer.
+        /// Sets the preset's password (the two entries matched before the lock was written); it is
+        /// written to the device and the dialog closes with the device's answer.
         /// </summary>
         private void SetPassW()
         {
-            if (tbxPwd.Password != tbxConfirmPwd.Password)
-            {
-                MessageBox.Show(this, (string)GetResourceStr("PasswordMismatch"));
-                return;
-            }
             DevMess dm = Device;
             DialogResult = dm != null && dm.Write(ProPresetLockParam.PasswordKey(Index), tbxPwd.Password);
         }

@@ -38,7 +38,7 @@ namespace WpfApp.Form.SubForm
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {           
-
+            SetPassW();
         }
 
         private void DataReceive_LockEvents(string key, byte result)
