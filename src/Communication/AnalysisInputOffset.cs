@@ -25,8 +25,8 @@ namespace WpfApp.Communication
     /// <summary>
     /// The input block's parameters by name, where they lie in the block (their offsets), and the
     /// commands (Str16) that set them on the current device. A channel's parameter lies two
-    /// offsets past the channel before's; the master gain (GGAIN) lies past the channels' gains,
-    /// at INPUT_GAIN + (inputs + 1) * 2.
+    /// offsets past the channel before's; the master gain (GGAIN) lies at its own offset, past
+    /// every channel's parameters.
     /// </summary>
     public static class AnalysisInputOffset
     {
@@ -40,7 +40,7 @@ namespace WpfApp.Communication
             INX_SENS = 0x50,
             INX_USE = 0x60,
             ALLINMUTE = 0x70,
-            /// <summary>The master gain; its offset follows the device's number of inputs.</summary>
+            /// <summary>The master gain.</summary>
             GGAIN = 0x80,
         }
 
@@ -54,17 +54,21 @@ namespace WpfApp.Communication
             return digits.Length == 0 ? -1 : int.Parse(digits, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Where a parameter of a channel (-1: none) lies in the block of a device with inputs inputs.</summary>
-        public static int Offset(ParamName name, int channel, int inputs)
+        /// <summary>Where a parameter of a channel (-1: none) lies in the block.</summary>
+        public static int Offset(ParamName name, int channel)
         {
-            if (name == ParamName.GGAIN)
-                return (int)ParamName.INPUT_GAIN + (inputs + 1) * 2;
             return (int)name + Math.Max(channel, 0) * 2;
         }
 
         private static Str16Cmd Command(DevMess dm, InOutBoundFlag flag, ParamName name, int channel, int sub, AppendType append)
         {
-            return Str16.GetCmd(dm.AlgorithmID, dm.BoardID, flag, 0, dm.Index, Str16.EAI_ALG_CMD_MISC3, sub, Offset(name, channel, dm.InputNum), append);
+            return Str16.GetCmd(dm.AlgorithmID, dm.BoardID, flag, 0, dm.Index, Str16.EAI_ALG_CMD_MISC3, sub, Offset(name, channel), append);
+        }
+
+        /// <summary>The key the parameter of a channel ("02"; none: null) lies under on the device dm: that of SetCommand's command.</summary>
+        public static string Key(DevMess dm, ParamName name, string channel)
+        {
+            return Command(dm, InOutBoundFlag.enuInBoundFlag_Line, name, channel == null ? -1 : ChannelIndex(channel), 0, AppendType.Value).Key;
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using DevOperate;
 
@@ -10,7 +11,7 @@ namespace WpfApp.Communication
     /// (the device's DM rows of Type "In"), the inner gain's range, whether the inputs' sensitivity
     /// can be chosen and among which options (a bit each, INPUTVOLTAGE), and the device's
     /// parameter definitions (DevParams) of the inputs' mutes and phases, all-mutes, gains and
-    /// sensitivities or sources, by their names.
+    /// sensitivities or sources, by their names, as the page reads them (ForPage).
     /// </summary>
     public class CsDeviceFunction
     {
@@ -41,12 +42,27 @@ namespace WpfApp.Communication
             func.dbInnerGainMin = Convert.ToDouble(dm.Value(InnerGainMinKey) ?? DefaultGainMin);
             func.bIsVoltage = Convert.ToInt32(dm.Value(IsVoltageKey) ?? 0);
             func.dwInputSensMask = Convert.ToUInt32(dm.Value(InputSensMaskKey) ?? 0u);
-            List<ParamsDefine> defs = dm.DevParams.Values.ToList();
+            List<ParamsDefine> defs = dm.DevParams.Values.Select(d => ForPage(dm, d)).ToList();
             func.MuteBtns = defs.FindAll(d => new[] { "INMUTE", "INX_MUTE", "INPHASE", "INX_PHASE" }.Contains(d.strName));
             func.ALLMUTEs = defs.FindAll(d => d.strName == "ALLINMUTE");
             func.SetOutGain = defs.FindAll(d => d.strName == "INPUT_GAIN");
             func.INSENS = defs.FindAll(d => new[] { "INSENS", "INX_SENS", "INUSE", "INX_USE" }.Contains(d.strName));
             return func;
+        }
+
+        /// <summary>
+        /// A definition of the input block (named as an AnalysisInputOffset.ParamName) as the page
+        /// reads it: of the input d.Channel names ("IN1"), under the page's number of that input
+        /// (its DM Index: "00"), keyed where the page writes the parameter (AnalysisInputOffset.Key);
+        /// any other definition as it is.
+        /// </summary>
+        private static ParamsDefine ForPage(DevMess dm, ParamsDefine d)
+        {
+            if (!Enum.TryParse(d.strName, out AnalysisInputOffset.ParamName name))
+                return d;
+            DataRow input = dm.DM.Table.Rows.Cast<DataRow>().FirstOrDefault(r => (string)r["Type"] == "In" && (string)r["Name"] == d.Channel);
+            string channel = input == null ? null : ((int)input["Index"]).ToString("00");
+            return new ParamsDefine { Name = d.Name, Channel = channel, Row = d.Row, defines = d.defines, sAddressName = AnalysisInputOffset.Key(dm, name, channel) };
         }
     }
 

@@ -41,26 +41,39 @@ namespace WpfApp.Control
 
         private void DIF440_Channel_Loaded(object sender, RoutedEventArgs e)
         {
+            // The page has given the strip its channel (SetChannel): it shows that output's state.
+            UpdateButton();
         }
 
         private void CSysMess_CurLanguageChanged()
         {
         }
 
+        /// <summary>The name of an output's mute: the device keeps it under "&lt;channel&gt;_Mute", 1 on and 0 off.</summary>
+        public const string MuteName = "Mute";
+
+        /// <summary>btnMute is a toggle: its state is the one the click asks for.</summary>
         private void btnMute_Click(object sender, RoutedEventArgs e)
         {
+            CDevOperate.DevMess?.ControlParam(MuteName, btnMute.IsCheck ? 1u : 0u, Channel);
         }
 
         public void UpdateButton()
         {
+            btnMute.SetState(System.Convert.ToInt32(CDevOperate.DevMess?.AccessParamValue(MuteName, Channel) ?? 0) == 1);
         }
 
         internal void SetChannel(string channel, string chantype)
         {
+            this.Channel = channel;
+            this.ChannelType = chantype;
+            this.txtChannel.Text = channel + chantype;
         }
 
+        /// <summary>The light shows whether the device reports signal on the channel ("&lt;channel&gt;_SignalPresence").</summary>
         internal void SetSignal()
         {
+            ellOnline.Fill = Equals(CDevOperate.DevMess?.Value(Channel + DevMess.SignalPresenceName), true) ? ControlExtend.SelectList[0] : ControlExtend.SelectList[1];
         }
 
         #region For the DIF440 output page

@@ -56,38 +56,52 @@ namespace WpfApp.Control
     private ushort _line;
     private string[] SensitivityLevelList;
 
+    /// <summary>The column's own input (its DataContext, set by UpdateButton); null while it shows none.</summary>
+    private ChannelInput Input
+    {
+      get { return DataContext as ChannelInput; }
+    }
+
     private void DIF440_Input_Loaded(object sender, RoutedEventArgs e)
     {
-      Channel = DevMess.Channel;
+      // The page has given the column its channel (SetChannel): it shows that input of the
+      // current device, its texts and its sensitivity levels.
+      Reset(null, null, CDevOperate.DevMess);
+      CSysMess_CurLanguageChanged();
     }
 
     void CSysMess_CurLanguageChanged()
     {
+      // A column that shows no input yet has nothing to tell of.
+      if (Input == null)
+        return;
       string chanType;
       // A ChanNum of 1 is shown as Master and every other value as Aux.
-      chanType = DevMess.Input.ChanNum == 1 ? " Master" : " Aux";
-      if (DevMess.Input.IsPhantomPower)
+      chanType = Input.ChanNum == 1 ? " Master" : " Aux";
+      if (Input.IsPhantomPower)
         chanType += " " + Resx.GetSr(Resx.power) + Resx.GetSr(Resx.open);
       else
         chanType += " " + Resx.GetSr(Resx.power) + Resx.GetSr(Resx.close);
-      SetChannel("IN " + DevMess.Channel, chanType);
+      SetChannel(Channel, chanType);
       var line = this.lstSensitivityLevel.SelectedIndex;
       // Items are only appended, never removed, so a shorter LineList leaves the extra entries in
       // place; the saved index is put back because adding items can disturb the selection.
-      while (this.lstSensitivityLevel.Items.Count < DevMess.Input.LineList.Count)
+      while (this.lstSensitivityLevel.Items.Count < Input.LineList.Count)
         this.lstSensitivityLevel.Items.Add("" + (this.lstSensitivityLevel.Items.Count + 1));
       this.lstSensitivityLevel.SelectedIndex = line;
       // The array is sized from LineList.Count, so GetComboStringList must not yield more strings
       // than that or the index runs past the end.
-      SensitivityLevelList = new string[DevMess.Input.LineList.Count];
+      SensitivityLevelList = new string[Input.LineList.Count];
       uint i = 0;
-      foreach (var lvl in DevMess.Input.LineList.GetComboStringList())
+      foreach (var lvl in Input.LineList.GetComboStringList())
         SensitivityLevelList[i++] = lvl;
       SetSignal();
     }
 
     private void btn48V_Click(object sender, RoutedEventArgs e)
     {
+      // Each click switches the phantom power the other way (btn48V_IsSelectedChanged writes it).
+      btn48V.IsSelected = !btn48V.IsSelected;
     }
 
     private void btnMic_Click(object sender, RoutedEventArgs e)
@@ -109,7 +123,7 @@ namespace WpfApp.Control
     {
       // Changing SelectedIndex in code also raises this handler, so SetSignal and UpdateButton
       // send the level back to the device.
-      CDevOperate.SetLine(DevMess.Input, (ushort)lstSensitivityLevel.SelectedIndex, CSysMess.CmdType.Normal);
+      CDevOperate.SetLine(Input, (ushort)lstSensitivityLevel.SelectedIndex, CSysMess.CmdType.Normal);
     }
 
     internal void SetSignal()
@@ -118,11 +132,11 @@ namespace WpfApp.Control
       {
         // The light and level are refreshed only when Line or FixVal differ from the last values
         // seen, which keeps the 500 ms poll from resetting the list each tick.
-        if (_line != DevMess.Input.Line||_fixval!=DevMess.Input.FixVal)
+        if (_line != Input.Line||_fixval!=Input.FixVal)
         {
-          _fixval = DevMess.Input.FixVal;
-          _line = DevMess.Input.Line;
-          ellBG.Fill = ControlExtend.ColorList[DevMess.Input.Color];
+          _fixval = Input.FixVal;
+          _line = Input.Line;
+          ellBG.Fill = ControlExtend.ColorList[Input.Color];
           lstSensitivityLevel.SelectedIndex = _line;
           ellOnline.Fill = CDevOperate.CheckSelect(Channel)
             ? ControlExtend.SelectList[0] : ControlExtend.SelectList[1];
@@ -139,10 +153,11 @@ namespace WpfApp.Control
     public void UpdateButton()
     {
       var input = CDevOperate.DevMess.Input[Channel];
+      // The column's light and texts show this input (Input).
+      DataContext = input;
       btnLine.IsSelected = input.IsLine;
       btnMic.IsSelected = input.IsMic;
-      // The 48V button is cleared here rather than taken from the device state.
-      btn48V.IsSelected = false;
+      btn48V.IsSelected = input.IsPhantomPower;
       lstSensitivityLevel.SelectedIndex = input.Line;
     }
     private void btn48V_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)

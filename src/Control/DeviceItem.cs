@@ -408,14 +408,13 @@ namespace WpfApp.Control
 
         private void btnOpenGain_Click(object sender, RoutedEventArgs e)
         {
-            // The open button is enabled only while the popup is open, and popGain_Closed disables
-            // it again.
+            // The popup's closing (popGain_Closed) enables the open button again.
             btnOpenGain.IsEnabled = mainGain.popGain.IsOpen = !mainGain.popGain.IsOpen;
         }
 
         private void popGain_Closed(object sender, EventArgs e)
         {
-            btnOpenGain.IsEnabled = false;
+            btnOpenGain.IsEnabled = true;
         }
 
         private void Border_MouseDown(object sender, MouseButtonEventArgs e)

@@ -34,6 +34,8 @@ namespace WpfApp.Control
         public MainGainControl()
         {
             InitializeComponent();
+            // The popup shows its device's gain each time it opens.
+            Loaded += (s, e) => UpdateSlider();
         }
 
         /// <summary>
@@ -50,7 +52,15 @@ namespace WpfApp.Control
         public void UpdateSlider()
         {
             if (CurMess != null)
+            {
+                // The range of the main gain's definition (MinValue, MaxValue), and the gain the
+                // device holds; oldMainval keeps it, so the slider's change is not written back.
+                if (CurMess.DevParams.TryGetValue(DevMess.GainKey, out ParamsDefine def))
+                    slider.Init(min = System.Convert.ToDouble(def.Row["MinValue"], System.Globalization.CultureInfo.InvariantCulture), max = CurMess.DevParamValueMax(def.Row));
+                oldMainval = System.Convert.ToDouble(CurMess.ValueOrReadLinked(DevMess.GainKey) ?? slider.Value);
+                slider.Value = oldMainval;
                 slider.UpdateText();
+            }
         }
 
         private void CSysMess_CurLanguageChanged()
@@ -68,17 +78,24 @@ namespace WpfApp.Control
         /// </summary>
         private void slMainGain_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            // A move of the user's is written to the device as its main gain.
+            if (CurMess != null && e.NewValue != oldMainval)
+            {
+                oldMainval = e.NewValue;
+                CurMess.Write(DevMess.GainKey, e.NewValue);
+            }
         }
 
+        /// <summary>The row of the device whose item (DeviceItem) holds the popup, unless one is set.</summary>
         public DataRow CurRow
         {
             get
             {
-                return null;
+                return _row ?? popGain?.FindParent<DeviceItem>()?.Row;
             }
             set
             {
-                
+                _row = value;
             }
         }
 
@@ -89,7 +106,7 @@ namespace WpfApp.Control
         {
             get
             {
-                return null;
+                return DevMess.OfRow(CurRow);
             }
         }
     }

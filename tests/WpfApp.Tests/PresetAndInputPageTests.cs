@@ -4,15 +4,19 @@ using System;
 using System.Collections.Concurrent;
 using System.Data;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using Base.AppHelper;
 using DevOperate;
 using WpfApp.Communication;
+using WpfApp.Control;
+using WpfApp.Operation;
 using Xunit;
 using DeviceServer = sim::DeviceSim.DeviceServer;
 
 namespace WpfApp.Tests
 {
-    /// <summary>The EQ preset dialog's files and the input setting page's gain commands, against the stand-in device.</summary>
+    /// <summary>The EQ preset dialog's files, the input setting page's commands and reads and the output strips' mute, against the stand-in device.</summary>
     public class PresetAndInputPageTests
     {
         [Fact]
@@ -67,8 +71,6 @@ namespace WpfApp.Tests
             using (DeviceServer device = new DeviceServer(0))
             {
                 DevMess dm = TestDevice.Of(device);
-                dm.DM.Table.Rows.Add("In", 1, "IN1");
-                dm.DM.Table.Rows.Add("In", 2, "IN2");
                 DevMess.CurDevMess = dm;
                 try
                 {
@@ -78,10 +80,10 @@ namespace WpfApp.Tests
                     gain.CmdList.ForEach(COperationManager.GetInstance().Write);
                     mute.CmdList.ForEach(COperationManager.GetInstance().Write);
 
-                    // As FrmInputSetting.GetGGain reads it: past the two channels' gains.
+                    // As FrmInputSetting.GetGGain reads it: at its own offset, whatever the device's inputs.
                     BlockingCollection<CmdEventArgs> done = new BlockingCollection<CmdEventArgs>();
                     CommonMethod.Read(Str16.GetCmd(dm.AlgorithmID, dm.BoardID, InOutBoundFlag.enuInBoundFlag_Line, 0, dm.Index, Str16.EAI_ALG_CMD_MISC3, 0,
-                        (int)AnalysisInputOffset.ParamName.INPUT_GAIN + (2 + 1) * 2, AppendType.Value), (o, e) => done.Add(e));
+                        (int)AnalysisInputOffset.ParamName.GGAIN, AppendType.Value), (o, e) => done.Add(e));
                     Assert.True(done.TryTake(out CmdEventArgs read, 5000));
                     Assert.Equal((uint)ErrCode.SUCCESS, read.Err);
                     string s = CommonMethod.GetBuffData(read.Key)[0].Args[0];
@@ -90,6 +92,63 @@ namespace WpfApp.Tests
                     // The second channel's mute lies two offsets past the first's.
                     Assert.Equal(true, device[Str16.GetCmd(0, 0, InOutBoundFlag.enuInBoundFlag_Line, 0, 1, Str16.EAI_ALG_CMD_MISC3, 0,
                         (int)AnalysisInputOffset.ParamName.INMUTE + 2, AppendType.Value).Key]);
+                }
+                finally
+                {
+                    DevMess.CurDevMess = null;
+                }
+            }
+        }
+
+        [Fact]
+        public void TheInputPageReadsTheDeviceUnderItsDefinitionsWhereItWrites()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevMess dm = TestDevice.Of(device);
+                DevDataOpr.Describe(dm, "DSP");
+                DevMess.CurDevMess = dm;
+                try
+                {
+                    // As the page's second mute button, gain box and source box write.
+                    AnalysisInputOffset.SetCommand(AnalysisInputOffset.ParamName.INMUTE, "ON", "01").CmdList
+                        .Concat(AnalysisInputOffset.SetGainCommand(-6.5, "tbxGain1", AppendType.Value))
+                        .Concat(AnalysisInputOffset.SetCommand(AnalysisInputOffset.ParamName.INX_USE, "01,Dante", "comSource1").CmdList)
+                        .ToList().ForEach(c => Assert.True(dm.Write(c.Key, c.Value)));
+
+                    // As ResetButton reads them, on a device the program holds nothing of yet.
+                    DevMess fresh = TestDevice.Online(device, "p8-input-page");
+                    DevDataOpr.Describe(fresh, "DSP");
+                    CsDeviceFunction func = CsDeviceFunction.Of(fresh);
+                    Assert.Equal(true, fresh.ValueOrReadLinked(func.MuteBtns.Single(d => d.strName == "INMUTE" && d.strChannel == "01").sAddressName));
+                    Assert.Equal(-6.5, fresh.ValueOrReadLinked(func.SetOutGain.Single(d => d.strChannel == "01").sAddressName));
+                    ParamsDefine source = func.INSENS.Single(d => d.strName == "INX_USE" && d.strChannel == "01");
+                    Assert.Equal("01,Dante", fresh.ValueOrReadLinked(source.sAddressName));
+                    Assert.Contains(source.defines, p => p.Value == "Dante");
+                }
+                finally
+                {
+                    DevMess.CurDevMess = null;
+                }
+            }
+        }
+
+        [Fact]
+        public void AnOutputStripsMuteIsReadBackForItsChannel()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                // As DIF440_Channel's mute button writes it.
+                Assert.True(TestDevice.Of(device).ControlParam(DIF440_Channel.MuteName, 1u, "Chan2"));
+
+                // As the output page reads the strip's channel when it takes it, and UpdateButton shows it.
+                DevMess dm = TestDevice.Of(device);
+                DevDataOpr.Describe(dm, "DSP");
+                DevMess.CurDevMess = dm;
+                try
+                {
+                    GetDataState.StartGetData("Chan2");
+                    Assert.True(SpinWait.SpinUntil(() => Convert.ToInt32(dm.AccessParamValue(DIF440_Channel.MuteName, "Chan2") ?? 0) == 1, 5000));
                 }
                 finally
                 {

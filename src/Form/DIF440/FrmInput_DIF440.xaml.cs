@@ -51,6 +51,8 @@ namespace WpfApp.Form.DIF440
 
             foreach (var s in chanelMap)
             {
+                // Each column takes its own channel, its key in the map.
+                s.Value.SetChannel(s.Key, "");
                 s.Value.ChannalChanged += ch_ChannalChanged;
                 // Each lambda captures its own loop variable, so every channel reports its own key
                 // to CurrentInChanged.

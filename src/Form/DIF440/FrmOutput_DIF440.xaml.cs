@@ -49,6 +49,8 @@ namespace WpfApp.Form.DIF440
 
             foreach (var s in chanelMap)
             {
+                // Each strip takes its own channel, its key in the map.
+                s.Value.SetChannel(s.Key, "");
                 s.Value.ChannalChanged += ch_ChannalChanged;
                 // Each closure passes its own channel key to CurrentOutChanged.
                 s.Value.SetSelectSet(() => { CurrentOutChanged(s.Key); });

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Windows;
 using DevOperate;
 using WpfApp.Communication;
+using WpfApp.Control;
 using WpfApp.Form.SubForm;
 
 namespace WpfApp.Homepage.NPA
@@ -42,32 +43,35 @@ namespace WpfApp.Homepage.NPA
         }
 
         /// <summary>
-        /// Tells set the choice the device holds for the parameter d, when it holds one: the device
-        /// keeps it as a mask with the chosen option's bit set, set is told the bit and the option's
-        /// value (INPUTVOLTAGE.inputChanged).
+        /// Tells set the choice the device holds for the parameter d, when it holds one, as the page
+        /// writes it: the input's number and the option's value ("02,0.775V").
         /// </summary>
         private void SetMask(ParamsDefine d, Action<int, string> set)
         {
-            object held = Mess?.Value(d.sAddressName);
-            if (held == null)
-                return;
-            uint mask = Convert.ToUInt32(held, CultureInfo.InvariantCulture);
-            for (int bit = 0; bit < 32; bit++)
-            {
-                if ((mask & (1u << bit)) != 0)
-                {
-                    set(bit, DES.GetMapValue(INPUTVOLTAGE.inputChanged, bit));
-                    return;
-                }
-            }
+            string[] held = Convert.ToString(Mess?.ValueOrReadLinked(d.sAddressName), CultureInfo.InvariantCulture).Split(',');
+            if (held.Length == 2)
+                set(Channel2idx(held[0]), held[1]);
         }
 
         /// <summary>Tells set the gain the device holds for the parameter d (dB), when it holds one, with the channel's number.</summary>
         private void SetGainMask(ParamsDefine d, Action<int, double> set)
         {
-            object held = Mess?.Value(d.sAddressName);
+            object held = Mess?.ValueOrReadLinked(d.sAddressName);
             if (held != null)
                 set(Channel2idx(d.strChannel), Convert.ToDouble(held, CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>Shows on the button of d's channel among buttons whether the device holds the parameter d on.</summary>
+        private void SetCheck(ParamsDefine d, params SelectableButton[] buttons)
+        {
+            buttons[Channel2idx(d.strChannel)].SetState(Mess?.ValueOrReadLinked(d.sAddressName) as bool? == true);
+        }
+
+        /// <summary>Gives the box the options of the parameter d (its parts: their values, shown by their names).</summary>
+        private void SetItems(MyComboBox com, ParamsDefine d)
+        {
+            com.Items.Clear();
+            d.defines.ForEach(p => CreateComboBoxItem(com, p.Value, p.Name));
         }
 
         /// <summary>How the current device takes a change of an input's source.</summary>

@@ -45,8 +45,8 @@ namespace WpfApp.Homepage.NPA
         private DevMess Mess { get { return CSysMess.GetMess(); } }
 
         /// <summary>
-        /// Number of input channels the current device reports. It is looked up again on every
-        /// access, so it follows device switches.
+        /// Number of input channels the current device reports, as many as the page has columns
+        /// for. It is looked up again on every access, so it follows device switches.
         /// </summary>
         private int itemCount
         {
@@ -57,7 +57,7 @@ namespace WpfApp.Homepage.NPA
                 CsDeviceFunction func;
                 CsExtendFunction exfunc;
                 GetCurInfo(out info, out Info1, out func, out exfunc);
-                return func.bMICNum;
+                return Math.Min(func.bMICNum, GainMap.Count);
             }
         }
 
@@ -137,9 +137,8 @@ namespace WpfApp.Homepage.NPA
         /// </summary>
         public void GetGGain()
         {
-            // The parameter index lies past the per-channel gain entries: INPUT_GAIN + (itemCount
-            // + 1) * 2, so a 4-channel device reads INPUT_GAIN + 10.
-            CommonMethod.Read(Str16.GetCmd(Mess.AlgorithmID, Mess.BoardID, InOutBoundFlag.enuInBoundFlag_Line, 0, Mess.Index, Str16.EAI_ALG_CMD_MISC3, 0, (int)AnalysisInputOffset.ParamName.INPUT_GAIN + (itemCount + 1) * 2, AppendType.Value)
+            // The master gain lies at its own offset (GGAIN), past every channel's parameters.
+            CommonMethod.Read(Str16.GetCmd(Mess.AlgorithmID, Mess.BoardID, InOutBoundFlag.enuInBoundFlag_Line, 0, Mess.Index, Str16.EAI_ALG_CMD_MISC3, 0, (int)AnalysisInputOffset.ParamName.GGAIN, AppendType.Value)
                 , (o, e) => DataReceive_ReadGGainEvents(e.Key, e.Err));
         }
 
@@ -160,7 +159,7 @@ namespace WpfApp.Homepage.NPA
 
         /// <summary>
         /// While the thumb is dragged, only the tooltip text is updated; nothing is sent to the
-        /// device.
+        /// device. sender is the inner slider; the tooltip is the page's slider's.
         /// </summary>
         private void SlMainGain_ThumbPositionChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
@@ -168,7 +167,7 @@ namespace WpfApp.Homepage.NPA
             ToolTip tip;
             if (sl != null)
             {
-                tip = sl.ToolTip as ToolTip;
+                tip = slider.ToolTip as ToolTip;
                 if (tip != null)
                 {
                     tip.Content = e.NewValue + "dB";
@@ -182,7 +181,7 @@ namespace WpfApp.Homepage.NPA
             Slider sl = sender as Slider;
             if (sl != null)
             {
-                tip = sl.ToolTip as ToolTip;
+                tip = slider.ToolTip as ToolTip;
                 // Skips the write when the value is unchanged, or when ResetButton is setting
                 // controls from device data. oldval is shared with the gain text boxes.
                 if (oldval != e.NewValue && !reseting)
@@ -329,18 +328,22 @@ namespace WpfApp.Homepage.NPA
                         // one visible.
                         btnMute0.Visibility = btnMute1.Visibility = btnMute2.Visibility = btnMute3.Visibility = System.Windows.Visibility.Collapsed;
                         btnMute0.Visibility = System.Windows.Visibility.Visible;
+                        SetCheck(d, btnMute0, btnMute1, btnMute2, btnMute3);
                         break;
                     case "INX_MUTE":
                         btnMute0.Visibility = btnMute1.Visibility = btnMute2.Visibility = btnMute3.Visibility = System.Windows.Visibility.Collapsed;
                         btnMute0.Visibility = System.Windows.Visibility.Visible;
+                        SetCheck(d, btnMute0, btnMute1, btnMute2, btnMute3);
                         break;
                     case "INPHASE":
                         btnPhase0.Visibility = btnPhase1.Visibility = btnPhase2.Visibility = btnPhase3.Visibility = System.Windows.Visibility.Collapsed;
                         btnPhase0.Visibility = System.Windows.Visibility.Visible;
+                        SetCheck(d, btnPhase0, btnPhase1, btnPhase2, btnPhase3);
                         break;
                     case "INX_PHASE":
                         btnPhase0.Visibility = btnPhase1.Visibility = btnPhase2.Visibility = btnPhase3.Visibility = System.Windows.Visibility.Collapsed;
                         btnPhase0.Visibility = System.Windows.Visibility.Visible;
+                        SetCheck(d, btnPhase0, btnPhase1, btnPhase2, btnPhase3);
                         break;
                 }
             }
@@ -394,15 +397,19 @@ namespace WpfApp.Homepage.NPA
                         });
                         break;
                     case "INUSE":
+                        SetItems(SourceMap[d.strChannel], d);
                         SetMask(d, (bit, value) =>
                         {
                             SourceMap[d.strChannel].Tag = value;
+                            SourceMap[d.strChannel].SelectItem(value);
                         });
                         break;
                     case "INX_USE":
+                        SetItems(SourceMap[d.strChannel], d);
                         SetMask(d, (bit, value) =>
                         {
                             SourceMap[d.strChannel].Tag = value;
+                            SourceMap[d.strChannel].SelectItem(value);
                         });
                         break;
                 }
@@ -613,9 +620,9 @@ namespace WpfApp.Homepage.NPA
                 // ResetButton.
                 if (itm.Tag != cb.Tag)
                 {
-                    // The payload is the two-digit index and the option tag, for example "02,"
-                    // followed by the tag.
-                    JudgeOpr jopr = AnalysisInputOffset.SetCommand(AnalysisInputOffset.ParamName.INX_SENS, cb.SelectedIndex.ToString("00") + "," + itm.Tag.ToString());
+                    // The payload is the box's input as two digits and the option tag, for example
+                    // "02," followed by the tag; the box's name ("comSens2") gives its input.
+                    JudgeOpr jopr = AnalysisInputOffset.SetCommand(AnalysisInputOffset.ParamName.INX_SENS, Channel2idx(cb.Name).ToString("00") + "," + itm.Tag.ToString(), cb.Name);
                     if (jopr.IsSucceed)
                     {
                         foreach (var j in jopr.CmdList)
@@ -642,7 +649,7 @@ namespace WpfApp.Homepage.NPA
                     // sent.
                     if (r.isReset)
                         GetWarnWindow().Show();
-                    JudgeOpr jopr = AnalysisInputOffset.SetCommand(AnalysisInputOffset.ParamName.INX_USE, cb.SelectedIndex.ToString("00") + "," + itm.Tag, cb.SelectedIndex.ToString("00"), 0, r.Append);
+                    JudgeOpr jopr = AnalysisInputOffset.SetCommand(AnalysisInputOffset.ParamName.INX_USE, Channel2idx(cb.Name).ToString("00") + "," + itm.Tag, cb.Name, 0, r.Append);
                     if (jopr.IsSucceed)
                     {
                         jopr.CmdList.ForEach(j =>
