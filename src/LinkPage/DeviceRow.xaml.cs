@@ -672,15 +672,16 @@ namespace WpfApp.LinkPage
                         }
                     }
                     Guid g = new Guid((string)Row["ID"]);
-                    string lbl = Row["Label"] as string;
-                    if (null == lbl) lbl = "";
-                    // The payload is fields joined with '!', encoded as GB2312 and sent with
-                    // command 0x71 on a pool thread. A '!' inside the name or label would shift
-                    // the fields.
-                    string di = DevInterface.Factory.Num + "!" + txtDevName.Text + "!" + txtIP.Text + "!" + lbl;
+                    // The new name is written to the device's name parameter in the background,
+                    // and the device goes by it once it keeps it (as the device item's rename).
+                    string name = txtDevName.Text;
                     DevMess dm1 = MainWindow.Ins.GetDevMess(g);
-                    Protocol ptc1 = new Protocol(0x71, dm1, Encoding.GetEncoding("GB2312").GetBytes(di));
-                    System.Threading.ThreadPool.QueueUserWorkItem(ptc1.Run, null);
+                    if (dm1 != null)
+                        System.Threading.Tasks.Task.Run(() =>
+                        {
+                            if (dm1.Write(ScanNetWorkDev.NameKey, name))
+                                dm1.Name = name;
+                        });
                 }));
             }
             else

@@ -28,6 +28,13 @@ namespace WpfApp.Tests
 
                     amp.SetWorkMode(true, Channel.CHAN60, Work_Mode.CVOutput);
                     Assert.Equal((int)Work_Mode.CVOutput, device["RCHAN30_MODE"]);
+                    Assert.Equal(Work_Mode.CVOutput, amp.GetWorkMode(Channel.CHAN60));
+
+                    // The right side's high-impedance range goes to RCHAN39 only, and the page reads it back there.
+                    amp.SetH_Impedance(Rs.RCHAN39, 1);
+                    Assert.Equal(1, device["RCHAN39"]);
+                    Assert.Equal(1, amp.GetParam(Rs.RCHAN39));
+                    Assert.Null(device["LCHAN39"]);
                 }
                 finally
                 {

@@ -2,6 +2,7 @@ extern alias sim;
 
 using System.Net;
 using DevOperate;
+using WpfApp.Operation;
 using Xunit;
 using DeviceServer = sim::DeviceSim.DeviceServer;
 
@@ -46,6 +47,38 @@ namespace WpfApp.Tests
                 {
                     lock (DevMess.DevMessList)
                         DevMess.DevMessList.Remove("link-page-test");
+                }
+            }
+        }
+
+        [Fact]
+        public void WithItsModelsDefinitionsTheRowsInAndTheGroupsGainFindTheirKeysByCode()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevOperate.DevOperate link = new DevOperate.DevOperate { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) };
+                DevMess dm = new DevMess(link);
+                DevDataOpr.Describe(dm, "DSP");
+                lock (DevMess.DevMessList)
+                    DevMess.DevMessList["link-page-defined"] = dm;
+                try
+                {
+                    // The row's "In" (and the footer's Mute): the INPUT_A_MUTE definitions it may set, by their code.
+                    ParamsDefine mute = link.DM.Params.Find(d => d.attribute.IndexOf("INPUT_A_MUTE") >= 0 && "0" != d.ctrllevel && d.paramtype == "O");
+                    Assert.True(link.Write(mute.code, true));
+                    Assert.Equal(true, device["INPUT_A_MUTE"]);
+                    Assert.Equal(true, link.Read((ushort)DevParamDefine.A输入_静音));
+
+                    // The group's gain: the OUTPUT_A_GAIN definitions of control level 1, as a double.
+                    ParamsDefine gain = link.DM.Params.Find(d => d.attribute.IndexOf("OUTPUT_A_GAIN") >= 0 && "1" == d.ctrllevel);
+                    Assert.Equal("D", gain.paramtype);
+                    Assert.True(link.Write(gain.code, -6.0));
+                    Assert.Equal(-6.0, link.Read((ushort)DevParamDefine.A输出_增益));
+                }
+                finally
+                {
+                    lock (DevMess.DevMessList)
+                        DevMess.DevMessList.Remove("link-page-defined");
                 }
             }
         }

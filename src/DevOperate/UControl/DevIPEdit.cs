@@ -18,7 +18,7 @@ namespace DevOperate.UControl
     public class DevIPEdit : UserControl
     {
         /// <summary>The device parameter the address is written to.</summary>
-        public const string IPKey = "IP";
+        public const string IPKey = ScanNetWorkDev.IPKey;
 
         private readonly TimingEnum _timing;
         private readonly TextBox _txtIP = new TextBox { Width = 120, VerticalContentAlignment = VerticalAlignment.Center };

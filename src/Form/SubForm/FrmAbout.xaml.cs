@@ -1,9 +1,12 @@
 using AppControl;
 using AppHelper;
+using DevOperate;
 using System;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Navigation;
+using WpfApp.Operation;
+using x450v3_0.Ospreyindex;
 
 namespace WpfApp.Form.SubForm
 {
@@ -25,6 +28,21 @@ namespace WpfApp.Form.SubForm
         {
             // The window shrinks by 30 units once it is loaded.
             this.Width = this.Width - 30;
+            // The program's version, date, copyright and title, and the current device's versions
+            // (none without a device).
+            AppCfg cfg = AppCfg.CurrentAppConfig;
+            this.Title = cfg.AssemblyTitle;
+            this.txtSoftwareStr.Text = cfg.Ver;
+            this.txtSoftwareDateStr.Text = cfg.VerDate;
+            this.txtCopyright.Text = cfg.Copyright;
+            DevMess dm = DevMess.CurDevMess;
+            if (dm != null)
+            {
+                ProDevInf inf = dm.GetProDevInf();
+                this.txtHardwareStr.Text = inf[Information.VERSIONBOOT];
+                this.txtHardwareDateStr.Text = dm.ValueOrReadLinked(ScanNetWorkDev.HDateKey) as string;
+                this.txtHardwareVerStr.Text = inf[Information.VERSIONDSP1];
+            }
         }
 
         #endregion

@@ -29,6 +29,10 @@ namespace WpfApp.Form.SubForm
         {
             string allname = "ALL";
             cbxAll.Tag = allname;
+            // Any hidden column unticks ALL, before the column boxes exist, so that its Unchecked
+            // handler unticks none of them.
+            if (visible.ContainsValue(false))
+                cbxAll.IsChecked = false;
             int i = 0;
             foreach (KeyValuePair<int, string> each in collist)
             {
@@ -43,11 +47,9 @@ namespace WpfApp.Form.SubForm
                     Height = 15,
                     IsChecked = true,
                 };
-                // The key must be present in visible, otherwise the indexer throws. Any hidden
-                // column also unticks ALL.
+                // The key must be present in visible, otherwise the indexer throws.
                 if (visible[each.Key] == false)
                 {
-                    cbxAll.IsChecked = false;
                     cbx.IsChecked = false;
                 }
                 this.grd.Children.Add(cbx);

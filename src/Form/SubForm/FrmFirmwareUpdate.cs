@@ -65,12 +65,21 @@ namespace WpfApp.Form.SubForm
             // DataContext may be unset or of another type, in which case nothing happens.
             UpdateOpr opr = FrmHelper.NotNullObject(this.DataContext) as UpdateOpr;
             if (opr == null) return;
+            this.txtInfo.Text = opr.UpdateText;
             // When the text reaches the Done text, the Start button fades out over 5000 ms and the
-            // file path is cleared.
+            // file path is cleared; after a failure Start shows again to try once more. At either
+            // end Close shows again.
             if (opr.UpdateText == BtnUpdate.ButtonText[UpdateBtnState.Done])
             {
                 Animations.PopupFadeOutAnimation(new AppControl.MsgProperty() { IntervalTime = 5000 }, this.btnStart, true);
                 this.tbxFile.Text = "";
+                this.btnClose.Visibility = Visibility.Visible;
+            }
+            else if (opr.UpdateText == BtnUpdate.ButtonText[UpdateBtnState.Failed])
+            {
+                this.btnStart.Tag = opr.FirmWareFilePath;
+                this.btnStart.Visibility = Visibility.Visible;
+                this.btnClose.Visibility = Visibility.Visible;
             }
         }
 
@@ -79,6 +88,10 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         private void UpdateOpr_BinPathTextChanged()
         {
+            UpdateOpr opr = FrmHelper.NotNullObject(this.DataContext) as UpdateOpr;
+            if (opr == null) return;
+            // Start puts the file text back from here.
+            this.btnStart.Tag = opr.FirmWareFilePath;
         }
 
         /// <summary>
@@ -86,6 +99,11 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         private void UpdateOpr_BarValueChanged()
         {
+            UpdateOpr opr = FrmHelper.NotNullObject(this.DataContext) as UpdateOpr;
+            if (opr == null) return;
+            // The chunks sent of all the chunks, as a percentage and as the bar's length.
+            this.Percent = opr.BarMaximum > 0 ? opr.BarValue * 100.0 / opr.BarMaximum : 0;
+            this.scaleProgress.ScaleX = this.Percent / 100;
         }
 
         /// <summary>
@@ -93,6 +111,7 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         private void UpdateOpr_BarMaximumChanged()
         {
+            UpdateOpr_BarValueChanged();
         }
 
         /// <summary>
@@ -103,6 +122,7 @@ namespace WpfApp.Form.SubForm
             UpdateOpr opr = FrmHelper.NotNullObject(this.DataContext) as UpdateOpr;
             if (opr == null) return;
             FileInfo info = new FileInfo(opr.FirmWareFilePath);
+            this.txtDetail.Text = info.Name + " - " + opr.MessText;
         }
 
 

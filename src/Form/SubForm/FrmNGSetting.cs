@@ -193,6 +193,12 @@ namespace WpfApp.Form.SubForm
                 bool WriteCmd = false;
                 // 线路输入
                 chan = chan = (string)DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]].Keys.ToList()[1];;        
+                // An On box that changed goes into its gate, which [7] sends.
+                if (DevOpr.GeneralAnalogAudioNGList[1].OpenState != (this.cbxLine.IsChecked == true))
+                {
+                    DevOpr.GeneralAnalogAudioNGList[1].OpenState = this.cbxLine.IsChecked == true;
+                    WriteCmd = true;
+                }
                 if (DevOpr.GeneralAnalogAudioNGList[1].OpenThreshold != this.numLineThrd.Value)
                 {
                     DevOpr.GeneralAnalogAudioNGList[1].OpenThreshold = (float)this.numLineThrd.Value;
@@ -217,6 +223,11 @@ namespace WpfApp.Form.SubForm
 
                 // mic0输入
                 chan = chan = (string)DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]].Keys.ToList()[0];
+                if (DevOpr.GeneralAnalogAudioNGList[0].OpenState != (this.cbxMic0.IsChecked == true))
+                {
+                    DevOpr.GeneralAnalogAudioNGList[0].OpenState = this.cbxMic0.IsChecked == true;
+                    WriteCmd = true;
+                }
                 if (DevOpr.GeneralAnalogAudioNGList[0].OpenThreshold != this.numMic0Thrd.Value)
                 {
                     DevOpr.GeneralAnalogAudioNGList[0].OpenThreshold = (float)this.numMic0Thrd.Value;
@@ -242,6 +253,11 @@ namespace WpfApp.Form.SubForm
                 }
 
                 // mic1输入
+                if (DevOpr.MicAudioNGList[1].OpenState != (this.cbxMic1.IsChecked == true))
+                {
+                    DevOpr.MicAudioNGList[1].OpenState = this.cbxMic1.IsChecked == true;
+                    WriteCmd = true;
+                }
                 if (DevOpr.MicAudioNGList[1].OpenThreshold != this.numMic1Thrd.Value)
                 {
                     DevOpr.MicAudioNGList[1].OpenThreshold = (float)this.numMic1Thrd.Value;

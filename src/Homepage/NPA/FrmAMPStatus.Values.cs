@@ -138,7 +138,15 @@ namespace WpfApp.Homepage.NPA
                 ResetProtectStatus();
                 ResetLimitEnabled();
                 ResetOutModeButton();
+                ResetWorkMode();
             }));
+        }
+
+        /// <summary>Shows in each work-mode box the mode its channel has on the device.</summary>
+        private void ResetWorkMode()
+        {
+            foreach (MyComboBox omg in OmgMap.Values)
+                omg.SelectedIndex = (int)cAMP.WholeInstance.GetWorkMode((Channel)omg.Tag);
         }
 
         private void OnView(Action action)

@@ -418,6 +418,11 @@ namespace WpfApp.Homepage.NPA
         /// </summary>
         private bool reseting;
         /// <summary>
+        /// Set while the high-impedance combo is set from the device, so that its handler sends
+        /// nothing.
+        /// </summary>
+        private bool highRFromDevice;
+        /// <summary>
         /// Last confirmed text per channel. The read handlers update it when the reply belongs to
         /// the channel that asked for a limit, and ResetTextBox(channel, type) restores from the
         /// voltage and current copies.
@@ -940,14 +945,16 @@ namespace WpfApp.Homepage.NPA
         }
 
         /// <summary>
-        /// On a device change, the combo boxes, limit buttons and boxes are reset. The amplifier
-        /// grid is shown only when the device group name contains both "AMP" and "Power".
+        /// On a device change, the combo boxes, limit buttons and boxes are reset and the new
+        /// device's parameters read. The amplifier grid is shown only when the device group name
+        /// contains both "AMP" and "Power".
         /// </summary>
         private void CSysMess_CurDeviceChanged(string guid, DataRow dr, DevOperate.DevMess dm)
         {
             ResetComboBox();
             ResetLimitEnabled();
             ResetTextBox();
+            ReadAmplifier();
             if (cSysMess.curDevice != null)
             {
                 if (cSysMess.curDevice.DevG.Contains("AMP") && cSysMess.curDevice.DevG.Contains("Power"))
@@ -1006,8 +1013,10 @@ namespace WpfApp.Homepage.NPA
                     }
                     App.Current.Dispatcher.Invoke(new System.Action(() =>
                     {
+                        highRFromDevice = true;
                         _cbiHighR.IsSelected = cAMP.WholeInstance.LCHAN39 == 0;
-                        _cbiHighR2.IsSelected = cAMP.WholeInstance.RCHAN39 == 0;
+                        _cbiHighR2.IsSelected = cAMP.WholeInstance.RCHAN39 == 1;
+                        highRFromDevice = false;
                     }));
                 }
             }
@@ -1144,6 +1153,15 @@ namespace WpfApp.Homepage.NPA
             CSysMess.CurLanguageChanged += CSysMess_CurLanguageChanged;
             CSysMess.CurDeviceChanged -= CSysMess_CurDeviceChanged;
             CSysMess.CurDeviceChanged += CSysMess_CurDeviceChanged;
+            ReadAmplifier();
+        }
+
+        /// <summary>
+        /// Reads the current device's amplifier parameters in the background; they come to the
+        /// page as they arrive (dm_DataGet).
+        /// </summary>
+        private void ReadAmplifier()
+        {
             var table = SysMess.dbSysMess.GetTable("AMP_Outline", 9);
             // Every filter accepts all parameters, so each slot passed to GetInterfacePara sees
             // the whole table.
@@ -1762,9 +1780,9 @@ namespace WpfApp.Homepage.NPA
         }
         private void tbxPowerPreviewKeyDown(object sender, KeyEventArgs e)
         {
-            // Digits, comma, decimal point and Backspace pass, as does every key whose code is at
-            // or below Enter, including Tab. All other keys are swallowed.
-            if (e.Key >= Key.D0 && e.Key <= Key.D9 || e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9 || e.Key == Key.OemComma || e.Key == Key.Decimal || e.Key == Key.Back || e.Key <= Key.Enter)
+            // Digits, the decimal point (either key) and Backspace pass, as does every key whose
+            // code is at or below Enter, including Tab. All other keys are swallowed.
+            if (e.Key >= Key.D0 && e.Key <= Key.D9 || e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9 || e.Key == Key.OemPeriod || e.Key == Key.Decimal || e.Key == Key.Back || e.Key <= Key.Enter)
             {
 
             }
@@ -1811,7 +1829,7 @@ namespace WpfApp.Homepage.NPA
         }
         private void tbxVoltagePreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key >= Key.D0 && e.Key <= Key.D9 || e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9 || e.Key == Key.OemComma || e.Key == Key.Decimal || e.Key == Key.Back || e.Key <= Key.Enter)
+            if (e.Key >= Key.D0 && e.Key <= Key.D9 || e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9 || e.Key == Key.OemPeriod || e.Key == Key.Decimal || e.Key == Key.Back || e.Key <= Key.Enter)
             {
 
             }
@@ -1931,7 +1949,7 @@ namespace WpfApp.Homepage.NPA
         }
         private void tbxCurrentPreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key >= Key.D0 && e.Key <= Key.D9 || e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9 || e.Key == Key.OemComma || e.Key == Key.Decimal || e.Key == Key.Back || e.Key <= Key.Enter)
+            if (e.Key >= Key.D0 && e.Key <= Key.D9 || e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9 || e.Key == Key.OemPeriod || e.Key == Key.Decimal || e.Key == Key.Back || e.Key <= Key.Enter)
             {
 
             }
@@ -1979,6 +1997,11 @@ namespace WpfApp.Homepage.NPA
         private void comOmg_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var ch = (Channel)((MyComboBox)sender).Tag;
+            // A mode the box was given from the device (ResetWorkMode) is not sent back.
+            if ((int)cAMP.WholeInstance.GetWorkMode(ch) == ((MyComboBox)sender).SelectedIndex)
+            {
+                return;
+            }
             if (cSysMess.curDevice.IsBasicFczSystem || cSysMess.curDevice.IsDualFczSystem)
             {
                 if (ch == Channel.CHAN50
@@ -2506,7 +2529,7 @@ namespace WpfApp.Homepage.NPA
                 if (ch == Channel.LCHAN39
                     || ch == Channel.RCHAN39)
                 {
-                    SetHighR();
+                    SetHighR(HighRParam(ch));
                 }
             }
             else
@@ -2517,7 +2540,7 @@ namespace WpfApp.Homepage.NPA
                 {
                     case 190:
                     case 200:
-                        SetHighR();
+                        SetHighR(HighRParam(ch));
                         break;
                 }
             }
@@ -2527,8 +2550,28 @@ namespace WpfApp.Homepage.NPA
         {
             if (e.Key == Key.Enter)
             {
-                SetHighR();
+                SetHighR(HighRParam((Channel)((NumberTextBox)sender).Tag));
             }
+        }
+
+        /// <summary>The high-impedance range parameter of a box's side (LCHAN39 or RCHAN39).</summary>
+        private static Rs HighRParam(Channel ch)
+        {
+            return ch == Channel.RCHAN39 ? Rs.RCHAN39 : Rs.LCHAN39;
+        }
+
+        /// <summary>
+        /// The range chosen goes to both sides, as the combo shows both (ResetComboBox); nothing
+        /// is sent while it is set from the device.
+        /// </summary>
+        private void comHighR_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (highRFromDevice)
+            {
+                return;
+            }
+            SetHighR(Rs.LCHAN39);
+            SetHighR(Rs.RCHAN39);
         }
         #endregion
         /// <summary>
@@ -2544,11 +2587,12 @@ namespace WpfApp.Homepage.NPA
                     App.Current.Dispatcher.Invoke(new System.Action(() =>
                     {
                         var dm = val.ToString("0.000");
-                        // Every voltage and impedance summary field shows the latest value,
-                        // whichever channel it came from.
-                        tbxChan50.txtCAMP.Text=tbxChan51.txtCAMP.Text=tbxChan52.txtCAMP.Text=tbxChan53.txtCAMP.Text=
-                        tbxChan60.txtCAMP.Text=tbxChan61.txtCAMP.Text=tbxChan62.txtCAMP.Text=tbxChan63.txtCAMP.Text=tbxChan70.txtCAMP.Text=
-                        tbxChan71.txtCAMP.Text=tbxChan72.txtCAMP.Text=tbxChan73.txtCAMP.Text=dm;
+                        // The summary field of chan (tbxChan10 … tbxChan73) shows its latest value.
+                        NumberTextBox latest = FindName("tbx" + chan) as NumberTextBox;
+                        if (latest != null)
+                        {
+                            latest.txtCAMP.Text = dm;
+                        }
                         // A °C reading for Chan10 or Chan20 fills the four temperature boxes of its
                         // side, to two decimals with a °C suffix.
                         if (unit == "°C" && chan.Contains("Chan10"))
@@ -2657,26 +2701,27 @@ namespace WpfApp.Homepage.NPA
             }
         }
         /// <summary>
-        /// Sends range 0 or 1 for the selected item, then re-selects the item that matches RCHAN39,
-        /// so the combo reflects the device state.
+        /// Sends range 0 or 1 for the selected item to the side's parameter reg, then re-selects
+        /// the item that matches what the device keeps there, so the combo reflects the device
+        /// state.
         /// </summary>
-        private void SetHighR()
+        private void SetHighR(Rs reg)
         {
             if (cAMP.WholeInstance != null)
             {
                 if (_cbiHighR.IsSelected)
                 {
-                    cAMP.WholeInstance.SetH_Impedance(Rs.LCHAN39, 0);
+                    cAMP.WholeInstance.SetH_Impedance(reg, 0);
                 }
                 else if (_cbiHighR2.IsSelected)
                 {
-                    cAMP.WholeInstance.SetH_Impedance(Rs.LCHAN39, 1);
+                    cAMP.WholeInstance.SetH_Impedance(reg, 1);
                 }
-                if (cAMP.WholeInstance.RCHAN39 == 0)
+                if (cAMP.WholeInstance.GetParam(reg) == 0)
                 {
                     _cbiHighR.IsSelected = true;
                 }
-                else if (cAMP.WholeInstance.RCHAN39 == 1)
+                else if (cAMP.WholeInstance.GetParam(reg) == 1)
                 {
                     _cbiHighR2.IsSelected = true;
                 }

@@ -128,6 +128,7 @@ namespace WpfApp.Homepage.NPA
             // The control subscribes to the shared language event and never unsubscribes, so it
             // stays referenced for as long as _CSysMess lives.
             _CSysMess.CurLanguageChanged += new CSysMess.CurLanguageChangedEventHandler(CSysMess_CurLanguageChanged);
+            CSysMess.CurDeviceChanged += CSysMess_CurDeviceChanged;
         }
         private void CSysMess_CurLanguageChanged()
         {
@@ -257,24 +258,25 @@ namespace WpfApp.Homepage.NPA
 
         private void btnInitON_Click(object sender, RoutedEventArgs e)
         {
-            // The reseting flag blocks repeated reset requests; it is never cleared in this class,
-            // so only the first reset click of either kind takes effect.
-            if(!reseting)
+            // The reseting flag blocks repeated reset requests while one is being sent; with no
+            // device selected nothing is sent.
+            if(!reseting && Mess != null)
             {
                 reseting = true;
-                // Mess is read without a null check, so this assumes a device is selected.
                 Mess.ReSystem(true);
                 ResetButton();
+                reseting = false;
             }
         }
 
         private void btnInitOFF_Click(object sender, RoutedEventArgs e)
         {
-            if(!reseting)
+            if(!reseting && Mess != null)
             {
                 reseting = true;
                 Mess.ReSystem(false);
                 ResetButton();
+                reseting = false;
             }
         }
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1822:MarkMembersAsStatic")]

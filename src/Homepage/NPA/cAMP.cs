@@ -256,6 +256,12 @@ namespace WpfApp.Homepage.NPA
             Send(AmpKeys.DeviceKey(ch, AmpKeys.Current), value, false);
         }
 
+        /// <summary>A channel's work mode (its key with "_MODE"); Transparent while the device has given none.</summary>
+        public Work_Mode GetWorkMode(Channel ch)
+        {
+            return (Work_Mode)(int)Number(AmpKeys.DeviceKey(ch, 0) + "_MODE");
+        }
+
         /// <summary>Sets a channel's work mode (its key with "_MODE"); when wait, waits for the device's answer.</summary>
         public void SetWorkMode(bool wait, Channel ch, Work_Mode mode)
         {
@@ -274,10 +280,10 @@ namespace WpfApp.Homepage.NPA
             return Flag(side + "CHAN" + AmpKeys.Power + i + "_LIMIT");
         }
 
-        /// <summary>Sets the high-impedance range (0 or 1) of the parameter reg.</summary>
+        /// <summary>Sets the high-impedance range (0 or 1) of the parameter reg, waiting for the device's answer.</summary>
         public void SetH_Impedance(Rs reg, int range)
         {
-            Send(reg.ToString(), range, false);
+            Send(reg.ToString(), range, true);
         }
 
         #endregion
