@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Text;
 using System.Windows;
 using DataBase;
 using DevOperate;
@@ -85,8 +84,6 @@ namespace WpfApp
         {
             if (_linkPage == null)
             {
-                // A renamed device is sent its name in GB2312.
-                Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
                 _linkPage = new WpfApp.LinkPage.LinkPage();
                 DataTable groups = new DataTable("LinkGroup");
                 foreach (string c in new[] { "ID", "GroupName", "CallType" })
