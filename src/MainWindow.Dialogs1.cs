@@ -81,9 +81,20 @@ namespace WpfApp
             DevDataOpr.Inst.Refresh(row);
         }
 
+        /// <summary>The devices listed: those the user removes are taken off the list and the monitor.</summary>
         private void mnuVirtualDevices_Click(object sender, RoutedEventArgs e)
         {
-            ShowDialogOf(new FrmVirtualDeviceManage());
+            FrmVirtualDeviceManage dialog = new FrmVirtualDeviceManage { Devices = _deviceRows.ToList() };
+            if (ShowDialogOf(dialog) != true)
+                return;
+            foreach (DataRow row in dialog.Removed)
+            {
+                _deviceRows.Remove(row);
+                WpfApp.Control.DeviceItem item = monitor.Items.FirstOrDefault(i => i.Guid == (string)row[DataBase.ParameterField.guid]);
+                if (item != null)
+                    monitor.DeleteDevice(item);
+            }
+            ((System.Windows.Data.ListCollectionView)lvwDevices.ItemsSource).Refresh();
         }
 
         /// <summary>The language: the one chosen is in use once the window closes.</summary>

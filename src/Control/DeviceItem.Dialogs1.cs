@@ -107,6 +107,9 @@ namespace WpfApp.Control
             {
                 dm.Name = row[ScanNetWorkDev.NameKey] as string;
                 FactName = dm.Name;
+                // The device list, and the item when the devices are shown again, go by the row's name.
+                if (Row != null)
+                    Row[DataBase.ParameterField.Name] = dm.Name;
             }
             else
                 FrmMessageBox.Show("The device did not keep the new names.", FactName);

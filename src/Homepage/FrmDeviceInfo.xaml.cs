@@ -91,7 +91,8 @@ namespace WpfApp.Homepage
                 this.tbxIP.Text = Row["IP"].ToString();
                 // The present field also shows the device id.
                 this.tbxPresent.Text = Mess.DeviceID;
-                this.tbxGroup.Text = Row["GROUP"].ToString();
+                // The group is the one the device keeps (the device name dialog writes it there).
+                this.tbxGroup.Text = Mess.ValueOrReadLinked(ScanNetWorkDev.GroupKey) as string ?? "";
                 if (Row["NAME"] != null)
                 {
                     this.tbxName.Text = Row["NAME"].ToString();
@@ -202,17 +203,19 @@ namespace WpfApp.Homepage
         /// <param name="name"></param>
         public static void UpdateName(DataRow dr, String name)
         {
+            // With no device chosen there is none to rename.
+            if (dr == null)
+                return;
             // The old name is captured before the overwrite because the SQL WHERE clause matches
             // on it.
             string oldName = dr["NAME"].ToString();
-            using (CfgINIFile ini = new CfgINIFile())
+            // The name is written to the device, as the device name dialog does; the device and its
+            // row go by it once the device keeps it.
+            DevMess mess = DevMess.OfRow(dr);
+            if (mess == null || !mess.Write(ScanNetWorkDev.NameKey, name))
             {
-                // The INI entry is keyed by device id under DEVICEINFO.
-                if (ini.OpenIni(ParamConfigPath.DEVICEDATABASE))
-                {
-                    ini.WriteIniData("DEVICEINFO", dr["DEVICEID"].ToString(), name);
-                    ini.UpdateFile();
-                }
+                COperationManager.GetInstance().UpdateMessage(String.Format("Update device name failed!{0}-->{1}", oldName, name), LogType.INFO);
+                return;
             }
             string s = String.Format("UPDATE DEVICES SET NAME=\'{0}\' WHERE DEVICEID=\'{1}\' AND NAME=\'{2}\';\r\n", EscapeSql(name), EscapeSql(dr["DEVICEID"].ToString()), EscapeSql(oldName));
             string sqlfile = Environment.CurrentDirectory + "/" + ParamPublish.SQLPATH;

@@ -69,7 +69,7 @@ namespace WpfApp.Form.SubForm
 
         /// <summary>
         /// Builds link properties from the selected button. They are stored, and the dialog
-        /// accepts, only for TCP, UDP, or when UCom.Serial is true.
+        /// accepts, only for TCP, UDP, or when UCom.Serial is true; else the user is told.
         /// </summary>
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
@@ -88,15 +88,10 @@ namespace WpfApp.Form.SubForm
                         {
                             pty.ComType = UComType.USB;
                         }
-                        else if (btnTCP.IsSelected)
+                        else if (btnTCP.IsSelected || btnUDP.IsSelected)
                         {
-                            pty.ComType = UComType.TCP;
-                            pty.ServerAddr = comPrimary.Text;
-                            pty.ClientAddr = comSecond.Text;
-                            pty.Port = FrmMain.Instance.OptionData.TCP_Port.ToString();
-                        }
-                        else if (btnUDP.IsSelected)
-                        {
+                            // The devices are reached over UDP only (DevInterface): TCP is taken as
+                            // UDP at the TCP port, and the link is told as UDP.
                             pty.ComType = UComType.UDP;
                             // Item 0 is the "none" entry, so only indexes above 0 map to an
                             // adapter.
@@ -123,12 +118,16 @@ namespace WpfApp.Form.SubForm
                                     }
                                 }
                             }
-                            pty.Port = FrmMain.Instance.OptionData.UDP_Port.ToString();
+                            pty.Port = (btnTCP.IsSelected ? FrmMain.Instance.OptionData.TCP_Port : FrmMain.Instance.OptionData.UDP_Port).ToString();
                         }
                         if (UCom.Serial == true || pty.ComType == UComType.TCP || pty.ComType == UComType.UDP)
                         {
                             this.DialogResult = true;
                             UCom.Property = pty;
+                        }
+                        else
+                        {
+                            FrmMessageBox.Show("This computer has no serial port.", this.Title);
                         }
                     }
                     break;
@@ -230,13 +229,16 @@ namespace WpfApp.Form.SubForm
                                 break;
                             }
                         }
-                        // These assignments run after the matching loops, so they decide the final
-                        // selection.
-                        if (comPrimary.Items.Count > 0)
+                        // Where no saved card is found, the first card is the primary and the last
+                        // the secondary.
+                        if (comPrimary.SelectedIndex < 0 && comPrimary.Items.Count > 0)
                             comPrimary.SelectedIndex = 1;
-                        if (comSecond.Items.Count > 0)
+                        if (comSecond.SelectedIndex < 0 && comSecond.Items.Count > 0)
                             comSecond.SelectedIndex = comSecond.Items.Count - 1;
                         AddCom();
+                        // The saved kind of link is shown chosen.
+                        UComType kind = UCom.GetOptionPTY().ComType;
+                        SetSelected(kind == UComType.Serial ? btnCOM : kind == UComType.USB ? btnUSB : btnUDP);
                     }
                     break;
                 default:

@@ -64,6 +64,9 @@ namespace WpfApp.Form.SubForm
         private bool SetPortParaSucc = false;
         private bool RestartDevSucc = false;
 
+        /// <summary>Set by the reply handler when the device did not keep a setting sent since the last ShowSaved.</summary>
+        private bool SetParaFailed = false;
+
         #region ctor
 
         public FrmDeviceManage()
@@ -147,9 +150,10 @@ namespace WpfApp.Form.SubForm
                 this.NetDevList[devKey].Name = this.NetDevList[devKey].Name ?? "";
                 this.NetDevList[devKey].Group = this.NetDevList[devKey].Group ?? "";
 
-                // Single quotes are doubled to escape them in the DataTable filter, for example
-                // O'Neil becomes O''Neil. Only the first matching row is used.
-                DataRow[] rows = Config.Instance.ConfigDataset.Tables[0].Select("DeviceName='" + this.NetDevList[devKey].Name.Replace("'", "''") + "' AND DeviceGroup='" + this.NetDevList[devKey].Group.Replace("'", "''") + "'");
+                // The device's row is found by its key (ControllerName), so of two devices with one
+                // name and group the chosen one is edited. Single quotes are doubled to escape them
+                // in the DataTable filter.
+                DataRow[] rows = Config.Instance.ConfigDataset.Tables[0].Select("ControllerName='" + devKey.Replace("'", "''") + "'");
                 if (rows != null && rows.Length > 0)
                 {
                     this.SetDeviceInfo(rows[0]);//设备信息
@@ -236,7 +240,7 @@ namespace WpfApp.Form.SubForm
             {
                 HelperNetInstance.ScanNetWorkDevInstance.SendNetDeviceSetPara(currentNetDev, null, "0.0.0.0", null, null, null);
 
-                FrmMessageBox.Show("设置成功！", LanguageHelper.TranslateString(null, "t008"));
+                ShowSaved("设置成功！");
             }
             else
             {
@@ -283,8 +287,8 @@ namespace WpfApp.Form.SubForm
                         System.Threading.Thread.Sleep(500);
                     }
 
-                // This message is shown after the sends, whatever the device replied.
-                FrmMessageBox.Show("设置成功！", LanguageHelper.TranslateString(null, "t008"));
+                // The message is shown after the sends, as the device replied.
+                ShowSaved("设置成功！");
                 
             }
             else
@@ -327,7 +331,7 @@ namespace WpfApp.Form.SubForm
                         System.Threading.Thread.Sleep(500);
                     }
 
-                FrmMessageBox.Show("设置生效！", LanguageHelper.TranslateString(null, "t008"));
+                ShowSaved("设置生效！");
             }
             else
             {
@@ -369,7 +373,7 @@ namespace WpfApp.Form.SubForm
                         System.Threading.Thread.Sleep(500);
                     }
 
-                FrmMessageBox.Show("设置生效！", LanguageHelper.TranslateString(null, "t008"));
+                ShowSaved("设置生效！");
             }
             else
             {
@@ -451,6 +455,8 @@ namespace WpfApp.Form.SubForm
 
             if ((buffer[1] == 2 || buffer[1] == 3 || buffer[1] == 4 || buffer[1] == 5) && buffer[2] == sendmsgTmp[2])  //[1] 2,3,4,5接收  2设置IP 3设置通道信息 4设置功能模式 5重启
             {
+                if (buffer[3] != 1)
+                    SetParaFailed = true;
                 if (buffer[1] == 2)
                 {
                     if (buffer[3] == 1)
@@ -480,6 +486,16 @@ namespace WpfApp.Form.SubForm
         }
 
         static ManualResetEvent saveDone = new ManualResetEvent(false);
+
+        /// <summary>Tells the user text when the device kept every setting sent since the last call, else that saving failed.</summary>
+        private void ShowSaved(string text)
+        {
+            if (SetParaFailed)
+                FrmMessageBox.Show("保存失败!", "提示信息");
+            else
+                FrmMessageBox.Show(text, LanguageHelper.TranslateString(null, "t008"));
+            SetParaFailed = false;
+        }
 
         #endregion
 

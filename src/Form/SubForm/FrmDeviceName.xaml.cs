@@ -68,13 +68,12 @@ namespace WpfApp.Form.SubForm
 
             try
             {
+                // int.Parse throws on empty, non-numeric or out-of-Int32 text. The catch keeps the
+                // dialog open, and nothing has been written to the row by then.
+                int group = int.Parse(this.txtDeviceGroup.Text);
+
                 curRow["devName"] = this.txtDeviceName.Text;
                 curRow["factoryName"] = this.txtFactoryName.Text;
-
-                // int.Parse throws on empty, non-numeric or out-of-Int32 text. The catch keeps the
-                // dialog open, but devName and factoryName have already been written to the row by
-                // then.
-                int group = int.Parse(this.txtDeviceGroup.Text);
 
                 //编组范围： 1-99
                 if (group < 1 || group > 99)

@@ -79,17 +79,17 @@ namespace WpfApp.Form.SubForm
             {                   
                 // The checks run in order and stop at the first failure, so only one message box
                 // appears at a time.
-                if (!this.ValidateIP(this.tbxIP.Text))
+                if (!this.ValidateIP(this.tbxIP.GetIP(), 1))
                 {
                     FrmMessageBox.Show(LanguageHelper.TranslateString(null, "m001") + "(" + LanguageHelper.TranslateString(null, "p001") + ")", LanguageHelper.TranslateString(null, "t001"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
                     return;
                 }
-                else if (!this.ValidateSubnetmask(this.tbxSubnetmask.Text))
+                else if (!this.ValidateSubnetmask(this.tbxSubnetmask.GetIP()))
                 {
                     FrmMessageBox.Show(LanguageHelper.TranslateString(null, "m002") + "(" + LanguageHelper.TranslateString(null, "p002") + ")", LanguageHelper.TranslateString(null, "t002"));
                     return;
                 }
-                else if (!this.ValidateIP(this.tbxGateway.Text))
+                else if (!this.ValidateIP(this.tbxGateway.GetIP(), 0))
                 {
                     FrmMessageBox.Show(LanguageHelper.TranslateString(null, "m003") + "(" + LanguageHelper.TranslateString(null, "p001") + ")");
                     return;
@@ -139,6 +139,10 @@ namespace WpfApp.Form.SubForm
         private void LoadDevInfo(NetDev netDev)
         {
             this.currentNetDev = netDev;
+            // The device's function modes, as its description names them (mode 1 first).
+            DevMess dm = ScanNetWorkDev.DeviceAt(netDev.Address);
+            if (dm != null && dm.DevParams.TryGetValue(ScanNetWorkDev.ModeKey, out ParamsDefine modes))
+                modes.defines.ForEach(d => this.comMode.Items.Add(d.Name));
             this.tbxIP.SetIP(netDev.IP);
             this.tbxSubnetmask.SetIP(netDev.Subnetmask);
             this.tbxGateway.SetIP(netDev.Gateway);
@@ -159,19 +163,27 @@ namespace WpfApp.Form.SubForm
             return true;
         }
 
-        private bool ValidateIP(string validateString)
+        /// <summary>
+        /// Whether the dotted address is a host address (NetCard.IsValidAddress kind 4); required 1
+        /// when it may not be 0.0.0.0, as FrmDeviceManage checks the IP (1) and gateway (0).
+        /// </summary>
+        private bool ValidateIP(string validateString, int required)
         {
-            return true;
+            return NetCard.IsValidAddress(validateString, required, 4);
         }
 
         private bool ValidateSubnetmask(string validateString)
         {
-            return true;
+            return NetCard.IsValidAddress(validateString, 1, 2);
         }
 
+        /// <summary>
+        /// Whether the MAC is six hex pairs joined by "-" (p003) or ":", or none was read (the box is
+        /// read-only and the MAC is not sent).
+        /// </summary>
         private bool ValidateMAC(string validateString)
         {
-            return true;
+            return validateString.Length == 0 || System.Text.RegularExpressions.Regex.IsMatch(validateString, "^([0-9A-F]{2}[-:]){5}[0-9A-F]{2}$");
         }
 
         /// <summary>
