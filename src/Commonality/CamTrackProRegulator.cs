@@ -50,6 +50,23 @@ namespace WpfApp.Commonality
         public static byte MicNum { get; set; }
         public static byte DefaultMic { get; set; }
 
+        /// <summary>
+        /// Takes the settings the device keeps (those Send writes; what it has not got as Send's
+        /// defaults) as the ones chosen, and keeps those of the first port in Param.
+        /// </summary>
+        public void Load()
+        {
+            DevMess dm = Device.Device;
+            Param.Port = Port = Convert.ToInt32(Read(dm, Key + "_PORT") ?? 0);
+            Param.Address = Address = Convert.ToByte(Read(dm, Key + "_ADDRESS") ?? 0);
+            Param.Protocol = Protocol = Convert.ToByte(Read(dm, Key + "_PROTOCOL") ?? 1);
+            Port2 = Convert.ToInt32(Read(dm, Key + "_PORT2") ?? 0);
+            Address2 = Convert.ToByte(Read(dm, Key + "_ADDRESS2") ?? 0);
+            Protocol2 = Convert.ToByte(Read(dm, Key + "_PROTOCOL2") ?? 1);
+            MicNum = Convert.ToByte(Read(dm, Key + "_MICNUM") ?? 0);
+            DefaultMic = Convert.ToByte(Read(dm, Key + "_DEFMIC") ?? 0);
+        }
+
         /// <summary>Writes the settings chosen to the device and keeps those of the first port in Param; true when the device kept them all.</summary>
         public bool Send()
         {

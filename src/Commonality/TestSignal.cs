@@ -8,8 +8,8 @@ namespace WpfApp.Commonality
     /// <summary>
     /// A device's test signal generator: white noise (0), pink noise (1) or a sine (2), its level
     /// for each, the sine's frequency and the sources it is fed to; each setting is a parameter of
-    /// the device (TEST_SIGNAL_TYPE, TEST_SIGNAL_LEVELn, TEST_SIGNAL_FREQ), written in the
-    /// background.
+    /// the device (TEST_SIGNAL_TYPE, TEST_SIGNAL_LEVELn, TEST_SIGNAL_FREQ, TEST_SIGNAL_SELECTED),
+    /// written in the background.
     /// </summary>
     public class TestSignal
     {
@@ -17,6 +17,7 @@ namespace WpfApp.Commonality
         private static readonly Dictionary<string, uint> Sources = new Dictionary<string, uint>();
 
         private readonly ParamsDefine _cmd;
+        private bool _selected;
 
         public TestSignal(DevOperateUnracked device)
         {
@@ -37,8 +38,16 @@ namespace WpfApp.Commonality
             get { return Device.code; }
         }
 
-        /// <summary>Whether the generator is picked out.</summary>
-        public bool Selected { get; set; }
+        /// <summary>Whether the generator is picked out (written to the device as TEST_SIGNAL_SELECTED).</summary>
+        public bool Selected
+        {
+            get { return _selected; }
+            set
+            {
+                _selected = value;
+                Write(Title, "TEST_SIGNAL_SELECTED", value);
+            }
+        }
 
         /// <summary>How many generators there are.</summary>
         public static int ReguParNum

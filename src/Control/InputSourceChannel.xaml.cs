@@ -77,7 +77,7 @@ namespace WpfApp.Control
         /// </summary>
         private void comSource_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-
+            SelectedChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 }

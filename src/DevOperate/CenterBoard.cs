@@ -101,11 +101,15 @@ namespace DevOperate
             { "Input", "Input" }, { "Output", "Output" }, { "Bus", "Bus" }, { "Register", "Register" }, { "Extend", "Register|Extend" },
         };
 
-        /// <summary>The controls, by the type they belong to (Name: their text key).</summary>
+        /// <summary>
+        /// The controls, by the type they belong to (Name: their text key, or their name where the
+        /// language has no text; Output's are the names the centre control dialog codes).
+        /// </summary>
         public static List<CenterBoardControlItem> ControlList { get; } = new List<CenterBoardControlItem>
         {
             new CenterBoardControlItem("Input", "Mute"), new CenterBoardControlItem("Input", "Gain"),
-            new CenterBoardControlItem("Output", "Mute"), new CenterBoardControlItem("Output", "Gain"),
+            new CenterBoardControlItem("Output", "GPIO Dir"), new CenterBoardControlItem("Output", "GPIO Out"),
+            new CenterBoardControlItem("Output", "Display"), new CenterBoardControlItem("Output", "Reg Set"),
             new CenterBoardControlItem("Bus", "Route"), new CenterBoardControlItem("Register", "Enable"),
             new CenterBoardControlItem("Extend", "Preset"),
         };

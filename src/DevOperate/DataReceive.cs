@@ -64,10 +64,22 @@ namespace DevOperate
             return "CAMERA" + channel + "_SET";
         }
 
-        /// <summary>The key a camera setting (the sub-channel byte and the setting's code) is written under.</summary>
-        public static string CameraParamKey(byte subChannel, byte code)
+        /// <summary>
+        /// Where a camera setting (by its code: threshold 0x0F, attack 0x10, release 0x08) starts in
+        /// the settings bytes (ProCameraFunctionSet), before the sub-channel's two bytes are added.
+        /// </summary>
+        private static readonly System.Collections.Generic.Dictionary<byte, int> CameraSetPlaces = new System.Collections.Generic.Dictionary<byte, int>
         {
-            return "CAMERA_" + subChannel.ToString("X2") + "_" + code.ToString("X2");
+            { 0x0F, 0 }, { 0x10, 8 }, { 0x08, 16 },
+        };
+
+        /// <summary>A copy of the bytes the current device keeps under key (read when not held), at least length long.</summary>
+        private static byte[] CameraBytes(string key, int length)
+        {
+            byte[] held = DevMess.CurDevMess?.ValueOrReadLinked(key) as byte[] ?? new byte[0];
+            byte[] bytes = new byte[System.Math.Max(length, held.Length)];
+            held.CopyTo(bytes, 0);
+            return bytes;
         }
 
         /// <summary>Asks the device again for a camera channel's status; the inputs outside mask are reported off.</summary>
@@ -113,10 +125,31 @@ namespace DevOperate
             Send("CAMERA_SET_ACK", new byte[] { address, reserved, err }, 0);
         }
 
-        /// <summary>Writes a camera setting: function func, setting code, of the sub-channel (channel &lt;&lt; 4 plus its part).</summary>
+        /// <summary>
+        /// Writes a camera setting (function func, setting code) of the sub-channel (channel &lt;&lt; 4
+        /// plus its part) into the settings of camera channel 0, which the settings report reads:
+        /// the value's two bytes (low first) at the setting's place for the channel, and the
+        /// channel in the high nibble of byte 0.
+        /// </summary>
         public void AckWaitReadCamera(byte address, byte reserved, byte subChannel, byte func, byte code, ushort value)
         {
-            Send(CameraParamKey(subChannel, code), (int)(short)value, func);
+            byte[] set = CameraBytes(CameraSetKey(0), 24);
+            int at = CameraSetPlaces[code] + ((subChannel >> 4) << 1);
+            set[at] = (byte)value;
+            set[at + 1] = (byte)(value >> 8);
+            set[0] = (byte)((set[0] & 0x0F) | (subChannel & 0xF0));
+            Send(CameraSetKey(0), set, func);
+        }
+
+        /// <summary>
+        /// Turns bits of a byte of a camera channel's status on or off on the device, which the
+        /// status report reads (byte 0 bit 7: the camera on; byte 1: its inputs).
+        /// </summary>
+        public void WriteCameraStatus(byte channel, int index, byte bits, bool on)
+        {
+            byte[] status = CameraBytes(CameraStatusKey(channel), 3);
+            status[index] = (byte)(on ? status[index] | bits : status[index] & ~bits);
+            Send(CameraStatusKey(channel), status, 0);
         }
 
         /// <summary>

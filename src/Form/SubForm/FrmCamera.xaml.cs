@@ -207,13 +207,14 @@ namespace WpfApp.Form.SubForm
 
         /// <summary>
         /// The slider Tag picks the command. The digit before the dash is added to the channel
-        /// nibble, and the part after the dash is the parameter code.
+        /// nibble, and the part after the dash is the parameter code. The sender is the inner
+        /// slider of the NewStyleSlider the handler is hung on.
         /// </summary>
         void slider_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             try
             {
-                NewStyleSlider slider = sender as NewStyleSlider;
+                NewStyleSlider slider = Array.Find(new[] { sliderThrd, sliderAttack, sliderRelease }, s => s.slMainGain == sender);
                 if (slider == null)
                     return;
                 DevMess dm = DevMess.GetCurInfo();
@@ -236,6 +237,21 @@ namespace WpfApp.Form.SubForm
                 }
             }
             catch (Exception ex) { }
+        }
+
+        /// <summary>Turns the camera on or off (bit 7 of its status byte 0).</summary>
+        private void btnOnOff_Click(object sender, RoutedEventArgs e)
+        {
+            btnOnOff.IsSelected = !btnOnOff.IsSelected;
+            DataReceive.Instance.WriteCameraStatus(0, 0, 0x80, btnOnOff.IsSelected);
+        }
+
+        /// <summary>Turns an input on or off (bit i of the status byte 1 for ButtonList[i]).</summary>
+        private void btnIn_Click(object sender, RoutedEventArgs e)
+        {
+            SelectableButton button = (SelectableButton)sender;
+            button.IsSelected = !button.IsSelected;
+            DataReceive.Instance.WriteCameraStatus(0, 1, (byte)(1 << Array.IndexOf(ButtonList, button)), button.IsSelected);
         }
 
         SelectableButton[] ButtonList;

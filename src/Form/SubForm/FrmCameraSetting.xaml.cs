@@ -34,8 +34,10 @@ namespace WpfApp.Form.SubForm
         }
 
         /// <summary>
-        /// Fills the port and protocol lists first, then selects the saved port, address and
-        /// protocol of the ParamsDefine whose Channel matches this window's Title.
+        /// Fills the port and protocol lists first, then takes the settings the device keeps
+        /// (CamTrackProRegulator.Load) and selects them: the first camera's port, address and
+        /// protocol from the ParamsDefine whose Channel matches this window's Title, the second
+        /// camera's and the microphones' from CamTrackProRegulator.
         /// </summary>
         private void FrmCameraSetting_Loaded(object sender, RoutedEventArgs e)
         {;
@@ -51,26 +53,29 @@ namespace WpfApp.Form.SubForm
             // form stays only partly filled.
             try
             {
+                this.Regulator?.Load();
                 foreach (ParamsDefine d in CodeManage.g_DeviceParam.regulateParams)
                 {
                     if (d.Channel == this.Title)
                     {
                         this.comDefault.SelectedValue = CodeMapping.Find(d.Port, this.comPort.CodeTable);
-                        this.comDefault2.SelectedValue = CodeMapping.Find(d.Port, this.comPort2.CodeTable);
+                        this.comDefault2.SelectedValue = CodeMapping.Find(CamTrackProRegulator.Port2, this.comPort2.CodeTable);
                         this.comPort.SelectedValue = CodeMapping.Find(d.Port, this.comPort.CodeTable);
-                        this.comPort2.SelectedValue = CodeMapping.Find(d.Port, this.comPort2.CodeTable);
+                        this.comPort2.SelectedValue = CodeMapping.Find(CamTrackProRegulator.Port2, this.comPort2.CodeTable);
                         // The address list depends on the port, so ItemsSource is set before
                         // SelectedValue; a value chosen from an older list would not match.
                         this.comAddress.ItemsSource = InSetting.AddressSet(CodeMapping.Find(d.Port, this.comPort.CodeTable));
-                        this.comAddress2.ItemsSource = InSetting.AddressSet(CodeMapping.Find(d.Port, this.comPort2.CodeTable));
+                        this.comAddress2.ItemsSource = InSetting.AddressSet(CodeMapping.Find(CamTrackProRegulator.Port2, this.comPort2.CodeTable));
                         // d.Address is used as an index into the address set, so it has to be less
                         // than the number of addresses for that port.
                         this.comAddress.SelectedValue = InSetting.AddressSet(CodeMapping.Find(d.Port, this.comPort.CodeTable))[d.Address];
-                        this.comAddress2.SelectedValue = InSetting.AddressSet(CodeMapping.Find(d.Port, this.comPort2.CodeTable))[d.Address];
+                        this.comAddress2.SelectedValue = InSetting.AddressSet(CodeMapping.Find(CamTrackProRegulator.Port2, this.comPort2.CodeTable))[CamTrackProRegulator.Address2];
                         // CodeMapping.Find gives a position in the code table, and that position
                         // must be a valid index into proList.
                         this.comProtocol.SelectedValue = this.proList[CodeMapping.Find(d.Protocol, this.comProtocol.CodeTable)];
-                        this.comProtocol2.SelectedValue = this.proList2[CodeMapping.Find(d.Protocol, this.comProtocol2.CodeTable)];
+                        this.comProtocol2.SelectedValue = this.proList2[CodeMapping.Find(CamTrackProRegulator.Protocol2, this.comProtocol2.CodeTable)];
+                        this.comMicNum.SelectedIndex = CamTrackProRegulator.MicNum;
+                        this.comDefMic.SelectedIndex = CamTrackProRegulator.DefaultMic;
                     }
                 }
             }
@@ -92,6 +97,10 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         private void ComMicNum_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (this.loading)
+            {
+                return;
+            }
             for (int i = 0; i < CamTrackProRegulator.ReguParNum; i++)
             {
                 if (CodeManage.g_CamTrackProRegulator[i].Title == this.Title)
@@ -135,8 +144,19 @@ namespace WpfApp.Form.SubForm
             }
         }
 
+        /// <summary>
+        /// Keeps the speed in slot 3 of the camera parameter; it goes with the next move. The
+        /// sender is the inner slider of sliderSpeed.
+        /// </summary>
         private void SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            foreach (ParamsDefine d in CodeManage.g_DeviceParam.regulateParams)
+            {
+                if (d.Channel == this.Title)
+                {
+                    d.Commd(3, (int)this.sliderSpeed.SliderValue);
+                }
+            }
         }
 
         private void comDefMic_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -149,8 +169,8 @@ namespace WpfApp.Form.SubForm
         {
         }
         /// <summary>
-        /// type is not used here; only the ParamsDefine and the CAMERA_PRESET control type are
-        /// passed on.
+        /// Sends the CAMERA_PRESET command with type (0 save, 2 recall, 3 clear) in slot 5 of the
+        /// camera parameter.
         /// </summary>
         private void SendPreset(byte type)
         {
@@ -158,6 +178,7 @@ namespace WpfApp.Form.SubForm
             {
                 if (d.Channel == this.Title)
                 {
+                    d.Commd(5, type);
                     // Sending runs on a background thread so the UI thread does not wait on TCP,
                     // and the thread does not keep the process alive on exit.
                     Thread thread = new Thread((ParameterizedThreadStart)delegate (object v)
@@ -183,8 +204,8 @@ namespace WpfApp.Form.SubForm
             this.SendPreset(3);
         }
         /// <summary>
-        /// Slot 0 of the device value holds the iris command, slot 1 focus, slot 2 zoom and slot 4
-        /// the motion direction.
+        /// Slot 0 of the device value holds the iris command, slot 1 focus, slot 2 zoom, slot 3 the
+        /// speed and slot 4 the motion direction; 0 stops.
         /// </summary>
         private void CamIrisSet(byte iris)
         {
@@ -265,8 +286,7 @@ namespace WpfApp.Form.SubForm
             }
         }
         /// <summary>
-        /// The mouse-up handlers only clear the button highlight and send no stop command to the
-        /// camera.
+        /// The mouse-up handlers clear the button highlight and stop the camera's move (0).
         /// </summary>
         private void Motion_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
@@ -275,6 +295,7 @@ namespace WpfApp.Form.SubForm
             {
                 selectableButton.IsSelected = false;
             }
+            this.CamMotionSet(0);
         }
         private void btnLeft_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
@@ -342,6 +363,7 @@ namespace WpfApp.Form.SubForm
             {
                 selectableButton.IsSelected = false;
             }
+            this.CamZoomSet(0);
         }
 
         private void btnFocusIn_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
@@ -370,6 +392,7 @@ namespace WpfApp.Form.SubForm
             {
                 selectableButton.IsSelected = false;
             }
+            this.CamFocusSet(0);
         }
 
         private void btnIrisClose_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
@@ -398,6 +421,7 @@ namespace WpfApp.Form.SubForm
             {
                 selectableButton.IsSelected = false;
             }
+            this.CamIrisSet(0);
         }
 
         /// <summary>

@@ -25,6 +25,15 @@ namespace WpfApp.Form.SubForm
         byte frameEnd;
         UInt16 valType;
         UInt16 valControl;
+        /// <summary>
+        /// Set while comControl is filled again, so that its SelectionChanged handler does not run
+        /// for the changes the filling makes.
+        /// </summary>
+        private bool filling;
+        /// <summary>The key of the control chosen last; the registers listed under "Reg Set" keep it.</summary>
+        private string control;
+        /// <summary>The boxes of the numbers the frame carries, the last made (the combos of types 0 to 2, the byte boxes of 3 and 4).</summary>
+        private readonly List<System.Windows.Controls.Control> numberBoxes = new List<System.Windows.Controls.Control>();
 
         public FrmCenterControl()
         {
@@ -55,8 +64,10 @@ namespace WpfApp.Form.SubForm
         private void comControlType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             CenterBoardControl.ControlType = CenterBoardControl.ControlTypes[comControlType.SelectedIndex];
-            comControl.Items.Clear();
-            CenterBoardControl.ControlList.ForEach(x => { if (CenterBoardControl.TypeDescs[CenterBoardControl.ControlType].Satisfy(x.Type)) { comControl.Items.Add(languageMap[x.Name]); } });
+            // Each item keeps its control's key (shown in its text, or as the key where it has none).
+            filling = true;
+            comControl.addItem2ComBox(CenterBoardControl.ControlList.Where(x => CenterBoardControl.TypeDescs[CenterBoardControl.ControlType].Satisfy(x.Type)).Select(x => x.Name), languageMap);
+            filling = false;
             comControl.SelectedIndex = 0;
             // Types 3 and 4 build their frame from the per-byte text boxes, so no fixed frame is
             // built here.
@@ -64,8 +75,11 @@ namespace WpfApp.Form.SubForm
         }
         private void comControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (filling)
+                return;
             if (0 == comControl.SelectedIndex)
             {
+                numberBoxes.Clear();
                 bool mode3Or4 = 3 == comControlType.SelectedIndex || 4 == comControlType.SelectedIndex;
                 switch (comControlType.SelectedIndex)
                 {
@@ -90,9 +104,10 @@ namespace WpfApp.Form.SubForm
                 txtCodeStr.IsReadOnly = mode3Or4;
                 if (2 == comControlType.SelectedIndex)
                 {
-                    // For type 2 the level list is loaded into the type combo itself, and fixedVal
-                    // "" is parsed by int.Parse.
-                    addOptions(comControlType, comControlType.SelectedIndex, "");
+                    // For type 2 the level list takes the place of the controls, level 1 chosen.
+                    filling = true;
+                    addOptions(comControl, comControlType.SelectedIndex, "1");
+                    filling = false;
                 }
                 else if (3 == comControlType.SelectedIndex || 4 == comControlType.SelectedIndex)
                 {
@@ -101,10 +116,12 @@ namespace WpfApp.Form.SubForm
                     int size = mode == 3 ? 2 : 5; Grid grid = null;
                     txtControl.Text = languageMap["Level"];
                     txtControl.HorizontalAlignment = HorizontalAlignment.Center;
+                    filling = true;
                     comControl.Items.Clear();
                     comControl.Items.Add(languageMap["StartUp"]);
                     comControl.Items.Add(languageMap["Shutdown"]);
                     comControl.SelectedIndex = 0;
+                    filling = false;
                     // The lookup is keyed by the type label text, so it depends on the current
                     // language's wording.
                     txtCodeStr.Text = string.Join(",", CenterBoardControl.EnableBitCodes[txtControlType.Text]);
@@ -134,6 +151,7 @@ namespace WpfApp.Form.SubForm
                         }
                         box.TextChanged += Box_TextChanged;
                         grid.Children.Add(box);
+                        numberBoxes.Add(box);
                         if (mode == 3)
                         {
                             if (0 == i)
@@ -213,9 +231,10 @@ namespace WpfApp.Form.SubForm
                         box.SelectedIndex = 0;
                         box.SelectionChanged += Com_SelectionChanged;
                         gridControl.Children.Add(box);
+                        numberBoxes.Add(box);
                     }
                 }
-                txtCodeStr.Text = valType + "," + valControl;
+                buildFrame();
             }
             else { buildFrame(); }
         }
@@ -274,6 +293,10 @@ namespace WpfApp.Form.SubForm
             frameEnd = 0x7F;
             valType = 0xFFFF;
             valControl = 0xFFFF;
+            // The control chosen: the key its item keeps; the registers listed under "Reg Set" have
+            // none, and keep the control chosen before them.
+            string chosen = (comControl.SelectedItem as ComboBoxItem)?.Tag is KeyValuePair<string, string> pair ? pair.Key : null;
+            control = chosen ?? control;
             if (3 != comControlType.SelectedIndex && 4 != comControlType.SelectedIndex)
             {
                 ArrayList list = new ArrayList();
@@ -285,10 +308,15 @@ namespace WpfApp.Form.SubForm
                 else if (1 == comControlType.SelectedIndex)
                 {
                     valType = 0xFFF5;
-                    comControl.Items.Clear();
-                    // The switch compares the type label text with fixed English names, so any
-                    // other label leaves valControl at 0xFFFF.
-                    switch (txtControlType.Text)
+                    // Choosing "Reg Set" itself lists its registers and read ranges in place of the
+                    // controls.
+                    bool listRegisters = "Reg Set" == chosen;
+                    filling = true;
+                    if (listRegisters)
+                    {
+                        comControl.Items.Clear();
+                    }
+                    switch (control)
                     {
                         case "GPIO Dir":
                             valControl = 0xFFF0;
@@ -321,25 +349,38 @@ namespace WpfApp.Form.SubForm
                             break;
                     }
 
-                    if ("Reg Set" == txtControlType.Text)
+                    if (listRegisters)
                     {
                         comControl.Items.Add("20 [Voice Priority　［Gpio,I/F GPI,128clk］/Trg, Cs, ＮＭＩ to DSP Reset]");
                         comControl.Items.Add("21 [EXT_PRESET CONTROL [Release　(0 Fix)]");
                         comControl.Items.Add("22 [EXT_PRESET CONTROL [Ｉ／Ｆ→CL1 [GPO2]");
                         comControl.Items.Add("23 [EXT_PRESET CONTROL [Ｉ／Ｆ→CL2 [GPO3]");
                         comControl.Items.Add("24 [EXT_PRESET CONTROL [Ｉ／Ｆ→CL3 [GPO4]");
-                    }
 
 
-                    for (int k = 0; k < (read.Count) / 2; k++)
-                    {
-                        comControl.Items.Add("Read " + read[2 * k] + "~" + read[2 * k + 1]);
+                        for (int k = 0; k < (read.Count) / 2; k++)
+                        {
+                            comControl.Items.Add("Read " + read[2 * k] + "~" + read[2 * k + 1]);
+                        }
+                        comControl.SelectedIndex = 0;
                     }
-                    comControl.SelectedIndex = 0;
+                    filling = false;
                 }
-                // Bytes are joined in decimal. Example: 170,127,65525,65535,127.
-                txtCodeStr.Text = frameHead[0] + "," + frameHead[1] + "," + valType + "," + valControl + "," + frameEnd;
             }
+            // Types 0 and 1 share type code 0xFFF5, and each later type takes the next code; any
+            // type but Output gives the place of its control (or level) chosen, from 1.
+            if (1 < comControlType.SelectedIndex)
+            {
+                valType = (UInt16)(0xFFF4 + comControlType.SelectedIndex);
+            }
+            if (1 != comControlType.SelectedIndex)
+            {
+                valControl = (UInt16)(comControl.SelectedIndex + 1);
+            }
+            string numbers = string.Concat(numberBoxes.Select(b => "," + (b is ComboBox box ? box.SelectedItem : ((TextBox)b).Text)));
+            // Bytes are joined in decimal, the numbers after the control. Example:
+            // 170,127,65525,65520,1,11,21,127.
+            txtCodeStr.Text = frameHead[0] + "," + frameHead[1] + "," + valType + "," + valControl + numbers + "," + frameEnd;
         }
     }
 }

@@ -30,7 +30,8 @@ namespace WpfApp.Form.SubForm
         Dictionary<string, string> languageMap;
         /// <summary>
         /// Set while loadParam rebuilds the combo boxes, so that the GPIO-number handler does not
-        /// re-enter loadParam through the SelectionChanged events those rebuilds raise.
+        /// re-enter loadParam, nor the direction and action handlers write into the pin's row,
+        /// through the SelectionChanged events those rebuilds raise.
         /// </summary>
         private bool loading;
 
@@ -64,11 +65,8 @@ namespace WpfApp.Form.SubForm
             CurDevRow = DataMember.getEQAndChannelRow(ParentDataRow.Field<int?>("EquipmentID"), ParentDataRow.Field<int?>("ChannelID"));
             LoadData(CurDevRow);
             getAllChannelNames();
-            // The first pin is selected before loadParam runs. loadParam is also called right
-            // after it, because the handler raised by this assignment may be skipped by the
-            // loading flag.
+            // Selecting the first pin loads its parameters (through the pin handler).
             comGPIONo.SelectedIndex = 0;
-            loadParam();
             btnSubmit.SetResourceReference(Button.BackgroundProperty, "FrmButton");
             btnResetALL.SetResourceReference(Button.BackgroundProperty, "FrmButton");
             btnClose.SetResourceReference(Button.BackgroundProperty, "FrmButton");
@@ -85,6 +83,8 @@ namespace WpfApp.Form.SubForm
         }
         private void comGpioDir_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (loading)
+                return;
             int dirIndex = comGpioDir.SelectedIndex;
             int gpioIndex = comGPIONo.SelectedIndex;
             // Direction 3, or direction 13 on pins 4 to 6, keeps the action combo free. Every
@@ -109,6 +109,8 @@ namespace WpfApp.Form.SubForm
         }
         private void comActType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (loading)
+                return;
             // Index 0 means no action, so it is never written back to the row.
             if (comActType.SelectedIndex != 0)
             {
@@ -304,8 +306,8 @@ namespace WpfApp.Form.SubForm
             Dictionary<string, string> paraMap = (Dictionary<string, string>)App.MessageBag.GetMessage(currLanguage, this.GetType().Name);
             string msgLimitDSP2Enable = paraMap["ErrMaxDSPLevel2Enabled"].Replace("\\r\\n", "\r\n");
             int numDsp2ModeOn = DataMessage.GetNumLimitDsp2EnableGpios();
-            // Submitting stops silently when check2Err reports the DSP level mode.
-            if (CenterBoardGpio.DspLevelMode == new DataMessage().check2Err(ParentDataRow, comGpioDir)) return;
+            // Submitting stops, with its message, when check2Err reports the DSP level mode.
+            if (CenterBoardGpio.DspLevelMode == new DataMessage().check2Err(ParentDataRow, comGpioDir)) { new MyMessageBox(msgLimitDSP2Enable).ShowDialog(); return; }
             CenterBoardGpio gpioItem = PublicDefine.GPIONameAndDefineList[comGPIONo.SelectedIndex];
             // Submitting also stops silently when enabling one more level-2 pin would exceed
             // MaxDspChLevel2Enabled.

@@ -2,6 +2,7 @@ namespace WpfApp.Form.SubForm
 {
     using DevOperate;
     using System.Windows;
+    using WpfApp.Commonality;
     using WpfApp.Control;
     using WpfApp.Operation;
     using static WpfApp.Operation.AppCommon;
@@ -42,12 +43,18 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void FrmTestSignal_Loaded(object sender, RoutedEventArgs e)
         {
+            this.BindData();
         }
         /// <summary>
-        /// 绑定数据
+        /// 绑定数据: the window works on the current device's generator, titled with its name (as
+        /// FrmTestSignal_16 is).
         /// </summary>
         private void BindData()
         {
+            if (DevMess.CurDevMess != null)
+            {
+                this.Title = DevMess.CurDevMess.DevName;
+            }
         }
         /// <summary>
         /// 按钮变为未选中的状态
@@ -62,6 +69,7 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void btnSine_Click(object sender, RoutedEventArgs e)
         {
+            FrmTestSignal_16.StartOrStop(this.Title, new[] { this.btnWhite, this.btnPink, this.btnSine }, 2);
         }
         /// <summary>
         /// 粉红噪音按钮点击事件
@@ -70,6 +78,7 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void btnPink_Click(object sender, RoutedEventArgs e)
         {
+            FrmTestSignal_16.StartOrStop(this.Title, new[] { this.btnWhite, this.btnPink, this.btnSine }, 1);
         }
         /// <summary>
         /// 白噪音按钮点击事件
@@ -78,6 +87,7 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void btnWhite_Click(object sender, RoutedEventArgs e)
         {
+            FrmTestSignal_16.StartOrStop(this.Title, new[] { this.btnWhite, this.btnPink, this.btnSine }, 0);
         }
         /// <summary>
         /// 白噪音数据发生改变
@@ -86,6 +96,7 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void sliderWhite_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            TestSignal.SetValue(this.Title, this.sliderWhite.Value, 0);
         }
         /// <summary>
         /// 粉红噪音数据发生改变
@@ -94,6 +105,7 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void sliderPink_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            TestSignal.SetValue(this.Title, this.sliderPink.Value, 1);
         }
         /// <summary>
         /// 正弦波数据发生改变
@@ -102,6 +114,7 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void sliderSine_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            TestSignal.SetValue(this.Title, this.sliderSine.Value, 2);
         }
         /// <summary>
         /// 频率
@@ -110,6 +123,7 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void sliderSineFreq_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            TestSignal.SetSineFrequency(this.Title, this.sliderSineFreq.Value);
         }
         /// <summary>
         /// 左侧控制的触发的事件
@@ -118,6 +132,15 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void InputSourceChannel_SelectedChanged(object sender, System.EventArgs e)
         {
+            FrmTestSignal_16.SendSources(this.Title);
+        }
+
+        /// <summary>
+        /// Stops the generator when the window closes.
+        /// </summary>
+        private void FrmTestSignal_Closed(object sender, System.EventArgs e)
+        {
+            TestSignal.StartOrStopRegulator(this.Title, null);
         }
     }
 }

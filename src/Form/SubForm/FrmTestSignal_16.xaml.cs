@@ -372,27 +372,42 @@ namespace WpfApp.Form.SubForm
             this.btnWhite.IsSelected = false;
         }
 
+        /// <summary>
+        /// Starts the generator of the type on the device with the title and lights its button
+        /// alone; when its button is lit already, stops the generator and clears the button. The
+        /// byte picks the generator and its button in buttons: 0 is white, 1 is pink and 2 is
+        /// sine. The same numbers are passed as the level slot in SetValue.
+        /// </summary>
+        internal static void StartOrStop(string title, SelectableButton[] buttons, byte type)
+        {
+            bool playing = buttons[type].IsSelected;
+            foreach (SelectableButton button in buttons)
+            {
+                button.IsSelected = false;
+            }
+            TestSignal.StartOrStopRegulator(title, playing ? null : new byte?(type));
+            buttons[type].IsSelected = !playing;
+        }
+
         private void btnSine_Click(object sender, RoutedEventArgs e)
         {
-            this.ResetButton();
-            // The byte picks the generator: 0 is white, 1 is pink and 2 is sine. The same numbers
-            // are passed as the level slot in SetValue.
-            TestSignal.StartOrStopRegulator(this.Title, new byte?(2));
-            this.btnSine.IsSelected = true;
+            StartOrStop(this.Title, new[] { this.btnWhite, this.btnPink, this.btnSine }, 2);
         }
 
         private void btnPink_Click(object sender, RoutedEventArgs e)
         {
-            this.ResetButton();
-            TestSignal.StartOrStopRegulator(this.Title, new byte?(1));
-            this.btnPink.IsSelected = true;
+            StartOrStop(this.Title, new[] { this.btnWhite, this.btnPink, this.btnSine }, 1);
         }
 
         private void btnWhite_Click(object sender, RoutedEventArgs e)
         {
-            this.ResetButton();
-            TestSignal.StartOrStopRegulator(this.Title, new byte?(0));
-            this.btnWhite.IsSelected = true;
+            StartOrStop(this.Title, new[] { this.btnWhite, this.btnPink, this.btnSine }, 0);
+        }
+
+        /// <summary>Stops the generator when the window closes.</summary>
+        private void FrmTestSignal_Closed(object sender, EventArgs e)
+        {
+            TestSignal.StartOrStopRegulator(this.Title, null);
         }
 
         private void sliderWhite_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
@@ -467,33 +482,11 @@ namespace WpfApp.Form.SubForm
             TestSignal.SetSineFrequency(this.Title, this.sliderSineFreq.Value);
         }
         /// <summary>
-        /// Sends one COMMON_CONTROL message for each entry in the source map, on threads that are
-        /// not background threads, and then raises SourceSelectedChanged.
+        /// Sends SendSources for this window's device, and then raises SourceSelectedChanged.
         /// </summary>
         private void InputSourceChannel_SelectedChanged(object sender, EventArgs e)
         {
-            for (int i = 0; i < TestSignal.ReguParNum; ++i)
-            {
-                if (CodeManage.g_TestSignalRegulator[i].Title == this.Title)
-                {
-                    foreach (UInt32 v in this.getInputSourceMap(this.Title).Values)
-                    {
-                        ParamsDefine d = CodeManage.g_TestSignalRegulator[i].GetParams(RegulatorFormula.TEST_SIGNAL_CMD);
-                        if (v != 0)
-                        {
-                            // The command key is the Title up to its first digit; a zero value is
-                            // not written, but the message is sent anyway.
-                            d.Commd(this.Title.Remove(this.Title.IntIndexOf()), v);
-                        }
-                        Thread thread = new Thread((ParameterizedThreadStart)delegate (object d2)
-                        {
-                            TcpOperate.SendControlMessage(TcpOperate.ControlType.COMMON_CONTROL, d2 as ParamsDefine, this.Title);
-                        });
-                        thread.Start(d);
-                    }
-                    break;
-                }
-            }
+            SendSources(this.Title);
             if (this.SourceSelectedChanged != null)
             {
                 this.SourceSelectedChanged(this, new EventArgs());
@@ -501,40 +494,67 @@ namespace WpfApp.Form.SubForm
         }
 
         /// <summary>
-        /// The three Selected buttons toggle the same Selected flag, so pressing any two of them
-        /// cancels out.
+        /// Sends one COMMON_CONTROL message for each entry in the source map of the generator of
+        /// the device with the title, on threads that are not background threads.
         /// </summary>
-        private void btnWhiteSelected_Click(object sender, RoutedEventArgs e)
+        internal static void SendSources(string title)
+        {
+            for (int i = 0; i < TestSignal.ReguParNum; ++i)
+            {
+                if (CodeManage.g_TestSignalRegulator[i].Title == title)
+                {
+                    foreach (UInt32 v in CodeManage.g_TestSignalRegulator[i].GetParams(RegulatorFormula.TEST_SIGNAL_CMD).m_Src.Values)
+                    {
+                        ParamsDefine d = CodeManage.g_TestSignalRegulator[i].GetParams(RegulatorFormula.TEST_SIGNAL_CMD);
+                        if (v != 0)
+                        {
+                            // The command key is the Title up to its first digit; a zero value is
+                            // not written, but the message is sent anyway.
+                            d.Commd(title.Remove(title.IntIndexOf()), v);
+                        }
+                        Thread thread = new Thread((ParameterizedThreadStart)delegate (object d2)
+                        {
+                            TcpOperate.SendControlMessage(TcpOperate.ControlType.COMMON_CONTROL, d2 as ParamsDefine, title);
+                        });
+                        thread.Start(d);
+                    }
+                    break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The Select buttons toggle the one Selected flag of the generator of the device with
+        /// the title (so pressing any two of them cancels out), and all show it.
+        /// </summary>
+        internal static void ToggleSelected(string title, params SelectableButton[] buttons)
         {
             for (int i = 0; i < CodeManage.g_TestSignalRegulator.Count; i++)
             {
-                if (CodeManage.g_TestSignalRegulator[i].Title.Equals(this.Title))
+                if (CodeManage.g_TestSignalRegulator[i].Title.Equals(title))
                 {
                     CodeManage.g_TestSignalRegulator[i].Selected = !CodeManage.g_TestSignalRegulator[i].Selected;
+                    foreach (SelectableButton button in buttons)
+                    {
+                        button.IsSelected = CodeManage.g_TestSignalRegulator[i].Selected;
+                    }
                 }
             }
+        }
+
+        private void btnWhiteSelected_Click(object sender, RoutedEventArgs e)
+        {
+            ToggleSelected(this.Title, this.btnWhiteSelected, this.btnPinkSelected, this.btnSineSelected);
         }
 
         private void btnSineSelected_Click(object sender, RoutedEventArgs e)
         {
-            for (int i = 0; i < CodeManage.g_TestSignalRegulator.Count; i++)
-            {
-                if (CodeManage.g_TestSignalRegulator[i].Title.Equals(this.Title))
-                {
-                    CodeManage.g_TestSignalRegulator[i].Selected = !CodeManage.g_TestSignalRegulator[i].Selected;
-                }
-            }
+            ToggleSelected(this.Title, this.btnWhiteSelected, this.btnPinkSelected, this.btnSineSelected);
         }
 
         private void btnPinkSelected_Click(object sender, RoutedEventArgs e)
         {
-            for (int i = 0; i < CodeManage.g_TestSignalRegulator.Count; i++)
-            {
-                if (CodeManage.g_TestSignalRegulator[i].Title.Equals(this.Title))
-                {
-                    CodeManage.g_TestSignalRegulator[i].Selected = !CodeManage.g_TestSignalRegulator[i].Selected;
-                }
-            }
+            ToggleSelected(this.Title, this.btnWhiteSelected, this.btnPinkSelected, this.btnSineSelected);
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using WpfApp.Control;
 using System.Collections.Concurrent;
 using DevOperate;
+using WpfApp.Commonality;
 
 namespace WpfApp.Form.SubForm
 {
@@ -29,12 +30,19 @@ namespace WpfApp.Form.SubForm
         #region
         private void FrmTestSignal_Loaded(object sender, RoutedEventArgs e)
         {
-            
+            this.BindData();
         }
 
+        /// <summary>
+        /// The window works on the current device's generator, titled with its name (as
+        /// FrmTestSignal_16 is).
+        /// </summary>
         private void BindData()
         {
-            
+            if (DevMess.CurDevMess != null)
+            {
+                this.Title = DevMess.CurDevMess.DevName;
+            }
         }
 
         private void ResetButton()
@@ -51,31 +59,31 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         private void btnSine_Click(object sender, RoutedEventArgs e)
         {
-            
+            FrmTestSignal_16.StartOrStop(this.Title, new[] { this.btnWhite, this.btnPink, this.btnSine }, 2);
         }
         private void btnPink_Click(object sender, RoutedEventArgs e)
         {
-            
+            FrmTestSignal_16.StartOrStop(this.Title, new[] { this.btnWhite, this.btnPink, this.btnSine }, 1);
         }
 
         private void btnWhite_Click(object sender, RoutedEventArgs e)
         {
-            
+            FrmTestSignal_16.StartOrStop(this.Title, new[] { this.btnWhite, this.btnPink, this.btnSine }, 0);
         }
 
         private void sliderWhite_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            
+            TestSignal.SetValue(this.Title, this.sliderWhite.Value, 0);
         }
 
         private void sliderPink_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            
+            TestSignal.SetValue(this.Title, this.sliderPink.Value, 1);
         }
 
         private void sliderSine_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            
+            TestSignal.SetValue(this.Title, this.sliderSine.Value, 2);
         }
 
         /// <summary>
@@ -84,7 +92,15 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         private void sliderSineFreq_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            
+            TestSignal.SetSineFrequency(this.Title, this.sliderSineFreq.Value);
+        }
+
+        /// <summary>
+        /// Stops the generator when the window closes.
+        /// </summary>
+        private void FrmTestSignal_Closed(object sender, EventArgs e)
+        {
+            TestSignal.StartOrStopRegulator(this.Title, null);
         }
         #endregion
         #region 通道切换按钮
@@ -96,15 +112,18 @@ namespace WpfApp.Form.SubForm
 
         private void btnWhiteSelected_Click(object sender, RoutedEventArgs e)
         {
+            FrmTestSignal_16.ToggleSelected(this.Title, this.btnWhiteSelected, this.btnPinkSelected, this.btnSineSelected);
         }
 
 
         private void btnSineSelected_Click(object sender, RoutedEventArgs e)
         {
+            FrmTestSignal_16.ToggleSelected(this.Title, this.btnWhiteSelected, this.btnPinkSelected, this.btnSineSelected);
         }
 
         private void btnPinkSelected_Click(object sender, RoutedEventArgs e)
         {
+            FrmTestSignal_16.ToggleSelected(this.Title, this.btnWhiteSelected, this.btnPinkSelected, this.btnSineSelected);
         }
 
         #endregion

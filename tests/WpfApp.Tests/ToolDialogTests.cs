@@ -1,0 +1,80 @@
+extern alias sim;
+
+using System.Threading;
+using DevOperate;
+using WpfApp.Commonality;
+using Xunit;
+using DeviceServer = sim::DeviceSim.DeviceServer;
+
+namespace WpfApp.Tests
+{
+    /// <summary>What the test signal and camera dialogs write to a device and read back, against the stand-in.</summary>
+    public class ToolDialogTests
+    {
+        [Fact]
+        public void ATestSignalStartsAndStopsOnTheDeviceItIsTitledWith()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevMess dm = TestDevice.Of(device, "test-signal-key");
+                dm.Name = "test-signal-device";
+                lock (DevMess.DevMessList)
+                    DevMess.DevMessList[dm.Key] = dm;
+                try
+                {
+                    TestSignal.StartOrStopRegulator(dm.Name, 2);
+                    Assert.True(SpinWait.SpinUntil(() => Equals(device["TEST_SIGNAL_TYPE"], 2), 5000));
+                    TestSignal.StartOrStopRegulator(dm.Name, null);
+                    Assert.True(SpinWait.SpinUntil(() => Equals(device["TEST_SIGNAL_TYPE"], -1), 5000));
+                }
+                finally
+                {
+                    lock (DevMess.DevMessList)
+                        DevMess.DevMessList.Remove(dm.Key);
+                }
+            }
+        }
+
+        [Fact]
+        public void TheSecondCameraAndTheMicrophonesAreReadBackFromTheDevice()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                CamTrackProRegulator.Port2 = 1;
+                CamTrackProRegulator.Address2 = 5;
+                CamTrackProRegulator.Protocol2 = 4;
+                CamTrackProRegulator.MicNum = 3;
+                CamTrackProRegulator.DefaultMic = 2;
+                Assert.True(new CamTrackProRegulator(new DevOperateUnracked(TestDevice.Online(device, "cam-write"), 0)).Send());
+
+                CamTrackProRegulator.Port2 = CamTrackProRegulator.Address2 = CamTrackProRegulator.MicNum = CamTrackProRegulator.DefaultMic = 0;
+                CamTrackProRegulator.Protocol2 = 1;
+                new CamTrackProRegulator(new DevOperateUnracked(TestDevice.Online(device, "cam-read"), 0)).Load();
+                Assert.Equal(new[] { 1, 5, 4, 3, 2 }, new[] { CamTrackProRegulator.Port2, CamTrackProRegulator.Address2, CamTrackProRegulator.Protocol2, CamTrackProRegulator.MicNum, CamTrackProRegulator.DefaultMic });
+            }
+        }
+
+        [Fact]
+        public void ACameraSettingGoesIntoTheSettingsTheReportReads()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevMess dm = TestDevice.Online(device, "camera-set");
+                DevMess.CurDevMess = dm;
+                try
+                {
+                    // As the release slider sends 300 for channel 1.
+                    DataReceive.Instance.AckWaitReadCamera(dm.Address1, 4, 1 << 4, 0x15, 0x08, 300);
+                    Assert.True(SpinWait.SpinUntil(() => device[DataReceive.CameraSetKey(0)] != null, 5000));
+                }
+                finally
+                {
+                    DevMess.CurDevMess = null;
+                }
+                byte[] set = (byte[])TestDevice.Online(device, "camera-report").Read(DataReceive.CameraSetKey(0));
+                Assert.Equal(1, set[0] >> 4);
+                Assert.Equal(300f, ChannelHelper.IntegerToFloat(set[16 + 3], set[16 + 2]));
+            }
+        }
+    }
+}
