@@ -57,17 +57,15 @@ namespace WpfApp.Operation
         }
         /// <summary>
         /// First, every row of each device whose refresh has not been answered in full is stamped
-        /// TimeOut and published (other operations arm the timer too, but stamp no device). Any
-        /// exception ends a device's loop silently, including calling Refrshed when it has no subscribers.
+        /// TimeOut and published (other operations arm the timer too, but stamp no device that has
+        /// answered); answers that come later still complete its refresh. Any exception ends a
+        /// device's loop silently, including calling Refrshed when it has no subscribers.
         /// </summary>
         private void TmTimeOut_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             string[] waiting;
             lock (_answered)
-            {
                 waiting = _answered.Keys.ToArray();
-                _answered.Clear();
-            }
             foreach (string key in waiting.Where(deviceTables.ContainsKey))
             {
                 try

@@ -1,13 +1,14 @@
 // Stand-in for an audio DSP device (the program's devices are hardware, not rebuilt here).
 // It plays one device on loopback UDP: it answers the information queries with its own
-// identity and versions, and read/write and FIR frames from its own parameter store, keeping
-// what it is sent.
+// identity and versions (the name it was last given, if any), and read/write and FIR frames from
+// its own parameter store, keeping what it is sent.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using DevOperate;
 
@@ -18,7 +19,11 @@ namespace DeviceSim
         /// <summary>The FIR header the device's model uses: operation, type, bank, set.</summary>
         private const int FirHeadLen = 4;
 
+        /// <summary>The parameter the device keeps its name under, as the program writes a new name.</summary>
+        private const string NameKey = "devName";
+
         private readonly UdpClient _udp;
+        private volatile bool _disposed;
         private readonly Dictionary<string, byte[]> _params = new Dictionary<string, byte[]>();
         private readonly Dictionary<Tuple<byte, byte, ushort>, byte[]> _fir = new Dictionary<Tuple<byte, byte, ushort>, byte[]>();
 
@@ -68,13 +73,14 @@ namespace DeviceSim
                 {
                     datagram = _udp.Receive(ref from);
                 }
+                catch (Exception) when (_disposed)
+                {
+                    // Disposed: the client's socket is gone (a NullReferenceException or an ObjectDisposedException).
+                    return;
+                }
                 catch (SocketException)
                 {
                     continue;
-                }
-                catch (ObjectDisposedException)
-                {
-                    return;
                 }
                 List<DataFrame> frames = new List<DataFrame>();
                 DataFrame.ReadFrames(datagram, datagram.Length, frames);
@@ -91,7 +97,10 @@ namespace DeviceSim
             switch (frame.Command)
             {
                 case FrameCmd.Info:
-                    return Identity.TryGetValue(frame.Code, out string text)
+                    // A name the device was given (NameKey) is the name its identity reports.
+                    if (Identity.TryGetValue(frame.Code, out string text) && frame.Code == 1 && this[NameKey] is string name)
+                        text = Regex.Replace(text, "name=[^;]*", "name=" + name);
+                    return text != null
                         ? frame.Answer(DataFrame.Ok, Encoding.UTF8.GetBytes(text))
                         : frame.Answer(DataFrame.Unknown);
                 case FrameCmd.Read:
@@ -135,6 +144,7 @@ namespace DeviceSim
 
         public void Dispose()
         {
+            _disposed = true;
             _udp.Dispose();
         }
     }
