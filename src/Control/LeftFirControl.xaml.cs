@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -147,14 +148,19 @@ namespace WpfApp.Control
         #region 按钮处理
         private void btnImport_Click(object sender, RoutedEventArgs e)
         {
-
+            ImportBtnClick?.Invoke(this);
         }
 
+        /// <summary>Saves the FIR's coefficients to a file the user chooses (DevDataOpr.OutputFir).</summary>
         private void btnExport_Click(object sender, RoutedEventArgs e)
         {
+            DataRow dr = FirRow();
+            if (dr != null && Coef != null)
+                WpfApp.Operation.DevDataOpr.OutputFir(dr, "*", null);
         }
         private void btnBypass_Click(object sender, RoutedEventArgs e)
         {
+            BtnClick?.Invoke(this);
         }
         #endregion
         #region 所有命令
@@ -183,12 +189,23 @@ namespace WpfApp.Control
         /// </summary>
         internal void ResetButton()
         {
+            DevMess dm = DevMess.CurDevMess;
+            btnBypass.IsSelected = dm != null && Channel != null && dm.ValueOrReadLinked(Channel + BypassName) as bool? == true;
         }
         #endregion
 
         #region 命令按钮
         private void btnStore_Click(object sender, RoutedEventArgs e)
         {
+            Store();
+        }
+
+        /// <summary>Writes the FIR to its channel of the current device (DevDataOpr.WriteFir).</summary>
+        internal void Store()
+        {
+            DataRow dr = FirRow();
+            if (dr != null && Coef != null)
+                WpfApp.Operation.DevDataOpr.WriteFir(dr);
         }
         #endregion
         internal void ClearButtonValue()
@@ -226,6 +243,36 @@ namespace WpfApp.Control
 
         /// <summary>The height of the FIR's row in the panel.</summary>
         public double RowDefinitionHeight { get; set; }
+
+        /// <summary>The FIR's coefficients; null while it has none.</summary>
+        public float[] Coef { get; set; }
+
+        /// <summary>The ending of the parameter that bypasses a channel's FIR ("&lt;channel&gt;_FirBypass").</summary>
+        public const string BypassName = "_FirBypass";
+
+        /// <summary>The current device's input the FIR is on: the one at FIRIndex; null when there is none.</summary>
+        public string Channel
+        {
+            get { return DevMess.CurDevMess?.DM.GetCurrentRow("In", FIRIndex)?["Name"] as string; }
+        }
+
+        /// <summary>
+        /// The current device's row, made to hold the FIR: its channel (chn), the channel's number as
+        /// its set (port), its coefficients and their count (none while it has none); null without a
+        /// device or channel.
+        /// </summary>
+        internal DataRow FirRow()
+        {
+            DataRow dr = DevMess.CurDevMess?.Row;
+            string chn = Channel;
+            if (dr == null || chn == null)
+                return null;
+            dr["chn"] = chn;
+            dr["port"] = DataBase.ParameterField.LookupFrame(chn).Item2.ToString();
+            dr["coef"] = Coef == null ? "" : new FirCoef(Coef).ToString();
+            dr["len"] = Coef == null ? 0 : Coef.Length;
+            return dr;
+        }
         #endregion
     }
 }

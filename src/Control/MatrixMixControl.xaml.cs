@@ -19,6 +19,12 @@ namespace WpfApp.Control
         public static readonly DependencyProperty InKeyProperty;
         public static readonly DependencyProperty OutKeyProperty;
 
+        /// <summary>
+        /// The ending of the parameter an output's route is kept under ("&lt;output&gt;_Route"): the
+        /// name of the input it takes, empty for none.
+        /// </summary>
+        public const string RouteName = "_Route";
+
         private System.Collections.Generic.Dictionary<string, TextBlock> _inTextMap;
         private System.Collections.Generic.Dictionary<string, TextBlock> _outTextMap;
         private System.Collections.Generic.Dictionary<string, SelectableButton> btnMap;
@@ -125,8 +131,31 @@ namespace WpfApp.Control
             InitializeComponent();
         }
 
+        /// <summary>
+        /// Builds a button for each of the current device's inputs and outputs, and shows the
+        /// routes of the input chosen last.
+        /// </summary>
         public void InitRoute()
         {
+            CurMess = DevMess.CurDevMess;
+            CurRow = CurMess?.Row;
+            btnMap = new System.Collections.Generic.Dictionary<string, SelectableButton>();
+            _pnlIn.Children.Clear();
+            _pnlOut.Children.Clear();
+            if (CurMess != null)
+            {
+                foreach (DataRow channel in CurMess.DM.Table.Rows)
+                {
+                    string type = channel["Type"] as string;
+                    if (type != "In" && type != "Out")
+                        continue;
+                    SelectableButton btn = new SelectableButton { Content = channel["Name"], Tag = type, ClickToSelect = false };
+                    btn.Click += Btn_Click;
+                    btnMap[(string)channel["Name"]] = btn;
+                    (type == "In" ? _pnlIn : _pnlOut).Children.Add(btn);
+                }
+            }
+            ResetButton();
         }
 
         private SelectableButton _selectedButton;
@@ -162,16 +191,39 @@ namespace WpfApp.Control
         {
         }
 
+        /// <summary>
+        /// An input's button makes it the input chosen; an output's button routes the input chosen
+        /// to the output, or, when the output already takes it, takes it away.
+        /// </summary>
         private void Btn_Click(object sender, RoutedEventArgs e)
         {
+            SelectableButton btn = (SelectableButton)sender;
+            string name = (string)btn.Content;
+            if ((string)btn.Tag == "In")
+                InChannel = name;
+            else
+            {
+                OutChannel = name;
+                if (InChannel != null && CurMess != null)
+                    CurMess.Write(name + RouteName, Equals(CurMess.Value(name + RouteName), InChannel) ? "" : InChannel);
+            }
+            ResetButton();
         }
 
         public void CurDeviceChanged(string guid, DataRow dr, DevMess mess)
         {
         }
 
+        /// <summary>The input chosen shows selected, and the outputs whose route is that input.</summary>
         public void ResetButton(string updatechannel = "")
         {
+            foreach (SelectableButton btn in btnMap.Values)
+            {
+                if ((string)btn.Tag == "In")
+                    btn.IsSelected = Equals(btn.Content, InChannel);
+                else
+                    btn.IsSelected = InChannel != null && Equals(CurMess.ValueOrReadLinked(btn.Content + RouteName), InChannel);
+            }
         }
 
         private void ResetComboBox()
@@ -204,8 +256,17 @@ namespace WpfApp.Control
         {
         }
 
+        /// <summary>Every output takes no input.</summary>
         private void btnClear_Click(object sender, RoutedEventArgs e)
         {
+            if (CurMess == null)
+                return;
+            foreach (SelectableButton btn in btnMap.Values)
+            {
+                if ((string)btn.Tag == "Out")
+                    CurMess.Write(btn.Content + RouteName, "");
+            }
+            ResetButton();
         }
 
         private void btnReset_Click(object sender, RoutedEventArgs e)

@@ -13,9 +13,8 @@ using AppControl;
 namespace WpfApp.Control
 {
     /// <summary>
-    /// WPF element that wraps a Windows Forms FIR response panel. The response is drawn with
-    /// System.Drawing into a Bitmap and shown through a WriteableBitmap, so both bitmaps must match
-    /// the current pixel size.
+    /// WPF element that shows the FIR response panel: it draws each FIR's response (FirList) as a
+    /// line, its gain against the frequency.
     /// </summary>
     public class MyFIRPannel : FrameworkElement
     {
@@ -45,18 +44,24 @@ namespace WpfApp.Control
         {
             add
             {
+                renderSizeChanged += value;
             }
             remove
             {
+                renderSizeChanged -= value;
             }
         }
 
+        private Action renderSizeChanged;
+
         /// <summary>
-        /// When the element is resized, the drawing surfaces must be rebuilt at the new size before
-        /// the next render.
+        /// When the element is resized, RenderSizeChanged's handlers are told, and the lines are
+        /// drawn again at the new size.
         /// </summary>
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
         {
+            base.OnRenderSizeChanged(sizeInfo);
+            renderSizeChanged?.Invoke();
         }
 
         public Dictionary<string, bool> ModifyList
@@ -78,14 +83,67 @@ namespace WpfApp.Control
         public MyFIRPannel()
         {
         }
+
+        /// <summary>The coefficients of the FIRs drawn, by channel.</summary>
+        public Dictionary<string, float[]> FirList { get; } = new Dictionary<string, float[]>();
+
+        /// <summary>The gain at the bottom of the panel (dB; the top is 12 dB).</summary>
+        public double MinGain { get; set; } = -72;
+
+        /// <summary>The rate the coefficients are at (Hz).</summary>
+        public double SampleRate { get; set; } = 48000;
+
         /// <summary>
         /// 重绘
         /// </summary>
         public void Redraw()
         {
+            InvalidateVisual();
         }
+
+        /// <summary>
+        /// Draws each FIR's response as a line: its gain at each x, the frequency going from 20 Hz
+        /// to half the rate on a log scale.
+        /// </summary>
         protected override void OnRender(System.Windows.Media.DrawingContext dc)
         {
+            double w = ActualWidth, h = ActualHeight, top = SampleRate / 2;
+            if (w < 2 || h < 2 || top <= 20)
+                return;
+            System.Windows.Media.Pen pen = new System.Windows.Media.Pen(System.Windows.Media.Brushes.Orange, 1.5);
+            foreach (float[] coef in FirList.Values)
+            {
+                StreamGeometry line = new StreamGeometry();
+                using (StreamGeometryContext ctx = line.Open())
+                {
+                    for (int x = 0; x < (int)w; x++)
+                    {
+                        double gain = Response(coef, 20 * Math.Pow(top / 20, x / w) / SampleRate);
+                        System.Windows.Point p = new System.Windows.Point(x, Math.Min(h, h * (12 - gain) / (12 - MinGain)));
+                        if (x == 0)
+                            ctx.BeginFigure(p, false, false);
+                        else
+                            ctx.LineTo(p, true, false);
+                    }
+                }
+                dc.DrawGeometry(null, pen, line);
+            }
+        }
+
+        /// <summary>The gain (dB) of the coefficients at f, a part of the rate: |Σ coef[n]·e^(-j2πfn)|, the phasor turned tap by tap.</summary>
+        private static double Response(float[] coef, double f)
+        {
+            double cw = Math.Cos(2 * Math.PI * f), sw = Math.Sin(2 * Math.PI * f);
+            double c = 1, s = 0, re = 0, im = 0;
+            foreach (float v in coef)
+            {
+                re += v * c;
+                im -= v * s;
+                double t = c * cw - s * sw;
+                s = s * cw + c * sw;
+                c = t;
+            }
+            return 10 * Math.Log10(re * re + im * im + 1e-30);
         }
 
         public bool ShowPhase

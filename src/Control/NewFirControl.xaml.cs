@@ -110,8 +110,16 @@ namespace WpfApp.Control
             this.Loaded += NewFirControl_Loaded;
         }
 
+        /// <summary>The first time: the windows (comWN), the orders (comBand, 256 chosen) and the low pass.</summary>
         private void NewFirControl_Loaded(object sender, RoutedEventArgs e)
         {
+            if (selectedBand != null)
+                return;
+            comWN.ItemsSource = new[] { "Rectangular", "Hann", "Hamming", "Blackman" };
+            comWN.SelectedIndex = 2;
+            SetOrders();
+            SetComboBox("256");
+            SelectBand(btn1);
         }
 
         /// <summary>
@@ -125,6 +133,7 @@ namespace WpfApp.Control
         #region 左FIR控件按钮的处理
         private void btnCreate_Click(object sender, RoutedEventArgs e)
         {
+            CreateButtonClick?.Invoke(this);
         }
         private void CreateTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -147,42 +156,63 @@ namespace WpfApp.Control
         }
         private void btn1_Click(object sender, RoutedEventArgs e)
         {
+            SelectBand(btn1);
         }
         private void btn2_Click(object sender, RoutedEventArgs e)
         {
+            SelectBand(btn2);
         }
         private void btn3_Click(object sender, RoutedEventArgs e)
         {
+            SelectBand(btn3);
         }
         private void btn4_Click(object sender, RoutedEventArgs e)
         {
+            SelectBand(btn4);
         }
         private void comWN_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
         }
         private void numHFreq_GotFocus(object sender, RoutedEventArgs e)
         {
+            oldHfreq = (int)numHFreq.Value;
         }
         private void numLFreq_GotFocus(object sender, RoutedEventArgs e)
         {
+            oldLfreq = (int)numLFreq.Value;
         }
         private void numAlt_GotFocus(object sender, RoutedEventArgs e)
         {
+            oldAlt = (int)numAlt.Value;
         }
+        /// <summary>A frequency outside its box's range, or the low one not below the high one, goes back to what it was.</summary>
         private void numLFreq_LostFocus(object sender, RoutedEventArgs e)
         {
+            if (!InRange(numLFreq) || numLFreq.Value >= numHFreq.Value)
+                numLFreq.Value = oldLfreq;
         }
         private void numHFreq_LostFocus(object sender, RoutedEventArgs e)
         {
+            if (!InRange(numHFreq) || numHFreq.Value <= numLFreq.Value)
+                numHFreq.Value = oldHfreq;
         }
+        /// <summary>Enter takes the number as leaving the box does.</summary>
         private void numAlt_KeyDown(object sender, KeyEventArgs e)
         {
+            if (e.Key == Key.Enter)
+                numAlt_LostFocus(sender, e);
         }
         private void numFreq_KeyDown(object sender, KeyEventArgs e)
         {
+            if (e.Key == Key.Enter && sender == numLFreq)
+                numLFreq_LostFocus(sender, e);
+            else if (e.Key == Key.Enter)
+                numHFreq_LostFocus(sender, e);
         }
         private void numAlt_LostFocus(object sender, RoutedEventArgs e)
         {
+            if (!InRange(numAlt))
+                numAlt.Value = oldAlt;
         }
         private void Border_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
@@ -198,6 +228,83 @@ namespace WpfApp.Control
         }
         private static void OnMaxOrderValueChanged(DependencyObject dpobj, DependencyPropertyChangedEventArgs e)
         {
+            ((NewFirControl)dpobj).SetOrders();
+        }
+
+        /// <summary>The orders a filter may have (comBand), doubling from 32 up to MaxOrder; each item's tag is its order.</summary>
+        private void SetOrders()
+        {
+            comBand.Items.Clear();
+            for (int order = 32; order <= MaxOrder; order *= 2)
+                comBand.Items.Add(new ComboBoxItem { Content = order.ToString(), Tag = order.ToString() });
+        }
+
+        /// <summary>Makes button the type of filter chosen: btn1 low pass, btn2 high pass, btn3 band pass, btn4 band stop.</summary>
+        private void SelectBand(SelectableButton button)
+        {
+            foreach (SelectableButton b in new[] { btn1, btn2, btn3, btn4 })
+                b.IsSelected = b == button;
+            selectedBand = button;
+        }
+
+        /// <summary>Whether a box's number is within its range (MinValue to MaxValue).</summary>
+        private static bool InRange(NumberTextBox box)
+        {
+            return box.Value >= box.MinValue && box.Value <= box.MaxValue;
+        }
+
+        /// <summary>
+        /// The coefficients of the filter the editor is set to, at the rate (Hz): a windowed sinc of
+        /// the order chosen plus one taps, passing below the high frequency (low pass), above the low
+        /// one (high pass), between them (band pass) or outside them (band stop), with the gain (dB)
+        /// in numAlt. NrOfTaps becomes their count.
+        /// </summary>
+        public float[] Design(double rate)
+        {
+            int order = Convert.ToInt32((comBand.SelectedItem as ComboBoxItem)?.Tag ?? "32");
+            int type = Array.IndexOf(new[] { btn1, btn2, btn3, btn4 }, selectedBand);
+            double low = numLFreq.Value / rate, high = numHFreq.Value / rate, gain = Math.Pow(10, numAlt.Value / 20);
+            float[] coef = new float[order + 1];
+            for (int n = 0; n <= order; n++)
+            {
+                double t = n - order / 2.0;
+                double pass;
+                if (type == 1)
+                    pass = Delta(t) - Sinc(low, t);
+                else if (type == 2)
+                    pass = Sinc(high, t) - Sinc(low, t);
+                else if (type == 3)
+                    pass = Delta(t) - Sinc(high, t) + Sinc(low, t);
+                else
+                    pass = Sinc(high, t);
+                coef[n] = (float)(gain * pass * Window(comWN.SelectedIndex, n, order));
+            }
+            NrOfTaps = coef.Length;
+            return coef;
+        }
+
+        /// <summary>The low pass at f (a part of the rate) at t samples from the middle.</summary>
+        private static double Sinc(double f, double t)
+        {
+            return t == 0 ? 2 * f : Math.Sin(2 * Math.PI * f * t) / (Math.PI * t);
+        }
+
+        private static double Delta(double t)
+        {
+            return t == 0 ? 1 : 0;
+        }
+
+        /// <summary>The window's value at tap n of order + 1: 0 rectangular, 1 Hann, 2 Hamming, 3 Blackman.</summary>
+        private static double Window(int window, int n, int order)
+        {
+            double c = Math.Cos(2 * Math.PI * n / order);
+            if (window == 1)
+                return 0.5 - 0.5 * c;
+            if (window == 2)
+                return 0.54 - 0.46 * c;
+            if (window == 3)
+                return 0.42 - 0.5 * c + 0.08 * Math.Cos(4 * Math.PI * n / order);
+            return 1;
         }
         #endregion
 

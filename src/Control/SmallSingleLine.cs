@@ -169,6 +169,11 @@ namespace WpfApp.Control
         /// </summary>
         public SmallSingleLine()
         {
+            // The route of the output: its button and the inputs' (A to D), as in SmallWorkMode.
+            routeBtnList = new List<List<SelectableButton>>();
+            _grdRoute0 = SmallWorkMode.RouteGrid(routeBtnList, btnRoute_Click, out _btnOut0);
+            Content = grdRoute0;
+            Loaded += SmallWorkMode_Loaded;
         }
 
         private void CSysMess_CurLanguageChanged()
@@ -179,7 +184,7 @@ namespace WpfApp.Control
         {
             get
             {
-                return null;
+                return DevMess.CurDevMess;
             }
         }
 
@@ -193,10 +198,14 @@ namespace WpfApp.Control
 
         private void btnRoute_Click(object sender, RoutedEventArgs e)
         {
+            SmallWorkMode.WriteRoute(Mess, routeBtnList, new[] { btnOut0 }, sender);
+            ResetButton();
         }
 
         private void SmallWorkMode_Loaded(object sender, RoutedEventArgs e)
         {
+            ResetMatrix();
+            ResetButton();
         }
 
         /// <summary>
@@ -204,12 +213,15 @@ namespace WpfApp.Control
         /// </summary>
         public void ResetButton()
         {
+            SmallWorkMode.ShowRoutes(Mess, btnOut0, routeBtnList[0]);
         }
         /// <summary>
         /// 初始化路由矩阵
         /// </summary>
         public void ResetMatrix()
         {
+            // The control with Index i routes the device's output i.
+            SmallWorkMode.SetChannels(Mess, btnOut0, routeBtnList[0], Index);
         }
     }
 }

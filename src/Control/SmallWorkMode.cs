@@ -1,6 +1,7 @@
 using AppControl;
 using AppHelper;
 using DevOperate;
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Windows;
@@ -314,6 +315,80 @@ namespace WpfApp.Control
         /// </summary>
         public SmallWorkMode()
         {
+            // The mode list: an item for each work mode (ProWorkMode), in its order.
+            _comMode = new MyComboBox();
+            foreach (ProWorkMode mode in Enum.GetValues(typeof(ProWorkMode)))
+                comMode.Items.Add(new ComboBoxItem { Content = mode.ToString() });
+            comMode.SelectionChanged += comMode_SelectionChanged;
+            // The routes of the two outputs: a row each, of the output's button and the inputs' (A to D).
+            routeBtnList = new List<List<SelectableButton>>();
+            _grdRoute0 = RouteGrid(routeBtnList, btnRoute_Click, out _btnOut0);
+            _grdRoute1 = RouteGrid(routeBtnList, btnRoute_Click, out _btnOut1);
+            StackPanel panel = new StackPanel();
+            panel.Children.Add(comMode);
+            panel.Children.Add(grdRoute0);
+            panel.Children.Add(grdRoute1);
+            Content = panel;
+            Loaded += SmallWorkMode_Loaded;
+        }
+
+        /// <summary>
+        /// A route row: the output's button and a button for each of the four inputs (A to D),
+        /// whose clicks go to click; the inputs' buttons are added to routes as a list.
+        /// </summary>
+        internal static Grid RouteGrid(List<List<SelectableButton>> routes, RoutedEventHandler click, out SelectableButton btnOut)
+        {
+            Grid grid = new Grid();
+            btnOut = new SelectableButton { ClickToSelect = false };
+            grid.ColumnDefinitions.Add(new ColumnDefinition());
+            grid.Children.Add(btnOut);
+            List<SelectableButton> inputs = new List<SelectableButton>();
+            for (int i = 0; i < 4; i++)
+            {
+                SelectableButton btn = new SelectableButton { ClickToSelect = false };
+                btn.Click += click;
+                grid.ColumnDefinitions.Add(new ColumnDefinition());
+                Grid.SetColumn(btn, i + 1);
+                grid.Children.Add(btn);
+                inputs.Add(btn);
+            }
+            routes.Add(inputs);
+            return grid;
+        }
+
+        /// <summary>
+        /// Gives a route row its channels: the output's button the device's output at index output,
+        /// the inputs' buttons its first inputs; a button without a channel is hidden.
+        /// </summary>
+        internal static void SetChannels(DevMess dm, SelectableButton btnOut, List<SelectableButton> inputs, int output)
+        {
+            SetChannel(btnOut, dm?.DM.GetCurrentRow("Out", output));
+            for (int i = 0; i < inputs.Count; i++)
+                SetChannel(inputs[i], dm?.DM.GetCurrentRow("In", i));
+        }
+
+        /// <summary>Shows a channel's name on the button, which keeps it as its Tag; no channel hides the button.</summary>
+        private static void SetChannel(SelectableButton btn, DataRow channel)
+        {
+            btn.Tag = channel?["Name"];
+            btn.Content = btn.Tag;
+            btn.Visibility = channel == null ? Visibility.Collapsed : Visibility.Visible;
+        }
+
+        /// <summary>The input button of a route row shows selected when the row's output takes that input.</summary>
+        internal static void ShowRoutes(DevMess dm, SelectableButton btnOut, List<SelectableButton> inputs)
+        {
+            object route = dm == null || btnOut.Tag == null ? null : dm.ValueOrReadLinked(btnOut.Tag + MatrixMixControl.RouteName);
+            foreach (SelectableButton btn in inputs)
+                btn.IsSelected = btn.Tag != null && Equals(btn.Tag, route);
+        }
+
+        /// <summary>Routes the input of the button clicked (sender) to the output of its row.</summary>
+        internal static void WriteRoute(DevMess dm, List<List<SelectableButton>> routes, SelectableButton[] outs, object sender)
+        {
+            int row = routes.FindIndex(r => r.Contains(sender as SelectableButton));
+            if (dm != null && row >= 0 && outs[row].Tag != null)
+                dm.Write(outs[row].Tag + MatrixMixControl.RouteName, ((SelectableButton)sender).Tag);
         }
 
         private void CSysMess_CurLanguageChanged()
@@ -328,7 +403,7 @@ namespace WpfApp.Control
         {
             get
             {
-                return null;
+                return DevMess.CurDevMess;
             }
         }
 
@@ -342,10 +417,14 @@ namespace WpfApp.Control
 
         private void btnRoute_Click(object sender, RoutedEventArgs e)
         {
+            WriteRoute(Mess, routeBtnList, new[] { btnOut0, btnOut1 }, sender);
+            ResetButton();
         }
 
         private void SmallWorkMode_Loaded(object sender, RoutedEventArgs e)
         {
+            ResetMatrix();
+            ResetButton();
         }
 
         private ProWorkMode adt;
@@ -362,27 +441,44 @@ namespace WpfApp.Control
             }
             set
             {
+                adt = value;
+                ResetComboBox();
             }
         }
 
+        /// <summary>The mode chosen is written to the device (DevMess.WorkModeKey), unless the page is showing its state.</summary>
         private void comMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (reseting || disableWorkMode || Mess == null || comMode.SelectedIndex < 0)
+                return;
+            Mess.Write(DevMess.WorkModeKey, comMode.SelectedIndex);
+            ResetButton();
         }
 
+        /// <summary>The mode list shows WorkMode.</summary>
         private void ResetComboBox()
         {
+            reseting = true;
+            comMode.SelectedIndex = (int)adt;
+            reseting = false;
         }
         /// <summary>
         /// 工作模式切换时候重置界面的按钮状态
         /// </summary>
         public void ResetButton()
         {
+            WorkMode = (ProWorkMode)Convert.ToInt32(Mess?.ValueOrReadLinked(DevMess.WorkModeKey) ?? 0);
+            ShowRoutes(Mess, btnOut0, routeBtnList[0]);
+            ShowRoutes(Mess, btnOut1, routeBtnList[1]);
         }
         /// <summary>
         /// 初始化路由矩阵
         /// </summary>
         public void ResetMatrix()
         {
+            // The control with Index i routes the device's outputs 2i and 2i + 1.
+            SetChannels(Mess, btnOut0, routeBtnList[0], Index * 2);
+            SetChannels(Mess, btnOut1, routeBtnList[1], Index * 2 + 1);
         }
         /// <summary>
         /// 用于限制用户界面选中操作

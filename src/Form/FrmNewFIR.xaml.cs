@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -28,6 +29,7 @@ namespace WpfApp.Form
         public FrmNewFIR()
         {
             InitializeComponent();
+            Operation.DevDataOpr.Inst.ReadDevFinished += Inst_ReadDevFinished;
         }
         public static readonly DependencyProperty IsMaxProperty;
         public static readonly DependencyProperty ChannelTypeProperty;
@@ -67,6 +69,8 @@ namespace WpfApp.Form
                 // The channel list is cleared to zero taps, unlike the filter editors above, which
                 // keep their counts.
                 item.NrOfTaps = 0;
+                item.Coef = null;
+                item.ResetButton();
                 item.Path = nir.FilePath + item.FIRID + ".FIR";
                 item.SetValue(Control.LeftFirControl.NrOfTapsProperty, item.NrOfTaps);
                 reseting = false;
@@ -79,9 +83,14 @@ namespace WpfApp.Form
         Dictionary<string, Control.NewFirControl> NewFirMap = null;
         List<Control.SelectableButton> ShowBtnList = null;
         public Dictionary<string, Control.SelectableButton> ShowBtnMap = null;
+        /// <summary>Raised on the thread a FIR read or write went out on; the page shows the row's FIR on its own.</summary>
         void Inst_ReadDevFinished(DataRow obj)
         {
-            ResetButton();
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                ResetFir(obj, CurMess);
+                ResetButton();
+            }));
         }
 
         public event Action<FrmNewFIR> PopWindow;
@@ -123,14 +132,24 @@ namespace WpfApp.Form
             Update();
         }
 
+        /// <summary>Bypasses the channel's FIR, or ends its bypass, and shows what the device keeps.</summary>
         private void LeftFir_BypassClick(Control.LeftFirControl ctrl)
         {
-
+            if (CurMess == null || ctrl.Channel == null)
+                return;
+            CurMess.Write(ctrl.Channel + Control.LeftFirControl.BypassName, !ctrl.btnBypass.IsSelected);
+            ctrl.ResetButton();
         }
 
+        /// <summary>The filter of a file the user chooses (DevDataOpr.InputFir) goes to the channel, and is drawn.</summary>
         private void LeftFir_ImportBtnClick(Control.LeftFirControl ctrl)
         {
-
+            DataRow dr = ctrl.FirRow();
+            if (dr == null || !Operation.DevDataOpr.InputFir(dr, "*", null))
+                return;
+            ResetFir(dr, CurMess);
+            ctrl.Store();
+            ResetButton();
         }
 
         #endregion
@@ -182,8 +201,15 @@ namespace WpfApp.Form
             SetRecord();
         }
 
+        /// <summary>Shows the FIR the device's row holds (coef) as the FIR of the row's channel (chn).</summary>
         public void ResetFir(DataRow dr, DevOperate.DevMess mess)
         {
+            string coef = dr["coef"].ToString();
+            Control.LeftFirControl left = LeftFirList.Find(l => l.Channel == dr["chn"] as string);
+            if (mess == null || dr != mess.Row || left == null || coef == "")
+                return;
+            left.Coef = coef.Split(',').Select(float.Parse).ToArray();
+            left.NrOfTaps = left.Coef.Length;
         }
 
         public void ResetSmallFIR()
@@ -228,6 +254,15 @@ namespace WpfApp.Form
             fir.Select = true;
 
             ResizeFir();
+            // The channel's FIR is read from the device (as long as a filter may be when the page
+            // has none of it); ResetFir shows it once it is in.
+            DataRow dr = left.FirRow();
+            if (dr != null)
+            {
+                if (left.Coef == null)
+                    dr["len"] = fir.MaxOrder + 1;
+                Operation.DevDataOpr.Inst.ReadFIR(dr, CurMess, dr["guid"] as string);
+            }
             return;
         }
 
@@ -246,6 +281,14 @@ namespace WpfApp.Form
             {
                 svMain.ScrollToHorizontalOffset(svMain.HorizontalOffset + 40);
             }
+            // The filter designed goes to the channel of the editor's FIR, and is drawn.
+            if (CurRow == null)
+                return;
+            Control.LeftFirControl left = LeftFirList[NewFirList.IndexOf(obj)];
+            left.Coef = obj.Design(double.Parse(CurRow["rate"].ToString()));
+            left.NrOfTaps = left.Coef.Length;
+            left.Store();
+            ResetButton();
         }
 
         internal FrmNewFIR frm;
@@ -326,9 +369,19 @@ namespace WpfApp.Form
         {
             CopyStatus(this);
         }
+        /// <summary>Draws the response of each channel's FIR, over 72 dB or 144 dB.</summary>
         private void RedrawLine()
         {
-
+            myFIR.FirList.Clear();
+            foreach (var item in LeftFirList)
+            {
+                if (item.Coef != null)
+                    myFIR.FirList[item.FIRID] = item.Coef;
+            }
+            myFIR.MinGain = btn144dB.IsChecked == true ? -144 : -72;
+            if (CurRow != null)
+                myFIR.SampleRate = double.Parse(CurRow["rate"].ToString());
+            myFIR.Redraw();
         }
 
         /// <summary>

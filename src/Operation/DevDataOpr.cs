@@ -316,12 +316,11 @@ namespace WpfApp.Operation
                     {
                         DevOperate.AudioFile.GetLFirData(path, (drx, data, chunk) =>
                         {
-                            drx["coef"] = data.cof;
-                            drx["len"] = drx["coef"].ToString().Split(',').Length;
+                            dr["coef"] = data.cof;
+                            dr["len"] = dr["coef"].ToString().Split(',').Length;
                         },
                         progress: i => { System.Diagnostics.Trace.WriteLine("process:" + i); }, dataFormat: DevOperate.AudioFile.DataFormat.Double);
-                        // In the dialog branch, true means the read was started. Coefficients land
-                        // in the rows passed to the reader callback, not in dr.
+                        // In the dialog branch, true means the file's coefficients are in dr.
                         return true;
 
                     }
@@ -329,8 +328,8 @@ namespace WpfApp.Operation
                     {
                         DevOperate.AudioFile.GetFir(path, (drx, data, chunk) =>
                         {
-                            drx["coef"] = data.cof;
-                            drx["len"] = drx["coef"].ToString().Split(',').Length;
+                            dr["coef"] = data.cof;
+                            dr["len"] = dr["coef"].ToString().Split(',').Length;
                         },
                         progress: (i,gg) => { System.Diagnostics.Trace.WriteLine("process:" + i); }, dataFormat: DevOperate.AudioFile.DataFormat.Double);
                         return true;
@@ -437,7 +436,7 @@ namespace WpfApp.Operation
                     // dr is replaced by the first row of its table, so the model, port and frame
                     // below come from that row, not from the argument.
                     dr = reader.GetDataRow();
-                    dr["coef"] = coef;
+                    dr["coef"] = string.Join(",", coef);
                     dr["len"] = len;
                 }
                 using (var master = datatable.DataSet.CreateSqliteTransaction())
@@ -455,6 +454,11 @@ namespace WpfApp.Operation
             int numBytesPerChunk = 64 - head_len;
             var chunk = len / numBytesPerChunk + (len % numBytesPerChunk > 0 ? 1 : 0);
             DevDataOpr.Inst._tempDic = DevDataOpr.GetWriteFirFrame(dr, chn);
+            // The frames go to dr's device, and ReadDevFinished tells of dr once they are out; a read
+            // still going on puts no more values over the coefficients written.
+            DevDataOpr.Inst._currentKey = dr["guid"] as string;
+            DevDataOpr.Inst._readData = dr;
+            DevDataOpr.Inst._firRead = null;
             DevDataOpr.Inst.LaunchAction(DataBase.ControlingGroup.GET_FIR, chunk * 4, (list) =>
             {
                 list.AddRange(DevDataOpr.Inst._tempDic);
@@ -554,11 +558,25 @@ namespace WpfApp.Operation
         /// </summary>
         /// <param name="dr"></param>
         /// <param name="progress"></param>
-        private void ReadFIR(DataRow dr, DevMess dm, string guid)
+        internal void ReadFIR(DataRow dr, DevMess dm, string guid)
         {
             //FIR Filter
             WpfApp.Operation.DevDataOpr.Inst.FrmProgress.Message = dr["name"] + "(Read ...) ";
+            ReadFIRData(dr, dm, guid);
+        }
 
+        /// <summary>The values of the FIR read going on, in the order their chunks came.</summary>
+        private List<string> _firRead;
+
+        /// <summary>
+        /// ReadFIR without its progress text: asks the device for the FIR of dr's channel (its port
+        /// and fpage, len values) and puts the values into the device's row (coef, len) as their
+        /// chunks come; ReadDevFinished tells of dr once the questions are out.
+        /// </summary>
+        internal void ReadFIRData(DataRow dr, DevMess dm, string guid)
+        {
+            List<string> read = _firRead = new List<string>();
+            _tempDic.Clear();
             DevDataOpr.Inst.GetWzHData(dm, g =>
             {
                 FIRParam fp = new FIRParam(Mode.READ, FilterType.FIR, 0, 0, 0);
@@ -571,7 +589,9 @@ namespace WpfApp.Operation
                 masterHandle: ((BaseMode x) => x.WQHA(null, 56, null, false)),
                 ackFrameLen: g.WaitAckLen, protocolErrorCode: StaticClass.x450Errors, dataFIRReceive: (data) =>
                 {
-
+                    // The handler of an earlier read stays on the link; its replies add to none.
+                    if (read != _firRead)
+                        return;
                     // A reply is accepted only if its set number equals the row's port and its
                     // bank, operation and type equal fp. Other replies are ignored.
                     byte fiSet = byte.Parse(dr["port"] as string);
@@ -581,7 +601,8 @@ namespace WpfApp.Operation
                         var row = DevDataOpr.Inst.deviceGuid[dr["guid"] as string];
                         if (data.Ops == Mode.READ)
                         {
-                            // Four bytes per coefficient: a 256-byte Coef gives 64 values.
+                            // Four bytes per coefficient: a 256-byte Coef gives 64 values. They
+                            // follow those of the chunks before.
                             string[] values = new string[data.Coef.Length / 4];
                             var valueList = data.GetFloat();
                             for (int i = 0; i < valueList.Count; i++)
@@ -589,13 +610,14 @@ namespace WpfApp.Operation
                                 values[i] = valueList[i].ToString();
                             }
 
-
-                            row["coef"] = values;
-                            row["len"] = values.Length;
+                            read.AddRange(values);
+                            row["coef"] = string.Join(",", read);
+                            row["len"] = read.Count;
                         }
                     }
                 });
             });
+            _readData = dr;
             // _tempDic must already be filled by the GetWzHData callback when this count is taken.
             DevDataOpr.Inst.LaunchAction(DataBase.ControlingGroup.GET_FIR, _tempDic.Count, (list) =>
              {
