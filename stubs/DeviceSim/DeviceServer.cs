@@ -67,27 +67,27 @@ namespace DeviceSim
         {
             while (true)
             {
-                IPEndPoint from = null;
-                byte[] datagram;
                 try
                 {
-                    datagram = _udp.Receive(ref from);
+                    IPEndPoint from = null;
+                    byte[] datagram = _udp.Receive(ref from);
+                    List<DataFrame> frames = new List<DataFrame>();
+                    DataFrame.ReadFrames(datagram, datagram.Length, frames);
+                    foreach (DataFrame reply in frames.Where(f => !f.IsReply).Select(Answer))
+                    {
+                        byte[] bytes = reply.ToBytes();
+                        _udp.Send(bytes, bytes.Length, from);
+                    }
                 }
                 catch (Exception) when (_disposed)
                 {
-                    // Disposed: the client's socket is gone (a NullReferenceException or an ObjectDisposedException).
+                    // Disposed: the client's socket is gone (a NullReferenceException, an
+                    // ObjectDisposedException or a SocketException).
                     return;
                 }
                 catch (SocketException)
                 {
                     continue;
-                }
-                List<DataFrame> frames = new List<DataFrame>();
-                DataFrame.ReadFrames(datagram, datagram.Length, frames);
-                foreach (DataFrame reply in frames.Where(f => !f.IsReply).Select(Answer))
-                {
-                    byte[] bytes = reply.ToBytes();
-                    _udp.Send(bytes, bytes.Length, from);
                 }
             }
         }
