@@ -10,11 +10,5 @@ namespace AppHelper
         {
             obj.Dispatcher.BeginInvoke(action);
         }
-
-        /// <summary>Queues a call of method with arg on the object's dispatcher.</summary>
-        public static DispatcherOperation BeginInvoke(this DispatcherObject obj, Delegate method, object arg)
-        {
-            return obj.Dispatcher.BeginInvoke(method, arg);
-        }
     }
 }

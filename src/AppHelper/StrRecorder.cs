@@ -39,12 +39,6 @@ namespace AppHelper
             }
         }
 
-        /// <summary>Keeps text (null as empty) in the cell at row and column, and saves the table.</summary>
-        public void SetRecord2Str(int row, int column, string text)
-        {
-            SetRecords2Str(row, column, text);
-        }
-
         /// <summary>
         /// Keeps texts (null as empty) in the cells of row from column on, one a cell, and saves the
         /// table once.

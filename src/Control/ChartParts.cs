@@ -13,11 +13,6 @@ namespace WpfApp.Control
             _xy.Add(y);
         }
 
-        public int Count
-        {
-            get { return _xy.Count / 2; }
-        }
-
         public double[] ToDoubleArr()
         {
             return _xy.ToArray();
@@ -27,22 +22,13 @@ namespace WpfApp.Control
     /// <summary>The texts a chart shows, by their place (0: the module's name, 1: its group, 2: the channel …).</summary>
     public class ChartTexts
     {
-        private readonly Dictionary<int, string> _texts = new Dictionary<int, string>();
-
+        /// <summary>Told a text; nothing reads it back, so it keeps nothing.</summary>
         public void SetText(int index, string text)
         {
-            _texts[index] = text;
-        }
-
-        /// <summary>The text at index; empty when none was set.</summary>
-        public string GetText(int index)
-        {
-            return _texts.TryGetValue(index, out string text) ? text : "";
         }
 
         public void Clear()
         {
-            _texts.Clear();
         }
     }
 }

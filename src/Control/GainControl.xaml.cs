@@ -152,13 +152,5 @@ namespace WpfApp.Control
 				typeof(GainControl),
 				new FrameworkPropertyMetadata(typeof(GainControl)));
 		}
-
-		/// <summary>
-		/// Loads the strip's view (GainControl.xaml).
-		/// </summary>
-		public GainControl()
-		{
-			InitializeComponent();
-		}
 	}
 }

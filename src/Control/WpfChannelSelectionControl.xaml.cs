@@ -13,11 +13,6 @@ namespace WpfApp.Control
     /// </summary>
     public partial class WpfChannelSelectionControl : UserControl
     {
-        public WpfChannelSelectionControl()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>Every channel of every known device (their channel tables' rows).</summary>
         public static List<DataRow> AllRows
         {

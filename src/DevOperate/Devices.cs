@@ -85,11 +85,5 @@ namespace DevOperate
         {
             DanteCallbackEvnet = null;
         }
-
-        /// <summary>The host called back.</summary>
-        public void RaiseDanteCallback()
-        {
-            DanteCallbackEvnet?.Invoke();
-        }
     }
 }

@@ -5,7 +5,6 @@ namespace DevOperate
     /// <summary>A gain, in dB.</summary>
     public class Gain
     {
-        public double Value { get; set; }
     }
 
     /// <summary>An automatic mixer block of a device.</summary>

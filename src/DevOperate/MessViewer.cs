@@ -5,26 +5,19 @@ namespace DevOperate
 {
     /// <summary>
     /// A device as the module pages see it: its parameters read as typed values and written by
-    /// key, handed on to its DevMess (the current device, unless one is given). Without a device,
+    /// key, handed on to the current device's DevMess. Without a device,
     /// reads give 0 (or empty text) and writes do nothing.
     /// </summary>
     public class MessViewer
     {
-        private readonly DevMess _dm;
-
         /// <summary>A view of whichever device is the current one.</summary>
         public MessViewer()
         {
         }
 
-        public MessViewer(DevMess dm)
-        {
-            _dm = dm;
-        }
-
         public DevMess Mess
         {
-            get { return _dm ?? DevMess.CurDevMess; }
+            get { return DevMess.CurDevMess; }
         }
 
         public static implicit operator DevMess(MessViewer viewer)

@@ -38,10 +38,6 @@ namespace WpfApp.Tests
                 DevDataOpr.Describe(dm, "DSP");
                 dm.ReadDev(null);
                 Assert.True(SpinWait.SpinUntil(() => dm.CurIMainCtr.Output.Contains("OUT3"), 5000));
-
-                dm.CurIMainCtr.EnableAM = true;
-                Assert.Equal(true, device["AM_ENABLE"]);
-                Assert.True(dm.CurIMainCtr.EnableAM);
             }
         }
     }

@@ -75,6 +75,10 @@ namespace WpfApp.Tests
                     Assert.Equal(2, read.Mode);
                     Assert.Equal("255.255.0.0", read.Subnetmask);
                     Assert.Equal("Hall", read.Name);
+
+                    // Where no device is there, the reply tells that nothing was kept (the dialogs' "save failed").
+                    new ScanNetWorkDev().SendNetDeviceSetPara(new NetDev { Address = "127.0.0.9" }, null, null, null, null, null, null, null, null, null, null, "8");
+                    Assert.Equal(0, replies.Last()[3]);
                 }
                 finally
                 {

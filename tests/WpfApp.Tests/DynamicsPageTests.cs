@@ -13,22 +13,34 @@ namespace WpfApp.Tests
     public class DynamicsPageTests
     {
         [Fact]
-        public void ExtenderDragsReachTheDeviceUnderTheKeysItsCurveIsReadBackFrom()
+        public void ExtenderAndNoiseGateValuesReachTheDeviceUnderTheKeysTheyAreReadBackFrom()
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                DevMess dm = TestDevice.Of(device);
-                MessViewer mess = new MessViewer(dm);
+                // The page's view of the current device, as FrmBase.MessProperty gives it.
+                DevMess.CurDevMess = TestDevice.Of(device);
+                MessViewer mess = new MessViewer();
+                try
+                {
+                    // The page gives thousandths of a dB (hundredths for the ratio).
+                    Assert.Equal(unchecked((uint)-12500), mess.ExtendCompThreshold("2", -12500));
+                    mess.ExtendCompRatio("2", 250);
+                    mess.LinkExtend(11, "2", 7);
 
-                // The page gives thousandths of a dB (hundredths for the ratio).
-                Assert.Equal(unchecked((uint)-12500), mess.ExtendCompThreshold("2", -12500));
-                mess.ExtendCompRatio("2", 250);
-                mess.LinkExtend(11, "2", 7);
+                    Assert.Equal(-12.5f, device["EXTEND[2] [COMP_THRESHOLD]"]);
+                    Assert.Equal(2.5f, device["EXTEND[2] [COMP_RATIO]"]);
+                    Assert.Equal(-12.5f, mess.ReadFloat("EXTEND[2] [COMP_THRESHOLD]"));
+                    Assert.Equal(7, mess.ReadUSHORT("EXTEND[2] [LINK11]"));
 
-                Assert.Equal(-12.5f, device["EXTEND[2] [COMP_THRESHOLD]"]);
-                Assert.Equal(2.5f, device["EXTEND[2] [COMP_RATIO]"]);
-                Assert.Equal(-12.5f, mess.ReadFloat("EXTEND[2] [COMP_THRESHOLD]"));
-                Assert.Equal(7, mess.ReadUSHORT("EXTEND[2] [LINK11]"));
+                    // The noise gate's threshold handler writes it as the gate's ResetButton reads it.
+                    Assert.True(mess.WriteShort("ALNG_GROUP3_THRESHOLD_VALUE2", Convert.ToInt32(-12.5 * 1000)));
+                    DevMess.CurDevMess = TestDevice.Of(device);
+                    Assert.Equal(-12.5, mess.ReadSHORT("ALNG_GROUP3_THRESHOLD_VALUE2") / 1000.0);
+                }
+                finally
+                {
+                    DevMess.CurDevMess = null;
+                }
             }
         }
 
@@ -44,17 +56,6 @@ namespace WpfApp.Tests
                 DevMess fresh = TestDevice.Online(device, "dynamics-fresh");
                 Assert.Null(fresh.Value("OUT3_" + ALLimitControl.CompThreshold));
                 Assert.Equal(-20.0, fresh.ValueOrReadLinked("OUT3_" + ALLimitControl.CompThreshold));
-            }
-        }
-
-        [Fact]
-        public void TheNoiseGateThresholdComesBackInThousandthsOfADb()
-        {
-            using (DeviceServer device = new DeviceServer(0))
-            {
-                // The threshold handler writes it as the gate's ResetButton reads it.
-                Assert.True(new MessViewer(TestDevice.Of(device)).WriteShort("ALNG_GROUP3_THRESHOLD_VALUE2", Convert.ToInt32(-12.5 * 1000)));
-                Assert.Equal(-12.5, new MessViewer(TestDevice.Of(device)).ReadSHORT("ALNG_GROUP3_THRESHOLD_VALUE2") / 1000.0);
             }
         }
 

@@ -70,8 +70,8 @@ namespace WpfApp.Tests
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
             try
             {
-                new StrRecorder(path).SetRecord2Str(0, 2, "True");
-                new StrRecorder(path).SetRecord2Str(0, 4, "False");
+                new StrRecorder(path).SetRecords2Str(0, 2, "True");
+                new StrRecorder(path).SetRecords2Str(0, 4, "False");
                 Assert.Equal(new[] { "\t\tTrue\t\tFalse" }, File.ReadAllLines(path));
             }
             finally
