@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 using DevOperate;
 
 namespace WpfApp
@@ -47,14 +46,10 @@ namespace WpfApp
             }
         }
 
-        /// <summary>Writes a filter to a .wx001 file (XML).</summary>
+        /// <summary>Writes a filter to a .wx001 file: its coefficients, as AudioFile.SetFir writes them, which the FIR page's import reads.</summary>
         public static void WriteLSIFilter(string path, FilterParam filter, uint version)
         {
-            new XElement("Filter",
-                new XAttribute("Version", version),
-                new XAttribute("Type", filter.FilterType ?? ""),
-                new XAttribute("Extended", filter.ExtendedString ?? ""),
-                new FirCoef(filter.FilterData).ToString()).Save(path);
+            AudioFile.SetFir(path, 0, filter.FilterData);
         }
     }
 }

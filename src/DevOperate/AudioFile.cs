@@ -82,7 +82,7 @@ namespace DevOperate
             progress?.Invoke(1);
         }
 
-        /// <summary>Writes one channel of coefficients (float32).</summary>
+        /// <summary>Writes one channel of coefficients (float64, DataFormat.Double, as the FIR page's import reads them).</summary>
         public static void SetFir(string path, float rate, float[] coef, Action<int> progress = null)
         {
             using (BinaryWriter w = new BinaryWriter(File.Create(path)))
@@ -91,7 +91,7 @@ namespace DevOperate
                 w.Write(rate);
                 w.Write(coef.Length);
                 foreach (float v in coef)
-                    w.Write(v);
+                    w.Write((double)v);
             }
             progress?.Invoke(coef.Length);
         }
