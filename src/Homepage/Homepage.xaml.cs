@@ -55,13 +55,14 @@ namespace WpfApp.Homepage
 
 
         /// <summary>
-        /// 通道初始化
+        /// 通道初始化: each time the page is shown again, it shows the blocks as the device now
+        /// holds them (what the module pages changed meanwhile).
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
         private void Homepage_Loaded(object sender, RoutedEventArgs e)
         {
-            
+            this.ResetHomePage();
         }
 
         public void SetLock(bool islock)
@@ -138,6 +139,7 @@ namespace WpfApp.Homepage
             }
             this.npaControl0.ResetMode();
             this.npaControl1.ResetMode();
+            this.ResetMatrix();
             this.ResetChannelName();
             this.ResetAutoMix();
         }
@@ -317,11 +319,18 @@ namespace WpfApp.Homepage
         #region 矩阵初始化
 
         /// <summary>
-        /// 矩阵初始化
+        /// 矩阵初始化: draws the current device's routes (each output's "&lt;output&gt;_Route", as the
+        /// matrix page writes them) in the matrix between the input and output strips.
         /// </summary>
         public void ResetMatrix()
         {
-           
+            DevMess dm = CSysMess.CurDeviceMess;
+            if (dm == null)
+            {
+                return;
+            }
+            List<string> outs = dm.DM.Table.Rows.Cast<DataRow>().Where(r => (string)r["Type"] == "Out").Select(r => (string)r["Name"]).ToList();
+            DrawMatrix(this.grdMatrix, dm, outs.Count, outs, null, 0);
         }
 
         //横向板卡连线
@@ -331,9 +340,25 @@ namespace WpfApp.Homepage
         }
 
     
+        /// <summary>
+        /// Draws a line in grd from the row of each output of chanlist's input (its route) to the
+        /// output's row, grd's height split into rowcnt rows; the lines drawn before go first.
+        /// </summary>
         public static void DrawMatrix(Grid grd,DevMess mess, int rowcnt, List<string> chanlist, Dictionary<string, ProMixer> mixerList, int matrixIndex)
         {
-            
+            foreach (System.Windows.Shapes.Line old in grd.Children.OfType<System.Windows.Shapes.Line>().ToList())
+            {
+                grd.Children.Remove(old);
+            }
+            double row = grd.Height / System.Math.Max(rowcnt, 1);
+            for (int i = 0; i < chanlist.Count; i++)
+            {
+                DataRow input = mess.DM.Table.Rows.Cast<DataRow>().FirstOrDefault(r => (string)r["Type"] == "In" && Equals(r["Name"], mess.ValueOrReadLinked(chanlist[i] + MatrixMixControl.RouteName)));
+                if (input != null)
+                {
+                    grd.Children.Add(new System.Windows.Shapes.Line { X1 = 0, Y1 = ((int)input["Index"] + 0.5) * row, X2 = grd.Width, Y2 = (i + 0.5) * row, Stroke = Brushes.SteelBlue, IsHitTestVisible = false });
+                }
+            }
         }
 
         #endregion
