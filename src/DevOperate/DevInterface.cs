@@ -37,6 +37,8 @@ namespace DevOperate
         public IPEndPoint IPEndPoint { get; set; }
         /// <summary>The local UDP port frames go out from.</summary>
         public int Port { get; set; } = DataOpr.PORT;
+        /// <summary>The local network card's address frames go out from (Any: every card).</summary>
+        public IPAddress LocalAddress { get; set; } = IPAddress.Any;
         /// <summary>The serial port's name; null for a network link.</summary>
         public string PortName { get; set; }
         public int BaudRate { get; set; } = 115200;
@@ -72,7 +74,7 @@ namespace DevOperate
             }
             else
             {
-                if (_hub == null || _hub.Port != Port)
+                if (_hub == null || !_hub.Local.Equals(new IPEndPoint(LocalAddress, Port)))
                 {
                     _hub?.Leave(this);
                     _hub = UdpHub.Join(this);
@@ -137,16 +139,17 @@ namespace DevOperate
         /// </summary>
         private sealed class UdpHub
         {
-            private static readonly Dictionary<int, UdpHub> Hubs = new Dictionary<int, UdpHub>();
+            private static readonly Dictionary<IPEndPoint, UdpHub> Hubs = new Dictionary<IPEndPoint, UdpHub>();
             private readonly List<DevInterface> _links = new List<DevInterface>();
             private readonly UdpClient _udp;
 
-            public int Port { get; }
+            /// <summary>The local card's address and port the socket is bound to.</summary>
+            public IPEndPoint Local { get; }
 
-            private UdpHub(int port)
+            private UdpHub(IPEndPoint local)
             {
-                Port = port;
-                _udp = new UdpClient(new IPEndPoint(IPAddress.Any, port));
+                Local = local;
+                _udp = new UdpClient(local);
                 new Thread(ReceiveLoop) { IsBackground = true, Name = "UdpHub" }.Start();
             }
 
@@ -154,8 +157,9 @@ namespace DevOperate
             {
                 lock (Hubs)
                 {
-                    if (!Hubs.TryGetValue(link.Port, out UdpHub hub))
-                        Hubs[link.Port] = hub = new UdpHub(link.Port);
+                    IPEndPoint local = new IPEndPoint(link.LocalAddress, link.Port);
+                    if (!Hubs.TryGetValue(local, out UdpHub hub))
+                        Hubs[local] = hub = new UdpHub(local);
                     lock (hub._links)
                         hub._links.Add(link);
                     return hub;

@@ -52,7 +52,8 @@ namespace DevOperate
 
         /// <summary>
         /// Takes the chosen link into use on the device's link: a serial port (for USB, the first
-        /// serial port), or the network at the chosen port (frames go out from any card).
+        /// serial port), or the network at the chosen port, frames going out from the primary card
+        /// chosen (ServerAddr; from any card when none is).
         /// </summary>
         public static void Apply(DevMess dm)
         {
@@ -71,6 +72,9 @@ namespace DevOperate
                     break;
                 default:
                     link.PortName = null;
+                    USockAddr card = new USockAddr();
+                    card.PutAddr(pty.ServerAddr);
+                    link.LocalAddress = card.Addr == 0 ? IPAddress.Any : new IPAddress(new[] { (byte)(card.Addr >> 24), (byte)(card.Addr >> 16), (byte)(card.Addr >> 8), (byte)card.Addr });
                     if (link.IPEndPoint != null && int.TryParse(pty.Port, out int port))
                         link.IPEndPoint = new IPEndPoint(link.IPEndPoint.Address, port);
                     break;

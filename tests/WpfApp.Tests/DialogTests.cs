@@ -108,6 +108,27 @@ namespace WpfApp.Tests
         }
 
         [Fact]
+        public void TheChosenLinkGoesOutFromTheChosenCardToTheChosenPort()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevMess dm = new DevMess(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, 1) });
+                UCom.Property = new UComProperty { ComType = UComType.UDP, ServerAddr = "7F000001", Port = device.Port.ToString() };
+                try
+                {
+                    UCom.Apply(dm);
+                    Assert.Equal(IPAddress.Loopback, dm.GetAskMode().LocalAddress);
+                    Assert.True(dm.Write("IN1_GGain", -3.0));
+                    Assert.Equal(-3.0, device["IN1_GGain"]);
+                }
+                finally
+                {
+                    UCom.Property = null;
+                }
+            }
+        }
+
+        [Fact]
         public void DeviceAddressesKeepToTheirRules()
         {
             Assert.True(NetCard.IsValidAddress("192.168.1.10", 1, 4));
