@@ -146,7 +146,7 @@ namespace WpfApp.Homepage
 
         /// <summary>
         /// 通道名称初始化
-        /// Shows each strip's channel by its label (the channel's Annotation).
+        /// Shows each strip's channel by the name the channel names dialog keeps ("&lt;channel&gt;_Name"), else by its label (Annotation).
         /// </summary>
         /// <summary>Whether a switch the compressor and limiter pages write (non-zero: on) is on; off when the device has no value for it.</summary>
         private static bool SwitchOn(DevMess dm, string key)
@@ -160,13 +160,14 @@ namespace WpfApp.Homepage
             foreach (DataRow row in dm.DM.Table.Rows)
             {
                 string chan = (string)row["Name"];
+                string name = System.Convert.ToString(dm.ValueOrReadLinked(chan + "_Name") ?? row["Annotation"]);
                 if (this.InputControlMap.ContainsKey(chan))
                 {
-                    this.InputControlMap[chan].ResetChannelName(row["Annotation"] as string);
+                    this.InputControlMap[chan].ResetChannelName(name);
                 }
                 if (this.OutputControlMap.ContainsKey(chan))
                 {
-                    this.OutputControlMap[chan].ResetChannelName(row["Annotation"] as string);
+                    this.OutputControlMap[chan].ResetChannelName(name);
                 }
             }
         }

@@ -44,10 +44,10 @@ namespace WpfApp.Form.SubForm
             });
 
             DevMess dm = DevMess.GetCurInfo();
+            // The map is made first: choosing the source device below fills it (SelectionChanged).
+            _checkBoxMap = new Dictionary<string, CheckBox>();
             comSrcDevice.ItemFromDataTable(cmBox.dicTableKeyName, DevMess.DBName, "name", new string[] { "remark" }, "");
             comSrcDevice.SelectedValue = CurRowName;
-
-            _checkBoxMap = new Dictionary<string, CheckBox>();
 
             DataReceive.Instance.RecAckEvents += new RecAckEventsHandler(DataReceive_RecAckEvents);
             tmTimeOut = new Timer();
