@@ -52,11 +52,13 @@ namespace WpfApp.Commonality
 
         /// <summary>
         /// Takes the settings the device keeps (those Send writes; what it has not got as Send's
-        /// defaults) as the ones chosen, and keeps those of the first port in Param.
+        /// defaults) as the ones chosen, and keeps those of the first port in Param, under the
+        /// device's title as it is now (the dialog finds Param by it, also after a rename).
         /// </summary>
         public void Load()
         {
             DevMess dm = Device.Device;
+            Param.Channel = Title;
             Param.Port = Port = Convert.ToInt32(Read(dm, Key + "_PORT") ?? 0);
             Param.Address = Address = Convert.ToByte(Read(dm, Key + "_ADDRESS") ?? 0);
             Param.Protocol = Protocol = Convert.ToByte(Read(dm, Key + "_PROTOCOL") ?? 1);

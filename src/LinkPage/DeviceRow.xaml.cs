@@ -673,14 +673,20 @@ namespace WpfApp.LinkPage
                     }
                     Guid g = new Guid((string)Row["ID"]);
                     // The new name is written to the device's name parameter in the background,
-                    // and the device goes by it once it keeps it (as the device item's rename).
+                    // and the device and its row in the device list (which this page reads its
+                    // names from) go by it once it keeps it (as the device item's rename).
                     string name = txtDevName.Text;
                     DevMess dm1 = MainWindow.Ins.GetDevMess(g);
                     if (dm1 != null)
                         System.Threading.Tasks.Task.Run(() =>
                         {
                             if (dm1.Write(ScanNetWorkDev.NameKey, name))
-                                dm1.Name = name;
+                                Dispatcher.BeginInvoke(new Action(() =>
+                                {
+                                    dm1.Name = name;
+                                    if (dm1.Row != null)
+                                        dm1.Row[DataBase.ParameterField.Name] = name;
+                                }));
                         });
                 }));
             }

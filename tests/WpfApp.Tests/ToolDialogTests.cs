@@ -49,8 +49,13 @@ namespace WpfApp.Tests
 
                 CamTrackProRegulator.Port2 = CamTrackProRegulator.Address2 = CamTrackProRegulator.MicNum = CamTrackProRegulator.DefaultMic = 0;
                 CamTrackProRegulator.Protocol2 = 1;
-                new CamTrackProRegulator(new DevOperateUnracked(TestDevice.Online(device, "cam-read"), 0)).Load();
+                DevMess read = TestDevice.Online(device, "cam-read");
+                CamTrackProRegulator regulator = new CamTrackProRegulator(new DevOperateUnracked(read, 0));
+                // Renamed after its regulator was made: the dialog (titled with the name now) still finds the first camera.
+                read.Name = "cam-renamed";
+                regulator.Load();
                 Assert.Equal(new[] { 1, 5, 4, 3, 2 }, new[] { CamTrackProRegulator.Port2, CamTrackProRegulator.Address2, CamTrackProRegulator.Protocol2, CamTrackProRegulator.MicNum, CamTrackProRegulator.DefaultMic });
+                Assert.Equal("cam-renamed", regulator.Param.Channel);
             }
         }
 
