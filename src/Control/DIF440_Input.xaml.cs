@@ -106,17 +106,20 @@ namespace WpfApp.Control
 
     private void btnMic_Click(object sender, RoutedEventArgs e)
     {
-      var mode_old = DevMess.Input.Mode;
+      // The column's own input (Input), whichever input is the current one.
+      var mode_old = Input.Mode;
       var mode_new = CODEC.InputMode.Balance;
       // The third argument depends only on whether the mode is already Balance.
       CDevOperate.SetMode(Channel, mode_new, mode_new == mode_old ? CODEC.InputMode.Balance : CODEC.InputMode.UnBalance);
+      UpdateButton();
     }
 
     private void btnLine_Click(object sender, RoutedEventArgs e)
     {
-      var mode_old = DevMess.Input.Mode;
+      var mode_old = Input.Mode;
       var mode_new = CODEC.InputMode.UnBalance;
       CDevOperate.SetMode(Channel, mode_new, mode_new == mode_old ? CODEC.InputMode.UnBalance : CODEC.InputMode.Balance);
+      UpdateButton();
     }
 
     private void lstSensitivityLevel_SelectionChanged(object sender, SelectionChangedEventArgs e)

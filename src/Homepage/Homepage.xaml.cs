@@ -144,16 +144,16 @@ namespace WpfApp.Homepage
             this.ResetAutoMix();
         }
 
-        /// <summary>
-        /// 通道名称初始化
-        /// Shows each strip's channel by its label (the channel's Annotation).
-        /// </summary>
         /// <summary>Whether a switch the compressor and limiter pages write (non-zero: on) is on; off when the device has no value for it.</summary>
         private static bool SwitchOn(DevMess dm, string key)
         {
             return System.Convert.ToInt64(dm.ValueOrReadLinked(key) ?? 0) != 0;
         }
 
+        /// <summary>
+        /// 通道名称初始化
+        /// Shows each strip's channel by its label (the channel's Annotation).
+        /// </summary>
         public void ResetChannelName()
         {
             DevMess dm = CSysMess.CurDeviceMess;

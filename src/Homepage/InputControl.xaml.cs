@@ -32,13 +32,13 @@ namespace WpfApp.Homepage
                 {
                 }
 
-                /// <summary>Shows the channel's name at the head of the strip and in its input block.</summary>
                 /// <summary>A click on the strip makes its channel (its Tag) the current input channel, which the page its block opens shows.</summary>
                 private void ctrl_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
                         DevMess.CurInChannel = this.Tag as string;
                 }
 
+                /// <summary>Shows the channel's name at the head of the strip and in its input block.</summary>
                 public void ResetChannelName(string name)
                 {
                         this.txtChannel.Text = name;
@@ -114,7 +114,7 @@ namespace WpfApp.Homepage
                 /// </summary>
                 private void bdEQ_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
-                    MainWindow.Ins.ShowPage<FrmEQ>("EQ");
+                    MainWindow.Ins.ShowPage<FrmEQ>("EQ").ChannelType = "In";
                 }
 
                 private void bdDelay_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

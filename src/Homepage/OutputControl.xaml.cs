@@ -126,7 +126,7 @@ namespace WpfApp.Homepage
                 /// </summary>
                 private void bdEQ_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
-                    MainWindow.Ins.ShowPage<FrmEQ>("EQ");
+                    MainWindow.Ins.ShowPage<FrmEQ>("EQ").ChannelType = "Out";
                 }
 
                 /// <summary>

@@ -16,7 +16,7 @@ using DeviceServer = sim::DeviceSim.DeviceServer;
 
 namespace WpfApp.Tests
 {
-    /// <summary>The EQ preset dialog's files, the input setting page's commands and reads and the output strips' mute, against the stand-in device.</summary>
+    /// <summary>The EQ preset dialog's files, the input setting page's commands and reads, the input columns' mode and the output strips' mute, against the stand-in device.</summary>
     public class PresetAndInputPageTests
     {
         [Fact]
@@ -149,6 +149,28 @@ namespace WpfApp.Tests
                 {
                     GetDataState.StartGetData("Chan2");
                     Assert.True(SpinWait.SpinUntil(() => Convert.ToInt32(dm.AccessParamValue(DIF440_Channel.MuteName, "Chan2") ?? 0) == 1, 5000));
+                }
+                finally
+                {
+                    DevMess.CurDevMess = null;
+                }
+            }
+        }
+
+        [Fact]
+        public void AnInputColumnsMicIsWrittenForItsOwnInput()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                Dev_6C dm = new Dev_6C(new DevInterface { IPEndPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, device.Port) });
+                DevMess.CurDevMess = dm;
+                try
+                {
+                    // As DIF440_Input's Mic button sends it: from the column's own input's mode (Line).
+                    dm.Input["Chan3"].Mode = CODEC.InputMode.UnBalance;
+                    CDevOperate.SetMode("Chan3", CODEC.InputMode.Balance, dm.Input["Chan3"].Mode);
+                    Assert.Equal((int)CODEC.InputMode.Balance, device["Chan3_" + CDevOperate.ModeKey]);
+                    Assert.True(dm.Input["Chan3"].IsMic);
                 }
                 finally
                 {
