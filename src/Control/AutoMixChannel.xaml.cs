@@ -115,9 +115,10 @@ namespace WpfApp.Control
                 sliderPR.Value = Convert.ToDouble(value);
             if ((value = Held(ExName)) != null)
                 sliderEx.Value = Convert.ToDouble(value);
-            btnBypass.IsSelected = Held(BypassName) as bool? == true;
-            btnMute.IsSelected = Held(MuteName) as bool? == true;
-            btnPR.IsSelected = Held(PREnableName) as bool? == true;
+            // The toggles' state, which their next click flips, as well as their look.
+            btnBypass.SetState(Held(BypassName) as bool? == true);
+            btnMute.SetState(Held(MuteName) as bool? == true);
+            btnPR.SetState(Held(PREnableName) as bool? == true);
         }
 
         private void AutoMixChannel_Loaded(object sender, RoutedEventArgs e)

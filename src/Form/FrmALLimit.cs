@@ -537,6 +537,9 @@ namespace WpfApp.Form
         {
             if (this.IsVisible)
             {
+                // Shown again (its tab chosen, perhaps after another device became current): the
+                // page shows the current device.
+                Init();
                 // A page that is disabled when it becomes visible is forced read-only on every
                 // channel.
                 if (!this.IsEnabled)

@@ -177,9 +177,10 @@ namespace WpfApp.Form
 
 
                 // INPUT_MAP 2 folds channels onto two bypass slots, 3 onto four; any other value
-                // reads slot 0. Example: InChannel 5 with map 3 reads EXTEND[1].
+                // reads the channel's own, as the On button and the home page key it. Example:
+                // InChannel 5 with map 3 reads EXTEND[1].
                 byte inputMap = mess.ReadBYTE("INPUT_MAP");
-                int ch = 0;
+                int ch = InChannel;
                 if(inputMap==2)
                 {
                     ch=InChannel%2;

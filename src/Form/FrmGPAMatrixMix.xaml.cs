@@ -57,9 +57,10 @@ namespace WpfApp.Form
             }
         }
 
+        /// <summary>Each time the page is shown (its tab chosen) it shows the current device's routes.</summary>
         private void FrmGPAMatrixMix_Loaded(object sender, RoutedEventArgs e)
         {
-
+            Init();
         }
 
         /// <summary>

@@ -335,6 +335,9 @@ namespace WpfApp.Form
 
         private void btndB_Click(object sender, RoutedEventArgs e)
         {
+            // The range clicked is the one drawn (the click selects its button only afterwards).
+            btn72dB.IsChecked = sender == btn72dB;
+            btn144dB.IsChecked = sender == btn144dB;
             SetMaxMinGain();
         }
 
