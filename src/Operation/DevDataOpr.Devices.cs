@@ -234,8 +234,8 @@ namespace WpfApp.Operation
                 _answered.Remove(key);
                 if (_answered.Count == 0)
                     tmTimeOut.Stop();
+                row["_ECODE"] = ErrorCode.Normal;
             }
-            row["_ECODE"] = ErrorCode.Normal;
             Refrshed?.Invoke(row);
         }
 

@@ -73,7 +73,13 @@ namespace WpfApp.Operation
                     foreach (DataRow d in deviceTables[key].Rows)
                     {
                         DevDataOpr.Inst._readData = d;
-                        d["_ECODE"] = DataBase.ErrorCode.TimeOut;
+                        // A device whose last answer came in meanwhile is Normal, not TimeOut.
+                        lock (_answered)
+                        {
+                            if (!_answered.ContainsKey(key))
+                                break;
+                            d["_ECODE"] = DataBase.ErrorCode.TimeOut;
+                        }
                         Refrshed(d);
                     }
 
