@@ -368,8 +368,7 @@ namespace WpfApp.Homepage.NPA
                     if (Channel2idx(d.strChannel) >= itemCount)
                         return;
                     GainMap[d.strChannel].Content = GT(value, 6);
-                    // Old and new values are the same here; UpdateGainValue still logs the change
-                    // and asks for confirmation.
+                    // The device's own value (a float): shown, neither asked for nor sent back.
                     UpdateGainValue(GainMap[d.strChannel], d.strChannel, GainMap[d.strChannel].Content.ToSingle(), GainMap[d.strChannel].Content.ToSingle());
                 });
             }
@@ -465,6 +464,12 @@ namespace WpfApp.Homepage.NPA
         /// Logs the change and asks for confirmation. Only on OK are the gain commands written; on
         /// cancel the old value is restored. The gain is re-read either way.
         /// </summary>
+        /// <summary>Shows a gain the device reported (its feedback) in the channel's box, with one decimal place; nothing is asked or sent.</summary>
+        private void UpdateGainValue(NumberTextBox tbx, String Channel, float old, float newval)
+        {
+            tbx.tbxNumber.Content = newval.ToString("F1");
+        }
+
         private void UpdateGainValue(NumberTextBox tbx, String Channel, double old, double newval)
         {
             FrmMessageBox fmb;
