@@ -396,7 +396,7 @@ namespace WpfApp.Form {
         }
 
         /// <summary>The ending of a channel's EQ bypass key ("&lt;channel&gt;_EQ_BYPASS"), as the home page reads it.</summary>
-        private const string BypassName = "_EQ_BYPASS";
+        internal const string BypassName = "_EQ_BYPASS";
         /// <summary>更新EQ对应的值</summary>
         public void UpdateTotalEQBypass(string chantype, byte val, bool chanLink) {
         }

@@ -81,7 +81,7 @@ namespace WpfApp.Homepage
                         DevMess dm = CSysMess.CurDeviceMess;
                         if (dm == null || this.Tag == null)
                                 return;
-                        UpdateViewManager.UPdateBorder(this.borderEQ, dm.BlockOn(this.Tag + "_EQ_BYPASS"));
+                        UpdateViewManager.UPdateBorder(this.borderEQ, dm.BlockOn(this.Tag + FrmEQ.BypassName));
                         this.borderEQPic.Redraw(this.GetIsLock());
                 }
 

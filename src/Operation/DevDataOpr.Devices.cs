@@ -195,7 +195,6 @@ namespace WpfApp.Operation
         /// <summary>From now on the answers of key's device complete a refresh.</summary>
         private void knowRefresh(string key)
         {
-            ReadingKey = key;
             _currentKey = key;
             lock (_answered)
                 _answered[key] = new HashSet<Information>();
