@@ -139,6 +139,7 @@ namespace WpfApp.Homepage.NPA
                 ResetLimitEnabled();
                 ResetOutModeButton();
                 ResetWorkMode();
+                ResetHighR();
             }));
         }
 

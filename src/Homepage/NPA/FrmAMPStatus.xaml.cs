@@ -1011,15 +1011,18 @@ namespace WpfApp.Homepage.NPA
                             this.grdComOmg2.Visibility = Visibility.Collapsed;
                         }));
                     }
-                    App.Current.Dispatcher.Invoke(new System.Action(() =>
-                    {
-                        highRFromDevice = true;
-                        _cbiHighR.IsSelected = cAMP.WholeInstance.LCHAN39 == 0;
-                        _cbiHighR2.IsSelected = cAMP.WholeInstance.RCHAN39 == 1;
-                        highRFromDevice = false;
-                    }));
+                    App.Current.Dispatcher.Invoke(new System.Action(ResetHighR));
                 }
             }
+        }
+
+        /// <summary>Selects the high-impedance range item that matches each side's LCHAN39/RCHAN39 value.</summary>
+        private void ResetHighR()
+        {
+            highRFromDevice = true;
+            _cbiHighR.IsSelected = cAMP.WholeInstance.LCHAN39 == 0;
+            _cbiHighR2.IsSelected = cAMP.WholeInstance.RCHAN39 == 1;
+            highRFromDevice = false;
         }
 
         /// <summary>
