@@ -1,7 +1,11 @@
 extern alias sim;
 
+using System.Data;
+using System.Net;
+using System.Threading;
 using DevOperate;
 using WpfApp.Homepage.NPA;
+using WpfApp.Operation;
 using Xunit;
 using DeviceServer = sim::DeviceSim.DeviceServer;
 
@@ -40,6 +44,31 @@ namespace WpfApp.Tests
                 {
                     DevMess.CurDevMess = before;
                 }
+            }
+        }
+
+        [Fact]
+        public void TheSettingsPagesLedResetMarkAndWorkStatusAreReadWithTheDevice()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevMess writer = TestDevice.Of(device);
+                Assert.True(writer.Write(_DisplayKeys8.DK_sPWRled, CDevice8.PWROpen));
+                Assert.True(writer.ReSystem(true));
+                Assert.True(writer.Write(_DisplayKeys8.DK_Mark, 8));
+                Assert.True(writer.Write("WORK_STATUS", 1));
+
+                // A device read as it comes online (DeviceItem) reads them, as its description
+                // defines them; the page shows them from its row (ResetButton, ResetWorkStatus).
+                DataRow row = DevDataOpr.Inst.AddDevice("127.0.0.23");
+                DevMess dm = DevMess.OfRow(row);
+                dm.GetAskMode().IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port);
+                DevDataOpr.Describe(dm, "DSP");
+                dm.ReadDev(row);
+                Assert.True(SpinWait.SpinUntil(() => CDevice8.GetWorkStatus(row) == 1
+                    && row.GetValueDefault(_DisplayKeys8.DK_sPWRled, -1) == CDevice8.PWROpen
+                    && row.GetValueDefault(_DisplayKeys8.DK_SysStatus, -1) == CDevice8.InitOpen
+                    && row.GetValueDefault(_DisplayKeys8.DK_Mark, 0) == 8, 5000));
             }
         }
     }
