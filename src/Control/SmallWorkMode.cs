@@ -397,6 +397,8 @@ namespace WpfApp.Control
 
         internal void DeviceChanged(string guid, DataRow dr, DevMess dm)
         {
+            ResetMatrix();
+            ResetButton();
         }
 
         private DevMess Mess

@@ -177,6 +177,11 @@ namespace WpfApp.Homepage.NPA
                 // row.
                 ResetWorkStatus();
                 ResetButton();
+                // The work modes and the route rows show the new device's mode and channels.
+                smallWorkMode0.DeviceChanged(guid, dr, dm);
+                smallWorkMode1.DeviceChanged(guid, dr, dm);
+                smallSingleLine.ResetMatrix();
+                smallSingleLine.ResetButton();
             }
             else
             {
