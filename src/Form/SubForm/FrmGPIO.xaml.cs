@@ -153,9 +153,9 @@ namespace WpfApp.Form.SubForm
             // Pins 0 to 3 get only the GPIO/EXT pair and return early. The later branches apply
             // only to pin 4 and above.
             string transCode = App.MessageBag.GetTranslateCode(this, currLanguage, "common");
+            com.Items.Clear();
             if (i < 4)
             {
-                com.Items.Clear();
                 com.Items.Add(languageMap["GPIO"]);
                 com.Items.Add("EXT");
                 com.SelectedIndex = 0;
