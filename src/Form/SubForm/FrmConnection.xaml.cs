@@ -229,12 +229,12 @@ namespace WpfApp.Form.SubForm
                                 break;
                             }
                         }
-                        // Where no saved card is found, the first card is the primary and the last
-                        // the secondary.
+                        // Where no link was saved yet, the first card is the primary and the last
+                        // the secondary; a saved link with no card (or one no longer there) shows none.
                         if (comPrimary.SelectedIndex < 0 && comPrimary.Items.Count > 0)
-                            comPrimary.SelectedIndex = 1;
+                            comPrimary.SelectedIndex = UCom.Property == null ? 1 : 0;
                         if (comSecond.SelectedIndex < 0 && comSecond.Items.Count > 0)
-                            comSecond.SelectedIndex = comSecond.Items.Count - 1;
+                            comSecond.SelectedIndex = UCom.Property == null ? comSecond.Items.Count - 1 : 0;
                         AddCom();
                         // The saved kind of link is shown chosen.
                         UComType kind = UCom.GetOptionPTY().ComType;
