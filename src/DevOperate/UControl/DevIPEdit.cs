@@ -13,7 +13,7 @@ namespace DevOperate.UControl
     /// <summary>
     /// The panel a link page row opens to give its device a new address: the device is sent the
     /// address (parameter IPKey); when it keeps it, its link moves there after the time the
-    /// device takes to answer at a new address (the timing).
+    /// device takes to answer at a new address (the timing), and its row takes the address.
     /// </summary>
     public class DevIPEdit : UserControl
     {
@@ -68,6 +68,7 @@ namespace DevOperate.UControl
                 {
                     Thread.Sleep(wait);
                     dev.IPEndPoint = new IPEndPoint(ip, port);
+                    dm.Row["ip"] = ip.ToString();
                 }
                 Dispatcher.BeginInvoke(new Action(() =>
                 {
