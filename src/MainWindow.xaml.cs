@@ -4,6 +4,7 @@ using System.Configuration;
 using System.Data;
 using System.Windows;
 using System.Windows.Data;
+using AppHelper;
 using DataBase;
 using DevOperate;
 using WpfApp.Form.SubForm;
@@ -24,6 +25,8 @@ namespace WpfApp
             Ins = this;
             InitializeComponent();
             AppCfg.CurrentAppConfig = AppCfg.GetAppConfig(AppCommon.ProName);
+            // The saved language is taken into use as the language dialog takes it (its culture too).
+            DevOprMain.ExchangeLanguage(LanguageHelper.CurrentLanguage);
             Title = AppCfg.CurrentAppConfig.Programname + " " + AppCfg.CurrentAppConfig.Ver;
             FrmProgress = new FrmProgress();
             ProgressWindowPool.ProgressPool[FrmProgress] = FrmProgress;
