@@ -35,7 +35,8 @@ namespace WpfApp
 
         private void mnuChannelNames_Click(object sender, RoutedEventArgs e)
         {
-            ShowDialogOf(new FrmChannelNames());
+            if (DialogDevice() != null)
+                ShowDialogOf(new FrmChannelNames());
         }
 
         /// <summary>The current input channel's EQ lock, read from the device and written back when OK changed it.</summary>

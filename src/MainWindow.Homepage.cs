@@ -28,6 +28,8 @@ namespace WpfApp
         /// <summary>Shows the current device's information page, which then follows the current device.</summary>
         private void mnuDeviceInfo_Click(object sender, RoutedEventArgs e)
         {
+            if (DialogDevice() == null)
+                return;
             if (_deviceInfo == null)
             {
                 _deviceInfo = new FrmDeviceInfo();
