@@ -45,7 +45,7 @@ namespace WpfApp
             DevMess dm = DialogDevice();
             if (dm == null)
                 return;
-            ProEQLock eqLock = ProEQLock.Read(dm, DevMess.CurInChannel ?? "In1");
+            ProEQLock eqLock = ProEQLock.Read(dm, DevMess.CurInChannel ?? dm.DM.GetCurrentRow("In", 0)?["Name"] as string);
             int mode = eqLock.Mode, store = eqLock.Store, recall = eqLock.Recall;
             ShowDialogOf(new FrmChannelLock(dm, eqLock));
             if (eqLock.Mode != mode || eqLock.Store != store || eqLock.Recall != recall)

@@ -16,7 +16,7 @@ namespace WpfApp
         {
             if (DialogDevice() == null)
                 return;
-            FrmEQPresent frm = new FrmEQPresent(DevMess.CurInChannel ?? "In1");
+            FrmEQPresent frm = new FrmEQPresent(DevMess.CurInChannel ?? DevMess.CurDevMess.DM.GetCurrentRow("In", 0)?["Name"] as string);
             frm.LoadPresent += (s, a) =>
             {
                 string path = frm.SelectedPresetPath;
