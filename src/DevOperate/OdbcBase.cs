@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Base.AppHelper;
 
@@ -55,32 +57,32 @@ namespace DevOperate
         }
 
         /// <summary>
-        /// Keeps the current device's parameters (the values the program holds of them) in the
-        /// data file at path (DBHelper.ParamsTable), replacing those kept under the same keys.
+        /// Keeps the current device's EQ of channel in the data file at path (DBHelper.ParamsTable),
+        /// in place of what the file kept, in the background: the channel's EQ parameters (its
+        /// definitions named EQ_… and EQn_…), each as the device reads it (one it does not answer is
+        /// not kept).
         /// </summary>
-        public void UpdateToDB(string path)
+        public Task UpdateToDB(string path, string channel)
         {
-            DBHelper.CreateDB(path);
             DevMess dm = DevMess.CurDevMess;
             if (dm == null)
-                return;
-            List<KeyValuePair<string, object>> values;
-            lock (dm.Params)
-                values = dm.Params.ToList();
-            SqliteHelper<DataTable> db = SqliteHelper<DataTable>.Open(path);
-            DataTable dt = db.Select(DBHelper.ParamsTable);
-            foreach (KeyValuePair<string, object> p in values)
+                return Task.CompletedTask;
+            List<string> keys = dm.DevParams.Values.Where(p => p.Channel == channel && Regex.IsMatch(p.Name, @"^EQ\d*_")).Select(p => p.sAddressName).ToList();
+            return Task.Run(() =>
             {
-                DataRow row = dt.Rows.Cast<DataRow>().FirstOrDefault(r => (string)r["Key"] == p.Key);
-                if (row == null)
+                if (File.Exists(path))
+                    File.Delete(path);
+                DBHelper.CreateDB(path);
+                SqliteHelper<DataTable> db = SqliteHelper<DataTable>.Open(path);
+                DataTable dt = db.Select(DBHelper.ParamsTable);
+                foreach (string key in keys)
                 {
-                    row = dt.NewRow();
-                    row["Key"] = p.Key;
-                    dt.Rows.Add(row);
+                    object value = dm.Read(key);
+                    if (value != null)
+                        dt.Rows.Add(key, DataFrame.EncodeParam(key, value));
                 }
-                row["Value"] = DataFrame.EncodeParam(p.Key, p.Value);
-            }
-            db.Update(dt, dt.Columns["Key"]);
+                db.Update(dt, dt.Columns["Key"]);
+            });
         }
 
         /// <summary>Writes the parameters kept in the data file at path (UpdateToDB) to the current device, in the background.</summary>

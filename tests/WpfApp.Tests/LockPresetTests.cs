@@ -1,18 +1,13 @@
 extern alias sim;
 
-using System;
-using System.Data;
-using System.IO;
-using System.Linq;
-using Base.AppHelper;
+using System.Collections.Concurrent;
 using DevOperate;
-using WpfApp.Form.SubForm;
 using Xunit;
 using DeviceServer = sim::DeviceSim.DeviceServer;
 
 namespace WpfApp.Tests
 {
-    /// <summary>The channel lock and preset lock dialogs' device paths, against the stand-in; and the EQ preset dialog's slot list.</summary>
+    /// <summary>The channel lock, preset lock, channel names and channel copy dialogs' device paths, against the stand-in.</summary>
     public class LockPresetTests
     {
         [Fact]
@@ -50,26 +45,36 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void BothSavedPresetSlotsComeBackInTheList()
+        public void ChannelNamesAndAChannelCopyReachTheDevice()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "slots-" + Guid.NewGuid().ToString("N"));
-            string cf = Path.Combine(dir, "presents.sqlite");
-            try
+            using (DeviceServer device = new DeviceServer(0))
             {
-                // Two slots as the dialog's Save keeps them: Type 225, Channel 9 + the slot.
-                DBHelper.CreateDB(cf);
-                SqliteHelper<DataTable> db = SqliteHelper<DataTable>.Open(cf);
-                DataTable dt = db.Select(DBHelper.ConfigTable, "Type", 225);
-                for (int idx = 0; idx < 2; idx++)
-                    dt.Rows.Add(225, 16 - 7 + idx, "Bgm0" + (idx + 1), "Bgm0" + (idx + 1) + "=Bgm0" + (idx + 1) + ".Bgm0" + (idx + 1));
-                db.Update(dt, dt.Columns["Type"], dt.Columns["Channel"]);
+                DevMess dm = TestDevice.Of(device);
+                DevMess.CurDevMess = dm;
+                BlockingCollection<uint> copied = new BlockingCollection<uint>();
+                RecAckEventsHandler acked = (key, err) =>
+                {
+                    if (DataParase.GetDataBufferStrut(key).Cmd2 == CmdCode.CopyTarget)
+                        copied.Add(err);
+                };
+                DataReceive.Instance.RecAckEvents += acked;
+                try
+                {
+                    // As the channel names dialog writes a name, and it and the home page read it in a new session.
+                    Assert.True(dm.Write("IN2_Name", "Lectern"));
+                    Assert.Equal("Lectern", TestDevice.Online(device, "names-copy").ValueOrReadLinked("IN2_Name"));
 
-                Assert.Equal(new[] { "Bgm01=Bgm01.Bgm01", "Bgm02=Bgm02.Bgm02" },
-                    PresetSlots.Read(cf).Rows.Cast<DataRow>().Select(r => (string)r["Comment"]));
-            }
-            finally
-            {
-                Directory.Delete(dir, true);
+                    // As the channel copy dialog's OK sends a checked input (the second) to the current device.
+                    DataReceive.Instance.AckCopyTarget(4, 1, 0x10, 0x11, 1);
+                    Assert.True(copied.TryTake(out uint err, 5000));
+                    Assert.Equal(0u, err);
+                    Assert.Equal(new byte[] { 4, 1, 0x10, 0x11, 1 }, device["COPY_TARGET"]);
+                }
+                finally
+                {
+                    DataReceive.Instance.RecAckEvents -= acked;
+                    DevMess.CurDevMess = null;
+                }
             }
         }
     }

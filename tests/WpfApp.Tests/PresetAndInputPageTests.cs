@@ -10,52 +10,57 @@ using Base.AppHelper;
 using DevOperate;
 using WpfApp.Communication;
 using WpfApp.Control;
+using WpfApp.Form.SubForm;
 using WpfApp.Operation;
 using Xunit;
 using DeviceServer = sim::DeviceSim.DeviceServer;
 
 namespace WpfApp.Tests
 {
-    /// <summary>The EQ preset dialog's files, the input setting page's commands and reads, the input columns' mode and the output strips' mute, against the stand-in device.</summary>
+    /// <summary>The EQ preset dialog's slot list and presets, the input setting page's commands and reads, the input columns' mode and the output strips' mute, against the stand-in device.</summary>
     public class PresetAndInputPageTests
     {
         [Fact]
-        public void APresetSlotAndTheDevicesParametersAreKeptInFilesAndWrittenBack()
+        public void PresetSlotsComeBackInTheListAndAPresetKeepsTheChannelsEQToWriteBack()
         {
             string dir = Path.Combine(Path.GetTempPath(), "p8-" + Guid.NewGuid().ToString("N"));
             using (DeviceServer device = new DeviceServer(0))
             {
-                DevMess dm = TestDevice.Of(device);
-                DevMess.CurDevMess = dm;
                 try
                 {
-                    // The slot list (FrmEQPresent's presents.sqlite): a missing slot row is added, then found again.
+                    // The slot list (FrmEQPresent's presents.sqlite): two slots as Save keeps them (Type 225,
+                    // Channel 9 + the slot), the first renamed, come back in the list.
                     string cf = Path.Combine(dir, "SaveParams", "presents.sqlite");
                     DBHelper.CreateDB(cf);
                     SqliteHelper<DataTable> db = SqliteHelper<DataTable>.Open(cf);
-                    DataTable dt = db.Select(DBHelper.ConfigTable, "Type", 225, "Channel", 9);
-                    Assert.Equal(0, dt.Rows.Count);
-                    DataRow dr = dt.NewRow();
-                    dr["Type"] = 225;
-                    dr["Channel"] = 9;
-                    dt.Rows.Add(dr);
-                    dr["Comment"] = "Bgm01=Bgm01.Bgm01";
+                    DataTable dt = db.Select(DBHelper.ConfigTable, "Type", 225);
+                    for (int idx = 0; idx < 2; idx++)
+                        dt.Rows.Add(225, 16 - 7 + idx, "Bgm0" + (idx + 1), "Bgm0" + (idx + 1) + "=Bgm0" + (idx + 1) + ".Bgm0" + (idx + 1));
                     db.Update(dt, dt.Columns["Type"], dt.Columns["Channel"]);
                     dt = db.Select(DBHelper.ConfigTable, "Type", 225, "Channel", 9);
                     dt.Rows[0]["Comment"] = "Bgm01=Bgm01.Hall";
                     db.Update(dt, dt.Columns["Type"], dt.Columns["Channel"]);
-                    Assert.Equal("Bgm01=Bgm01.Hall", db.Select(DBHelper.ConfigTable, "Type", 225, "Channel", 9).Rows[0]["Comment"]);
+                    Assert.Equal(new[] { "Bgm01=Bgm01.Hall", "Bgm02=Bgm02.Bgm02" }, PresetSlots.Read(cf).Rows.Cast<DataRow>().Select(r => (string)r["Comment"]));
 
-                    // The preset itself: the device's parameters, kept and written back.
-                    Assert.True(dm.Write("IN1_GAIN", -6.5));
-                    Assert.True(dm.Write("IN1_MUTE", true));
+                    // The preset: the device holds IN1's EQ (as the EQ page writes it) and its name; Save in a
+                    // new session keeps the EQ read from the device, and Use writes back that alone.
+                    DevMess page = TestDevice.Of(device);
+                    string[] parts = { "Type", "Freq", "Gain", "Q" };
+                    Peq band = new Peq { Type = 1, Freq = 250f, Gain = -6.5f, Q = 2f };
+                    Assert.All(parts, p => Assert.True(band.Write(page, "IN1", 2, p)));
+                    Assert.True(page.Write("IN1_EQ_BYPASS", true) && page.Write(ScanNetWorkDev.NameKey, "Hall"));
+                    DevMess dm = TestDevice.Of(device);
+                    DevDataOpr.Describe(dm, "DSP");
+                    DevMess.CurDevMess = dm;
                     string preset = Path.Combine(dir, "SaveParams", "Pros", "Hall.sqlite");
-                    OdbcBase.Instance.UpdateToDB(preset);
-                    Assert.True(dm.Write("IN1_GAIN", 0.0));
-                    Assert.True(dm.Write("IN1_MUTE", false));
+                    Assert.True(OdbcBase.Instance.UpdateToDB(preset, "IN1").Wait(5000));
+                    Assert.Equal(parts.Select(p => Peq.Key("IN1", 2, p)).Append("IN1_EQ_BYPASS").OrderBy(k => k),
+                        SqliteHelper<DataTable>.Open(preset).Select(DBHelper.ParamsTable).Rows.Cast<DataRow>().Select(r => (string)r["Key"]).OrderBy(k => k));
+
+                    Assert.True(page.Write(Peq.Key("IN1", 2, "Gain"), 0f) && page.Write(ScanNetWorkDev.NameKey, "Stage"));
                     Assert.True(OdbcBase.Instance.UpdateFromDB(preset).Wait(5000));
-                    Assert.Equal(-6.5, device["IN1_GAIN"]);
-                    Assert.Equal(true, device["IN1_MUTE"]);
+                    Assert.Equal(-6.5f, device[Peq.Key("IN1", 2, "Gain")]);
+                    Assert.Equal("Stage", device[ScanNetWorkDev.NameKey]);
                 }
                 finally
                 {

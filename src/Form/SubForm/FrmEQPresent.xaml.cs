@@ -145,14 +145,14 @@ namespace WpfApp.Form.SubForm
             FileInfo fi = new FileInfo(PresetPath(text));
             string cf = PresetsDbPath;
             DBHelper.CreateDB(cf);
-            // A rename moves the slot's preset to its new name; otherwise the device's values are kept there.
+            // A rename moves the slot's preset to its new name; otherwise the device's EQ of the channel is kept there.
             if (isRename)
             {
                 if (SelectedPresetPath != null && File.Exists(SelectedPresetPath))
                     File.Move(SelectedPresetPath, fi.FullName, true);
             }
             else
-                OdbcBase.Instance.UpdateToDB(fi.FullName);
+                OdbcBase.Instance.UpdateToDB(fi.FullName, Channel);
             text = "Bgm0" + (idx + 1) + "." + text;
             this.BeginInvoke(new System.Windows.Threading.DispatcherOperationCallback(delegate
             {
