@@ -35,7 +35,8 @@ namespace WpfApp
 
         private void mnuChannelNames_Click(object sender, RoutedEventArgs e)
         {
-            ShowDialogOf(new FrmChannelNames());
+            if (DialogDevice() != null)
+                ShowDialogOf(new FrmChannelNames());
         }
 
         /// <summary>The current input channel's EQ lock, read from the device and written back when OK changed it.</summary>
@@ -44,7 +45,7 @@ namespace WpfApp
             DevMess dm = DialogDevice();
             if (dm == null)
                 return;
-            ProEQLock eqLock = ProEQLock.Read(dm, DevMess.CurInChannel ?? "In1");
+            ProEQLock eqLock = ProEQLock.Read(dm, DevMess.CurInChannel ?? dm.DM.GetCurrentRow("In", 0)?["Name"] as string);
             int mode = eqLock.Mode, store = eqLock.Store, recall = eqLock.Recall;
             ShowDialogOf(new FrmChannelLock(dm, eqLock));
             if (eqLock.Mode != mode || eqLock.Store != store || eqLock.Recall != recall)
