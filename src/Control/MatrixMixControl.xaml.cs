@@ -25,6 +25,9 @@ namespace WpfApp.Control
         /// </summary>
         public const string RouteName = "_Route";
 
+        /// <summary>The ending of the parameter an output's mix gain (dB) is kept under ("&lt;output&gt;_MixGain").</summary>
+        public const string MixGainName = "_MixGain";
+
         private System.Collections.Generic.Dictionary<string, TextBlock> _inTextMap;
         private System.Collections.Generic.Dictionary<string, TextBlock> _outTextMap;
         private System.Collections.Generic.Dictionary<string, SelectableButton> btnMap;
@@ -129,11 +132,14 @@ namespace WpfApp.Control
         public MatrixMixControl()
         {
             InitializeComponent();
+            // The mode list: an item for each work mode (ProWorkMode), in its order.
+            foreach (ProWorkMode mode in Enum.GetValues(typeof(ProWorkMode)))
+                _comMode.Items.Add(mode.ToString());
         }
 
         /// <summary>
         /// Builds a button for each of the current device's inputs and outputs, and shows the
-        /// routes of the input chosen last.
+        /// routes of the input chosen last, the device's work mode and the output chosen's gain.
         /// </summary>
         public void InitRoute()
         {
@@ -156,6 +162,8 @@ namespace WpfApp.Control
                 }
             }
             ResetButton();
+            ResetWorkMode(DevMess.WorkModeKey, 0);
+            ResetMixer(CurMess);
         }
 
         private SelectableButton _selectedButton;
@@ -206,6 +214,7 @@ namespace WpfApp.Control
                 OutChannel = name;
                 if (InChannel != null && CurMess != null)
                     CurMess.Write(name + RouteName, Equals(CurMess.Value(name + RouteName), InChannel) ? "" : InChannel);
+                ResetMixer(CurMess);
             }
             ResetButton();
         }
@@ -244,16 +253,28 @@ namespace WpfApp.Control
         }
 
 
+        /// <summary>The slider shows the mix gain mess holds for the output chosen (0 dB for none), which is not written back.</summary>
         public void ResetMixer(DevMess mess)
         {
+            reseting = true;
+            _sliderGain.Value = Convert.ToDouble(OutChannel == null ? null : mess?.ValueOrReadLinked(OutChannel + MixGainName));
+            reseting = false;
         }
 
+        /// <summary>The mode list shows the mode the device holds under WorkModeKey (oldmode when it holds none), which is not written back.</summary>
         internal void ResetWorkMode(string WorkModeKey, uint oldmode)
         {
+            reseting = true;
+            _comMode.SelectedIndex = Convert.ToInt32(CurMess?.ValueOrReadLinked(WorkModeKey) ?? oldmode);
+            reseting = false;
         }
 
+        /// <summary>The mode chosen is written to the device (DevMess.WorkModeKey).</summary>
         private void comMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (reseting || CurMess == null || _comMode.SelectedIndex < 0)
+                return;
+            CurMess.Write(DevMess.WorkModeKey, _comMode.SelectedIndex);
         }
 
         /// <summary>Every output takes no input.</summary>
@@ -269,12 +290,25 @@ namespace WpfApp.Control
             ResetButton();
         }
 
+        /// <summary>The matrix back to its defaults: every output takes no input (as Clear), at a mix gain of 0 dB.</summary>
         private void btnReset_Click(object sender, RoutedEventArgs e)
         {
+            if (CurMess == null)
+                return;
+            foreach (SelectableButton btn in btnMap.Values)
+            {
+                if ((string)btn.Tag == "Out")
+                    CurMess.Write(btn.Content + MixGainName, 0.0);
+            }
+            ResetMixer(CurMess);
+            btnClear_Click(sender, e);
         }
 
+        /// <summary>The gain set is the output chosen's mix gain, written to the device.</summary>
         private void SliderGain_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            if (!reseting && OutChannel != null && CurMess != null)
+                CurMess.Write(OutChannel + MixGainName, e.NewValue);
         }
 
         public void SetLanguage()
