@@ -166,6 +166,12 @@ namespace WpfApp.Control
             {
                 s.Value.IsSelected = false;
             }
+            // The boxes offer the values the current device's definitions give (their parts), filled
+            // once the device has them.
+            if (comANELevel.Items.Count == 0)
+                comANELevel.ItemsSource = CurMess?.ParamsTable.FirstOrDefault(d => d.Name.Equals("AEC_NoiseReductionLevel"))?.defines.Select(d => new ComBoxShow { Val = d.Value }).ToList();
+            if (comNoiseLevel.Items.Count == 0)
+                comNoiseLevel.ItemsSource = CurMess?.ParamsTable.FirstOrDefault(d => d.Name.Equals("AEC_ANEThreshold"))?.defines.Select(d => new ComBoxShow { Val = d.Value }).ToList();
         }
         #endregion
 

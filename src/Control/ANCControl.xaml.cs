@@ -26,11 +26,12 @@ namespace WpfApp.Control
             // The channel buttons by their Tag ("0" to "15"); the click handlers and watchers read these maps.
             inputBtnList = grdBtns.Children.OfType<SelectableButton>().GetInputList().ToDictionary(b => (string)b.Tag);
             outputBtnList = grdBtns.Children.OfType<SelectableButton>().Except(inputBtnList.Values).ToDictionary(b => (string)b.Tag);
+            CSysMess.CurDeviceChanged += CSysMess_CurDeviceChanged;
         }
         #endregion
 
         #region 事件处理
-        private void CSysMess_CurDeviceChanged(String guid, DataRow dr, DevOperate.DevMess dm)
+        internal void CSysMess_CurDeviceChanged(String guid, DataRow dr, DevOperate.DevMess dm)
         {
             if (!Param.CheckRunMess(guid, dr, dm, 1)) return;
             this.DataContext = this;
@@ -145,9 +146,9 @@ namespace WpfApp.Control
 
             uint val = BitOperator.ConvertDic(btn.Name, inputBtnList);
 
-            // When the relation's iMIN is not 32767, the input mask moves to the upper 16 bits,
-            // e.g. 0x0003 becomes 0x00030000.
-            if (((DevOperate.NuControl)aec.oRelationObj).iMIN != 32767)
+            // When the definition has a relation whose iMIN is not 32767, the input mask moves to
+            // the upper 16 bits, e.g. 0x0003 becomes 0x00030000.
+            if (aec.oRelationObj is DevOperate.NuControl relation && relation.iMIN != 32767)
                 val <<= 16;
 
             ProgramInstallHelper.Install(aec, val, CurMess);

@@ -3,6 +3,7 @@ namespace WpfApp.Control
   using AppHelper;
   using DevOperate;
   using System;
+  using System.Linq;
   using System.Windows;
   using System.Windows.Controls;
   using System.Data;
@@ -21,6 +22,12 @@ namespace WpfApp.Control
       SliderSDelay.SliderValueChanged += slider_SliderValueChanged;
       SliderDelayTime.SliderValueChanged += slider_SliderValueChanged;
       SliderRepeat.SliderValueChanged += slider_SliderValueChanged;
+      // Each slider writes the value of its number (MinLength) in the echo's set, in the set's order;
+      // the volume is written in dB, as EchoUpdateText shows it.
+      TextSlider[] sliders = { SliderVolume, SliderDry, SliderHigh, SliderLow, SliderSDelay, SliderDelayTime, SliderRepeat };
+      for (int i = 0; i < sliders.Length; i++)
+        sliders[i].SetValue(TextSlider.MinLengthProperty, i);
+      SliderVolume.SliderToText = TextSlider.v0toN18db_ConvertBack;
     }
 
     public DevMess CurMess
@@ -87,8 +94,10 @@ namespace WpfApp.Control
       SliderRepeat.MiniText1 = Resx.GetSr(Resx.MIN) + ":";
       SliderRepeat.MiniText2 = Resx.GetSr(Resx.MAX) + ":";
     }
-    private void CSysMess_CurDeviceChanged(String guid, DataRow dr, DevMess dm)
+    /// <summary>The echo writes through the device's definition of function 9 (its DataContext).</summary>
+    internal void CSysMess_CurDeviceChanged(String guid, DataRow dr, DevMess dm)
     {
+      DataContext = dm?.DevParams.Values.FirstOrDefault(p => p.Function == 9);
       ResetButton();
     }
 

@@ -1,3 +1,4 @@
+using System;
 using DevOperate;
 
 namespace WpfApp.Form
@@ -20,8 +21,24 @@ namespace WpfApp.Form
         /// <summary>Each time the page is shown, it shows the current input channel of the current device (none: it stays as it was).</summary>
         private void FrmAFC_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
+            ResetHosted();
             if (CurMess != null)
                 OnInChannelChanged();
+        }
+
+        /// <summary>
+        /// Joins the AEC, ANC and echo controls to the current device: the AEC acts on the page's
+        /// input and the current output (their numbers) with its buttons and boxes reset, the ANC and
+        /// the echo take the device. The page's load and a device change call it.
+        /// </summary>
+        private void ResetHosted()
+        {
+            _aec.InChannel = InChannel.ToString();
+            _aec.OutChannel = Convert.ToString(CurMess?.DM.GetCurrentRow("Out")?["Index"] ?? 0);
+            _aec.ResetButton();
+            _anc.ResetButton();
+            _anc.CSysMess_CurDeviceChanged(CurMess?.Key, CurRow, CurMess);
+            _echo.CSysMess_CurDeviceChanged(CurMess?.Key, CurRow, CurMess);
         }
     }
 }

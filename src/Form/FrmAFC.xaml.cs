@@ -81,6 +81,7 @@ namespace WpfApp.Form
         }
         protected override void OnDeviceChanged(string guid, DataRow dr, DevMess mess)
         {
+            ResetHosted();
             System.Windows.Window owner = Owner;
             //判断标志位指向哪一个参数组
             //guid 产生事件的设备 guid

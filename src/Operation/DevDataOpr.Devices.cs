@@ -177,10 +177,18 @@ namespace WpfApp.Operation
                         attribute = Text(p, "attribute"),
                         ctrllevel = Text(p, "ctrllevel") == "" ? "0" : Text(p, "ctrllevel"),
                         paramtype = Text(p, "paramtype"),
+                        Function = int.TryParse(Text(p, "function"), out int function) ? function : 0,
                         Row = p,
                     };
                     d.defines.AddRange(defines?.Rows.Cast<DataRow>().Where(r => Text(r, "param") == key)
                         .Select(r => new Define { Name = Text(r, "name"), dType = Text(r, "type"), Value = Text(r, "value") }) ?? Enumerable.Empty<Define>());
+                    // A function's values, numbered in order: each a part, by its name, kept under the key
+                    // and its name (DevHelper.ParamKey, which its frame data names), moved by its step (the
+                    // part's value).
+                    if (d.Function != 0)
+                        d.Set = d.defines.Select((df, i) => new KeyValuePair<long, ParamSet>(i, new ParamSet { CanWrite = true, NameEN = df.Name, NameCN = df.Name,
+                            SendStrMIDI = DataFrame.EncodeParam(DevHelper.ParamKey(d.sAddressName, df.Name), null), Step = decimal.Parse(df.Value, System.Globalization.CultureInfo.InvariantCulture) }))
+                            .ToDictionary(kv => kv.Key, kv => kv.Value);
                     dm.DevParams[d.sAddressName] = d;
                 }
             }

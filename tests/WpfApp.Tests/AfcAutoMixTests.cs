@@ -40,5 +40,32 @@ namespace WpfApp.Tests
                 Assert.True(SpinWait.SpinUntil(() => dm.CurIMainCtr.Output.Contains("OUT3"), 5000));
             }
         }
+
+        [Fact]
+        public void TheEchoValuesAreWrittenWhereTheEchoPageReadsThemBack()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                // The echo page writes its n-th slider through the description's definition of function 9,
+                // under the key and the n-th value's name (EchoControl, CDevOperate.SetPara).
+                DevMess dm = TestDevice.Of(device);
+                DevDataOpr.Describe(dm, "DSP");
+                ParamsDefine echo = dm.DevParams.Values.Single(p => p.Function == 9);
+                foreach (var value in echo.Set)
+                    Assert.True(dm.Write(DevHelper.ParamKey(echo.sAddressName, value.Value.NameEN), (double)value.Key));
+
+                // It shows them again from the values the current device holds (EchoUpdateText).
+                DevMess.CurDevMess = dm;
+                try
+                {
+                    EchoClip clip = new EchoClip();
+                    Assert.Equal(new double[] { 0, 1, 2, 3, 4, 5, 6 }, new[] { clip.volume, clip.dry, clip.high_Pass, clip.low_Pass, clip.pre_Delay, clip.delay_Time, clip.repeat });
+                }
+                finally
+                {
+                    DevMess.CurDevMess = null;
+                }
+            }
+        }
     }
 }
