@@ -23,6 +23,8 @@ namespace WpfApp.Form
         private SelectableButton[] AutoOutList;
         private AutoMixChannel[] AutoInList;
         private bool mOutSwitch = false;
+        /// <summary>Whether an output was chosen on the page (btnOut_Click): Execute and Reset then act on it, not on the current input.</summary>
+        private bool mOutChosen;
         public FrmAutoMix()
         {
             InitializeComponent();
@@ -82,6 +84,7 @@ namespace WpfApp.Form
         {
             foreach (SelectableButton b in AutoOutList)
                 b.IsSelected = b == sender;
+            mOutChosen = true;
             CurrentOutChanged(CurMess?.DM.GetCurrentRow("Out", Array.IndexOf(AutoOutList, sender))?["Name"] as string);
         }
 
@@ -133,7 +136,7 @@ namespace WpfApp.Form
             }
             if (isflow)
                 return;
-            if(InChannel!=null && CurMess!=null)
+            if(InChannel!=null && CurMess!=null && !mOutChosen)
             {
                 // InChannel comes from DevMess.CurInChannel, a channel of the current device,
                 // whose mixer is set.
@@ -215,7 +218,7 @@ namespace WpfApp.Form
 
         private void btnReset_Click(object sender, RoutedEventArgs e)
         {
-            if(InChannel!=null)
+            if(InChannel!=null && !mOutChosen)
             {
                 CurMess?.CurIMainCtr.InputReset();
             }
