@@ -77,6 +77,8 @@ namespace WpfApp.Control
                         ToolWin.Display(1);
                 }
             }
+            else
+                return;
             // 实例化WINPGC
             WindowsPopGridControl WINPGC = new WindowsPopGridControl((TextBlock)element.Content, txtDelay);
             // The popup receives this panel and the same BtnClick and ImportBtnClick subscribers,
