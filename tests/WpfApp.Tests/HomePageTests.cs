@@ -11,14 +11,22 @@ namespace WpfApp.Tests
     public class HomePageTests
     {
         [Fact]
-        public void TheAutomixBlockSwitchesTheMixerTheAutomixPageReads()
+        public void TheAutomixBlockSwitchesTheMixerWhoseSettingsTheAutomixPageSets()
         {
             using (DeviceServer device = new DeviceServer(0))
             {
                 DevMess dm = TestDevice.Of(device);
+                IAutoMix mixer = dm.CurIMainCtr;
+                mixer.Gain = 5;
+                mixer.MaxOpenMics = 8;
                 dm.SetAutoMix(true, 0u);
-                Assert.True(SpinWait.SpinUntil(() => dm.CurIMainCtr.EnableAM, 5000));
+                Assert.True(SpinWait.SpinUntil(() => mixer.EnableAM, 5000));
+                Assert.Equal(5.0, device["AM_GAIN"]);
+                Assert.Equal(8, device["AM_MAX_OPEN_MICS"]);
                 Assert.Equal(true, device["AM_ENABLE"]);
+
+                dm.CurControl.ResetControl();
+                Assert.Equal(true, device["AM_RESET"]);
             }
         }
     }

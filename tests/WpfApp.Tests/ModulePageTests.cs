@@ -11,7 +11,7 @@ using DeviceServer = sim::DeviceSim.DeviceServer;
 
 namespace WpfApp.Tests
 {
-    /// <summary>What the delay, automix and FIR pages send and keep, against the stand-in device where one is needed.</summary>
+    /// <summary>What the delay and FIR pages send and keep, against the stand-in device where one is needed.</summary>
     public class ModulePageTests
     {
         [Fact]
@@ -41,26 +41,6 @@ namespace WpfApp.Tests
                 {
                     DevMess.CurDevMess = null;
                 }
-            }
-        }
-
-        [Fact]
-        public void TheAutomixSettingsAreTheDevicesMixerParameters()
-        {
-            using (DeviceServer device = new DeviceServer(0))
-            {
-                DevMess dm = TestDevice.Of(device);
-                IAutoMix mixer = dm.CurIMainCtr;
-                mixer.Gain = 5;
-                mixer.MaxOpenMics = 8;
-                mixer.EnableAM = true;
-                Assert.Equal(5.0, device["AM_GAIN"]);
-                Assert.Equal(8, device["AM_MAX_OPEN_MICS"]);
-                Assert.Equal(true, device["AM_ENABLE"]);
-                Assert.True(mixer.EnableAM);
-
-                dm.CurControl.ResetControl();
-                Assert.Equal(true, device["AM_RESET"]);
             }
         }
 
