@@ -160,8 +160,10 @@ namespace DevOperate
                     IPEndPoint local = new IPEndPoint(link.LocalAddress, link.Port);
                     if (!Hubs.TryGetValue(local, out UdpHub hub))
                         Hubs[local] = hub = new UdpHub(local);
+                    // A refresh's requests go out at once, so the link may come here more than once.
                     lock (hub._links)
-                        hub._links.Add(link);
+                        if (!hub._links.Contains(link))
+                            hub._links.Add(link);
                     return hub;
                 }
             }

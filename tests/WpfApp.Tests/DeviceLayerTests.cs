@@ -4,7 +4,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Data;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Threading;
 using DataBase;
@@ -19,29 +18,6 @@ namespace WpfApp.Tests
     /// <summary>The device layer, against the stand-in device on a free loopback port.</summary>
     public class DeviceLayerTests
     {
-        [Fact]
-        public void FirCoefficientsBecomeBigEndianFramesInWriteFirChunks()
-        {
-            DataTable t = new DataTable();
-            foreach (string c in new[] { "chn", "fpage", "model", "port" })
-                t.Columns.Add(c, typeof(string));
-            t.Columns.Add("coef", typeof(object));
-            t.Columns.Add("_ECODE", typeof(object));
-            float[] values = Enumerable.Range(0, 130).Select(i => i * 0.25f - 1).ToArray();
-            DataRow dr = t.Rows.Add("OUT_2", "3", "DSP", "1", string.Join(",", values), ErrorCode.Normal);
-
-            DataFrame[] frames = DevDataOpr.GetWriteFirFrame(dr).ToArray();
-
-            // Not R1: a 4-byte header, so 60 values a chunk and ceil(130 / 60) chunks, as WriteFir counts.
-            Assert.Equal(3, frames.Length);
-            Assert.All(frames, f => Assert.Equal(new byte[] { (byte)Mode.WRITE, (byte)FilterType.FIR, 3, 2 }, f.Data.Take(4)));
-            byte[] coef = frames.SelectMany(f => f.Data.Skip(4)).ToArray();
-            Assert.Equal(130 * 4, coef.Length);
-            Assert.Equal(new byte[] { 0xBF, 0x80, 0, 0 }, coef.Take(4));
-            Assert.Equal(new byte[] { 0x3F, 0x80, 0, 0 }, coef.Skip(8 * 4).Take(4));
-            Assert.Equal(ErrorCode.Normal, dr["_ECODE"]);
-        }
-
         [Fact]
         public void RefreshFillsTheRowFromTheDeviceOrEndsInTimeOut()
         {

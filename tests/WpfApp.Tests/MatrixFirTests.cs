@@ -3,11 +3,12 @@ extern alias sim;
 using System;
 using System.Data;
 using System.Linq;
-using System.Net;
 using System.Threading;
+using DataBase;
 using DevOperate;
 using WpfApp.Control;
 using WpfApp.Operation;
+using x450v3_0.Ospreyindex;
 using Xunit;
 using DeviceServer = sim::DeviceSim.DeviceServer;
 
@@ -38,18 +39,31 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void FirCoefficientsWrittenToAChannelAreReadBack()
+        public void FirCoefficientsGoInBigEndianChunksAndAreReadBackAfterARefresh()
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                DataRow row = DevDataOpr.Inst.AddDevice("127.0.0.19");
+                // Another spelling of 127.0.0.1, where the stand-in listens: a device of its own,
+                // whose link first sends the refresh's four questions at once.
+                Const.SocketPort = device.Port;
+                DataRow row = DevDataOpr.Inst.AddDevice("127.0.0.01");
                 DevMess dm = DevMess.OfRow(row);
-                dm.GetAskMode().IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port);
+                DevDataOpr.Inst.Refresh(row);
+                Assert.True(SpinWait.SpinUntil(() => ErrorCode.Normal.Equals(row["_ECODE"]), 5000));
                 // The row holds the filter as the FIR page puts it on a channel (LeftFirControl.FirRow).
                 float[] values = Enumerable.Range(0, 130).Select(i => i * 0.25f - 1).ToArray();
                 row["chn"] = "IN3";
                 row["port"] = "3";
+                row["fpage"] = "2";
                 row["coef"] = new FirCoef(values).ToString();
+                // Not R1: a 4-byte header, so 60 values a chunk and ceil(130 / 60) chunks, as WriteFir counts.
+                DataFrame[] frames = DevDataOpr.GetWriteFirFrame(row).ToArray();
+                Assert.Equal(3, frames.Length);
+                Assert.All(frames, f => Assert.Equal(new byte[] { (byte)Mode.WRITE, (byte)FilterType.FIR, 2, 3 }, f.Data.Take(4)));
+                byte[] coef = frames.SelectMany(f => f.Data.Skip(4)).ToArray();
+                Assert.Equal(130 * 4, coef.Length);
+                Assert.Equal(new byte[] { 0xBF, 0x80, 0, 0 }, coef.Take(4));
+                Assert.Equal(new byte[] { 0x3F, 0x80, 0, 0 }, coef.Skip(8 * 4).Take(4));
                 using (ManualResetEventSlim written = new ManualResetEventSlim())
                 {
                     Action<DataRow> finished = r => { if (r == row) written.Set(); };
@@ -70,6 +84,7 @@ namespace WpfApp.Tests
                 DevDataOpr.Inst.ReadFIRData(row, dm, (string)row["guid"]);
                 Assert.True(SpinWait.SpinUntil(() => row["coef"].ToString().Split(',').Length == values.Length, 5000));
                 Assert.Equal(values, row["coef"].ToString().Split(',').Select(float.Parse));
+                Assert.Equal(ErrorCode.Normal, row["_ECODE"]);
             }
         }
     }
