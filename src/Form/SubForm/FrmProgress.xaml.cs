@@ -196,6 +196,16 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
+            Hide();
+        }
+        /// <summary>
+        /// Closing (the title bar's X) hides the window, so the next operation can show it again.
+        /// </summary>
+        /// <param name="e"></param>
+        protected override void OnClosing(CancelEventArgs e)
+        {
+            e.Cancel = true;
+            Hide();
         }
         /// <summary>
         /// 关闭窗口时触发
