@@ -304,9 +304,9 @@ namespace WpfApp.Control
 
         public void miIP_Click(object sender, RoutedEventArgs e)
         {
-            // IP devices are cast to Dev_6C and the dialog opens only when that device raises
-            // NetSettingEvent; every other interface is treated as a D6_Rx Dante device.
-            if (DevInterface.IP == Mess.Info.DevInterface)
+            // A Dev_6C (on any link) opens the dialog only when it raises NetSettingEvent; any
+            // other device is treated as a D6_Rx Dante device.
+            if (Mess is Dev_6C)
                 (Mess as Dev_6C).NetSettingEvent += OpenNetSetting;
             else
             {
