@@ -77,6 +77,7 @@ namespace WpfApp
             DataRow row = DevDataOpr.Inst.AddDevice(ip);
             row["model"] = name;
             row["proid"] = model.SelectedID.ToString();
+            DevDataOpr.Describe(DevMess.OfRow(row), name);
             ShowDevice(row);
             DevDataOpr.Inst.Refresh(row);
         }
