@@ -1,7 +1,8 @@
 // Stand-in for an audio DSP device (the program's devices are hardware, not rebuilt here).
 // It plays one device on loopback UDP: it answers the information queries with its own
 // identity and versions (the name it was last given, if any), and read/write and FIR frames from
-// its own parameter store, keeping what it is sent.
+// its own parameter store, keeping what it is sent; an unlock with its lock password, or a lock
+// reset, clears its lock.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +22,9 @@ namespace DeviceSim
 
         /// <summary>The parameter the device keeps its name under, as the program writes a new name.</summary>
         private const string NameKey = "devName";
+
+        /// <summary>The lock's parameters, as the program writes them (DevLock, DevMess.LockOutKey).</summary>
+        private const string LockOutKey = "LOCK_OUT", PasswordKey = "LOCK_PASSWORD", UnlockKey = "UNLOCK", ResetKey = "LOCK_RESET";
 
         private readonly UdpClient _udp;
         private volatile bool _disposed;
@@ -113,9 +117,14 @@ namespace DeviceSim
                     }
                 case FrameCmd.Write:
                     {
-                        string key = DataFrame.DecodeParam(frame.Data, out _);
+                        string key = DataFrame.DecodeParam(frame.Data, out object value);
                         lock (_params)
+                        {
                             _params[key] = frame.Data;
+                            // As a device does: its lock password (UNLOCK) or a reset clears the lock.
+                            if (key == ResetKey || (key == UnlockKey && Equals(value, this[PasswordKey])))
+                                _params[LockOutKey] = DataFrame.EncodeParam(LockOutKey, false);
+                        }
                         return frame.Answer(DataFrame.Ok);
                     }
                 case FrameCmd.FirWrite:

@@ -99,11 +99,11 @@ namespace WpfApp.Tests
                 Assert.Equal("1234", device[DevLock.PasswordKey]);
                 Assert.Equal(true, device[DevMess.LockOutKey]);
 
-                // The unlock request reaches the device; the stand-in keeps it but stays locked,
-                // and the program does not count the device as unlocked on its own.
-                Assert.False(DevLock.Unlock(dm, "1234"));
-                Assert.Equal("1234", device[DevLock.UnlockKey]);
+                // The device unlocks on its own password only; the program counts what it reports.
+                Assert.False(DevLock.Unlock(dm, "4321"));
                 Assert.True(dm.GetIsLockOut());
+                Assert.True(DevLock.Unlock(dm, "1234"));
+                Assert.False(dm.GetIsLockOut());
             }
         }
 
