@@ -4,6 +4,7 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using DevOperate;
+using WpfApp.Communication;
 using WpfApp.Control;
 using WpfApp.Parse;
 
@@ -116,9 +117,16 @@ namespace WpfApp
             return Convert.ToDouble(CurDeviceMess?.AccessParamValue("Delay", key) ?? 0.0);
         }
 
+        /// <summary>
+        /// A strip's gain: an input's where the input setting page writes it (its INPUT_GAIN, as the
+        /// page reads it), held else read while the device answers; another channel's "&lt;channel&gt;_GGain".
+        /// </summary>
         public static double GetGGain(string key)
         {
-            return Convert.ToDouble(CurDeviceMess?.AccessParamValue("GGain", key) ?? 0.0);
+            DevMess dm = CurDeviceMess;
+            if (dm != null && dm.DevParams.TryGetValue(key + "_INPUT_GAIN", out ParamsDefine gain))
+                return Convert.ToDouble(dm.ValueOrReadLinked(CsDeviceFunction.ForPage(dm, gain).sAddressName) ?? 0.0);
+            return Convert.ToDouble(dm?.AccessParamValue("GGain", key) ?? 0.0);
         }
 
         /// <summary>Reads the current device's parameters again.</summary>

@@ -28,6 +28,25 @@ namespace WpfApp.Control
             return channel != null && channel == global::DevOperate.DevMess.CurInChannel;
         }
 
+        /// <summary>
+        /// An input of the current device as the device keeps it: its mode, 48 V and level (held,
+        /// else read while it answers), and its levels (the parts of its level's definition); null
+        /// with no device or channel.
+        /// </summary>
+        public static ChannelInput LoadInput(string channel)
+        {
+            Dev_6C dm = DevMess;
+            if (dm == null || channel == null)
+                return null;
+            ChannelInput input = dm.Input[channel];
+            input.Mode = (CODEC.InputMode)Convert.ToInt32(dm.ValueOrReadLinked(channel + "_" + ModeKey) ?? input.Mode);
+            input.IsPhantomPower = Convert.ToBoolean(dm.ValueOrReadLinked(channel + "_" + PhantomPowerKey) ?? input.IsPhantomPower);
+            input.Line = Convert.ToUInt16(dm.ValueOrReadLinked(channel + "_" + LineKey) ?? input.Line);
+            if (input.LineList.Count == 0 && dm.DevParams.TryGetValue(channel + "_" + LineKey, out ParamsDefine line))
+                input.LineList.AddRange(line.defines.Select(d => d.Name));
+            return input;
+        }
+
         /// <summary>Sets an input to Mic (Balance) or Line (UnBalance); nothing is sent when oldMode, the mode it had, is already mode.</summary>
         public static void SetMode(string channel, CODEC.InputMode mode, CODEC.InputMode oldMode)
         {

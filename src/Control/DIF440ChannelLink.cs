@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Windows;
 using System.Windows.Controls;
 using DevOperate;
@@ -32,6 +34,26 @@ namespace WpfApp.Control
             _updateButton = updateButton;
             _setSignal = setSignal;
             _updateOnlyWithChannel = updateOnlyWithChannel;
+        }
+
+        /// <summary>
+        /// A DIF440 page's columns by the channels of type ("In", "Out") of the device dm they show:
+        /// as many of its channels as there are columns (by Index), those among which is its current
+        /// channel of the type (the one clicked), else its first; a column left without one is hidden.
+        /// </summary>
+        public static Dictionary<string, T> ChannelMap<T>(DevMess dm, string type, params T[] columns) where T : UserControl
+        {
+            DataRow current = dm?.DM.GetCurrentRow(type);
+            int first = current == null ? 0 : (int)current["Index"] / columns.Length * columns.Length;
+            Dictionary<string, T> map = new Dictionary<string, T>();
+            for (int i = 0; i < columns.Length; i++)
+            {
+                string chan = dm?.DM.GetCurrentRow(type, first + i)?["Name"] as string;
+                columns[i].Visibility = chan == null ? Visibility.Collapsed : Visibility.Visible;
+                if (chan != null)
+                    map[chan] = columns[i];
+            }
+            return map;
         }
 
         /// <summary>Adds a handler told the control's channel once it has taken it (when it is loaded).</summary>

@@ -67,7 +67,6 @@ namespace WpfApp.Control
       // The page has given the column its channel (SetChannel): it shows that input of the
       // current device, its texts and its sensitivity levels.
       Reset(null, null, CDevOperate.DevMess);
-      CSysMess_CurLanguageChanged();
     }
 
     void CSysMess_CurLanguageChanged()
@@ -155,9 +154,11 @@ namespace WpfApp.Control
 
     public void UpdateButton()
     {
-      var input = CDevOperate.DevMess.Input[Channel];
-      // The column's light and texts show this input (Input).
+      // The column's input as the device keeps it; its light and texts show it (Input), and its
+      // levels are listed before one is chosen.
+      var input = CDevOperate.LoadInput(Channel);
       DataContext = input;
+      CSysMess_CurLanguageChanged();
       btnLine.IsSelected = input.IsLine;
       btnMic.IsSelected = input.IsMic;
       btn48V.IsSelected = input.IsPhantomPower;

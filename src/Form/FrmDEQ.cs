@@ -119,6 +119,13 @@ namespace WpfApp.Form
         {
         }
 
+        /// <summary>Shows the dynamic EQ of channel (the strip whose block was clicked): the three bands take it and are loaded.</summary>
+        internal void Init(string channel)
+        {
+            deq1.Channel = deq2.Channel = deq3.Channel = channel;
+            Init();
+        }
+
         /// <summary>Loads the three dynamic EQ bands again from the current device.</summary>
         internal void Init()
         {

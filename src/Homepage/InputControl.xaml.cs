@@ -147,7 +147,7 @@ namespace WpfApp.Homepage
                 /// </summary>
                 private void bdDEQ_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
-                    MainWindow.Ins.ShowPage<FrmDEQ>("DEQ").Init();
+                    MainWindow.Ins.ShowPage<FrmDEQ>("DEQ").Init(this.Tag as string);
                 }
 
                 /// <summary>

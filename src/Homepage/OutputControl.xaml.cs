@@ -155,7 +155,7 @@ namespace WpfApp.Homepage
 
                 private void bdDEQ_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
                 {
-                    MainWindow.Ins.ShowPage<FrmDEQ>("DEQ").Init();
+                    MainWindow.Ins.ShowPage<FrmDEQ>("DEQ").Init(this.Tag as string);
                 }
         }
 }

@@ -16,7 +16,7 @@ using DeviceServer = sim::DeviceSim.DeviceServer;
 
 namespace WpfApp.Tests
 {
-    /// <summary>The EQ preset dialog's files, the input setting page's commands and reads, the input columns' mode and the output strips' mute, against the stand-in device.</summary>
+    /// <summary>The EQ preset dialog's files, the input setting page's commands and reads (and the home strips' gain), the input columns' mode and level and the output strips' mute, against the stand-in device.</summary>
     public class PresetAndInputPageTests
     {
         [Fact]
@@ -115,16 +115,23 @@ namespace WpfApp.Tests
                         .Concat(AnalysisInputOffset.SetGainCommand(-6.5, "tbxGain1", AppendType.Value))
                         .Concat(AnalysisInputOffset.SetCommand(AnalysisInputOffset.ParamName.INX_USE, "01,Dante", "comSource1").CmdList)
                         .ToList().ForEach(c => Assert.True(dm.Write(c.Key, c.Value)));
+                    Assert.True(dm.Write(CsDeviceFunction.IsVoltageKey, 1) && dm.Write(CsDeviceFunction.InputSensMaskKey, 7u));
 
                     // As ResetButton reads them, on a device the program holds nothing of yet.
                     DevMess fresh = TestDevice.Online(device, "p8-input-page");
                     DevDataOpr.Describe(fresh, "DSP");
                     CsDeviceFunction func = CsDeviceFunction.Of(fresh);
+                    Assert.Equal(1, func.bIsVoltage);
+                    Assert.Equal(7u, func.dwInputSensMask);
                     Assert.Equal(true, fresh.ValueOrReadLinked(func.MuteBtns.Single(d => d.strName == "INMUTE" && d.strChannel == "01").sAddressName));
                     Assert.Equal(-6.5, fresh.ValueOrReadLinked(func.SetOutGain.Single(d => d.strChannel == "01").sAddressName));
                     ParamsDefine source = func.INSENS.Single(d => d.strName == "INX_USE" && d.strChannel == "01");
                     Assert.Equal("01,Dante", fresh.ValueOrReadLinked(source.sAddressName));
                     Assert.Contains(source.defines, p => p.Value == "Dante");
+
+                    // As the home page's strip of input 2 shows its gain.
+                    DevMess.CurDevMess = fresh;
+                    Assert.Equal(-6.5, CSysMess.GetGGain("IN2"));
                 }
                 finally
                 {
@@ -139,7 +146,7 @@ namespace WpfApp.Tests
             using (DeviceServer device = new DeviceServer(0))
             {
                 // As DIF440_Channel's mute button writes it.
-                Assert.True(TestDevice.Of(device).ControlParam(DIF440_Channel.MuteName, 1u, "Chan2"));
+                Assert.True(TestDevice.Of(device).ControlParam(DIF440_Channel.MuteName, 1u, "OUT2"));
 
                 // As the output page reads the strip's channel when it takes it, and UpdateButton shows it.
                 DevMess dm = TestDevice.Of(device);
@@ -147,8 +154,8 @@ namespace WpfApp.Tests
                 DevMess.CurDevMess = dm;
                 try
                 {
-                    GetDataState.StartGetData("Chan2");
-                    Assert.True(SpinWait.SpinUntil(() => Convert.ToInt32(dm.AccessParamValue(DIF440_Channel.MuteName, "Chan2") ?? 0) == 1, 5000));
+                    GetDataState.StartGetData("OUT2");
+                    Assert.True(SpinWait.SpinUntil(() => Convert.ToInt32(dm.AccessParamValue(DIF440_Channel.MuteName, "OUT2") ?? 0) == 1, 5000));
                 }
                 finally
                 {
@@ -158,19 +165,30 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void AnInputColumnsMicIsWrittenForItsOwnInput()
+        public void AnInputColumnsLineAndLevelAreWrittenForItsOwnInputAndShownFromTheDevice()
         {
             using (DeviceServer device = new DeviceServer(0))
             {
                 Dev_6C dm = new Dev_6C(new DevInterface { IPEndPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, device.Port) });
+                DevDataOpr.Describe(dm, "DSP");
                 DevMess.CurDevMess = dm;
                 try
                 {
-                    // As DIF440_Input's Mic button sends it: from the column's own input's mode (Line).
-                    dm.Input["Chan3"].Mode = CODEC.InputMode.UnBalance;
-                    CDevOperate.SetMode("Chan3", CODEC.InputMode.Balance, dm.Input["Chan3"].Mode);
-                    Assert.Equal((int)CODEC.InputMode.Balance, device["Chan3_" + CDevOperate.ModeKey]);
-                    Assert.True(dm.Input["Chan3"].IsMic);
+                    // As DIF440_Input's Line button sends it: from the column's own input's mode (Mic).
+                    CDevOperate.SetMode("IN3", CODEC.InputMode.UnBalance, dm.Input["IN3"].Mode);
+                    Assert.Equal((int)CODEC.InputMode.UnBalance, device["IN3_" + CDevOperate.ModeKey]);
+
+                    // As a column shows the input on a device the program holds nothing of yet, and its level list sends a level.
+                    Dev_6C fresh = new Dev_6C(new DevInterface { IPEndPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, device.Port) });
+                    DevDataOpr.Describe(fresh, "DSP");
+                    fresh.Pro_GetSignalAliveBatch();
+                    Assert.True(SpinWait.SpinUntil(() => fresh.MainLinkStatus, 5000));
+                    DevMess.CurDevMess = fresh;
+                    ChannelInput input = CDevOperate.LoadInput("IN3");
+                    Assert.True(input.IsLine);
+                    Assert.Equal(3, input.LineList.Count);
+                    CDevOperate.SetLine(input, 2, CSysMess.CmdType.Normal);
+                    Assert.Equal(2, device["IN3_" + CDevOperate.LineKey]);
                 }
                 finally
                 {

@@ -14,8 +14,8 @@ namespace WpfApp.Form.DIF440
         #region PrivData
 
         /// <summary>
-        /// Keys are "Chan1" to "Chan4" and map to the controls chan0 to chan3; signal-presence
-        /// events index this map directly.
+        /// The device's inputs the controls chan0 to chan3 show (DIF440ChannelLink.ChannelMap), by
+        /// their names; signal-presence events look the channel up here.
         /// </summary>
         Dictionary<string, DIF440_Input> chanelMap;
         #endregion PrivData
@@ -44,10 +44,7 @@ namespace WpfApp.Form.DIF440
         {
             // The map is built on Loaded rather than in the constructor, so Reset and SetOffLine
             // before the first load would find it null.
-            chanelMap = new Dictionary<string, DIF440_Input>()
-            {
-                {"Chan1", chan0}, {"Chan2", chan1}, {"Chan3", chan2}, {"Chan4", chan3}
-            };
+            chanelMap = DIF440ChannelLink.ChannelMap(CSysMess, "In", chan0, chan1, chan2, chan3);
 
             foreach (var s in chanelMap)
             {
@@ -73,9 +70,9 @@ namespace WpfApp.Form.DIF440
         /// <param name="key"></param>
         private void DataReceive_ReadSignalPresenceEvent(string key)
         {
-            // The key must be one of "Chan1" to "Chan4"; any other key throws
-            // KeyNotFoundException.
-            chanelMap[key].ReceiveRefreash(key);
+            // Only a channel the page shows has a light to refresh.
+            if (chanelMap.TryGetValue(key, out DIF440_Input input))
+                input.ReceiveRefreash(key);
         }
 
         /// <summary>
@@ -118,10 +115,7 @@ namespace WpfApp.Form.DIF440
 
             // The map is rebuilt with the same four controls, so it is not null even if the device
             // changes before Loaded.
-            chanelMap = new Dictionary<string, DIF440_Input>()
-            {
-                {"Chan1", chan0}, {"Chan2", chan1}, {"Chan3", chan2}, {"Chan4", chan3}
-            };
+            chanelMap = DIF440ChannelLink.ChannelMap(CSysMess, "In", chan0, chan1, chan2, chan3);
             foreach (var s in chanelMap)
             {
                 s.Value.Reset(guid, dr, mess);

@@ -14,8 +14,8 @@ namespace WpfApp.Form.DIF440
         #region PrivData
 
         /// <summary>
-        /// Holds the same "Chan1" to "Chan4" keys as the input page; signal-presence keys are
-        /// looked up here directly.
+        /// The device's outputs the strips show, by their names, as the input page holds its inputs;
+        /// signal-presence keys are looked up here.
         /// </summary>
         Dictionary<string, DIF440_Channel> chanelMap;
         #endregion PrivData
@@ -42,10 +42,7 @@ namespace WpfApp.Form.DIF440
 
         private void FrmOutput_DIF440_Loaded(object sender, RoutedEventArgs e)
         {
-            chanelMap = new Dictionary<string, DIF440_Channel>()
-            {
-                {"Chan1", chan0}, {"Chan2", chan1}, {"Chan3", chan2}, {"Chan4", chan3}
-            };
+            chanelMap = DIF440ChannelLink.ChannelMap(CSysMess, "Out", chan0, chan1, chan2, chan3);
 
             foreach (var s in chanelMap)
             {
@@ -71,8 +68,9 @@ namespace WpfApp.Form.DIF440
         /// <param name="key"></param>
         private void DataReceive_ReadSignalPresenceEvent(string key)
         {
-            // Any key outside "Chan1" to "Chan4" throws KeyNotFoundException.
-            chanelMap[key].ReceiveRefreash(key);
+            // Only a channel the page shows has a light to refresh.
+            if (chanelMap.TryGetValue(key, out DIF440_Channel strip))
+                strip.ReceiveRefreash(key);
         }
 
         #region AFC
@@ -109,10 +107,7 @@ namespace WpfApp.Form.DIF440
             base.OnDeviceChanged(guid, dr, mess);
            
             // The map is rebuilt here so device switching works even before Loaded has run.
-            chanelMap = new Dictionary<string, DIF440_Channel>()
-            {
-                {"Chan1", chan0}, {"Chan2", chan1}, {"Chan3", chan2}, {"Chan4", chan3}
-            };
+            chanelMap = DIF440ChannelLink.ChannelMap(CSysMess, "Out", chan0, chan1, chan2, chan3);
             foreach (var s in chanelMap)
             {
                 s.Value.Reset(guid, dr, mess);

@@ -324,25 +324,15 @@ namespace WpfApp.Homepage.NPA
                 switch (d.strName)
                 {
                     case "INMUTE":
-                        // Any mute entry collapses all four mute buttons and leaves only the first
-                        // one visible.
-                        btnMute0.Visibility = btnMute1.Visibility = btnMute2.Visibility = btnMute3.Visibility = System.Windows.Visibility.Collapsed;
-                        btnMute0.Visibility = System.Windows.Visibility.Visible;
                         SetCheck(d, btnMute0, btnMute1, btnMute2, btnMute3);
                         break;
                     case "INX_MUTE":
-                        btnMute0.Visibility = btnMute1.Visibility = btnMute2.Visibility = btnMute3.Visibility = System.Windows.Visibility.Collapsed;
-                        btnMute0.Visibility = System.Windows.Visibility.Visible;
                         SetCheck(d, btnMute0, btnMute1, btnMute2, btnMute3);
                         break;
                     case "INPHASE":
-                        btnPhase0.Visibility = btnPhase1.Visibility = btnPhase2.Visibility = btnPhase3.Visibility = System.Windows.Visibility.Collapsed;
-                        btnPhase0.Visibility = System.Windows.Visibility.Visible;
                         SetCheck(d, btnPhase0, btnPhase1, btnPhase2, btnPhase3);
                         break;
                     case "INX_PHASE":
-                        btnPhase0.Visibility = btnPhase1.Visibility = btnPhase2.Visibility = btnPhase3.Visibility = System.Windows.Visibility.Collapsed;
-                        btnPhase0.Visibility = System.Windows.Visibility.Visible;
                         SetCheck(d, btnPhase0, btnPhase1, btnPhase2, btnPhase3);
                         break;
                 }
