@@ -7,8 +7,8 @@ namespace DevOperate
 {
     /// <summary>
     /// A command to a device: a value written under a parameter key (DevMess.Write). Its static
-    /// members send the delay commands of the delay page to the current device, in the background,
-    /// and convert a delay between its units (ms, cm, ft).
+    /// members send the delay commands of the delay page to the current device, in the background
+    /// one after another, and convert a delay between its units (ms, cm, ft).
     /// A channel's delay is kept under "&lt;channel&gt;_Delay" in ms (as CSysMess.GetDelay reads it), with
     /// "_DelayCm", "_DelayFt" and "_DelayBypass" beside it; the channel is its type in capitals and its
     /// number from 1 ("IN1" for input 0), with ".&lt;sub&gt;.&lt;sub&gt;" after it for sub-channels other than 1.1.
@@ -63,7 +63,7 @@ namespace DevOperate
             if (dm == null)
                 return;
             string key = ChannelKey(type, ch);
-            Task.Run(() =>
+            InOrder(() =>
             {
                 dm.Write(key + "_" + DelayName, (double)ms);
                 dm.Result = ReadDelay(dm, key);
@@ -78,12 +78,24 @@ namespace DevOperate
             return dm != null && dm.Write(channelKey + "_" + BypassName, value);
         }
 
+        private static readonly object SendLock = new object();
+
+        /// <summary>The last delay command sent; the next one goes after it.</summary>
+        private static Task _lastSent = Task.CompletedTask;
+
+        /// <summary>Sends in the background after the delay commands made before, so that they (and their read-backs) come in the order made, the last one last.</summary>
+        private static void InOrder(Action send)
+        {
+            lock (SendLock)
+                _lastSent = _lastSent.ContinueWith(t => send(), TaskScheduler.Default);
+        }
+
         private static void SendDelay(string key, string ms, string cm, string ft, Action<DelayStatus> done)
         {
             DevMess dm = DevMess.CurDevMess;
             if (dm == null)
                 return;
-            Task.Run(() =>
+            InOrder(() =>
             {
                 dm.Write(key + "_" + DelayName, (double)ToNumber(ms));
                 dm.Write(key + "_" + DelayCmName, (double)ToNumber(cm));

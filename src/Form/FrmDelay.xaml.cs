@@ -350,8 +350,8 @@ namespace WpfApp.Form
         /// <summary>Set while the sliders show what the device holds, so that their change is not sent back.</summary>
         private bool showingDelay;
 
-        /// <summary>The channels (their mute buttons' first Tag part) whose delay this page has muted.</summary>
-        private readonly HashSet<string> mutedChannels = new HashSet<string>();
+        /// <summary>The channels (their mute buttons' first Tag part) whose delay this page has muted, with the bypass each had before.</summary>
+        private readonly Dictionary<string, byte> mutedChannels = new Dictionary<string, byte>();
 
         /// <summary>
         /// The delayUnit config must list at least one unit. Its first entry picks the initial
@@ -476,6 +476,9 @@ namespace WpfApp.Form
             btnMap.Add("btnMuteChn13", btnMuteChn13);
             btnMap.Add("btnMuteChn14", btnMuteChn14);
             btnMap.Add("btnMuteChn15", btnMuteChn15);
+            // A mute button shows its channel's bypass as the device holds it (ShowDelay), not that it was pressed.
+            foreach (SelectableButton button in btnMap.Values)
+                button.ClickToSelect = false;
 
             sliderChn0.initComplete();
             OnDeviceChanged(CurMess?.Key, CurRow, CurMess);
@@ -660,7 +663,8 @@ namespace WpfApp.Form
 
         /// <summary>
         /// Shows on slider (none: nothing) a delay the device holds, given in ms, in the selected
-        /// unit, without sending it back; mute and refresh restore from it (defTime, defBypass).
+        /// unit, without sending it back, and its bypass on the slider's mute button; refresh and
+        /// mute all restore from it (defTime, defBypass).
         /// </summary>
         private void ShowDelay(TextSlider slider, string ms, byte bypass)
         {
@@ -673,6 +677,7 @@ namespace WpfApp.Form
             showingDelay = false;
             defTime = GlobalClass.GetFloatFromStr(ms);
             defBypass = bypass;
+            btnMap["btnMuteChn" + slider.Tag.ToString().Split(',')[0]].IsSelected = bypass != 0;
         }
 
         /// <summary>The slider of channel ch of type type; null when this page shows none (its sliders are the inputs).</summary>
@@ -971,40 +976,42 @@ namespace WpfApp.Form
 
         /// <summary>
         /// Toggles the channel's own mute state. The first press sends bypass 1. The next press
-        /// restores the last defBypass read from the device.
+        /// restores the bypass the channel had before (its own), and the button shows the one sent.
         /// </summary>
         private void btnMuteClick(object sender, RoutedEventArgs e)
         {
-            var str = (string) ((SelectableButton) sender).Tag;
+            var button = (SelectableButton) sender;
+            var str = (string) button.Tag;
             string[] channel = str.Split(',');
             // A channel this page has muted is restored by this press.
-            if (mutedChannels.Remove(channel[0]))
+            if (mutedChannels.Remove(channel[0], out byte own))
             {
                 if (SystemConst.ControlLinkMode.IsLinked)
                 {
                     switch (SystemConst.ControlLinkMode.LinkType)
                     {
                         case LinkConst.IN_TO_OUT:
-                            SetDelayBypass(channel[0], Assign.CH_IN_LINK, defBypass);
+                            SetDelayBypass(channel[0], Assign.CH_IN_LINK, own);
                             break;
                         case LinkConst.OUT_TO_IN:
-                            SetDelayBypass(channel[0], Assign.CH_OUT_LINK, defBypass);
+                            SetDelayBypass(channel[0], Assign.CH_OUT_LINK, own);
                             break;
                         case LinkConst.IN_OUT_TO_IN_OUT:
-                            SetDelayBypass(channel[0], Assign.CH_IN_LINK, defBypass);
-                            SetDelayBypass(channel[0], Assign.CH_OUT_LINK, defBypass);
+                            SetDelayBypass(channel[0], Assign.CH_IN_LINK, own);
+                            SetDelayBypass(channel[0], Assign.CH_OUT_LINK, own);
                             break;
                     }
                 }
                 else
                 {
                     // Unlinked channels are always handled on the input side.
-                    SetDelayBypass(channel[0], Assign.CH_IN_LINK, defBypass);
+                    SetDelayBypass(channel[0], Assign.CH_IN_LINK, own);
                 }
             }
             else
             {
-                mutedChannels.Add(channel[0]);
+                // The bypass the channel has (its button shows it) is what the next press restores.
+                mutedChannels.Add(channel[0], (byte) (button.IsSelected ? 1 : 0));
                 if (SystemConst.ControlLinkMode.IsLinked)
                 {
                     switch (SystemConst.ControlLinkMode.LinkType)
@@ -1026,6 +1033,8 @@ namespace WpfApp.Form
                     SetDelayBypass(channel[0], Assign.CH_IN_LINK, 1);
                 }
             }
+            // The button shows the bypass sent.
+            button.IsSelected = mutedChannels.ContainsKey(channel[0]) || own != 0;
         }
 
         /// <summary>

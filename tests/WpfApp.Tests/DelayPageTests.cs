@@ -1,9 +1,11 @@
 extern alias sim;
 
-using System.Threading.Tasks;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using AppHelper;
 using DevOperate;
-using WpfApp.Operation;
+using WpfApp.Control.sysDefine;
 using Xunit;
 using DeviceServer = sim::DeviceSim.DeviceServer;
 
@@ -13,24 +15,32 @@ namespace WpfApp.Tests
     public class DelayPageTests
     {
         [Fact]
-        public void AChannelsDelayIsWrittenAndReadBackFromTheDevice()
+        public void AChannelsDelaysAreSentInTheOrderMadeAndReadBackFromTheDevice()
         {
             using (DeviceServer device = new DeviceServer(0))
             {
                 DevMess dm = TestDevice.Of(device, "delay-page-write");
-                DevDataOpr.Describe(dm, "DSP");
                 DevMess.CurDevMess = dm;
                 try
                 {
-                    // As a slider of input 2 sends it; the reply holds what was written.
-                    TaskCompletionSource<DevMess> done = new TaskCompletionSource<DevMess>();
-                    DevCommand.SetDelayValue(2, AppConst.Input, 12.5f, m => done.TrySetResult(m));
-                    Assert.True(done.Task.Wait(5000));
-                    Assert.Equal(12.5f, GlobalClass.GetFloatFromStr(((ParamsDefine)done.Task.Result.Result).Ms));
+                    // As a drag of input 3's slider sends them: each reply holds its own change, the last one last.
+                    List<double> sent = Enumerable.Range(1, 60).Select(i => i * 0.25).ToList(), held = new List<double>();
+                    using (CountdownEvent done = new CountdownEvent(sent.Count))
+                    {
+                        sent.ForEach(ms => DevCommand.SetDelay(2, 1, 1, ms.ToString("f2"), "0", "0", s => { lock (held) held.Add(GlobalClass.GetFloatFromStr(s.Ms)); done.Signal(); }));
+                        Assert.True(done.Wait(10000));
+                    }
+                    Assert.Equal(sent, held);
+                    Assert.Equal(15.0, device["IN3_Delay"]);
 
                     // As the page's first read on a device: what the device holds, not what was kept.
                     DevMess reader = TestDevice.Online(device, "delay-page-read");
-                    Assert.Equal(12.5f, GlobalClass.GetFloatFromStr(DevCommand.ReadDelay(reader, "IN3").Ms));
+                    Assert.Equal(15f, GlobalClass.GetFloatFromStr(DevCommand.ReadDelay(reader, "IN3").Ms));
+
+                    // byte.MaxValue stands for every channel of the page.
+                    Assign.SetInSignalDelay_Bypass(byte.MaxValue, 1, false);
+                    Assert.True(SpinWait.SpinUntil(() => Equals(device["IN16_DelayBypass"], 1), 5000));
+                    Assert.Equal(1, device["IN1_DelayBypass"]);
                 }
                 finally
                 {
