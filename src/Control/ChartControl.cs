@@ -248,7 +248,8 @@ namespace WpfApp.Control
 
 		/// <summary>
 		/// Draws the points as a plain line, in the order of their x, with a node on each (when
-		/// ShowNode) that can be dragged.
+		/// ShowNode) that can be dragged, and each of the chart's lines (SetLine) as a plain upright
+		/// line at its value.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void RedrawLine()
@@ -256,8 +257,13 @@ namespace WpfApp.Control
 			PolyLineSegment line = new PolyLineSegment();
 			foreach (Point p in posList.Values.OrderBy(p => p.X))
 				line.Points.Add(ToPixel(p));
+			PathGeometry geometry = new PathGeometry();
+			if (line.Points.Count != 0)
+				geometry.Figures.Add(new PathFigure(line.Points[0], new[] { line }, false));
+			foreach (double value in lineList.Values)
+				geometry.Figures.Add(new PathFigure(ToPixel(new Point(value, MinValue)), new[] { new LineSegment(ToPixel(new Point(value, MaxValue)), true) }, false));
 			pathLine.Stroke = LineBrush;
-			pathLine.Data = line.Points.Count == 0 ? null : new PathGeometry(new[] { new PathFigure(line.Points[0], new[] { line }, false) });
+			pathLine.Data = geometry.Figures.Count == 0 ? null : geometry;
 
 			foreach (int idx in ellipseList.Keys.ToList())
 			{

@@ -476,8 +476,8 @@ namespace WpfApp.Form
         private void ALNGControl_ClipBypassChanged(string chan, byte val)
         {
             if (lockControl) return;
-            // The release always comes from _alLimit0, whichever channel raised the event.
-            var LimitRelease= _alLimit0.SliderClipRelease.Value;
+            // The release comes from the control of the channel that raised the event.
+            var LimitRelease= alLimitMap[chan].SliderClipRelease.Value;
 
             // The release is sent before the bypass, and the bypass is sent only if the release
             // went through. Both are cached only after both sends succeed.
