@@ -66,11 +66,12 @@ namespace DevOperate
 
         /// <summary>
         /// Where a camera setting (by its code: threshold 0x0F, attack 0x10, release 0x08) starts in
-        /// the settings bytes (ProCameraFunctionSet), before the sub-channel's two bytes are added.
+        /// the settings bytes (ProCameraFunctionSet), after byte 0 (the channel) and before the
+        /// sub-channel's two bytes are added.
         /// </summary>
         private static readonly System.Collections.Generic.Dictionary<byte, int> CameraSetPlaces = new System.Collections.Generic.Dictionary<byte, int>
         {
-            { 0x0F, 0 }, { 0x10, 8 }, { 0x08, 16 },
+            { 0x0F, 1 }, { 0x10, 9 }, { 0x08, 17 },
         };
 
         /// <summary>A copy of the bytes the current device keeps under key (read when not held), at least length long.</summary>
@@ -133,7 +134,7 @@ namespace DevOperate
         /// </summary>
         public void AckWaitReadCamera(byte address, byte reserved, byte subChannel, byte func, byte code, ushort value)
         {
-            byte[] set = CameraBytes(CameraSetKey(0), 24);
+            byte[] set = CameraBytes(CameraSetKey(0), 25);
             int at = CameraSetPlaces[code] + ((subChannel >> 4) << 1);
             set[at] = (byte)value;
             set[at + 1] = (byte)(value >> 8);

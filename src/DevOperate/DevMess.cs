@@ -413,13 +413,17 @@ namespace DevOperate
             get { return (byte)Address; }
         }
 
-        /// <summary>The number of the current input channel (the digits of CurInChannel; 0 when it has none).</summary>
+        /// <summary>
+        /// The camera channel of the current input: its 0-based index (the digits of CurInChannel, less 1)
+        /// within the camera's four channels (those its settings report holds, ProCameraFunctionSet);
+        /// 0 when it has none.
+        /// </summary>
         public int ChannelNo
         {
             get
             {
                 string digits = new string((CurInChannel ?? "").Where(char.IsDigit).ToArray());
-                return digits.Length == 0 ? 0 : int.Parse(digits);
+                return digits.Length == 0 ? 0 : (int.Parse(digits) - 1) % 4;
             }
         }
 

@@ -15,8 +15,8 @@ namespace DevOperate
 
     /// <summary>
     /// A camera's settings report: like the status report, its bytes hold the sub-channel (high
-    /// nibble of byte 0) and per sub-channel two bytes each of threshold (from 0), attack (from 8)
-    /// and release (from 16).
+    /// nibble of byte 0) and per sub-channel two bytes each of threshold (from 1), attack (from 9)
+    /// and release (from 17).
     /// </summary>
     public class ProCameraFunctionSet
     {

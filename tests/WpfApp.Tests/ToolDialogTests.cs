@@ -78,7 +78,34 @@ namespace WpfApp.Tests
                 }
                 byte[] set = (byte[])TestDevice.Online(device, "camera-report").Read(DataReceive.CameraSetKey(0));
                 Assert.Equal(1, set[0] >> 4);
-                Assert.Equal(300f, ChannelHelper.IntegerToFloat(set[16 + 3], set[16 + 2]));
+                Assert.Equal(300f, ChannelHelper.IntegerToFloat(set[17 + 3], set[17 + 2]));
+            }
+        }
+
+        [Fact]
+        public void ACameraThresholdOfTheCurrentInputKeepsItsValueInItsCameraChannel()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevMess dm = TestDevice.Online(device, "camera-threshold");
+                DevMess.CurDevMess = dm;
+                string input = DevMess.CurInChannel;
+                DevMess.CurInChannel = "IN5";
+                try
+                {
+                    // As the threshold slider sends -20 with IN5 current.
+                    DataReceive.Instance.AckWaitReadCamera(dm.Address1, 4, (byte)((dm.ChannelNo << 4) + 2), 0x15, 0x0F, ChannelHelper.FloatToIntenger(-20));
+                    Assert.True(SpinWait.SpinUntil(() => device[DataReceive.CameraSetKey(0)] != null, 5000));
+                }
+                finally
+                {
+                    DevMess.CurDevMess = null;
+                    DevMess.CurInChannel = input;
+                }
+                // IN5 is the first of the next four inputs: camera channel 0, its threshold in bytes 1 and 2.
+                byte[] set = (byte[])TestDevice.Online(device, "camera-threshold-report").Read(DataReceive.CameraSetKey(0));
+                Assert.Equal(0, set[0] >> 4);
+                Assert.Equal(-20f, ChannelHelper.IntegerToFloat(set[2], set[1]));
             }
         }
     }

@@ -177,10 +177,10 @@ namespace WpfApp.Form.SubForm
                 {
                     this.BeginInvoke(new System.Windows.Threading.DispatcherOperationCallback(delegate
                     {
-                        // Each sub-channel uses two bytes per field. For example, nibble 3 gives
-                        // ch 6, so threshold is read from bytes 6/7, attack from 14/15 and release
-                        // from 22/23.
-                        int ch = (System.Convert.ToByte(set.SrcStatus[0]) >> 4) << 1;
+                        // Each sub-channel uses two bytes per field, after byte 0. For example,
+                        // nibble 3 gives ch 7, so threshold is read from bytes 7/8, attack from
+                        // 15/16 and release from 23/24.
+                        int ch = ((System.Convert.ToByte(set.SrcStatus[0]) >> 4) << 1) + 1;
                         float thrd = ChannelHelper.IntegerToFloat(set.SrcStatus[ch + 1], set.SrcStatus[ch + 0]);
                         sliderThrd.SliderValue = thrd;
                         sliderThrd.ValueString = thrd.ToString();
