@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Linq;
 using System.Threading.Tasks;
 using DevOperate;
 
@@ -66,6 +68,33 @@ namespace WpfApp.Commonality
         {
             lock (Sources)
                 Sources[name] = source;
+        }
+
+        /// <summary>
+        /// The sources of the device with the title (the current device when no device has it): its
+        /// inputs by name, each added to the sources with its number (from 1).
+        /// </summary>
+        public static string[] ListSources(string title)
+        {
+            DataRow[] inputs = (CodeManage.DeviceOf(title) ?? DevMess.CurDevMess)?.DM.Table.Select("Type = 'In'", "Index") ?? new DataRow[0];
+            foreach (DataRow input in inputs)
+                AddSourceMap((string)input["Name"], (uint)((int)input["Index"] + 1));
+            return inputs.Select(input => (string)input["Name"]).ToArray();
+        }
+
+        /// <summary>
+        /// Sends the source (by name) chosen for an input of the device with the title: its number,
+        /// in the input's source choice (&lt;input&gt;_ChosenValue), as a COMMON_CONTROL command under
+        /// the title up to its first digit. Gives the choice; null when the device has none.
+        /// </summary>
+        public static ParamsDefine SendInputSource(string title, string input, string source)
+        {
+            DevMess dm = CodeManage.DeviceOf(title) ?? DevMess.CurDevMess;
+            if (dm == null || !dm.DevParams.TryGetValue(input + "_ChosenValue", out ParamsDefine d))
+                return null;
+            d.Commd(title.Remove(title.IntIndexOf()), Sources[source]);
+            Task.Run(() => TcpOperate.SendControlMessage(TcpOperate.ControlType.COMMON_CONTROL, d, title));
+            return d;
         }
 
         /// <summary>Starts the generator of the type on the device with the title; null stops it.</summary>

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using DevOperate;
+using WpfApp.Commonality;
 
 namespace WpfApp.Control
 {
@@ -30,7 +32,7 @@ namespace WpfApp.Control
         {
             get
             {
-                return null;
+                return _comSource;
             }
         }
         public string Channel1Name
@@ -45,9 +47,10 @@ namespace WpfApp.Control
             set { }
         }
 
+        /// <summary>The source chosen: the name of the channel the test signal is fed to.</summary>
         public string Channel1
         {
-            get { return null; }
+            get { return comSource.SelectedItem as string; }
             set { }
         }
 
@@ -67,9 +70,10 @@ namespace WpfApp.Control
 
         }
 
+        /// <summary>Lists the sources of the current device (the test signal windows work on it).</summary>
         private void InputSourceChannel_Loaded(object sender, RoutedEventArgs e)
         {
-
+            comSource.ItemsSource = TestSignal.ListSources(DevMess.CurDevMess?.DevName);
         }
 
         /// <summary>

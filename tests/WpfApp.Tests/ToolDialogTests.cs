@@ -1,8 +1,10 @@
 extern alias sim;
 
+using System;
 using System.Threading;
 using DevOperate;
 using WpfApp.Commonality;
+using WpfApp.Operation;
 using Xunit;
 using DeviceServer = sim::DeviceSim.DeviceServer;
 
@@ -31,6 +33,29 @@ namespace WpfApp.Tests
                 {
                     lock (DevMess.DevMessList)
                         DevMess.DevMessList.Remove(dm.Key);
+                }
+            }
+        }
+
+        [Fact]
+        public void ATestSignalSourceChosenForAnInputIsSentAsItsNumber()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevMess dm = TestDevice.Of(device, "test-signal-source");
+                dm.Name = "test-signal-source";
+                DevDataOpr.Describe(dm, "DSP");
+                DevMess.CurDevMess = dm;
+                try
+                {
+                    // As the selector of input 2 lists the device's inputs and IN5 is chosen in it.
+                    Assert.Contains("IN5", TestSignal.ListSources(dm.Name));
+                    Assert.NotNull(TestSignal.SendInputSource(dm.Name, "IN2", "IN5"));
+                    Assert.True(SpinWait.SpinUntil(() => Equals(Convert.ToString(device["IN2_ChosenValue_COMMON_CONTROL_test-signal-source"]), "5"), 5000));
+                }
+                finally
+                {
+                    DevMess.CurDevMess = null;
                 }
             }
         }

@@ -132,7 +132,7 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void InputSourceChannel_SelectedChanged(object sender, System.EventArgs e)
         {
-            FrmTestSignal_16.SendSources(this.Title);
+            FrmTestSignal_16.SendSources(this.Title, this.inputSource.Channel1);
         }
 
         /// <summary>

@@ -24,8 +24,9 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         public event EventHandler SourceSelectedChanged;
         /// <summary>
-        /// Holds the channel names from the first NotAnalogDevice entry's _ChosenValue parameter;
-        /// combo TabIndex and the numbers parsed in AddComboBoxItem index into it.
+        /// Holds the channel names from the first NotAnalogDevice entry's _ChosenValue parameter
+        /// (without it, the device's inputs); combo TabIndex and the numbers parsed in
+        /// AddComboBoxItem index into it.
         /// </summary>
         string[] dantechan;
         string[] notanalogchan;
@@ -271,6 +272,14 @@ namespace WpfApp.Form.SubForm
                         }
                     }
 
+                    // Without the audio network's definitions every selector lists the device's
+                    // inputs, and dantechan[TabIndex] is its own input.
+                    if (dantechan == null)
+                    {
+                        dantechan = ListSources(this.Title, this.comSrcIn0, this.comSrcIn1, this.comSrcIn2, this.comSrcIn3, this.comSrcIn4, this.comSrcIn5, this.comSrcIn6, this.comSrcIn7,
+                            this.comSrcIn8, this.comSrcIn9, this.comSrcIn10, this.comSrcIn11, this.comSrcIn12, this.comSrcIn13, this.comSrcIn14, this.comSrcIn15);
+                    }
+
                     // Only the first InputPortNum selectors can be used; for example, with 4
                     // inputs comSrcIn0 to comSrcIn3 are enabled.
                     this.comSrcIn0.IsEnabled = (num > 0);
@@ -482,11 +491,12 @@ namespace WpfApp.Form.SubForm
             TestSignal.SetSineFrequency(this.Title, this.sliderSineFreq.Value);
         }
         /// <summary>
-        /// Sends SendSources for this window's device, and then raises SourceSelectedChanged.
+        /// Sends SendSources for this window's device and the source chosen, and then raises
+        /// SourceSelectedChanged.
         /// </summary>
         private void InputSourceChannel_SelectedChanged(object sender, EventArgs e)
         {
-            SendSources(this.Title);
+            SendSources(this.Title, this.inputSource.Channel1);
             if (this.SourceSelectedChanged != null)
             {
                 this.SourceSelectedChanged(this, new EventArgs());
@@ -494,16 +504,17 @@ namespace WpfApp.Form.SubForm
         }
 
         /// <summary>
-        /// Sends one COMMON_CONTROL message for each entry in the source map of the generator of
-        /// the device with the title, on threads that are not background threads.
+        /// Sends a COMMON_CONTROL message for the source chosen (by name; none when it is not in the
+        /// source map) of the generator of the device with the title, on a thread that is not a
+        /// background thread.
         /// </summary>
-        internal static void SendSources(string title)
+        internal static void SendSources(string title, string source)
         {
             for (int i = 0; i < TestSignal.ReguParNum; ++i)
             {
                 if (CodeManage.g_TestSignalRegulator[i].Title == title)
                 {
-                    foreach (UInt32 v in CodeManage.g_TestSignalRegulator[i].GetParams(RegulatorFormula.TEST_SIGNAL_CMD).m_Src.Values)
+                    foreach (UInt32 v in CodeManage.g_TestSignalRegulator[i].GetParams(RegulatorFormula.TEST_SIGNAL_CMD).m_Src.Where(s => s.Key == source).Select(s => s.Value))
                     {
                         ParamsDefine d = CodeManage.g_TestSignalRegulator[i].GetParams(RegulatorFormula.TEST_SIGNAL_CMD);
                         if (v != 0)
@@ -521,6 +532,24 @@ namespace WpfApp.Form.SubForm
                     break;
                 }
             }
+        }
+
+        /// <summary>
+        /// Lists the sources of the device with the title (TestSignal.ListSources) in the selectors
+        /// of its inputs (the first as many as it has), as items whose Tag is the source's name;
+        /// gives the names.
+        /// </summary>
+        internal static string[] ListSources(string title, params ComboBox[] boxes)
+        {
+            string[] names = TestSignal.ListSources(title);
+            foreach (ComboBox box in boxes.Take(names.Length))
+            {
+                foreach (string name in names)
+                {
+                    box.Items.Add(new ComboBoxItem { Content = name, Tag = name });
+                }
+            }
+            return names;
         }
 
         /// <summary>
@@ -567,36 +596,31 @@ namespace WpfApp.Form.SubForm
             {
                 try
                 {
-                    string key = (string)((MyComboBox)sender).SelectedValue;
-                    uint num = this.getInputSourceMap(this.Title)[key];
+                    // The threads below send under the title read here: a window's Title is read on
+                    // its own thread only.
+                    string title = this.Title;
+                    string key = (string)((ComboBoxItem)((MyComboBox)sender).SelectedValue).Tag;
                     // The combo's TabIndex must match the position of its channel in dantechan.
-                    ParamsDefine d = CodeManage.g_DevicesControl.Find(this.Title, false, false).m_deviceParams.otherParams.Find(dantechan[(((ComboBox)sender)).TabIndex] + "_ChosenValue");
+                    ParamsDefine d = TestSignal.SendInputSource(title, dantechan[(((ComboBox)sender)).TabIndex], key);
                     // daDanteDevParams and daDevParams come from the same predicate, so they are
                     // the same object.
                     ParamsDefine daDanteDevParams = CodeManage.g_DeviceParam.regulateParams.Find((ParamsDefine p) => p.ParamType == 8 && p.GetProperty("Value").Contains(notanalogchan[notanalogchan.Length - 1]));
                     ParamsDefine daDevParams = CodeManage.g_DeviceParam.regulateParams.Find((ParamsDefine p) => p.ParamType == 8 && p.GetProperty("Value").Contains(notanalogchan[notanalogchan.Length - 1]));
                     if (d != null)
                     {
-                        d.Commd(this.Title.Remove(this.Title.IntIndexOf()), num);
-                        Thread thread = new Thread((ParameterizedThreadStart)delegate (object d3)
-                        {
-                            // The closure sends d, not the thread argument.
-                            TcpOperate.SendControlMessage(TcpOperate.ControlType.COMMON_CONTROL, d as ParamsDefine, this.Title);
-                        });
-                        thread.Start(d);
                         Thread thread1 = new Thread((ParameterizedThreadStart)delegate (object d4)
                         {
-                            TcpOperate.SendControlMessageRetAsyncRe(TcpOperate.ControlType.COMMON_CONTROL, d4 as ParamsDefine, this.Title);
+                            TcpOperate.SendControlMessageRetAsyncRe(TcpOperate.ControlType.COMMON_CONTROL, d4 as ParamsDefine, title);
                         });
                         thread1.Start(daDevParams);
-                        // An extra MODULE_OTHERPARA message is sent only when the shared
-                        // parameter's Remaind equals the last NotAnalogDevice entry and the
+                        // An extra MODULE_OTHERPARA message is sent only when there is a shared
+                        // parameter, its Remaind equals the last NotAnalogDevice entry and the
                         // combo's name contains the first entry.
-                        if ((daDanteDevParams.Remaind == notanalogchan[notanalogchan.Length - 1]) && ((MyComboBox)sender).Name.Contains(CommonModule.MyConfigManager.ReadConfig("NotAnalogDevice").Split(';')[0]))
+                        if ((daDanteDevParams != null && daDanteDevParams.Remaind == notanalogchan[notanalogchan.Length - 1]) && ((MyComboBox)sender).Name.Contains(CommonModule.MyConfigManager.ReadConfig("NotAnalogDevice").Split(';')[0]))
                         {
                             Thread thread2 = new Thread((ParameterizedThreadStart)delegate (object d5)
                             {
-                                TcpOperate.SendControlMessage(TcpOperate.ControlType.MODULE_OTHERPARA, d5 as ParamsDefine, this.Title);
+                                TcpOperate.SendControlMessage(TcpOperate.ControlType.MODULE_OTHERPARA, d5 as ParamsDefine, title);
                             });
                             thread2.Start(daDanteDevParams);
                         }

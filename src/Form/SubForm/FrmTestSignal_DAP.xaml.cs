@@ -35,7 +35,8 @@ namespace WpfApp.Form.SubForm
 
         /// <summary>
         /// The window works on the current device's generator, titled with its name (as
-        /// FrmTestSignal_16 is).
+        /// FrmTestSignal_16 is); each input's selector lists the device's inputs, and
+        /// dantechan[TabIndex] is its own input.
         /// </summary>
         private void BindData()
         {
@@ -43,6 +44,7 @@ namespace WpfApp.Form.SubForm
             {
                 this.Title = DevMess.CurDevMess.DevName;
             }
+            dantechan = FrmTestSignal_16.ListSources(this.Title, this.comSrcIn0, this.comSrcIn1, this.comSrcIn2, this.comSrcIn3);
         }
 
         private void ResetButton()
@@ -130,12 +132,11 @@ namespace WpfApp.Form.SubForm
 
           /// <summary>
           /// All four input combo boxes, comSrcIn0 to comSrcIn3, share this handler, so the sender
-          /// is what tells the inputs apart.
+          /// is what tells the inputs apart: the source chosen in it goes to its input.
           /// </summary>
           private void comSrcIn_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            
-            
+            TestSignal.SendInputSource(this.Title, dantechan[((ComboBox)sender).TabIndex], (string)((ComboBoxItem)((ComboBox)sender).SelectedItem).Tag);
         } 
     }
 }
