@@ -1,8 +1,10 @@
 extern alias sim;
 
+using System;
 using System.Threading;
 using DevOperate;
 using WpfApp.Commonality;
+using WpfApp.Operation;
 using Xunit;
 using DeviceServer = sim::DeviceSim.DeviceServer;
 
@@ -31,6 +33,29 @@ namespace WpfApp.Tests
                 {
                     lock (DevMess.DevMessList)
                         DevMess.DevMessList.Remove(dm.Key);
+                }
+            }
+        }
+
+        [Fact]
+        public void ATestSignalSourceChosenForAnInputIsSentAsItsNumber()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevMess dm = TestDevice.Of(device, "test-signal-source");
+                dm.Name = "test-signal-source";
+                DevDataOpr.Describe(dm, "DSP");
+                DevMess.CurDevMess = dm;
+                try
+                {
+                    // As the selector of input 2 lists the device's inputs and IN5 is chosen in it.
+                    Assert.Contains("IN5", TestSignal.ListSources(dm.Name));
+                    Assert.NotNull(TestSignal.SendInputSource(dm.Name, "IN2", "IN5"));
+                    Assert.True(SpinWait.SpinUntil(() => Equals(Convert.ToString(device["IN2_ChosenValue_COMMON_CONTROL_test-signal-source"]), "5"), 5000));
+                }
+                finally
+                {
+                    DevMess.CurDevMess = null;
                 }
             }
         }
@@ -78,7 +103,34 @@ namespace WpfApp.Tests
                 }
                 byte[] set = (byte[])TestDevice.Online(device, "camera-report").Read(DataReceive.CameraSetKey(0));
                 Assert.Equal(1, set[0] >> 4);
-                Assert.Equal(300f, ChannelHelper.IntegerToFloat(set[16 + 3], set[16 + 2]));
+                Assert.Equal(300f, ChannelHelper.IntegerToFloat(set[17 + 3], set[17 + 2]));
+            }
+        }
+
+        [Fact]
+        public void ACameraThresholdOfTheCurrentInputKeepsItsValueInItsCameraChannel()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                DevMess dm = TestDevice.Online(device, "camera-threshold");
+                DevMess.CurDevMess = dm;
+                string input = DevMess.CurInChannel;
+                DevMess.CurInChannel = "IN5";
+                try
+                {
+                    // As the threshold slider sends -20 with IN5 current.
+                    DataReceive.Instance.AckWaitReadCamera(dm.Address1, 4, (byte)((dm.ChannelNo << 4) + 2), 0x15, 0x0F, ChannelHelper.FloatToIntenger(-20));
+                    Assert.True(SpinWait.SpinUntil(() => device[DataReceive.CameraSetKey(0)] != null, 5000));
+                }
+                finally
+                {
+                    DevMess.CurDevMess = null;
+                    DevMess.CurInChannel = input;
+                }
+                // IN5 is the first of the next four inputs: camera channel 0, its threshold in bytes 1 and 2.
+                byte[] set = (byte[])TestDevice.Online(device, "camera-threshold-report").Read(DataReceive.CameraSetKey(0));
+                Assert.Equal(0, set[0] >> 4);
+                Assert.Equal(-20f, ChannelHelper.IntegerToFloat(set[2], set[1]));
             }
         }
     }
