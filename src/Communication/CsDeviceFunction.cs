@@ -31,7 +31,7 @@ namespace WpfApp.Communication
         public List<ParamsDefine> SetOutGain = new List<ParamsDefine>();
         public List<ParamsDefine> INSENS = new List<ParamsDefine>();
 
-        /// <summary>What the device can do, from the values the program holds of it (of its sensitivity: held, else read while it answers); nothing for no device.</summary>
+        /// <summary>What the device can do, from the values the program holds of it; nothing for no device.</summary>
         public static CsDeviceFunction Of(DevMess dm)
         {
             CsDeviceFunction func = new CsDeviceFunction();
@@ -40,8 +40,8 @@ namespace WpfApp.Communication
             func.bMICNum = dm.InputNum;
             func.dbInnerGainMax = Convert.ToDouble(dm.Value(InnerGainMaxKey) ?? DefaultGainMax);
             func.dbInnerGainMin = Convert.ToDouble(dm.Value(InnerGainMinKey) ?? DefaultGainMin);
-            func.bIsVoltage = Convert.ToInt32(dm.ValueOrReadLinked(IsVoltageKey) ?? 0);
-            func.dwInputSensMask = Convert.ToUInt32(dm.ValueOrReadLinked(InputSensMaskKey) ?? 0u);
+            func.bIsVoltage = Convert.ToInt32(dm.Value(IsVoltageKey) ?? 0);
+            func.dwInputSensMask = Convert.ToUInt32(dm.Value(InputSensMaskKey) ?? 0u);
             List<ParamsDefine> defs = dm.DevParams.Values.Select(d => ForPage(dm, d)).ToList();
             func.MuteBtns = defs.FindAll(d => new[] { "INMUTE", "INX_MUTE", "INPHASE", "INX_PHASE" }.Contains(d.strName));
             func.ALLMUTEs = defs.FindAll(d => d.strName == "ALLINMUTE");

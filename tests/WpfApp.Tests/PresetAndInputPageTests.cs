@@ -125,6 +125,9 @@ namespace WpfApp.Tests
                     // As ResetButton reads them, on a device the program holds nothing of yet.
                     DevMess fresh = TestDevice.Online(device, "p8-input-page");
                     DevDataOpr.Describe(fresh, "DSP");
+                    // The device item reads the device as it comes online (ReadDev); the sensitivity is held then.
+                    fresh.ReadDev(null);
+                    Assert.True(SpinWait.SpinUntil(() => fresh.Value(CsDeviceFunction.IsVoltageKey) != null && fresh.Value(CsDeviceFunction.InputSensMaskKey) != null, 5000));
                     CsDeviceFunction func = CsDeviceFunction.Of(fresh);
                     Assert.Equal(1, func.bIsVoltage);
                     Assert.Equal(7u, func.dwInputSensMask);
