@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using AppControl;
 using AppControl.Device;
 using AppHelper;
@@ -103,7 +104,8 @@ namespace WpfApp.Tests
                 Assert.False(DevLock.Unlock(dm, "4321"));
                 Assert.True(dm.GetIsLockOut());
                 Assert.True(DevLock.Unlock(dm, "1234"));
-                Assert.False(dm.GetIsLockOut());
+                // The held value follows the reply as the link hands it on, just after Unlock returns.
+                Assert.True(SpinWait.SpinUntil(() => !dm.GetIsLockOut(), 5000));
             }
         }
 
