@@ -99,13 +99,18 @@ namespace WpfApp.Control
     {
       DataContext = dm?.DevParams.Values.FirstOrDefault(p => p.Function == 9);
       ResetButton();
+      if (DataContext != null)
+        CDevOperate.Echo_TextUpdate(this);
     }
+
+    /// <summary>Set while the sliders show the device's values, which are not written back.</summary>
+    private bool _showing;
 
     private void slider_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
     {
       var data = DataContext as ParamsDefine;
       var d = CDevOperate.DevMess;
-      if (d == null || data == null || data.Set == null) return;
+      if (_showing || d == null || data == null || data.Set == null) return;
       // Only Function 9 is handled; every other function returns before anything is sent.
       switch (data.Function)
       {
@@ -151,6 +156,7 @@ namespace WpfApp.Control
     {
       ControlExtend.SafeInvoke(() =>
       {
+        _showing = true;
         // Volume is the only value passed through the 0 to -18 dB converters; the other sliders
         // take the stored value unchanged.
         SliderVolume.Value = CSysMess.Device.Echo.Clip.volume.SliderConvert(TextSlider.v0toN18db_Convert, TextSlider.v0toN18db_ConvertBack);
@@ -160,6 +166,7 @@ namespace WpfApp.Control
         SliderSDelay.Value = CSysMess.Device.Echo.Clip.pre_Delay;
         SliderDelayTime.Value = CSysMess.Device.Echo.Clip.delay_Time;
         SliderRepeat.Value = CSysMess.Device.Echo.Clip.repeat;
+        _showing = false;
       });
     }
 

@@ -158,7 +158,14 @@ namespace WpfApp.Control
         {
             DataRow dr = FirRow();
             if (dr != null && Coef != null)
-                WpfApp.Operation.DevDataOpr.OutputFir(dr, "*", null);
+                try
+                {
+                    WpfApp.Operation.DevDataOpr.OutputFir(dr, "*", null);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message);
+                }
         }
         private void btnBypass_Click(object sender, RoutedEventArgs e)
         {

@@ -109,8 +109,11 @@ namespace DevOperate
             Task.Run(() =>
             {
                 byte[] set = dm.Read(CameraSetKey(channel)) as byte[];
-                if (set != null)
-                    ReadCameraSetEvent?.Invoke(dm.Key, new ProCameraFunctionSet { SrcAddr = (byte)address, SrcChannel = channel, SrcStatus = set });
+                if (set == null)
+                    return;
+                // The report is the current input's channel's: byte 0 names it, as the dialog reads it.
+                set[0] = (byte)((set[0] & 0x0F) | (dm.ChannelNo << 4));
+                ReadCameraSetEvent?.Invoke(dm.Key, new ProCameraFunctionSet { SrcAddr = (byte)address, SrcChannel = channel, SrcStatus = set });
             });
         }
 

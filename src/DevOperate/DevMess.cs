@@ -358,7 +358,17 @@ namespace DevOperate
         /// <summary>Asks the device for its identity in the background; its answer, or none, sets MainLinkStatus.</summary>
         public void Pro_GetSignalAliveBatch()
         {
-            Task.Run(() => Link.Request(new DataFrame(FrameCmd.Info, (ushort)Information.DEVICE)));
+            Task.Run(() =>
+            {
+                DataFrame reply = Link.Request(new DataFrame(FrameCmd.Info, (ushort)Information.DEVICE));
+                if (reply != null && reply.Code == DataFrame.Ok)
+                    IdentityAnswered();
+            });
+        }
+
+        /// <summary>Called, off the link's receive thread, when the device has answered its identity question.</summary>
+        protected virtual void IdentityAnswered()
+        {
         }
 
         #endregion

@@ -1,5 +1,5 @@
 using System;
-using x450v3_0.Ospreyindex;
+using System.Threading;
 
 namespace DevOperate
 {
@@ -8,16 +8,13 @@ namespace DevOperate
     {
         public Dev_6C(DevInterface link) : base(link)
         {
-            link.Received += (l, f) =>
-            {
-                if (f.IsReply && f.Command == FrameCmd.Info && f.Code == (ushort)Information.DEVICE)
-                {
-                    // Raised once for the handlers waiting at that moment.
-                    Action handlers = NetSettingEvent;
-                    NetSettingEvent = null;
-                    handlers?.Invoke();
-                }
-            };
+        }
+
+        protected override void IdentityAnswered()
+        {
+            // Raised once for the handlers waiting at that moment.
+            Action handlers = Interlocked.Exchange(ref NetSettingEvent, null);
+            handlers?.Invoke();
         }
 
         /// <summary>Raised once, the next time the device reports its identity and network settings.</summary>

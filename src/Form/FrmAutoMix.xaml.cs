@@ -166,7 +166,7 @@ namespace WpfApp.Form
                         ctrl.EnableAM = !((Func<bool>)(() =>
                         {
                             foreach (var i in amIn0.AMInModeList)
-                                if (!i.IsSelected && DevMess.DevMessList.ContainsKey(i.DeviceName))
+                                if (!i.IsSelected && i.DeviceName != null && DevMess.DevMessList.ContainsKey(i.DeviceName))
                                     return false;
                             return true;
 

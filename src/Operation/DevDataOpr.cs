@@ -574,12 +574,16 @@ namespace WpfApp.Operation
 
         /// <summary>
         /// ReadFIR without its progress text: asks the device for the FIR of dr's channel (its port
-        /// and fpage, len values) and puts the values into the device's row (coef, len) as their
-        /// chunks come; ReadDevFinished tells of dr once the questions are out.
+        /// and fpage, len values) and, once every chunk is in, puts the values into the device's row
+        /// (coef, len) on the thread DevDataOpr was made on, and ReadDevFinished tells of dr.
         /// </summary>
         internal void ReadFIRData(DataRow dr, DevMess dm, string guid)
         {
             List<string> read = _firRead = new List<string>();
+            int chunks = 0, got = 0;
+            // Taken here: the replies come on the link's thread, while the page writes these rows on its own.
+            byte fiSet = byte.Parse(dr["port"] as string);
+            var row = DevDataOpr.Inst.deviceGuid[dr["guid"] as string];
             _tempDic.Clear();
             DevDataOpr.Inst.GetWzHData(dm, g =>
             {
@@ -598,11 +602,9 @@ namespace WpfApp.Operation
                         return;
                     // A reply is accepted only if its set number equals the row's port and its
                     // bank, operation and type equal fp. Other replies are ignored.
-                    byte fiSet = byte.Parse(dr["port"] as string);
                     byte firchn = data.SetNum;
                     if ((data.BankNum == fp.BankNum) && (firchn == fiSet) && (data.Ops == fp.Ops) && (data.Type == fp.Type))
                     {
-                        var row = DevDataOpr.Inst.deviceGuid[dr["guid"] as string];
                         if (data.Ops == Mode.READ)
                         {
                             // Four bytes per coefficient: a 256-byte Coef gives 64 values. They
@@ -615,14 +617,26 @@ namespace WpfApp.Operation
                             }
 
                             read.AddRange(values);
-                            row["coef"] = string.Join(",", read);
-                            row["len"] = read.Count;
+                            if (++got != chunks)
+                                return;
+                            SendOrPostCallback done = _ =>
+                            {
+                                row["coef"] = string.Join(",", read);
+                                row["len"] = read.Count;
+                                ReadFinished(dr);
+                            };
+                            if (_context != null)
+                                _context.Post(done, null);
+                            else
+                                done(null);
                         }
                     }
                 });
             });
-            _readData = dr;
             // _tempDic must already be filled by the GetWzHData callback when this count is taken.
+            chunks = _tempDic.Count;
+            // The read is told of by its last chunk, not once the questions are out.
+            _readData = null;
             DevDataOpr.Inst.LaunchAction(DataBase.ControlingGroup.GET_FIR, _tempDic.Count, (list) =>
              {
                  list.AddRange(_tempDic);

@@ -166,5 +166,20 @@ namespace WpfApp.Tests
                 Assert.False(absent.MainLinkStatus);
             }
         }
+
+        [Fact]
+        public void NetworkSettingsOpenOnTheDevicesAnswerToItsIdentityQuestionOffTheLinksThread()
+        {
+            using (DeviceServer device = new DeviceServer(0))
+            {
+                // As the device item's Network settings waits, and the two-second check asks.
+                Dev_6C dm = new Dev_6C(new DevInterface { IPEndPoint = new IPEndPoint(IPAddress.Loopback, device.Port) });
+                string thread = null;
+                dm.NetSettingEvent += () => thread = Thread.CurrentThread.Name ?? "";
+                dm.Pro_GetSignalAliveBatch();
+                Assert.True(SpinWait.SpinUntil(() => thread != null, 5000));
+                Assert.NotEqual("UdpHub", thread);
+            }
+        }
     }
 }

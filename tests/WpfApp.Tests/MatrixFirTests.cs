@@ -79,11 +79,29 @@ namespace WpfApp.Tests
                     }
                 }
 
-                // Read back in its three chunks, as the page reads a channel's filter when it is chosen.
-                row["coef"] = "";
-                DevDataOpr.Inst.ReadFIRData(row, dm, (string)row["guid"]);
-                Assert.True(SpinWait.SpinUntil(() => row["coef"].ToString().Split(',').Length == values.Length, 5000));
-                Assert.Equal(values, row["coef"].ToString().Split(',').Select(float.Parse));
+                // Read back in its three chunks, as the page reads a channel's filter when it is chosen,
+                // then again once the page holds it (ten times: a read told of too early is not short every
+                // time): when the read is told of, the row holds every value.
+                foreach (string held in new[] { "" }.Concat(Enumerable.Repeat(row["coef"].ToString(), 10)))
+                {
+                    row["coef"] = held;
+                    string[] atFinish = null;
+                    using (ManualResetEventSlim read = new ManualResetEventSlim())
+                    {
+                        Action<DataRow> finished = r => { if (r == row) { atFinish = row["coef"].ToString().Split(','); read.Set(); } };
+                        DevDataOpr.Inst.ReadDevFinished += finished;
+                        try
+                        {
+                            DevDataOpr.Inst.ReadFIRData(row, dm, (string)row["guid"]);
+                            Assert.True(read.Wait(5000));
+                        }
+                        finally
+                        {
+                            DevDataOpr.Inst.ReadDevFinished -= finished;
+                        }
+                    }
+                    Assert.Equal(values, atFinish.Select(float.Parse));
+                }
                 Assert.Equal(ErrorCode.Normal, row["_ECODE"]);
             }
         }

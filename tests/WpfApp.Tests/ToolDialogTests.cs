@@ -108,29 +108,43 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void ACameraThresholdOfTheCurrentInputKeepsItsValueInItsCameraChannel()
+        public void ACameraThresholdOfTheCurrentInputKeepsItsValueInItsCameraChannelAndIsReportedForIt()
         {
             using (DeviceServer device = new DeviceServer(0))
             {
                 DevMess dm = TestDevice.Online(device, "camera-threshold");
                 DevMess.CurDevMess = dm;
                 string input = DevMess.CurInChannel;
-                DevMess.CurInChannel = "IN5";
+                ProCameraFunctionSet report = null;
+                ReadCameraSetHandler reported = (key, set) => { if (key == dm.Key) report = set; };
+                DataReceive.Instance.ReadCameraSetEvent += reported;
                 try
                 {
-                    // As the threshold slider sends -20 with IN5 current.
-                    DataReceive.Instance.AckWaitReadCamera(dm.Address1, 4, (byte)((dm.ChannelNo << 4) + 2), 0x15, 0x0F, ChannelHelper.FloatToIntenger(-20));
-                    Assert.True(SpinWait.SpinUntil(() => device[DataReceive.CameraSetKey(0)] != null, 5000));
+                    // As the threshold slider sends 8 with IN2 current, then 5 with IN5 current.
+                    foreach (var (channel, threshold) in new[] { ("IN2", 8f), ("IN5", 5f) })
+                    {
+                        DevMess.CurInChannel = channel;
+                        DataReceive.Instance.AckWaitReadCamera(dm.Address1, 4, (byte)((dm.ChannelNo << 4) + 2), 0x15, 0x0F, ChannelHelper.FloatToIntenger(threshold));
+                        Assert.True(SpinWait.SpinUntil(() => device[DataReceive.CameraSetKey(0)] is byte[] b && ChannelHelper.IntegerToFloat(b[2 * dm.ChannelNo + 2], b[2 * dm.ChannelNo + 1]) == threshold, 5000));
+                    }
+                    // IN5 is the first of the next four inputs: camera channel 0, its threshold in bytes 1 and 2.
+                    byte[] held = (byte[])TestDevice.Online(device, "camera-threshold-report").Read(DataReceive.CameraSetKey(0));
+                    Assert.Equal(0, held[0] >> 4);
+                    Assert.Equal(5f, ChannelHelper.IntegerToFloat(held[2], held[1]));
+
+                    // With IN2 current again, the dialog's report names IN2's channel (1), whose threshold is 8.
+                    DevMess.CurInChannel = "IN2";
+                    DataReceive.Instance.ResendReadCameraSetStatus0(dm.Address, 0, 0xFF);
+                    Assert.True(SpinWait.SpinUntil(() => report != null, 5000));
+                    Assert.Equal(1, report.SrcStatus[0] >> 4);
+                    Assert.Equal(8f, ChannelHelper.IntegerToFloat(report.SrcStatus[4], report.SrcStatus[3]));
                 }
                 finally
                 {
+                    DataReceive.Instance.ReadCameraSetEvent -= reported;
                     DevMess.CurDevMess = null;
                     DevMess.CurInChannel = input;
                 }
-                // IN5 is the first of the next four inputs: camera channel 0, its threshold in bytes 1 and 2.
-                byte[] set = (byte[])TestDevice.Online(device, "camera-threshold-report").Read(DataReceive.CameraSetKey(0));
-                Assert.Equal(0, set[0] >> 4);
-                Assert.Equal(-20f, ChannelHelper.IntegerToFloat(set[2], set[1]));
             }
         }
     }
