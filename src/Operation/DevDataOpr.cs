@@ -637,7 +637,7 @@ namespace WpfApp.Operation
             chunks = _tempDic.Count;
             // The read is told of by its last chunk, not once the questions are out.
             _readData = null;
-            DevDataOpr.Inst.LaunchAction(DataBase.ControlingGroup.GET_FIR, _tempDic.Count, (list) =>
+            DevDataOpr.Inst.LaunchAction(DataBase.ControlingGroup.GET_FIR, chunks, (list) =>
              {
                  list.AddRange(_tempDic);
              });
