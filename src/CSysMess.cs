@@ -206,12 +206,12 @@ namespace WpfApp
         public EchoClip Clip { get; } = new EchoClip();
     }
 
-    /// <summary>The echo values, read from the current device's parameters (0 when not read).</summary>
+    /// <summary>The echo values the current device holds, read from it when not held (0 when it has none).</summary>
     public class EchoClip
     {
         private static double Get(string key)
         {
-            return Convert.ToDouble(DevMess.CurDevMess?.Value(key) ?? 0.0);
+            return Convert.ToDouble(DevMess.CurDevMess?.ValueOrReadLinked(key) ?? 0.0);
         }
 
         public double volume { get { return Get("ECHO_VOLUME"); } }

@@ -106,6 +106,8 @@ namespace WpfApp.Control
         /// <summary>Shows the channel's automix values as the current device holds them; a value it does not hold leaves its control as it is.</summary>
         public void ResetButton()
         {
+            // The automix's inputs are on the current device (its key in DevMess.DevMessList).
+            AMInModeList.ForEach(m => m.DeviceName = CSysMess.CurDev?.Key);
             if (CurRow == null)
                 return;
             object value;
@@ -166,7 +168,7 @@ namespace WpfApp.Control
 
         private void tbxGain_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Enter)
+            if (e.Key == Key.Enter && double.TryParse(tbxGain.Text, out _))
                 sliderGain.Value = tbxGain.Value;
         }
 

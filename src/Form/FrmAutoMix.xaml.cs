@@ -161,8 +161,8 @@ namespace WpfApp.Form
                     if(ctrl.Output.Contains(OutChannel))
                     {
                         mOutSwitch = true;
-                        // Mixing turns on only when no unselected mode entry names a connected
-                        // device; one such entry leaves it off.
+                        // Mixing turns on only when an unselected mode entry names a connected
+                        // device; with none it is turned off.
                         ctrl.EnableAM = !((Func<bool>)(() =>
                         {
                             foreach (var i in amIn0.AMInModeList)

@@ -16,7 +16,7 @@ namespace WpfApp.View
             ClientSize = new System.Drawing.Size(260, 90);
             ComboBox cmbNetworkSel = new ComboBox { Name = "cmbNetworkSel", DropDownStyle = ComboBoxStyle.DropDownList, Left = 10, Top = 10, Width = 240 };
             cmbNetworkSel.Items.AddRange(new object[] { "Primary", "Secondary" });
-            cmbNetworkSel.SelectedIndex = System.Convert.ToInt32(dm.Value(NetworkKey) ?? 0);
+            cmbNetworkSel.SelectedIndex = System.Convert.ToInt32(dm.ValueOrReadLinked(NetworkKey) ?? 0);
             Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Left = 94, Top = 50 };
             Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Left = 175, Top = 50 };
             Controls.AddRange(new System.Windows.Forms.Control[] { cmbNetworkSel, ok, cancel });

@@ -43,7 +43,7 @@ namespace x450v3_0.Ospreyindex
         /// <summary>
         /// Adds the block's frames to frames, addressed by master (or by masterHandle(Owner)).
         /// Writing no coefficients is an error, reported to onError. Replies to read frames are
-        /// handed to dataFIRReceive.
+        /// handed to dataFIRReceive; a refused one of this block's, with no coefficients.
         /// </summary>
         public void Enwzh(bool isR1, ref Queue<DataFrame> frames, Action<FIRDataSet> onError,
             IReadOnlyDictionary<ushort, string> protocolErrorCode = null, FrameMaster master = null,
@@ -75,6 +75,7 @@ namespace x450v3_0.Ospreyindex
                 frames.Enqueue(frame);
             }
             DevInterface link = master?.Link;
+            DataFrame[] mine = frames.Skip(frames.Count - chunks).ToArray();
             if (dataFIRReceive != null && link != null)
                 link.Received += (l, f) =>
                 {
@@ -83,6 +84,9 @@ namespace x450v3_0.Ospreyindex
                     if (f.Code != DataFrame.Ok && protocolErrorCode != null && protocolErrorCode.TryGetValue(f.Code, out string err))
                     {
                         Trace.TraceWarning("FIR: " + err);
+                        // A chunk of this block the device refuses is answered all the same, with no values.
+                        if (mine.Any(m => m.Seq == f.Seq))
+                            dataFIRReceive(new FIRParam(Mode.READ, _type, _bankNum, _setNum, 0) { Head_len = (byte)headLen });
                         return;
                     }
                     if (f.Data.Length < headLen)

@@ -54,8 +54,9 @@ namespace WpfApp.Tests
                 foreach (var value in echo.Set)
                     Assert.True(dm.Write(DevHelper.ParamKey(echo.sAddressName, value.Value.NameEN), (double)value.Key));
 
-                // It shows them again from the values the current device holds (EchoUpdateText).
-                DevMess.CurDevMess = dm;
+                // It shows them again from the values the current device holds (EchoUpdateText), read
+                // from it by a program started later, which holds none of them.
+                DevMess.CurDevMess = TestDevice.Online(device, "echo-" + Guid.NewGuid());
                 try
                 {
                     EchoClip clip = new EchoClip();

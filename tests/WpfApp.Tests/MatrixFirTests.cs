@@ -79,9 +79,11 @@ namespace WpfApp.Tests
                     }
                 }
 
-                // Read back in its three chunks, as the page reads a channel's filter when it is chosen,
-                // then again once the page holds it (ten times: a read told of too early is not short every
-                // time): when the read is told of, the row holds every value.
+                // Read back as a freshly opened page reads a channel's filter when it is chosen (as long as
+                // a filter may be, NewFirControl.MaxOrder + 1: 35 chunks, all but three refused), then again
+                // in its three chunks once the page holds it (ten times: a read told of too early is not
+                // short every time): when the read is told of, the row holds every value.
+                row["len"] = 2048 + 1;
                 foreach (string held in new[] { "" }.Concat(Enumerable.Repeat(row["coef"].ToString(), 10)))
                 {
                     row["coef"] = held;
