@@ -249,6 +249,7 @@ namespace WpfApp.Operation
         /// <summary>
         /// Sends a group of frames in the background: each on its own link, else to the device at
         /// its target address, else to the current device. count is how many the group is meant to have.
+        /// Once they are out, ReadDevFinished tells of the row _readData held at the launch.
         /// </summary>
         private void LaunchAction(ControlingGroup group, int count, Action<List<DataFrame>> fill)
         {
@@ -258,6 +259,7 @@ namespace WpfApp.Operation
             if (group == ControlingGroup.START_STOP)
                 _isReadAll = true;
             string currentKey = _currentKey;
+            DataRow readData = _readData;
             Task.Run(() =>
             {
                 foreach (DataFrame frame in frames)
@@ -269,8 +271,8 @@ namespace WpfApp.Operation
                 }
                 if (group == ControlingGroup.START_STOP)
                     _isReadAll = false;
-                if (_readData != null)
-                    ReadFinished(_readData);
+                if (readData != null)
+                    ReadFinished(readData);
             });
         }
 
