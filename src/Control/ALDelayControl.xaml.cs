@@ -270,13 +270,14 @@ namespace WpfApp.Control
         }
 
         /// <summary>
-        /// Throws a FormatException if the box holds non-numeric text. A Step of zero or less exits
+        /// Does nothing if the box holds non-numeric text. A Step of zero or less exits
         /// early, which avoids dividing by zero.
         /// </summary>
         private void numDelay_LostFocus(object sender, RoutedEventArgs e)
         {
 
-            double delay = Convert.ToDouble(numDelay.Text);
+            double delay;
+            if (!double.TryParse(numDelay.Text, out delay)) return;
             double delayStrp = Convert.ToDouble(numDelay.Step);
             if (delayStrp <= 0) return;
             if (this != null)
@@ -305,17 +306,20 @@ namespace WpfApp.Control
         /// </summary>
         private void numDelay_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Enter && this.Value < this.MinValue)
+            double typed = 0;
+            bool parsed = e.Key == Key.Enter && double.TryParse(numDelay.Text, out typed);
+            if (e.Key == Key.Enter && parsed && typed < this.MinValue)
             {
                 MessageBox.Show("不能比最小延时还小！", "提示", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
-            if (e.Key == Key.Enter && this.Value > this.MaxValue)
+            if (e.Key == Key.Enter && parsed && typed > this.MaxValue)
             {
                 MessageBox.Show("不能比最大延时还大！", "提示", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
             if (e.Key == Key.Enter)
             {
-                double delay = Convert.ToDouble(numDelay.Text);
+                if (!parsed) return;
+                double delay = typed;
                 double delayStrp = Convert.ToDouble(numDelay.Step);
                 if (delayStrp <= 0) return;
                 if (this != null)
