@@ -249,6 +249,7 @@ namespace WpfApp.Control
             _btnLv2.Invalidate();
             _btnDante.Invalidate();
             _btnSetting.Invalidate();
+            isreset = false;
             reseting = false;
         }
         private void SetDefaultNG(string Channel)
@@ -663,9 +664,9 @@ namespace WpfApp.Control
 
             MyLog.WriteLine("__________________________");
             MyLog.WriteLine($"MIC 1.2的哨声 start：channel {Channel} bypass {_value}");
-            // MIC1_IN and MIC2_IN only: while the monitored bypass still reads 0, write bypass 0
+            // MIC1_IN and MIC2_IN only: when the monitored bypass reads 0, write bypass 0
             // again and pull every matching _POST_GAIN above -30 down to -30, then re-read. The
-            // loop stops once bypass reads nonzero, or at once if no post-gain parameter matches
+            // loop makes a single pass, and stops at once if no post-gain parameter matches
             // the channel.
             if (_value == 0 && (Channel == "MIC1_IN" || Channel == "MIC2_IN"))
             {
@@ -676,8 +677,8 @@ namespace WpfApp.Control
                     MyLog.WriteLine($"找到母参： {bone.sAddressName}");
                     while (_value == 0)
                     {
-                        // This writes "0" to the bypass on each pass, and the exit test is the
-                        // value read back afterwards.
+                        // This writes "0" to the bypass once, and the value read back
+                        // afterwards is kept.
                         ParameterOp.ChangeHardwareMode(CurMess, Channel + "_BYPASS", "0");
                         _value = ParameterMonitorHelper.GetValue(CurMess, Channel + "_BYPASS");
 
@@ -701,6 +702,7 @@ namespace WpfApp.Control
 
                             MyLog.WriteLine($"重新获取 MIC {Channel} 增益开关数值为{_value}");
                             _value = ParameterMonitorHelper.GetValue(CurMess, Channel + "_BYPASS");
+                            break;
                         }
                         else
                         {
@@ -710,9 +712,9 @@ namespace WpfApp.Control
                 }
             }
 
-            // After selection, a bypass reading of 0 shows mute on. This is the opposite reading
-            // from ResetButton, where nonzero shows mute.
-            if (_value == 0)
+            // After selection, a nonzero bypass reading shows mute on, the same reading
+            // as ResetButton.
+            if (_value != 0)
             {
                 this.btnMute.IsChecked = true;
                 this.btnMute.IsSelected = true;
