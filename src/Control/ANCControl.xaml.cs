@@ -105,13 +105,14 @@ namespace WpfApp.Control
             if (!(e.Source is SelectableButton btn))
                 return;
 
+            bool selected = btn.IsSelected;
             foreach (var outbtn in outputBtnList)
             {
                 // Every button whose selection equals the clicked button's is flipped to the
                 // opposite state, so buttons end up in the reverse of the clicked state.
-                if (outbtn.Value.IsSelected == btn.IsSelected)
+                if (outbtn.Value.IsSelected == selected)
                 {
-                    outbtn.Value.IsSelected = !btn.IsSelected;
+                    outbtn.Value.IsSelected = !selected;
                 }
             }
 
@@ -132,11 +133,12 @@ namespace WpfApp.Control
         {
             if (!(e.Source is SelectableButton btn))
                 return;
+            bool selected = btn.IsSelected;
             foreach (var inbtn in inputBtnList)
             {
-                if (inbtn.Value.IsSelected == btn.IsSelected)
+                if (inbtn.Value.IsSelected == selected)
                 {
-                    inbtn.Value.IsSelected = !btn.IsSelected;
+                    inbtn.Value.IsSelected = !selected;
                 }
             }
 
