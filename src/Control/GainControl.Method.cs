@@ -167,8 +167,8 @@ namespace WpfApp.Control
 					btnDelay.IsSelected = Convert.ToBoolean(dr[CGainMess.isDelaystate]);
 					btnNG.IsSelected = Convert.ToBoolean(dr[CGainMess.isNoisestate]);
 					btnAFC.IsSelected = Convert.ToBoolean(dr[CGainMess.isAFCEnable]);
-					btnOutPhase.IsSelected = Convert.ToBoolean(dr[CGainMess.isPhase]);
-					btnInPhase.IsSelected = Convert.ToBoolean(dr[CGainMess.isOutPhase]);
+					btnOutPhase.IsSelected = Convert.ToBoolean(dr[CGainMess.isOutPhase]);
+					btnInPhase.IsSelected = Convert.ToBoolean(dr[CGainMess.isPhase]);
 					btnEQ.IsSelected = Convert.ToBoolean(dr[CGainMess.isEQstate]);
 				}
 			});
