@@ -140,7 +140,7 @@ namespace WpfApp.Control
             {
                 // The child menu stays open if the pointer has moved straight onto its selected
                 // row.
-                if (!ParentMenu._menu.SelectedItem().IsMouseDirectlyOver)
+                if (ParentMenu._menu.SelectedItem() == null || !ParentMenu._menu.SelectedItem().IsMouseDirectlyOver)
                 {
                     SelectItem(null);
                     ParentMenu._menu.IsOpen = false;
