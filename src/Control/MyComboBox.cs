@@ -28,7 +28,7 @@ namespace WpfApp.Control
         /// Defaults to Hidden, so the arrow keeps its layout space while invisible; set Collapsed
         /// to remove the space as well.
         /// </summary>
-        public static readonly DependencyProperty ShowArrowProperty = ControlExtend.RegisterProperty("按钮显示", typeof(Visibility), typeof(MyComboBox), Visibility.Hidden);
+        public static readonly DependencyProperty ShowArrowProperty = ControlExtend.RegisterProperty("ShowArrow", typeof(Visibility), typeof(MyComboBox), Visibility.Hidden);
         public static readonly DependencyProperty LockShowTextProperty = ControlExtend.RegisterProperty("实时显示", typeof(bool), typeof(MyComboBox), false);
         /// <summary>
         /// Defaults to 0.0; the getter casts to double, so any value stored here must be a double.

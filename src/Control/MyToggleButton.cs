@@ -8,7 +8,7 @@ namespace WpfApp.Control
         /// <summary>
         /// Defaults to Hidden, so the arrow keeps its layout space while invisible.
         /// </summary>
-        public static readonly DependencyProperty ShowArrowProperty = ControlExtend.RegisterProperty("按钮显示", typeof(Visibility), typeof(MyToggleButton), Visibility.Hidden);
+        public static readonly DependencyProperty ShowArrowProperty = ControlExtend.RegisterProperty("ShowArrow", typeof(Visibility), typeof(MyToggleButton), Visibility.Hidden);
 
 
         public System.Windows.Visibility ShowArrow
