@@ -59,19 +59,19 @@ namespace WpfApp.Control
 
         private void btnPrePage_Click(object sender, RoutedEventArgs e)
         {
-            // Moves left only when a full step fits. The Next check below likewise leaves the
-            // final partial step unreachable by buttons.
-            if (svForm.ContentHorizontalOffset > PageOffset)
+            // Moves left one step, stopping at the start when less than a whole step remains; the
+            // Next button below likewise stops at the end.
+            if (svForm.ContentHorizontalOffset > 0)
             {
-                svForm.ScrollToHorizontalOffset(svForm.ContentHorizontalOffset - PageOffset);
+                svForm.ScrollToHorizontalOffset(System.Math.Max(0, svForm.ContentHorizontalOffset - PageOffset));
             }
         }
 
         private void btnNextPage_Click(object sender, RoutedEventArgs e)
         {
-            if (svForm.ContentHorizontalOffset < svForm.ScrollableWidth - PageOffset)
+            if (svForm.ContentHorizontalOffset < svForm.ScrollableWidth)
             {
-                svForm.ScrollToHorizontalOffset(svForm.ContentHorizontalOffset + PageOffset);
+                svForm.ScrollToHorizontalOffset(System.Math.Min(svForm.ScrollableWidth, svForm.ContentHorizontalOffset + PageOffset));
             }
         }
 

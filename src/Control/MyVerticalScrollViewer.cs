@@ -85,8 +85,9 @@ namespace WpfApp.Control
         private void btnNextPage_MouseDown(object sender, MouseButtonEventArgs e)
         {
             isNextDown = true;
-            // Repeats every 100 ms while held. A second press before release replaces the field,
-            // and the earlier timer is then never stopped.
+            // Repeats every 100 ms while held. A second press before release stops and replaces
+            // the earlier timer.
+            if (tmMouseDown != null) { tmMouseDown.Stop(); tmMouseDown.Dispose(); }
             tmMouseDown = new Timer(100);
             tmMouseDown.Elapsed += TmMouseDown_Elapsed;
             tmMouseDown.Start();
@@ -95,6 +96,7 @@ namespace WpfApp.Control
         private void btnPrePage_MouseDown(object sender, MouseButtonEventArgs e)
         {
             isPreDown = true;
+            if (tmMouseDown != null) { tmMouseDown.Stop(); tmMouseDown.Dispose(); }
             tmMouseDown = new Timer(100);
             tmMouseDown.Elapsed += TmMouseDown_Elapsed;
             tmMouseDown.Start();
@@ -137,10 +139,10 @@ namespace WpfApp.Control
         }
         private void btnPrePage_Click(object sender, RoutedEventArgs e)
         {
-            // Scrolls only when a whole step fits above; an offset of 15 with step 20 stays put.
-            if (svForm.ContentVerticalOffset > PageOffset)
+            // Scrolls up one step, stopping at the top when less than a whole step remains.
+            if (svForm.ContentVerticalOffset > 0)
             {
-                double d = svForm.ContentVerticalOffset - PageOffset;
+                double d = Math.Max(0, svForm.ContentVerticalOffset - PageOffset);
                 svForm.ScrollToVerticalOffset(d);
                 act();
             }
@@ -148,11 +150,10 @@ namespace WpfApp.Control
 
         private void btnNextPage_Click(object sender, RoutedEventArgs e)
         {
-            // The mirror rule at the bottom: it needs a full step left below, so the last partial
-            // step is never scrolled.
-            if (svForm.ContentVerticalOffset < svForm.ScrollableHeight - PageOffset)
+            // The mirror rule at the bottom: the last partial step stops at the end.
+            if (svForm.ContentVerticalOffset < svForm.ScrollableHeight)
             {
-                double d = svForm.ContentVerticalOffset + PageOffset;
+                double d = Math.Min(svForm.ScrollableHeight, svForm.ContentVerticalOffset + PageOffset);
                 svForm.ScrollToVerticalOffset(d);
                 act();
             }
