@@ -234,9 +234,9 @@ namespace WpfApp.Control
         /// </summary>
         public void UpdateText()
         {
-            // Shows the converted value minus the slider minimum; with Minimum -60 and a converted
-            // value of -20, the box reads 40.0 under N1.
-            string sVal = (System.Convert.ToDecimal(SliderToText(slMainGain.Value)) - Convert.ToDecimal(slMainGain.Minimum)).ToString(GetFormatString());
+            // Shows the converted value as is; with a converted value of -20, the box reads -20.0
+            // under N1.
+            string sVal = System.Convert.ToDecimal(SliderToText(slMainGain.Value)).ToString(GetFormatString());
             if (!string.IsNullOrEmpty(sVal))
                 _tbxMainGain.Dispatcher.Invoke((Action)(() =>
                 {
@@ -364,10 +364,10 @@ namespace WpfApp.Control
 
             if (CurRow != null)
             {
-                // When a device row exists, both values are clamped to the device maximum, capped
-                // at Maximum + Minimum and raised to at least twice Minimum.
-                values[0] = Math.Max(Math.Min(CurMess.DevParamValueMax(CurRow), slMainGain.Maximum + slMainGain.Minimum), slMainGain.Minimum + slMainGain.Minimum);
-                values[1] = Math.Max(Math.Min(CurMess.DevParamValueMax(CurRow), slMainGain.Maximum + slMainGain.Minimum), slMainGain.Minimum + slMainGain.Minimum);
+                // When a device row exists, both values are limited to the device maximum and kept
+                // within the slider range.
+                values[0] = Math.Max(Math.Min(values[0], Math.Min(CurMess.DevParamValueMax(CurRow), slMainGain.Maximum)), slMainGain.Minimum);
+                values[1] = Math.Max(Math.Min(values[1], Math.Min(CurMess.DevParamValueMax(CurRow), slMainGain.Maximum)), slMainGain.Minimum);
             }
 
             var results = Array.ConvertAll(values, x => TextToSlider(x));
