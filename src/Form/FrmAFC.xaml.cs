@@ -69,9 +69,7 @@ namespace WpfApp.Form
                 // The ATT key uses the 1-based channel.
                 byte attVal = mess.ReadUByte(afc.ValueCode+".["+(ch+1)+"].ATT");
                 byte abyp = ((byte)(1<<ch));
-                // abyp is always OR-ed into attVal, so the test below is always true and atbyp
-                // ends up true for channels 0-7.
-                attVal=(byte)(((attVal & 0x2)<<(ch+3))|(attVal & 0x40<<(2-ch))|abyp);
+                // atbyp is this channel's bit (1<<ch) of the ATT value the device holds.
                 bool attObyp = (attVal & abyp) != 0;
                 afc.atbyp = attObyp;
             }
