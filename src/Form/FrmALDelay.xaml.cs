@@ -125,19 +125,17 @@ namespace WpfApp.Form
                 // would be used unassigned below.
                 if (!CUnitList.Exist(JsonDevice.ProtDeviceData.GUID, out CUnit unit))
                     return;
-                // Units with a top Dante board, or user-class units that have DSP firmware, take
-                // their delays from ResetSlider. Every other unit only recomputes the enabled and
-                // disabled channel lists and reapplies the shared unit.
+                // Every unit recomputes the enabled and disabled channel lists. Units with a top
+                // Dante board, or user-class units without DSP firmware, take their delays from
+                // ResetSlider; every other unit only reapplies the shared unit.
+                EnChannels = Json.EnableNum(JsonDevice.NProt_AlIn);
+                DeChannels = Json.DisableNum(JsonDevice.NProt_AlIn);
+                EnDChannels = ChanHelper.DNameList(EnChannels);
+                DeDChannels = ChanHelper.DNameList(DeChannels);
                 if (unit.TopDante != ChanField.TOP_DANTE_N || (unit.Clas == ClassMode.USER && unit.HasDspFw == false))
-                {
-                    EnChannels = Json.EnableNum(JsonDevice.NProt_AlIn);
-                    DeChannels = Json.DisableNum(JsonDevice.NProt_AlIn);
-                    EnDChannels = ChanHelper.DNameList(EnChannels);
-                    DeDChannels = ChanHelper.DNameList(DeChannels);
-                    ResetSmallDelay();
-                }
-                else
                     ResetSlider(dr, mess, Unit);
+                else
+                    ResetSmallDelay();
 
                 #region 初始化界面
 
@@ -392,6 +390,7 @@ namespace WpfApp.Form
                         else
                         {
                             //DanteVirtual 要取2进制
+                            value = null;
                             IEnumerable<FrmDSP> frdsp = Device.FindDevicePages<FrmDSP>();
                             IEnumerable<FrmDSPout> frdspout = Device.FindDevicePages<FrmDSPout>();
                             // The first three characters of the key choose which page feeds the
@@ -441,8 +440,10 @@ namespace WpfApp.Form
                                 }
                             }
                         }
-                        // The value read in this branch is not passed on; the control is reset
-                        // from the definition as it stands.
+                        // The value read in this branch, when found, is stored in the definition
+                        // before the control is reset from it.
+                        if (value != null)
+                            define.delayValue = (float)OtherToMs(Convert.ToDouble(value[0]) / 100, unit);
                         kv.Value.ResetSlider(define, mess);
                     }
                 }
