@@ -371,7 +371,7 @@ namespace WpfApp.Form
 
                             //切换室后,若切回原室,无需触发事件,只需切换单位,否则都需要重设
                             if (JsonDevice.AlInDelay.Plugs.Find(d => d.chan == chan).PortDefine.DCName == control.FAL_DC.Name)
-                                return;
+                                continue;
 
                             if (JsonDevice.LoShe == null || JsonDevice.LoShe.Plugs == null) return;
 
