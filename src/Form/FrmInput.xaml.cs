@@ -28,6 +28,8 @@ namespace WpfApp.Form
         public static List<uint> _48VMap = new List<uint>();
         public static Dictionary<int, string> InModeMap = new Dictionary<int, string>();
         private Dictionary<string, int> digitalMap = new Dictionary<string, int>();
+        private Dictionary<MyChannelControl, System.Windows.Controls.Primitives.DragCompletedEventHandler> lineDragMap = new Dictionary<MyChannelControl, System.Windows.Controls.Primitives.DragCompletedEventHandler>();
+        private Dictionary<MyChannelControl, System.Windows.Controls.Primitives.DragCompletedEventHandler> micDragMap = new Dictionary<MyChannelControl, System.Windows.Controls.Primitives.DragCompletedEventHandler>();
 
         public Dictionary<string, MyChannelControl> GainControlMap { get; } = new Dictionary<string, MyChannelControl>();
         public Dictionary<string, MyComboBox> SensControlMap { get; } = new Dictionary<string, MyComboBox>();
@@ -90,13 +92,13 @@ namespace WpfApp.Form
         {
             InitializeComponent();
 
-            // The static tables are filled with Add in the constructor, so their contents depend
+            // The static tables are filled in the constructor, so their contents depend
             // on each enum's names and numeric values. InputSourceNames maps numeric value to
             // name, and SetSource relies on that reverse lookup.
             foreach (string key in Enum.GetNames(typeof(DigitalSignal)))
             {
                 DigitalSignal ds = (DigitalSignal)Enum.Parse(typeof(DigitalSignal), key);
-                InputSourceNames.Add((uint)ds, key);
+                InputSourceNames[(uint)ds] = key;
                 // Source3 and Source4 are treated as channels without an analog Mic path. Source5
                 // and Source6 are treated as Dante channels.
                 if (ds == DigitalSignal.Source3 || ds == DigitalSignal.Source4)
@@ -107,7 +109,7 @@ namespace WpfApp.Form
             foreach (string key in Enum.GetNames(typeof(NoiseGenerater)))
             {
                 NoiseGenerater ds = (NoiseGenerater)Enum.Parse(typeof(NoiseGenerater), key);
-                NoiseNames.Add((uint)ds, key);
+                NoiseNames[(uint)ds] = key;
             }
 
             foreach (string key in Enum.GetNames(typeof(C139.InputSensor48V)))
@@ -121,7 +123,7 @@ namespace WpfApp.Form
             foreach (string key in Enum.GetNames(typeof(InputMode)))
             {
                 InputMode im = (InputMode)Enum.Parse(typeof(InputMode), key);
-                InModeMap.Add((int)im, key);
+                InModeMap[(int)im] = key;
             }
 
 
@@ -131,7 +133,9 @@ namespace WpfApp.Form
             // comSource_SelectionChanged uses the slot to choose which InModeN and SourceX_YSelect
             // fields to write.
             digitalMap["Source1"] = 0;
+            digitalMap["Source5"] = 0;
             digitalMap["Source2"] = 1;
+            digitalMap["Source6"] = 1;
             digitalMap["AES"] = 1;
             digitalMap["Source3"] = 2;
             digitalMap["Source7"] = 2;
@@ -589,14 +593,18 @@ namespace WpfApp.Form
                             if (InModeMap[digitalMap[name]] == "AesEbu"
                                 )
                                 break;
-                            DevMess mess = InChannel.GetParam("InMode").Clone() as DevMess;
+                            DevMess mess = Info.Channels[chan].GetParam("InMode").Clone() as DevMess;
                             mess.Value = digitalMap[name];
                             // The local copy in Info.Channels is updated only in the acknowledge
                             // callback, so the cache follows the device rather than the request.
                             this.Service.SetAck(mess, (x) => { Info.Channels[chan].SetValue("InMode", (byte)digitalMap[name]); });
                         }
                         else
-                            this.Service.SetAck(InChannel.GetParam("InSelect"), (x) => { Info.Channels[chan].SetValue("InSelect", (byte)DigitalSignal.Source1); });
+                        {
+                            DevMess sel = Info.Channels[chan].GetParam("InSelect").Clone() as DevMess;
+                            sel.Value = (byte)DigitalSignal.Source1;
+                            this.Service.SetAck(sel, (x) => { Info.Channels[chan].SetValue("InSelect", (byte)DigitalSignal.Source1); });
+                        }
                         return;
                     }
 
@@ -726,8 +734,11 @@ namespace WpfApp.Form
         {
             if (InChannel.ID == (cgc.Tag as String))
             {
-                (cgc.Template.FindName("slider", cgc) as System.Windows.Controls.Primitives.Thumb).DragCompleted -= (s, e1) => SliderValueChanged(cgc.Tag.ToString(), e, cgc.LineMinValue, cgc.LineMaxValue);
-                (cgc.Template.FindName("slider", cgc) as System.Windows.Controls.Primitives.Thumb).DragCompleted -= (s, e1) => SliderValueChanged(cgc.Tag.ToString(), e, cgc.MicMinValue, cgc.MicMaxValue);
+                System.Windows.Controls.Primitives.DragCompletedEventHandler oldHandler;
+                if (lineDragMap.TryGetValue(cgc, out oldHandler))
+                    (cgc.Template.FindName("slider", cgc) as System.Windows.Controls.Primitives.Thumb).DragCompleted -= oldHandler;
+                if (micDragMap.TryGetValue(cgc, out oldHandler))
+                    (cgc.Template.FindName("slider", cgc) as System.Windows.Controls.Primitives.Thumb).DragCompleted -= oldHandler;
             }
             // Both the line range and the mic range limits are passed, but SliderValueChanged
             // clamps to its own fixed range and ignores them.
@@ -735,8 +746,10 @@ namespace WpfApp.Form
             SliderValueChanged(cgc.Tag.ToString(), e, cgc.MicMinValue, cgc.MicMaxValue);
             if (InChannel.ID == (cgc.Tag as String))
             {
-                (cgc.Template.FindName("slider", cgc) as System.Windows.Controls.Primitives.Thumb).DragCompleted += (s, e1) => SliderValueChanged(cgc.Tag.ToString(), e, cgc.LineMinValue, cgc.LineMaxValue);
-                (cgc.Template.FindName("slider", cgc) as System.Windows.Controls.Primitives.Thumb).DragCompleted += (s, e1) => SliderValueChanged(cgc.Tag.ToString(), e, cgc.MicMinValue, cgc.MicMaxValue);
+                lineDragMap[cgc] = (s, e1) => SliderValueChanged(cgc.Tag.ToString(), e, cgc.LineMinValue, cgc.LineMaxValue);
+                micDragMap[cgc] = (s, e1) => SliderValueChanged(cgc.Tag.ToString(), e, cgc.MicMinValue, cgc.MicMaxValue);
+                (cgc.Template.FindName("slider", cgc) as System.Windows.Controls.Primitives.Thumb).DragCompleted += lineDragMap[cgc];
+                (cgc.Template.FindName("slider", cgc) as System.Windows.Controls.Primitives.Thumb).DragCompleted += micDragMap[cgc];
             }
         }
 
