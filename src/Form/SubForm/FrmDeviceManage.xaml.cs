@@ -102,8 +102,9 @@ namespace WpfApp.Form.SubForm
                 // is shown.
                 this.comDevice.SelectedIndex = 0;
             }
-            // The handler is attached to a static event with no matching detach in this form.
+            // The handler is attached to a static event and detached when the form closes.
             ScanNetWorkDev.NetDeviceSaveParaCallBackEvents += ScanNetWorkDev_NetDeviceSaveParaCallBackEvents;
+            this.Closed += (s, args) => ScanNetWorkDev.NetDeviceSaveParaCallBackEvents -= ScanNetWorkDev_NetDeviceSaveParaCallBackEvents;
 
             
         }
@@ -567,19 +568,25 @@ namespace WpfApp.Form.SubForm
                     this.deviceLockSet = new ProDeviceLockSet(HelperNetInstance.ScanNetWorkDevInstance);
 
                     // The same password is sent four times with pauses of 100 ms, 4000 ms, 100 ms
-                    // and 2000 ms. The UI thread is blocked for the whole time.
-                    this.deviceLockSet.SetDevicePassword(currentNetDev, this.txtPassword.Password);
-                    System.Threading.Thread.Sleep(100);
-                    this.deviceLockSet.SetDevicePassword(currentNetDev, this.txtPassword.Password);
-                    System.Threading.Thread.Sleep(4000);
-                    this.deviceLockSet.SetDevicePassword(currentNetDev, this.txtPassword.Password);
-                    System.Threading.Thread.Sleep(100);
-                    this.deviceLockSet.SetDevicePassword(currentNetDev, this.txtPassword.Password);  //发送多次令其快速生效！
-                    System.Threading.Thread.Sleep(2000);
+                    // and 2000 ms. The sends run on a worker thread so the window stays responsive.
+                    ProDeviceLockSet lockSet = this.deviceLockSet;
+                    NetDev lockDev = currentNetDev;
+                    string password = this.txtPassword.Password;
+                    ThreadPool.QueueUserWorkItem(delegate
+                    {
+                        lockSet.SetDevicePassword(lockDev, password);
+                        System.Threading.Thread.Sleep(100);
+                        lockSet.SetDevicePassword(lockDev, password);
+                        System.Threading.Thread.Sleep(4000);
+                        lockSet.SetDevicePassword(lockDev, password);
+                        System.Threading.Thread.Sleep(100);
+                        lockSet.SetDevicePassword(lockDev, password);  //发送多次令其快速生效！
+                        System.Threading.Thread.Sleep(2000);
 
 
                     
-                    ScanNetWorkDev.LockSetEvents -= new ScanNetWorkDev.LockSetCallBackHandle(DataReceive_LockSetEvents);
+                        ScanNetWorkDev.LockSetEvents -= new ScanNetWorkDev.LockSetCallBackHandle(DataReceive_LockSetEvents);
+                    });
                 }
             }
         }
@@ -587,8 +594,7 @@ namespace WpfApp.Form.SubForm
         private void DataReceive_LockSetEvents(string key, byte result)
         {
             // The reply arrives off the UI thread, so it is marshalled with Dispatcher.Invoke
-            // before the message box is shown. The UI thread is sleeping at that point, so the
-            // callback thread waits.
+            // before the message box is shown. The callback thread waits until it has run.
             this.Dispatcher.Invoke(new System.Threading.ThreadStart(delegate
             {
 
@@ -618,12 +624,15 @@ namespace WpfApp.Form.SubForm
 
         private void txtPassword_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            // Only the top-row and keypad digit keys are let through. Every other key, including
-            // Backspace and Tab, is blocked.
+            // Only the top-row and keypad digit keys, Backspace, Delete and Tab are let through.
+            // Every other key is blocked.
             if (e.Key == Key.D0 || e.Key == Key.D1 || e.Key == Key.D2 || e.Key == Key.D3 || e.Key == Key.D4 || e.Key == Key.D5 || e.Key == Key.D6 || e.Key == Key.D7 || e.Key == Key.D8 || e.Key == Key.D9)
             {
             }
             else if (e.Key == Key.NumPad0 || e.Key == Key.NumPad1 || e.Key == Key.NumPad2 || e.Key == Key.NumPad3 || e.Key == Key.NumPad4 || e.Key == Key.NumPad5 || e.Key == Key.NumPad6 || e.Key == Key.NumPad7 || e.Key == Key.NumPad8 || e.Key == Key.NumPad9)
+            {
+            }
+            else if (e.Key == Key.Back || e.Key == Key.Delete || e.Key == Key.Tab)
             {
             }
             else
@@ -651,16 +660,21 @@ namespace WpfApp.Form.SubForm
 
                 // An empty password clears the lock. It follows the same four-send sequence and
                 // timing as saving a password.
-                this.deviceLockSet.SetDevicePassword(currentNetDev, ""); //发送多次令其快速生效！
-                System.Threading.Thread.Sleep(100);
-                this.deviceLockSet.SetDevicePassword(currentNetDev, "");
-                System.Threading.Thread.Sleep(4000);
-                this.deviceLockSet.SetDevicePassword(currentNetDev, "");
-                System.Threading.Thread.Sleep(100);
-                this.deviceLockSet.SetDevicePassword(currentNetDev, "");
-                System.Threading.Thread.Sleep(2000);
+                ProDeviceLockSet lockSet = this.deviceLockSet;
+                NetDev lockDev = currentNetDev;
+                ThreadPool.QueueUserWorkItem(delegate
+                {
+                    lockSet.SetDevicePassword(lockDev, ""); //发送多次令其快速生效！
+                    System.Threading.Thread.Sleep(100);
+                    lockSet.SetDevicePassword(lockDev, "");
+                    System.Threading.Thread.Sleep(4000);
+                    lockSet.SetDevicePassword(lockDev, "");
+                    System.Threading.Thread.Sleep(100);
+                    lockSet.SetDevicePassword(lockDev, "");
+                    System.Threading.Thread.Sleep(2000);
                 
-                ScanNetWorkDev.LockSetEvents -= new ScanNetWorkDev.LockSetCallBackHandle(DataReceive_LockSetEvents);
+                    ScanNetWorkDev.LockSetEvents -= new ScanNetWorkDev.LockSetCallBackHandle(DataReceive_LockSetEvents);
+                });
             }
         }
 

@@ -52,9 +52,9 @@ namespace WpfApp.Form.SubForm
             this.dr = row;
             this.LoadDevInfo(netDev);
 
-            // The handler is attached to a static event with no matching detach in this form, so
-            // every instance stays subscribed after it closes.
+            // The handler is attached to a static event and detached when the form closes.
             ScanNetWorkDev.NetDeviceSaveParaCallBackEvents += ScanNetWorkDev_NetDeviceSaveParaCallBackEvents;
+            this.Closed += (s, args) => ScanNetWorkDev.NetDeviceSaveParaCallBackEvents -= ScanNetWorkDev_NetDeviceSaveParaCallBackEvents;
         }
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
