@@ -96,9 +96,9 @@ namespace WpfApp.Form.SubForm
                 // Example: dir 5 gives action 2.
                 dirIndex = (12 != dirIndex) ? 2 : 1;
                 DataRow row = DataMember.GetSubRowByParent(dtGPIOTypeAndParam, DataMessage.GPIOTypeAndParamKey, ParentDataRow, comGPIONo.SelectedIndex);
-                // Only pins 4 and 5 store the forced action in the row. Other pins store 0 but
-                // still show the forced action.
-                row["ParamValue"] = (4 == gpioIndex || 5 == gpioIndex) ? dirIndex : 0;
+                // Only pins 4 and 5 store the forced action in the row. Other pins store no action
+                // (null, as action 0 is stored) but still show the forced action.
+                row["FixedArg"] = (4 == gpioIndex || 5 == gpioIndex) ? dirIndex + "" : null;
                 comActType.SelectedIndex = dirIndex;
                 comActType.IsEnabled = (4 != gpioIndex && 5 != gpioIndex);
             }
@@ -116,7 +116,7 @@ namespace WpfApp.Form.SubForm
             {
                 //行的设置事件改变，参数行的值变
                 DataRow row = DataMember.GetSubRowByParent(dtGPIOTypeAndParam, DataMessage.GPIOTypeAndParamKey, ParentDataRow, comGPIONo.SelectedIndex);
-                row["ParamValue"] = comActType.SelectedIndex;
+                row["FixedArg"] = comActType.SelectedIndex;
             }
         }
         private void TxtParam_PreviewTextInput(object sender, TextCompositionEventArgs e)
@@ -129,21 +129,10 @@ namespace WpfApp.Form.SubForm
             {
                 Double td = 0;
                 bool flag = Double.TryParse(e.Text, out td);
-                TextBox textBox = sender as TextBox;
                 if (!flag)
                 {
-                    if (textBox.Text.Length > 1)
-                    {
-                        // A rejected keystroke removes the last character, or clears the text when
-                        // it is one character long, and the caret then moves to the end.
-                        textBox.Text = textBox.Text.Substring(0, textBox.Text.Length - 1);
-                    }
-                    else
-                    {
-                        textBox.Text = textBox.Text.Replace(e.Text, "");
-                    }
-                    textBox.SelectionStart = textBox.Text.Length;
-                    textBox.SelectionLength = 0;
+                    // A rejected keystroke is not inserted.
+                    e.Handled = true;
                 }
             }
         }
