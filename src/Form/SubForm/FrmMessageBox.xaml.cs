@@ -70,8 +70,8 @@ namespace WpfApp.Form.SubForm
                     this.btnYes.Visibility = Visibility.Visible;
                     this.btnNo.Visibility = Visibility.Visible;
                     this.btnCancel.Visibility = Visibility.Visible;
-                    this.btnYes.Margin = new Thickness(454, 0, 10, 0);
-                    this.btnNo.Margin = new Thickness(581, 0, 10, 0);
+                    this.btnYes.Margin = new Thickness(422, 0, 10, 0);
+                    this.btnNo.Margin = new Thickness(501, 0, 10, 0);
                     this.btnCancel.Margin = new Thickness(580, 0, 10, 0);
                     break;
             }
