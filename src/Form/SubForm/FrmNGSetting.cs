@@ -59,7 +59,7 @@ namespace WpfApp.Form.SubForm
                 if (DevOpr.GeneralAnalogAudioNGList[1].OpenThreshold < (this.maxThrd = 0 - rightThrd.SubSliderBarList[0].LowScaleVal))
                 {
                     DevOpr.GeneralAnalogAudioNGList[1].OpenThreshold = this.maxThrd;
-                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4LINE"][ParamsName.AnalogueInputAudioNoiseGateOpenThreshold] = generalMicNgList();
+                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4LINE"][ParamsName.AnalogueInputAudioNoiseGateOpenThreshold] = storedMicNgList();
                     DevOpr.WriteCmdBuffer(DataReadWrite.ReceipChannelParams, (string)rightThrd.Tag,
                         DevOpr.ParamsDict[ParamsName.AnalogueInputAudioNoiseGateOpenThreshold][0].ParamName, true);
                 }
@@ -67,7 +67,7 @@ namespace WpfApp.Form.SubForm
                 if (DevOpr.GeneralAnalogAudioNGList[1].OpenThreshold > this.minThrd)
                 {
                     DevOpr.GeneralAnalogAudioNGList[1].OpenThreshold = this.minThrd;
-                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4LINE"][ParamsName.AnalogueInputAudioNoiseGateOpenThreshold] = generalMicNgList();
+                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4LINE"][ParamsName.AnalogueInputAudioNoiseGateOpenThreshold] = storedMicNgList();
                     DevOpr.WriteCmdBuffer(DataReadWrite.ReceipChannelParams, (string)leftThrd.Tag,
                         DevOpr.ParamsDict[ParamsName.AnalogueInputAudioNoiseGateOpenThreshold][1].ParamName, true);
                 }
@@ -78,7 +78,7 @@ namespace WpfApp.Form.SubForm
                 if (DevOpr.GeneralAnalogAudioNGList[0].OpenThreshold < (this.maxThrd = 0 - rightThrd.SubSliderBarList[0].LowScaleVal))
                 {
                     DevOpr.GeneralAnalogAudioNGList[0].OpenThreshold = this.maxThrd;
-                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4MIC"][ParamsName.MicrophoneInputAudioNoiseGateOpenThreshold] = generalMicNgList();
+                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4MIC"][ParamsName.MicrophoneInputAudioNoiseGateOpenThreshold] = storedMicNgList();
                     DevOpr.WriteCmdBuffer(DataReadWrite.ReceipChannelParams, (string)rightThrd.Tag,
                         DevOpr.ParamsDict[ParamsName.MicrophoneInputAudioNoiseGateOpenThreshold][0].ParamName, true);
                 }
@@ -86,7 +86,7 @@ namespace WpfApp.Form.SubForm
                 if (DevOpr.GeneralAnalogAudioNGList[0].OpenThreshold > this.minThrd)
                 {
                     DevOpr.GeneralAnalogAudioNGList[0].OpenThreshold = this.minThrd;
-                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4MIC"][ParamsName.MicrophoneInputAudioNoiseGateOpenThreshold] = generalMicNgList();
+                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4MIC"][ParamsName.MicrophoneInputAudioNoiseGateOpenThreshold] = storedMicNgList();
                     DevOpr.WriteCmdBuffer(DataReadWrite.ReceipChannelParams, (string)leftThrd.Tag,
                         DevOpr.ParamsDict[ParamsName.MicrophoneInputAudioNoiseGateOpenThreshold][1].ParamName, true);
                 }
@@ -99,7 +99,7 @@ namespace WpfApp.Form.SubForm
                 if (DevOpr.GeneralAnalogAudioNGList[1].CloseThreshold < (this.maxAttack = 0 - rightThrd.SubSliderBarList[0].LowScaleVal))
                 {
                     DevOpr.GeneralAnalogAudioNGList[1].CloseThreshold = this.maxAttack;
-                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4LINE"][ParamsName.AnalogueInputAudioNoiseGateCloseThreshold] = generalMicNgList();
+                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4LINE"][ParamsName.AnalogueInputAudioNoiseGateCloseThreshold] = storedMicNgList();
                     DevOpr.WriteCmdBuffer(DataReadWrite.ReceipChannelParams, (string)rightThrd.Tag,
                         DevOpr.ParamsDict[ParamsName.AnalogueInputAudioNoiseGateCloseThreshold][0].ParamName, true);
                 }
@@ -107,7 +107,7 @@ namespace WpfApp.Form.SubForm
                 if (DevOpr.GeneralAnalogAudioNGList[1].CloseThreshold > this.minAttack)
                 {
                     DevOpr.GeneralAnalogAudioNGList[1].CloseThreshold = this.minAttack;
-                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4LINE"][ParamsName.AnalogueInputAudioNoiseGateCloseThreshold] = generalMicNgList();
+                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4LINE"][ParamsName.AnalogueInputAudioNoiseGateCloseThreshold] = storedMicNgList();
                     DevOpr.WriteCmdBuffer(DataReadWrite.ReceipChannelParams, (string)leftThrd.Tag,
                         DevOpr.ParamsDict[ParamsName.AnalogueInputAudioNoiseGateCloseThreshold][1].ParamName, true);
                 }
@@ -116,7 +116,7 @@ namespace WpfApp.Form.SubForm
                 if (DevOpr.GeneralAnalogAudioNGList[0].CloseThreshold < (this.maxAttack = 0 - rightThrd.SubSliderBarList[0].LowScaleVal))
                 {
                     DevOpr.GeneralAnalogAudioNGList[0].CloseThreshold = this.maxAttack;
-                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4MIC"][ParamsName.MicrophoneInputAudioNoiseGateCloseThreshold] = generalMicNgList();
+                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4MIC"][ParamsName.MicrophoneInputAudioNoiseGateCloseThreshold] = storedMicNgList();
                     DevOpr.WriteCmdBuffer(DataReadWrite.ReceipChannelParams, (string)rightThrd.Tag,
                         DevOpr.ParamsDict[ParamsName.MicrophoneInputAudioNoiseGateCloseThreshold][0].ParamName, true);
                 }
@@ -124,7 +124,7 @@ namespace WpfApp.Form.SubForm
                 if (DevOpr.GeneralAnalogAudioNGList[0].CloseThreshold > this.minAttack)
                 {
                     DevOpr.GeneralAnalogAudioNGList[0].CloseThreshold = this.minAttack;
-                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4MIC"][ParamsName.MicrophoneInputAudioNoiseGateCloseThreshold] = generalMicNgList();
+                    DevOpr.ChannelParamsDefineCollections[(uint)DevRow["ID"]]["EQPARAM4MIC"][ParamsName.MicrophoneInputAudioNoiseGateCloseThreshold] = storedMicNgList();
                     DevOpr.WriteCmdBuffer(DataReadWrite.ReceipChannelParams, (string)leftThrd.Tag,
                         DevOpr.ParamsDict[ParamsName.MicrophoneInputAudioNoiseGateCloseThreshold][1].ParamName, true);
                 }
@@ -303,6 +303,25 @@ namespace WpfApp.Form.SubForm
                     OpenState = (bool)this.cbxLine.IsChecked,
                     OpenThreshold = (float)this.numLineThrd.Value,
                     CloseThreshold = (float)this.numLineAttack.Value
+                }
+            };
+        }
+
+        /// <summary>
+        /// Builds the NG list from the stored device values, with the same indices as GeneralAnalogAudioNGList.
+        /// </summary>
+        private List<MicNoiseGate> storedMicNgList()
+        {
+            return new List<MicNoiseGate>() {
+                new MicNoiseGate() {
+                    OpenState = DevOpr.GeneralAnalogAudioNGList[0].OpenState,
+                    OpenThreshold = DevOpr.GeneralAnalogAudioNGList[0].OpenThreshold,
+                    CloseThreshold = DevOpr.GeneralAnalogAudioNGList[0].CloseThreshold
+                },
+                new MicNoiseGate() {
+                    OpenState = DevOpr.GeneralAnalogAudioNGList[1].OpenState,
+                    OpenThreshold = DevOpr.GeneralAnalogAudioNGList[1].OpenThreshold,
+                    CloseThreshold = DevOpr.GeneralAnalogAudioNGList[1].CloseThreshold
                 }
             };
         }
