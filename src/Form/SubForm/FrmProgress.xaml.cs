@@ -188,6 +188,7 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
+            base.OnPropertyChanged(e);
         }
         /// <summary>
         /// 按钮下载取消时触发
@@ -213,6 +214,7 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         protected override void OnClosed(EventArgs e)
         {
+            base.OnClosed(e);
         }
         /// <summary>
         /// 获取事件调用表
