@@ -324,9 +324,8 @@ namespace WpfApp.Form.SubForm
             this.adding = true;
             comSource.Tag = null;
             ParamsDefine d = CodeManage.g_DevicesControl.Find(this.Title, false, false).m_deviceParams.GetParams(RegulatorFormula.TEST_SIGNAL_CMD);
-            // TrimStart removes any leading characters found in the set of "<last entry>_", not
-            // that exact prefix, so the remaining text must parse as an index into dantechan.
-            string text = chan.TrimStart((notanalogchan[notanalogchan.Length - 1] + "_").ToCharArray());
+            // The number after the first NotAnalogDevice prefix is the index into dantechan.
+            string text = chan.Replace(CommonModule.MyConfigManager.ReadConfig("NotAnalogDevice").Split(';')[0], "");
             string key = d.GetProperty("Desc_" + chan);
             // The source value is the number that follows the first NotAnalogDevice prefix, for
             // example 3 for "<prefix>3".
