@@ -158,17 +158,19 @@ namespace WpfApp.LinkPage
             DevOperate.DevOperate Dev = (DevOperate.DevOperate)Interface;
             if (btnMute.IsCheck)
             {
-                // All three role-specific input mutes are written whatever the device's role;
+                // All four role-specific input mutes are written whatever the device's role;
                 // writes for parameters the device lacks are left to SetParam to handle.
                 Dev.SetParam((ushort)DevParamDefine.A输入_静音, true);
                 Dev.SetParam((ushort)DevParamDefine.Bibridge_输入静音, true);
                 Dev.SetParam((ushort)DevParamDefine.Linker_输入静音, true);
+                Dev.SetParam((ushort)DevParamDefine.Digital_输入静音, true);
             }
             else
             {
                 Dev.SetParam((ushort)DevParamDefine.A输入_静音, false);
                 Dev.SetParam((ushort)DevParamDefine.Bibridge_输入静音, false);
                 Dev.SetParam((ushort)DevParamDefine.Linker_输入静音, false);
+                Dev.SetParam((ushort)DevParamDefine.Digital_输入静音, false);
             }
         }
 
@@ -352,8 +354,14 @@ namespace WpfApp.LinkPage
             }
             else
             {
-                // Ten countdown ticks at 1 s give ten opacity toggles. Each click starts a new
-                // timer without stopping the old one.
+                // Ten countdown ticks at 1 s give ten opacity toggles. Each click stops any
+                // earlier timer before starting a new one.
+                if (timerMark != null)
+                {
+                    timerMark.Stop();
+                    timerMark.Dispose();
+                }
+                this.Opacity = 1;
                 timerCount = 10;
                 timerMark = new Timer();
                 timerMark.AutoReset = true;

@@ -450,6 +450,7 @@ namespace WpfApp.LinkPage
                     if (dr != null)
                     {
                         MainWindow.Ins.GetInterface(iid).Write((ushort)DevParamDefine.A输入_静音, true);
+                        MainWindow.Ins.GetInterface(iid).Write((ushort)DevParamDefine.Digital_输入静音, true);
                     }
                 }
             }
@@ -462,6 +463,7 @@ namespace WpfApp.LinkPage
                     if (dr != null)
                     {
                         MainWindow.Ins.GetInterface(iid).Write((ushort)DevParamDefine.A输入_静音, false);
+                        MainWindow.Ins.GetInterface(iid).Write((ushort)DevParamDefine.Digital_输入静音, false);
                     }
                 }
             }
