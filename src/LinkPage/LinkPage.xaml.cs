@@ -83,9 +83,10 @@ namespace WpfApp.LinkPage
             {
                 DataRow[] rows = MainWindow.Ins._dtLinkInfor.Select("GroupGUID = '" + guid + "'");
                 // '2' means nothing found. In the non-mixer path, a mix of '0' and '1' gives 'F',
-                // and a later device can turn 'F' back into '0' or '1'.
+                // which then stays.
                 char _mute = '2';
                 double gain = 0;
+                bool gainMixed = false;
                 // In mixer format, the first device found supplies both mute and gain as they
                 // stand, with no consistency check.
                 if (MainWindow.Ins.IsMixerFormat)
@@ -134,7 +135,7 @@ namespace WpfApp.LinkPage
                                     {
                                         _mute = 'F';
                                     }
-                                    else
+                                    else if (_mute != 'F')
                                     {
                                         _mute = '1';
                                     }
@@ -144,7 +145,7 @@ namespace WpfApp.LinkPage
                                     {
                                         _mute = 'F';
                                     }
-                                    else
+                                    else if (_mute != 'F')
                                     {
                                         _mute = '0';
                                     }
@@ -152,7 +153,7 @@ namespace WpfApp.LinkPage
                             }
                             try
                             {
-                                if (dr.txtMainGain.IsEnabled)
+                                if (dr.txtMainGain.IsEnabled && !gainMixed)
                                 {
                                     // A gain of 0 doubles as "unset", so a real 0 dB gain is never
                                     // shown. A disagreement also resets gain to 0 and leaves the
@@ -168,7 +169,7 @@ namespace WpfApp.LinkPage
                                         if(gain1 != gain)
                                         {
                                             gain = 0;
-                                            break;
+                                            gainMixed = true;
                                         }
                                     }
                                 }
@@ -383,6 +384,7 @@ namespace WpfApp.LinkPage
             }
             GroupMap.Clear();
             DeviceMap.Clear();
+            NoGroup = null;
         }
 
         private void btnMark_Click(object sender, RoutedEventArgs e)
