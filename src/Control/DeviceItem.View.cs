@@ -51,7 +51,7 @@ namespace WpfApp.Control
             refresh.Click += btnRefresh_Click;
             MenuItem delete = new MenuItem { Header = "Delete" };
             delete.Click += btnDelete_Click;
-            ContextMenu = new ContextMenu { ItemsSource = DialogItems1(ip, refresh, delete) };
+            ContextMenu = new ContextMenu { ItemsSource = DialogItems(ip, refresh, delete) };
         }
     }
 }

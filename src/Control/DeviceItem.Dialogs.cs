@@ -19,38 +19,38 @@ namespace WpfApp.Control
     public partial class DeviceItem
     {
         /// <summary>The context menu: items, then the device dialogs' entries.</summary>
-        private List<MenuItem> DialogItems1(params MenuItem[] items)
+        private List<MenuItem> DialogItems(params MenuItem[] items)
         {
             List<MenuItem> list = new List<MenuItem>(items);
-            list.Add(DialogItem1("IP settings...", miNetSetting_Click));
-            list.Add(DialogItem1("Device name...", miDeviceName_Click));
-            list.Add(DialogItem1("Lock / unlock...", miLockUnLock_Click));
-            list.Add(DialogItem1("Serial port settings...", miComSetting_Click));
-            list.Add(DialogItem1("Firmware update...", miFirmwareUpdate_Click));
+            list.Add(DialogItem("IP settings...", miNetSetting_Click));
+            list.Add(DialogItem("Device name...", miDeviceName_Click));
+            list.Add(DialogItem("Lock / unlock...", miLockUnLock_Click));
+            list.Add(DialogItem("Serial port settings...", miComSetting_Click));
+            list.Add(DialogItem("Firmware update...", miFirmwareUpdate_Click));
             return list;
         }
 
-        private static MenuItem DialogItem1(string header, RoutedEventHandler click)
+        private static MenuItem DialogItem(string header, RoutedEventHandler click)
         {
             MenuItem item = new MenuItem { Header = header };
             item.Click += click;
             return item;
         }
 
-        private bool? OpenDialog1(Window dialog)
+        private bool? OpenDialog(Window dialog)
         {
             dialog.Owner = Window.GetWindow(this);
             return dialog.ShowDialog();
         }
 
         /// <summary>The address the device is reached at: its IP address, or its serial port.</summary>
-        private string DeviceAddress1
+        private string DeviceAddress
         {
             get { return Mess.GetAskMode().IPEndPoint?.Address.ToString() ?? Mess.GetAskMode().PortName; }
         }
 
         /// <summary>What the device dialogs are told of the device, in a row of its own: address, product ID, name.</summary>
-        private DataRow DialogRow1(params string[] more)
+        private DataRow DialogRow(params string[] more)
         {
             DataTable table = new DataTable("Device");
             table.Columns.Add("address", typeof(string));
@@ -59,7 +59,7 @@ namespace WpfApp.Control
             foreach (string column in more)
                 table.Columns.Add(column, typeof(string));
             DataRow row = table.NewRow();
-            row["address"] = DeviceAddress1;
+            row["address"] = DeviceAddress;
             row["ID"] = uint.TryParse(Row?["proid"] as string, out uint id) ? id : 0u;
             row["DisplayName"] = FactName;
             table.Rows.Add(row);
@@ -72,14 +72,14 @@ namespace WpfApp.Control
             if (Mess == null)
                 return;
             NetDev netDev = NetDevics;
-            if (netDev == null && !DevDataOpr.Inst.deviceNetDev.TryGetValue(DeviceAddress1 ?? "", out netDev))
-                netDev = new NetDev { Address = DeviceAddress1 };
+            if (netDev == null && !DevDataOpr.Inst.deviceNetDev.TryGetValue(DeviceAddress ?? "", out netDev))
+                netDev = new NetDev { Address = DeviceAddress };
             if (!await Task.Run(() => HelperNetInstance.ScanNetWorkDevInstance.ReadNetDevicePara(netDev)))
             {
                 FrmMessageBox.Show("The device does not answer.", FactName);
                 return;
             }
-            OpenDialog1(new FrmNetSetting(Row, netDev, MainWindow.Ins));
+            OpenDialog(new FrmNetSetting(Row, netDev, MainWindow.Ins));
         }
 
         /// <summary>The device's name, group and factory name: what is changed in the window is written to the device.</summary>
@@ -90,12 +90,12 @@ namespace WpfApp.Control
                 return;
             string[] keys = { ScanNetWorkDev.NameKey, ScanNetWorkDev.FactoryNameKey, ScanNetWorkDev.GroupKey };
             object[] read = await Task.Run(() => Array.ConvertAll(keys, k => dm.Read(k)));
-            DataRow row = DialogRow1(keys);
+            DataRow row = DialogRow(keys);
             row[ScanNetWorkDev.NameKey] = read[0] as string ?? FactName;
             row[ScanNetWorkDev.FactoryNameKey] = read[1] as string ?? "";
             row[ScanNetWorkDev.GroupKey] = read[2] as string ?? "";
             object[] before = row.ItemArray;
-            OpenDialog1(new FrmDeviceName(row));
+            OpenDialog(new FrmDeviceName(row));
             List<string> changed = new List<string>();
             for (int i = 0; i < before.Length; i++)
                 if (!Equals(before[i], row[i]))
@@ -128,11 +128,11 @@ namespace WpfApp.Control
                 return;
             await Task.Run(() => dm.Read(DevMess.LockOutKey));
             bool locked = dm.GetIsLockOut();
-            DataRow row = DialogRow1("step");
+            DataRow row = DialogRow("step");
             row["step"] = locked ? "0" : "1";
             FrmDeviceLockUnLock dialog = new FrmDeviceLockUnLock(row, dm);
             dialog.txtText.Text = locked ? "The device is locked: its password unlocks it." : "The device is unlocked: a password locks it.";
-            if (OpenDialog1(dialog) == true && dialog.tbxPwd.Password.Length > 0)
+            if (OpenDialog(dialog) == true && dialog.tbxPwd.Password.Length > 0)
             {
                 string password = dialog.tbxPwd.Password;
                 bool done = await Task.Run(() => locked ? DevLock.Unlock(dm, password) : DevLock.Lock(dm, password));
@@ -145,14 +145,14 @@ namespace WpfApp.Control
         private void miComSetting_Click(object sender, RoutedEventArgs e)
         {
             if (Mess != null)
-                OpenDialog1(new FrmComSetting(Mess.Key));
+                OpenDialog(new FrmComSetting(Mess.Key));
         }
 
         /// <summary>Sends a firmware file to the device.</summary>
         private void miFirmwareUpdate_Click(object sender, RoutedEventArgs e)
         {
             if (Mess != null)
-                OpenDialog1(new FrmFirmwareUpdate(DialogRow1(), new UpdateOpr(Mess)));
+                OpenDialog(new FrmFirmwareUpdate(DialogRow(), new UpdateOpr(Mess)));
         }
     }
 }
