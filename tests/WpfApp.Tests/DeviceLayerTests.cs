@@ -77,7 +77,7 @@ namespace WpfApp.Tests
         [Fact]
         public void APresetSavedRightAfterStartHoldsTheDevicesParameters()
         {
-            string path = Path.Combine(Path.GetTempPath(), "f7-" + Guid.NewGuid().ToString("N") + ".xml");
+            string path = Path.Combine(Path.GetTempPath(), "preset-" + Guid.NewGuid().ToString("N") + ".xml");
             using (DeviceServer device = new DeviceServer(0))
             {
                 Assert.True(TestDevice.Of(device).Write("OUT3_Delay", 12.5));

@@ -23,7 +23,7 @@ namespace WpfApp.Tests
         [Fact]
         public void PresetSlotsComeBackInTheListAndAPresetKeepsTheChannelsEQToWriteBack()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "p8-" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "eq-presets-" + Guid.NewGuid().ToString("N"));
             using (DeviceServer device = new DeviceServer(0))
             {
                 try
@@ -123,7 +123,7 @@ namespace WpfApp.Tests
                     Assert.True(dm.Write(CsDeviceFunction.IsVoltageKey, 1) && dm.Write(CsDeviceFunction.InputSensMaskKey, 7u));
 
                     // As ResetButton reads them, on a device the program holds nothing of yet.
-                    DevMess fresh = TestDevice.Online(device, "p8-input-page");
+                    DevMess fresh = TestDevice.Online(device, "input-page");
                     DevDataOpr.Describe(fresh, "DSP");
                     // The device item reads the device as it comes online (ReadDev); the sensitivity is held then.
                     fresh.ReadDev(null);
