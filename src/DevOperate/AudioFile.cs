@@ -126,8 +126,7 @@ namespace DevOperate
             t.Columns.Add("len", typeof(int));
             t.Columns.Add("rate", typeof(float));
             t.Columns.Add("chn", typeof(int));
-            DataRow row = t.Rows.Add(data.cof, data.cof.Values.Length, data.rate, chn);
-            return row;
+            return t.Rows.Add(data.cof, data.cof.Values.Length, data.rate, chn);
         }
     }
 }

@@ -185,7 +185,7 @@ namespace DevOperate
             Task.Run(() =>
             {
                 bool kept = dm.Write(key, value);
-                RecAckEvents?.Invoke(DataParase.MakeKey(dm.Key, FunctionKey.CmdCode, cmd), kept ? 0u : DataFrame.Unknown);
+                RecAckEvents?.Invoke(DataParase.MakeKey(dm.Key, FunctionKey.CmdCode, cmd), kept ? DataFrame.Ok : DataFrame.Unknown);
             });
         }
     }

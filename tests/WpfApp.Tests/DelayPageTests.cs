@@ -19,8 +19,7 @@ namespace WpfApp.Tests
         {
             using (DeviceServer device = new DeviceServer(0))
             {
-                DevMess dm = TestDevice.Of(device, "delay-page-write");
-                DevMess.CurDevMess = dm;
+                DevMess.CurDevMess = TestDevice.Of(device, "delay-page-write");
                 try
                 {
                     // As a drag of input 3's slider sends them: each reply holds its own change, the last one last.

@@ -16,8 +16,7 @@ namespace Base.AppHelper
         /// <summary>Makes the data file at path (and its folder), with the program's tables it lacks.</summary>
         public static void CreateDB(string path)
         {
-            string dir = Path.GetDirectoryName(Path.GetFullPath(path));
-            Directory.CreateDirectory(dir);
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
             using (SqliteConnection con = SqliteHelper<object>.Connect(path))
             {
                 SqliteCommand cmd = con.CreateCommand();
