@@ -131,14 +131,11 @@ namespace WpfApp.Control
                                 for (int i = 0; i < row_cnt; i++)
                                 {
                                     // Selected rows may hold null entries, which are skipped; each
-                                    // remaining row is refreshed through its own device, found by
-                                    // DevType and Ch.
+                                    // remaining row is written and refreshed through its own
+                                    // device, found by DevType and Ch.
                                     if (Rows[i] != null)
                                     {
-                                        GetDataState.WriteCMDByRow(Rows[i], CurMess, "DelayMute", 1);
-                                        // The write to this row goes through CurMess, the device
-                                        // of this control, even though the refresh uses the row's
-                                        // own device.
+                                        GetDataState.WriteCMDByRow(Rows[i], GetDataState.FindDevByName((string)Rows[i]["DevType"]), "DelayMute", 1);
                                         GetDataState.StartGetData(GetDataState.FindDeviceGuidByDev(GetDataState.FindDevByName((string)Rows[i]["DevType"])), (object)(int)Rows[i]["Ch"]);
                                     }
                                 }
@@ -188,7 +185,7 @@ namespace WpfApp.Control
                                         // Unmuting other channels only clears their DelayMute
                                         // flag; it does not copy this control's delay value to
                                         // them.
-                                        GetDataState.WriteCMDByRow(Rows[i], CurMess, "DelayMute", 0);
+                                        GetDataState.WriteCMDByRow(Rows[i], GetDataState.FindDevByName((string)Rows[i]["DevType"]), "DelayMute", 0);
                                         GetDataState.StartGetData(GetDataState.FindDeviceGuidByDev(GetDataState.FindDevByName((string)Rows[i]["DevType"])), (object)(int)Rows[i]["Ch"]);
                                     }
                                 }

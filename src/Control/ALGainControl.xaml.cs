@@ -115,8 +115,8 @@ namespace WpfApp.Control
             alGainControl = this;
         }
         /// <summary>
-        /// Muting hides the whole control. Unmuting writes back oldGGain scaled by Modulus, then
-        /// clears GMute on the other selected channels.
+        /// Muting hides the slider, leaving the mute button to unmute again. Unmuting writes back
+        /// oldGGain scaled by Modulus, then clears GMute on the other selected channels.
         /// </summary>
         private void btnGainMute_Click(object sender, RoutedEventArgs e)
         {
@@ -125,7 +125,7 @@ namespace WpfApp.Control
             List<DataRow> Rows = new List<DataRow>();
             if ((bool)btn.IsChecked)
             {
-                this.Visibility = Visibility.Hidden;
+                this.slider.Visibility = Visibility.Hidden;
                 btn.ToolTip = btn.Content + " ON";
 
                 if (Row != null && Mess != null)
@@ -156,7 +156,7 @@ namespace WpfApp.Control
                             {
                                 if (Rows[i] != null)
                                 {
-                                    GetDataState.WriteCMDByRow(Rows[i], Mess, "GMute", 1);
+                                    GetDataState.WriteCMDByRow(Rows[i], GetDataState.FindDevByName((string)Rows[i]["DevType"]), "GMute", 1);
                                     GetDataState.StartGetData(GetDataState.FindDeviceGuidByDev(GetDataState.FindDevByName((string)Rows[i]["DevType"])), (object)(int)Rows[i]["Ch"]);
                                 }
                             }
@@ -167,7 +167,7 @@ namespace WpfApp.Control
             }
             else
             {
-                this.Visibility = Visibility.Visible;
+                this.slider.Visibility = Visibility.Visible;
                 btn.ToolTip = btn.Content + " OFF";
                 // Setting the slider raises ValueChanged, which is not muted at this point, so a
                 // gain write can be sent before the write below.
@@ -201,7 +201,7 @@ namespace WpfApp.Control
                             {
                                 if (Rows[i] != null)
                                 {
-                                    GetDataState.WriteCMDByRow(Rows[i], Mess, "GMute", 0);
+                                    GetDataState.WriteCMDByRow(Rows[i], GetDataState.FindDevByName((string)Rows[i]["DevType"]), "GMute", 0);
                                     GetDataState.StartGetData(GetDataState.FindDeviceGuidByDev(GetDataState.FindDevByName((string)Rows[i]["DevType"])), (object)(int)Rows[i]["Ch"]);
                                 }
                             }
@@ -311,13 +311,13 @@ namespace WpfApp.Control
             if (mute == "0" || mute == "300")
             {
                 btnGainMute.IsChecked = false;
-                this.Visibility = Visibility.Visible;
+                this.slider.Visibility = Visibility.Visible;
                 this.slider.Value = Math.Round(GGain, 1);
             }
             else if (mute == "1" || mute == "301")
             {
                 btnGainMute.IsChecked = true;
-                this.Visibility = Visibility.Hidden;
+                this.slider.Visibility = Visibility.Hidden;
             }
 
             oldGGain = (float)Math.Round(GGain, 1);
