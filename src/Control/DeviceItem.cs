@@ -172,10 +172,14 @@ namespace WpfApp.Control
             this.timerUpdate.Stop();
             try
             {
-                if (this.Mess != null)
+                // Mess and Row are dependency properties, so they are read on the UI thread.
+                this.Dispatcher.Invoke(new Action(() =>
                 {
-                    this.Mess.ReadDev(Row);
-                }
+                    if (this.Mess != null)
+                    {
+                        this.Mess.ReadDev(Row);
+                    }
+                }));
             }
             catch { }
         }

@@ -68,7 +68,8 @@ namespace WpfApp.Form.SubForm
         {
             if (DateTime.Now.Subtract(lastTime).TotalMilliseconds > 7000)
             {
-                if (this.Visibility == Visibility.Hidden)
+                // The timer runs on a pool thread, so the window's Visibility is read on its own.
+                if (this.Dispatcher.Invoke(() => this.Visibility) == Visibility.Hidden)
                 {
                     if (ThreadTimer.Instantce.IsWaitDataReceive)
                         ThreadTimer.Instantce.DoWaitTimeEnd();
