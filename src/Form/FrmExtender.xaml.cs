@@ -119,14 +119,12 @@ namespace WpfApp.Form
                     sliderRatio.Header = "压缩比: " + ratio + " :1";
                     sliderAttack.Header = "起冲时间: " + (int)attack + " ms";
                     sliderCompRelease.Header = "释放时间: " + (int)release + " ms";
-                    // These codes tie each slider to its device parameter; attack and release
-                    // codes are crossed relative to the slider names, so changing one needs the
-                    // other checked.
+                    // These codes tie each slider to its device parameter.
                     sliderComp.ValueCode = "EXTEND[" + InChannel + "] COMP_THRESHOLD";
                     sliderKnee.ValueCode = "EXTEND[" + InChannel + "] COMP_WIDTH";
                     sliderRatio.ValueCode = "EXTEND[" + InChannel + "] COMP_RATIO";
-                    sliderAttack.ValueCode = "EXTEND[" + InChannel + "] COMP_RELEASE";
-                    sliderCompRelease.ValueCode = "EXTEND[" + InChannel + "] COMP_ATTACK";
+                    sliderAttack.ValueCode = "EXTEND[" + InChannel + "] COMP_ATTACK";
+                    sliderCompRelease.ValueCode = "EXTEND[" + InChannel + "] COMP_RELEASE";
 
                     var curve = Curve.Extender.Get();
                     // The curve is only recomputed when InCurve accepts the five values; otherwise
