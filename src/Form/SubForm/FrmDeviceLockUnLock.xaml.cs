@@ -153,9 +153,10 @@ namespace WpfApp.Form.SubForm
         /// <param name="e"></param>
         private void frm_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            // Unlike FrmDeviceName, no modifiers are checked, so any key opens the ShortKey form
-            // while CopyPropertyButtonShowHideSet is false.
-            if (DataUpdate.CopyPropertyButtonShowHideSet == false)
+            // As on FrmDeviceName, Ctrl+Shift+Alt+Z opens the ShortKey form (while
+            // CopyPropertyButtonShowHideSet is false); with Alt held the key comes as SystemKey.
+            if (DataUpdate.CopyPropertyButtonShowHideSet == false && e.SystemKey == Key.Z
+                && Keyboard.Modifiers == (ModifierKeys.Control | ModifierKeys.Alt | ModifierKeys.Shift))
             {
                 DataUpdate.OpenDynamicFrom(ShortKey);
             }
