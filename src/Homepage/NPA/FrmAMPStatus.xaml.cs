@@ -1313,14 +1313,14 @@ namespace WpfApp.Homepage.NPA
 
         /// <summary>
         /// Converts a voltage-channel reading into a display value using the channel's work mode.
-        /// Non-voltage channels, and channels whose mode box has no Tag, pass val through
-        /// unchanged.
+        /// Non-voltage channels, and channels with no mode box or one without a Tag, pass val
+        /// through unchanged. A voltage channel's power and impedance are those of its channel.
         /// </summary>
         public double TextToValue(string channel, double val)
         {
             lock (this)
             {
-                if (OmgMap[channel].Tag == null)
+                if (!OmgMap.ContainsKey(channel) || OmgMap[channel].Tag == null)
                 {
                     return val;
                 }
@@ -1337,13 +1337,13 @@ namespace WpfApp.Homepage.NPA
                         // The power text is parsed as the base value; if it does not parse, the
                         // method returns 0.
                         double spower = 0, v = vuMap[channel], mv=0;//响应较慢？
-                        var txt = PMap[channel].tx.Text;
+                        var txt = PMap[AmpKeys.BoxKey(channel, AmpKeys.Power)].tx.Text;
                         if (global::System.Double.TryParse(txt, out spower))
                         {
                             var mode = (Work_Mode)uint.Parse(OmgMap[channel].Tag.ToString());
                             // Impedance comes from the impedance box Tag (0 if the Tag is null)
                             // divided by deviceMag.
-                            var res = double.Parse((ROmgMap[channel].Tag ?? "0").ToString()) / deviceMag;
+                            var res = double.Parse((ROmgMap[AmpKeys.BoxKey(channel, AmpKeys.Impedance)].Tag ?? "0").ToString()) / deviceMag;
                             // EUT is handled as EPfunction with a fixed 100 Ω.
                             if (mode == Work_Mode.EUT)
                             {
