@@ -682,6 +682,7 @@ namespace WpfApp.Operation
             _readMark = ReadMark.Copy;
             tmTimeOut.Interval = 40;
             tmTimeOut.Enabled = true;
+            object name = sourceRow[ParameterField.Name.ToString()];
             if (string.IsNullOrWhiteSpace(mGuid) == false)
                 sourceRow[ParameterField.Name.ToString()] = target + "#" + mGuid;
             LaunchAction(DataBase.ControlingGroup.PANAL, dataFrameDic.Count, list =>
@@ -689,7 +690,7 @@ namespace WpfApp.Operation
                 list.AddRange(frameDic);
                 frameDic.Clear();
             });
-            sourceRow[ParameterField.Name.ToString()] = _readData;
+            sourceRow[ParameterField.Name.ToString()] = name;
             return true;
         }
         #endregion
