@@ -88,9 +88,8 @@ namespace WpfApp.Form.DIF440
                 s.Value.Reset(guid, dr, mess);
                 foreach (var inCh in chanelMap)
                 {
-                    // CSysMess is used here without the null check that guards the subscription,
-                    // so Reset needs a device message object.
-                    s.Value.AFC.AddSignalChannel(inCh.Key, CSysMess.AccessParamValue("FrontPanelMute", inCh.Key));
+                    // With no device (CSysMess null) the channels keep no value.
+                    s.Value.AFC.AddSignalChannel(inCh.Key, CSysMess?.AccessParamValue("FrontPanelMute", inCh.Key));
                 }
             }
 
