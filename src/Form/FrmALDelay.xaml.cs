@@ -262,7 +262,7 @@ namespace WpfApp.Form
                             case ParamCode.Select:
                                 // Device values arrive in the control's current unit and are
                                 // converted to ms before they are stored. For example, 340 cm
-                                // gives 340*34/1000 = 11.56 ms.
+                                // gives 340/34 = 10 ms.
                                 delay.SelectedDelay = this.OtherToMs(Convert.ToDouble(dr[guid]), delay.Unit);
                                 break;
                             case ParamCode.Unit:
@@ -527,7 +527,7 @@ namespace WpfApp.Form
                 {
                     DataRow dr = JsonDevice.SQL_GetRow(param, -1, paramGroup.DName);
                     // Convert.ToUInt32 rounds to the nearest integer and throws on negative
-                    // values. For example, 12.4 ms in cm is 364.7, which is stored as 365.
+                    // values. For example, 12.4 ms in cm is 421.6, which is stored as 422.
                     dr["Default Value"] = Convert.ToUInt32(MsToOther(delay.DelayVal, Unit));
                     JsonDevice.SQL_Update(dr);
                 }
@@ -735,9 +735,8 @@ namespace WpfApp.Form
         //ms->cm
         private double MsToCm(double val)
         {
-            // Sound travels 34 cm per ms. For example, 1 ms gives 1000/34 ≈ 29.4. This is not the
-            // inverse of CmToMs, which uses val*34/1000.
-            return val * 1000.0 / 34;
+            // Sound travels 34 cm per ms. For example, 1 ms gives 34 cm.
+            return val * 34;
         }
         private double MsToFt(double val)
         {
@@ -747,11 +746,11 @@ namespace WpfApp.Form
         //cm->ms
         private double CmToMs(double val)
         {
-            return val * 34 / 1000.0;
+            return val / 34;
         }
         private double FtToMs(double val)
         {
-            return (val * 30.48) * 34 / 1000.0;
+            return (val * 30.48) / 34;
         }
         /// <summary>
         /// Any unit string other than "cm" or "ft" is taken as ms and returned unchanged.
