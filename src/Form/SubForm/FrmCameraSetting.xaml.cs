@@ -438,13 +438,15 @@ namespace WpfApp.Form.SubForm
             // This throws NullReferenceException if the sender is not a MyComboBox or has no Tag.
             if (myComboBox.Tag.ToString() == "1")
             {
-                // Replacing ItemsSource clears the address selection, so the address written next
-                // is SelectedIndex -1, which becomes 255 after the byte cast.
+                // Replacing ItemsSource clears the address selection, so the port's first address
+                // is chosen before the parameters are written.
                 this.comAddress.ItemsSource = InSetting.AddressSet((int)this.comPort.SelectedValue);
+                this.comAddress.SelectedIndex = 0;
             }
             if (myComboBox.Tag.ToString() == "2")
             {
                 this.comAddress2.ItemsSource = InSetting.AddressSet((int)this.comPort2.SelectedValue);
+                this.comAddress2.SelectedIndex = 0;
             }
             this.UpdateCamTrackCommParamSet();
         }
