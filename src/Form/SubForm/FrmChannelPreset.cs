@@ -125,8 +125,7 @@ namespace WpfApp.Form.SubForm
                     File.Copy(file, PathExt.joinPath(presetDir, Path.GetFileName(file)), true);
             }
             // ExtansionMap and ChnParamSharedMap are static and keyed by device ID, so the scan
-            // runs once per ID per process. Each .scb file found adds an entry, and Dictionary.Add
-            // throws on a second one for the same ID.
+            // runs once per ID per process. The first .scb file found gives the ID's entry.
             if (!FrmChannelPreset.ExtansionMap.ContainsKey((uint)DevRow["ID"]))
             {
                 foreach (string subPath in Directory.GetDirectories(PathExt.joinPath(PathExt.scnInfoDir, DevRow["ExpThemeFile"] as string)))
@@ -139,8 +138,8 @@ namespace WpfApp.Form.SubForm
                         ext = ".pcs";
                         // The shared entry is "subfolder\name" with the extension stripped. Apply
                         // and Reset both look it up by device ID.
-                        ChnParamSharedMap.Add((uint)DevRow["ID"], dir.Name + "\\" + info.Name.Replace(info.Extension, ""));
-                        FrmChannelPreset.ExtansionMap.Add((uint)DevRow["ID"], ext);
+                        ChnParamSharedMap.TryAdd((uint)DevRow["ID"], dir.Name + "\\" + info.Name.Replace(info.Extension, ""));
+                        FrmChannelPreset.ExtansionMap.TryAdd((uint)DevRow["ID"], ext);
                     }
                 }
             }
