@@ -444,8 +444,8 @@ namespace WpfApp.Homepage.NPA
             NumberTextBox tb = sender as NumberTextBox;
             if (tb != null && oldval != tb.Content.ToDouble())
             {
-                // The box's name, for example "tbxGain0", is passed as the channel.
-                UpdateGainValue(tb, tb.Name, oldval, tb.Content.ToDouble());
+                // The box's channel key in GainMap, for example "00" for tbxGain0.
+                UpdateGainValue(tb, GainMap.First(p => p.Value == tb).Key, oldval, tb.Content.ToDouble());
                 oldval = tb.Content.ToDouble();
             }
         }
@@ -491,7 +491,7 @@ namespace WpfApp.Homepage.NPA
                 NumberTextBox tb = sender as NumberTextBox;
                 if (tb != null)
                 {
-                    UpdateGainValue(tb, tb.Name, oldval, tb.Content.ToDouble());
+                    UpdateGainValue(tb, GainMap.First(p => p.Value == tb).Key, oldval, tb.Content.ToDouble());
                     oldval = tb.Content.ToDouble();
                     Keyboard.Focus(this);
                     this.slider.Focus();
