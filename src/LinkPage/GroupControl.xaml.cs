@@ -223,10 +223,10 @@ namespace WpfApp.LinkPage
                 // The group's ID is spliced into the filter text, so a quote in it breaks the
                 // expression.
                 DataRow[] rows = MainWindow.Ins._dtLinkInfor.Select("GroupGUID = '" + (string)GroupRow["ID"] + "'");
-                // The group's shown gain is taken from the first interface in the global list, not
-                // from any device in this group, and throws when that list is empty.
-                double gain = (double)list[0].Read((ushort)DevParamDefine.A输出_增益);
-                txtMainGain.Text = gain.ToString("F2");
+                // The group's shown gain is that of its first device with a link.
+                DevInterface first = rows.Select(r => MainWindow.Ins.GetInterface(new Guid((string)r["ObjectGUID"]))).FirstOrDefault(i => i != null);
+                if (first != null)
+                    txtMainGain.Text = ((double)first.Read((ushort)DevParamDefine.A输出_增益)).ToString("F2");
                 foreach (DataRow dataRow in rows)
                 {
                     dr = RowOf(dataRow);
