@@ -68,7 +68,7 @@ namespace WpfApp.Form.SubForm
         {
             if (DateTime.Now.Subtract(lastTime).TotalMilliseconds > 7000)
             {
-                // The timer runs on a pool thread, so the window's Visibility is read on its own.
+                // The timer runs on a pool thread, so the window's Visibility is read on the window's thread.
                 if (this.Dispatcher.Invoke(() => this.Visibility) == Visibility.Hidden)
                 {
                     if (ThreadTimer.Instantce.IsWaitDataReceive)
