@@ -135,8 +135,9 @@ namespace WpfApp.Control
                                     // device, found by DevType and Ch.
                                     if (Rows[i] != null)
                                     {
-                                        GetDataState.WriteCMDByRow(Rows[i], GetDataState.FindDevByName((string)Rows[i]["DevType"]), "DelayMute", 1);
-                                        GetDataState.StartGetData(GetDataState.FindDeviceGuidByDev(GetDataState.FindDevByName((string)Rows[i]["DevType"])), (object)(int)Rows[i]["Ch"]);
+                                        DevMess rowDev = GetDataState.FindDevByName((string)Rows[i]["DevType"]);
+                                        GetDataState.WriteCMDByRow(Rows[i], rowDev, "DelayMute", 1);
+                                        GetDataState.StartGetData(GetDataState.FindDeviceGuidByDev(rowDev), (object)(int)Rows[i]["Ch"]);
                                     }
                                 }
                                 info.Equip = CurMess.DevName + ",你还选择了" + row_cnt + "路设备通道";
@@ -185,8 +186,9 @@ namespace WpfApp.Control
                                         // Unmuting other channels only clears their DelayMute
                                         // flag; it does not copy this control's delay value to
                                         // them.
-                                        GetDataState.WriteCMDByRow(Rows[i], GetDataState.FindDevByName((string)Rows[i]["DevType"]), "DelayMute", 0);
-                                        GetDataState.StartGetData(GetDataState.FindDeviceGuidByDev(GetDataState.FindDevByName((string)Rows[i]["DevType"])), (object)(int)Rows[i]["Ch"]);
+                                        DevMess rowDev = GetDataState.FindDevByName((string)Rows[i]["DevType"]);
+                                        GetDataState.WriteCMDByRow(Rows[i], rowDev, "DelayMute", 0);
+                                        GetDataState.StartGetData(GetDataState.FindDeviceGuidByDev(rowDev), (object)(int)Rows[i]["Ch"]);
                                     }
                                 }
                                 info.Equip = CurMess.DevName + ",你还选择了" + row_cnt + "路设备通道";

@@ -156,8 +156,9 @@ namespace WpfApp.Control
                             {
                                 if (Rows[i] != null)
                                 {
-                                    GetDataState.WriteCMDByRow(Rows[i], GetDataState.FindDevByName((string)Rows[i]["DevType"]), "GMute", 1);
-                                    GetDataState.StartGetData(GetDataState.FindDeviceGuidByDev(GetDataState.FindDevByName((string)Rows[i]["DevType"])), (object)(int)Rows[i]["Ch"]);
+                                    DevMess rowDev = GetDataState.FindDevByName((string)Rows[i]["DevType"]);
+                                    GetDataState.WriteCMDByRow(Rows[i], rowDev, "GMute", 1);
+                                    GetDataState.StartGetData(GetDataState.FindDeviceGuidByDev(rowDev), (object)(int)Rows[i]["Ch"]);
                                 }
                             }
 
@@ -201,8 +202,9 @@ namespace WpfApp.Control
                             {
                                 if (Rows[i] != null)
                                 {
-                                    GetDataState.WriteCMDByRow(Rows[i], GetDataState.FindDevByName((string)Rows[i]["DevType"]), "GMute", 0);
-                                    GetDataState.StartGetData(GetDataState.FindDeviceGuidByDev(GetDataState.FindDevByName((string)Rows[i]["DevType"])), (object)(int)Rows[i]["Ch"]);
+                                    DevMess rowDev = GetDataState.FindDevByName((string)Rows[i]["DevType"]);
+                                    GetDataState.WriteCMDByRow(Rows[i], rowDev, "GMute", 0);
+                                    GetDataState.StartGetData(GetDataState.FindDeviceGuidByDev(rowDev), (object)(int)Rows[i]["Ch"]);
                                 }
                             }
 
