@@ -345,39 +345,39 @@ namespace WpfApp.Form
             {
                 cd = 0;
             }
-            // namePrefix is only set in the 8 and 6 branches, and those branches write nothing;
-            // the writing branches build their keys with namePrefix still null.
-            string namePrefix=null;
+            // The writing branches write the group the page shows (FGroup), under the keys
+            // ResetButton reads back; 8 and 6 name groups 1 and 2 and write nothing.
+            string namePrefix="ALNG_GROUP" + mess.FGroup + "_";
             // A device not found in the list gives -1 and skips both the write and the update.
             if (idx1 > -1)
             {
 
                 if (idx == 8 )
                 {
-                    namePrefix = "ALNG_G1_";
+                    namePrefix = "ALNG_GROUP1_";
                 }
                 else if (idx == 6)
                 {
-                    namePrefix = "ALNG_G2_";
+                    namePrefix = "ALNG_GROUP2_";
                 }
                 else if (idx == 5)
                 {
-                    mess.WriteShort(namePrefix +"ALNG_THRESHOLD_VALUE_"+ cd , Convert.ToInt32(pos.X / myGrid.PixelsPerInchX(100) * 1000));
+                    mess.WriteShort(namePrefix +"THRESHOLD_VALUE"+ cd , Convert.ToInt32(pos.X / myGrid.PixelsPerInchX(100) * 1000));
                 }
                 else if (idx == 7)
                 {
                     // Release time is written in the grid's raw unit with no factor of 1000,
                     // unlike the other writes.
-                    mess.WriteShort(namePrefix +"ALNG_RELEASE_TIME_"+ cd, Convert.ToInt32(pos.X / myGrid.PixelsPerInchX(100)));
+                    mess.WriteShort(namePrefix +"RELEASE_TIME"+ cd, Convert.ToInt32(pos.X / myGrid.PixelsPerInchX(100)));
                 }
                 else if (idx == 4)
                 {
-                    mess.WriteShort(namePrefix+"ALNG_ATTACK_TIME_"+cd, Convert.ToInt32(pos.Y / myGrid.PixelsPerInchY(100) * 1000));
+                    mess.WriteShort(namePrefix+"ATTACK_TIME"+cd, Convert.ToInt32(pos.Y / myGrid.PixelsPerInchY(100) * 1000));
                 }
                 else if (idx == 2)
                 {
                     cd = InChannel;
-                    mess.WriteShort(namePrefix+"ALNG_THRESHOLD_VALUE_" + cd, Convert.ToInt32(pos.Y / myGrid.PixelsPerInchY(100) * 1000));
+                    mess.WriteShort(namePrefix+"THRESHOLD_VALUE" + cd, Convert.ToInt32(pos.Y / myGrid.PixelsPerInchY(100) * 1000));
                 }
 
                 Adaptor.Instance.UpdateDevice(mess.PGuid);
