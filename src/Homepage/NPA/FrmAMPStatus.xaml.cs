@@ -517,9 +517,9 @@ namespace WpfApp.Homepage.NPA
             {
                 oldPowerValMap[key] = PMap[key].tx.Text;
             }
-            // When one pending entry remains, the batch is treated as finished: the map is cleared
-            // and, if a reset was waiting, the boxes are rebuilt.
-            if (powerLimitMap.Count == 1) //最后一次读取+
+            // When no pending entry remains, the batch is finished: the map is cleared and, if a
+            // reset was waiting, the boxes are rebuilt.
+            if (powerLimitMap.Count == 0) //最后一次读取+
             {
                 powerLimitMap.Clear();
                 if (powerResetWorking)
@@ -565,7 +565,7 @@ namespace WpfApp.Homepage.NPA
             {
                 oldVoltageValMap[key] = UMap[key].tx.Text;//更新
             }
-            if (voltageLimitMap.Count == 1) //最后一次读取
+            if (voltageLimitMap.Count == 0) //最后一次读取
             {
                 voltageLimitMap.Clear();
                 if (voltageResetWorking)
@@ -608,7 +608,7 @@ namespace WpfApp.Homepage.NPA
             {
                 oldCurrentValMap[key] = IMap[key].tx.Text;
             }
-            if (currentLimitMap.Count == 1) //最后一次读取
+            if (currentLimitMap.Count == 0) //最后一次读取
             {
                 currentLimitMap.Clear();
                 if (currentResetWorking)
@@ -662,7 +662,7 @@ namespace WpfApp.Homepage.NPA
                 ResetVMAX(key, 0);//防止电压大于最大电压。
             }
             powerLimitMap.Remove(key);
-            if (powerLimitMap.Count == 1) //最后一次读取+
+            if (powerLimitMap.Count == 0) //最后一次读取+
             {
                 powerLimitMap.Clear();
                 if (powerResetWorking)
@@ -695,7 +695,7 @@ namespace WpfApp.Homepage.NPA
                 SetText(key, Unit(key), d);
             }
             voltageLimitMap.Remove(key);
-            if (voltageLimitMap.Count == 1) //最后一次读取
+            if (voltageLimitMap.Count == 0) //最后一次读取
             {
                 voltageLimitMap.Clear();
                 if (voltageResetWorking)
@@ -732,7 +732,7 @@ namespace WpfApp.Homepage.NPA
                 ResetIMAX(key, d);
             }
             currentLimitMap.Remove(key);
-            if (currentLimitMap.Count == 1) //最后一次读取
+            if (currentLimitMap.Count == 0) //最后一次读取
             {
                 currentLimitMap.Clear();
                 if (currentResetWorking)
@@ -781,7 +781,7 @@ namespace WpfApp.Homepage.NPA
             {
                 oldCurrentValMap[key] = IMap[key].tx.Text;
             }
-            if (impeLimitMap.Count == 1) //最后一次读取+
+            if (impeLimitMap.Count == 0) //最后一次读取+
             {
                 impeLimitMap.Clear();
                 if (resistanceResetWorking)
@@ -2186,7 +2186,7 @@ namespace WpfApp.Homepage.NPA
 						LightMap[ch].Light = Colors.Lime;
 						voltageLimitKey = ch;
 						Channel chan = new Channel();
-                        switch (ch[7])
+                        switch (ch[5])
 						{
 							case '1':
 								chan = Channel.LCHAN113;
