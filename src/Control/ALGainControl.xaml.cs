@@ -107,9 +107,12 @@ namespace WpfApp.Control
 
             if (Row != null && Mess != null)
             {
-                // This write passes Row["Limit"] and the raw slider value, without the Modulus
-                // scaling used when unmuting.
-                GetDataState.WriteCMDByRow(Row, Mess, "GGain", Row["Limit"], Convert.ToDouble(this.slider.Value));
+                // The slider shows the gain times Modulus (GetGGain); it is written back in device
+                // units, as when unmuting.
+                double value = this.slider.Value;
+                if ((double)Row["Modulus"] != 1)
+                    value = value / (double)Row["Modulus"];
+                GetDataState.WriteCMDByRow(Row, Mess, "GGain", Row["Limit"], value);
                 GetDataState.StartGetData(CurKey);
             }
             alGainControl = this;
@@ -307,6 +310,8 @@ namespace WpfApp.Control
             string key = Channel.Substring(0, Channel.IndexOf('.')) + "_IV";
             //增益的计算
             double GGain = Convert.ToDouble(CSysMess.GetGGain(key));
+            if (Row != null)
+                GGain *= (double)Row["Modulus"];
             string mute = CSysMess.GetValue(key, "GMute");
 
 
