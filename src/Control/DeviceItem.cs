@@ -325,9 +325,10 @@ namespace WpfApp.Control
 
         private void DanteOpr_DanteCallbackEvnet()
         {
-            (Mess as Devices.Dante.Dev_Dante).DanteOpr.DanteCallbackEvnet -= DanteOpr_DanteCallbackEvnet;
+            // Mess is read on the item's own thread, as the callback comes from the Dante host's.
             this.Dispatcher.Invoke(new Action(() =>
             {
+                (Mess as Devices.Dante.Dev_Dante).DanteOpr.DanteCallbackEvnet -= DanteOpr_DanteCallbackEvnet;
                 this.OpenNetSetting();
             }));
         }
