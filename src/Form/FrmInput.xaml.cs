@@ -99,12 +99,13 @@ namespace WpfApp.Form
             {
                 DigitalSignal ds = (DigitalSignal)Enum.Parse(typeof(DigitalSignal), key);
                 InputSourceNames[(uint)ds] = key;
-                // Source3 and Source4 are treated as channels without an analog Mic path. Source5
-                // and Source6 are treated as Dante channels.
+                // The lists hold channel IDs, by the slot each source takes (digitalMap): Source3
+                // and Source4 stand for Chan 3 and Chan 4, which have no analog Mic path; Source5
+                // and Source6 for Chan 1 and Chan 2, the Dante channels.
                 if (ds == DigitalSignal.Source3 || ds == DigitalSignal.Source4)
-                    NotAnalogChannel.Add(key);
+                    NotAnalogChannel.Add(ds == DigitalSignal.Source3 ? "Chan 3" : "Chan 4");
                 if (ds == DigitalSignal.Source5 || ds == DigitalSignal.Source6)
-                    DanteChannel.Add(key);
+                    DanteChannel.Add(ds == DigitalSignal.Source5 ? "Chan 1" : "Chan 2");
             }
             foreach (string key in Enum.GetNames(typeof(NoiseGenerater)))
             {
