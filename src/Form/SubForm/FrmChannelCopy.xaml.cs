@@ -177,7 +177,9 @@ namespace WpfApp.Form.SubForm
                 {
                     foreach (var item in _checkBoxMap)
                     {
-                        if (item.Value.IsChecked == true)
+                        // Only the checked channels of the source's own kind: another kind's key
+                        // ("aux00" beside "input") has no number at this place.
+                        if (item.Value.IsChecked == true && item.Key.StartsWith(iarr[idx]))
                         {
                             int sidx = System.Convert.ToInt32(item.Key.Substring(iarr[idx].Length), 16);
                             // One copy command for each checked target, using the number parsed
