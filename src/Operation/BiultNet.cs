@@ -86,9 +86,10 @@ namespace WpfApp.Operation
                 })); 
                 SendRefreshBroadcast(false);
                 round +=1;
-                // Scanning continues only while DevDataOpr is reading all devices. Setting
-                // e.Cancel makes RunWorkerCompleted see Cancelled as true.
-                if (DevDataOpr.Inst._isReadAll==false)
+                // Scanning continues only while DevDataOpr is reading all devices and no one has
+                // asked the scan to stop (CancelAsync). Setting e.Cancel makes RunWorkerCompleted
+                // see Cancelled as true.
+                if (DevDataOpr.Inst._isReadAll==false || bRefreshWorker.CancellationPending)
                 {
                     e.Cancel = true;
                     break;
