@@ -398,11 +398,13 @@ namespace WpfApp.Operation
                     {
                         // For .wx001, the coefficients come from the .bin file with the same base
                         // name. For example, C:\f\a.wx001 reads C:\f/a.bin.
+                        // A low-pass filter is stored converted, as from a .bin file; any other raw.
                         DevOperate.AudioFile.GetLFirData(Path.GetDirectoryName(path) + "/" + Path.GetFileNameWithoutExtension(path) + ".bin", (drx, data, chunck) =>
                         {
+                            string r21_data = data.cof.ToString();
                             if (isLFilter)
-                                data.cof.OfficeEquivalent(null, null, 0.3f, 0, out string r21_data);
-                            drx["coef"] = data.cof;
+                                data.cof.OfficeEquivalent(null, null, 0.3f, 0, out r21_data);
+                            dr["coef"] = r21_data;
                         }, dataFormat: DevOperate.AudioFile.DataFormat.Float);
                         if (realfile != null)
                             WpfApp.Operation.DevDataOpr.Inst.FrmProgress.Message = realfile + " " + System.IO.Path.GetFileName(path);
@@ -411,7 +413,8 @@ namespace WpfApp.Operation
                     dr["len"] = dr["coef"].ToString().Split(',').Length;
 
                     dr["ftype"] = isLFilter ? 0 : 1;
-                    WriteFir(dr, chan);
+                    // chan is the file's path here; the filter goes to the row's own channel.
+                    WriteFir(dr);
 
                     return true;
                 }
