@@ -140,8 +140,8 @@ namespace WpfApp.Operation
             // Only c == 23 with the locked field set appends the mic values.
             if (c == 1) return S;
             if ((c == 23) && (paramLink.LookedFiled == true))
-                S = S + DevOperate.DevCommon.ConvertStrToBinString(StrHelper.GetStrFromBinChDw(paramLink.Mic1 + paramLink.Mic2))
-                    + StrHelper.GetStrFromBinChDw(paramLink.Mic3 + paramLink.Mic4);
+                S = S + DevOperate.DevCommon.ConvertStrToBinString(StrHelper.GetStrFromBinChDw(paramLink.Mic1 + paramLink.Mic2)
+                    + StrHelper.GetStrFromBinChDw(paramLink.Mic3 + paramLink.Mic4));
             return S;
         }
         /// <summary>
