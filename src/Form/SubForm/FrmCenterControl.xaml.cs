@@ -300,7 +300,7 @@ namespace WpfApp.Form.SubForm
             if (3 != comControlType.SelectedIndex && 4 != comControlType.SelectedIndex)
             {
                 ArrayList list = new ArrayList();
-                ArrayList read = new ArrayList { frameHead[0], frameHead[1] };
+                ArrayList read = new ArrayList();
                 if (0 == comControlType.SelectedIndex)
                 {
                     valType = 0xFFF5;
