@@ -407,7 +407,8 @@ namespace WpfApp.Form.SubForm
             // Opens a menu with one editable box per preset file. Each box renames its file when
             // it loses focus.
             var menu = new System.Windows.Controls.ContextMenu();
-            var files = Directory.GetFiles(this.presetDir);
+            // Only the presets, as the list shows them, so a file's index is its item's.
+            var files = Directory.GetFiles(this.presetDir, "*" + ext);
             for (int i = 0; i < files.Length; i++)
             {
                 // A copy of the loop index is captured, so each handler keeps its own file index
@@ -453,13 +454,12 @@ namespace WpfApp.Form.SubForm
                     }
                 };
                 //获得焦点时，将焦点设置到Textbox上
-                ContextMenu cm = new ContextMenu();
-                cm.IsOpen = false;
-                // Focus moves into the text box when its submenu opens, so typing starts at once.
-                cm.Opened += delegate { txtBox.Focus(); };
-                cm.Items.Add(txtBox);
+                // The box is the submenu of the file's item (a context menu can have no parent);
+                // focus moves into it when the submenu opens, so typing starts at once.
                 MenuItem item = new MenuItem();
-                item.Header = cm;
+                item.Header = info.Name.Replace(info.Extension, "");
+                item.SubmenuOpened += delegate { txtBox.Focus(); };
+                item.Items.Add(txtBox);
                 menu.Items.Add(item);
             }
             // The menu is opened only if at least one preset file matched ext.
