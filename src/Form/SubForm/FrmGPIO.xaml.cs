@@ -408,11 +408,11 @@ namespace WpfApp.Form.SubForm
             // This assumes rows 0 to 8 exist. Row 0 names inputs 1~8 and scanning starts at row 9;
             // a short table throws on the index.
             InputChannelNames = string.Concat(dt.Rows[0]["ChannelName"] + "", ":\r\n\t\t ", inFix, "1~8"); int inIndex = 9;
-            // Rows whose type ends in 7 are expansion input groups of eight. The loop stops before
-            // a row ending in 0 or 9.
+            // Rows whose type ends in 7 are expansion input groups of eight, after inputs 1~8:
+            // row 9 gives 9~16, row 10 gives 17~24. The loop stops before a row ending in 0 or 9.
             while (Convert.ToInt32(dt.Rows[inIndex]["ChannelTypeEnum"]) % 10 == 7)
             {
-                int ss = Convert.ToInt32(dt.Rows[inIndex]["ChannelTypeEnum"]) % 10 == 0 ? 8 : (Convert.ToInt32(dt.Rows[inIndex]["ChannelTypeEnum"]) % 10);
+                int ss = 8 * (inIndex - 8) + 1;
                 InputChannelNames += "\t\r\n" + dt.Rows[inIndex]["ChannelName"] + ":\r\n\t\t " + inFix + ss + "~" + (ss + 7); inIndex++;
                 if (Convert.ToInt32(dt.Rows[inIndex]["ChannelTypeEnum"]) % 10 == 0 || Convert.ToInt32(dt.Rows[inIndex]["ChannelTypeEnum"]) % 10 == 9) { break; }
             }
