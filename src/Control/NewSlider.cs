@@ -238,10 +238,12 @@ namespace WpfApp.Control
         /// </summary>      
         private void TxtValue_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
-            // Only commits when focus is still inside the text box, for example when focus moves
-            // between its own children.
-            if (IsEditing)
+            // Commits once focus has left the text box: the number typed becomes the value
+            // (through TextToSlider), and the change is told of.
+            if (!IsEditing)
             {
+                if (double.TryParse(txtValue.Text, out double typed))
+                    Value = TextToSlider != null ? TextToSlider(typed) : typed;
                 UpdateValue();
             }
         }
