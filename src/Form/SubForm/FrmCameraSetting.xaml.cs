@@ -121,10 +121,11 @@ namespace WpfApp.Form.SubForm
             {
                 if (CodeManage.g_CamTrackProRegulator[i].Title == this.Title)
                 {
-                    // A cast from SelectedValue throws when no port is selected; this happens
-                    // before any field of the regulator has been written.
-                    CamTrackProRegulator.Port = CodeMapping.Find((int)this.comPort.SelectedValue, this.comPort.CodeTable);
-                    CamTrackProRegulator.Port2 = CodeMapping.Find((int)this.comPort2.SelectedValue, this.comPort2.CodeTable);
+                    // A port with nothing selected keeps its previous value, as a protocol does.
+                    if (this.comPort.SelectedValue != null)
+                        CamTrackProRegulator.Port = CodeMapping.Find((int)this.comPort.SelectedValue, this.comPort.CodeTable);
+                    if (this.comPort2.SelectedValue != null)
+                        CamTrackProRegulator.Port2 = CodeMapping.Find((int)this.comPort2.SelectedValue, this.comPort2.CodeTable);
                     // The address sent is the position in the list, not the text shown, so its
                     // order must match InSetting.AddressSet.
                     CamTrackProRegulator.Address = (byte)this.comAddress.SelectedIndex;
