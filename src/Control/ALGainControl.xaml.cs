@@ -109,9 +109,7 @@ namespace WpfApp.Control
             {
                 // The slider shows the gain times Modulus (GetGGain); it is written back in device
                 // units, as when unmuting.
-                double value = this.slider.Value;
-                if ((double)Row["Modulus"] != 1)
-                    value = value / (double)Row["Modulus"];
+                double value = this.slider.Value / (double)Row["Modulus"];
                 GetDataState.WriteCMDByRow(Row, Mess, "GGain", Row["Limit"], value);
                 GetDataState.StartGetData(CurKey);
             }
