@@ -1419,9 +1419,9 @@ namespace WpfApp.Homepage.NPA
             }
         }
         /// <summary>
-        /// Rewrites the box pair for one channel (this side and the mirror side). A focusable box
-        /// keeps or restores its typed text; a locked box is briefly made focusable, filled from
-        /// the device, then locked again.
+        /// Rewrites the box pair for one channel (this side and the mirror side; an impedance has
+        /// one box, and the second slot stays empty). A focusable box keeps or restores its typed
+        /// text; a locked box is briefly made focusable, filled from the device, then locked again.
         /// </summary>
         public void ResetTextBox(string channel, string type)
         {
@@ -1524,7 +1524,7 @@ namespace WpfApp.Homepage.NPA
                     {
                         // A focused voltage box is restored from the last confirmed value,
                         // formatted to three decimals; unparsable text becomes 0.000.
-                        if (tbx.tx.Focusable == true && oldVoltageValMap[channel] != null)
+                        if (tbx.tx.Focusable == true && oldVoltageValMap.GetValueOrDefault(channel) != null)
                         {
                             double val = 0;
                             double.TryParse(oldVoltageValMap[channel], out val);
@@ -1579,7 +1579,7 @@ namespace WpfApp.Homepage.NPA
                     }
                     foreach (var tbx in tbxs)
                     {
-                        if (tbx.tx.Focusable == true && oldCurrentValMap[channel] != null)
+                        if (tbx.tx.Focusable == true && oldCurrentValMap.GetValueOrDefault(channel) != null)
                         {
                             double val = 0;
                             double.TryParse(oldCurrentValMap[channel], out val);
@@ -1612,7 +1612,7 @@ namespace WpfApp.Homepage.NPA
                             tbxs[0] = tbxROmg3;
                             break;
                     }
-                    foreach (var tbx in tbxs)
+                    foreach (var tbx in tbxs.Where(t => t != null))
                     {
                         if (tbx.tx.Focusable == true)
                         {
@@ -1622,7 +1622,7 @@ namespace WpfApp.Homepage.NPA
                         {
                             tbx.tx.Focusable = true;
                             tbxs[0].tx.Focusable = true;
-                            tbxs[1].tx.Focusable = true;
+                            tbxs[1]?.tx.Focusable = true;
                             tbx.SetText(string.Format("{0:0.00}", GetImpedance(channel)));
                             tbx.tx.Focusable = false;
                         }
@@ -1645,7 +1645,7 @@ namespace WpfApp.Homepage.NPA
                             tbxs[0] = tbxROmg3;
                             break;
                     }
-                    foreach (var tbx in tbxs)
+                    foreach (var tbx in tbxs.Where(t => t != null))
                     {
                         if (tbx.tx.Focusable == true)
                         {
@@ -1655,7 +1655,7 @@ namespace WpfApp.Homepage.NPA
                         {
                             tbx.tx.Focusable = true;
                             tbxs[0].tx.Focusable = true;
-                            tbxs[1].tx.Focusable = true;
+                            tbxs[1]?.tx.Focusable = true;
                             tbx.SetText(OmgMap[channel].Text);
                             tbx.tx.Focusable = false;
                         }
@@ -1682,7 +1682,7 @@ namespace WpfApp.Homepage.NPA
                                 tbxs[0] = tbxROmg3;
                                 break;
                         }
-                        foreach (var tbxi in tbxs)
+                        foreach (var tbxi in tbxs.Where(t => t != null))
                         {
                             if (tbxi.tx.Focusable == true)
                             {
@@ -1692,7 +1692,7 @@ namespace WpfApp.Homepage.NPA
                             {
                                 tbxi.tx.Focusable = true;
                                 tbxs[0].tx.Focusable = true;
-                                tbxs[1].tx.Focusable = true;
+                                tbxs[1]?.tx.Focusable = true;
                                 tbxi.SetText(string.Format("{0:0.00}", GetImpedance("Chan" + channel)));
                                 tbxi.tx.Focusable = false;
                             }
@@ -1718,7 +1718,7 @@ namespace WpfApp.Homepage.NPA
         /// </summary>
         internal void ResetProtectStatus()
         {
-            SetStatus("Chan10", (cAMP.WholeInstance.lastFault >> 5) == 1);
+            SetStatus("Chan10", ((cAMP.WholeInstance.lastFault >> 5) % 2) == 1);
             SetStatus("Chan11", ((cAMP.WholeInstance.lastFault >> 4) % 2) == 1);
             SetStatus("Chan12", ((cAMP.WholeInstance.lastFault >> 3) % 2) == 1);
             SetStatus("Chan13", ((cAMP.WholeInstance.lastFault >> 2) % 2) == 1);
