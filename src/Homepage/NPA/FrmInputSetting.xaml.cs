@@ -100,6 +100,7 @@ namespace WpfApp.Homepage.NPA
                 {"03",comSource3}
             };
             this.Loaded += FrmInputSetting_Loaded;
+            this.Unloaded += FrmInputSetting_Unloaded;
         }
 
         /// <summary>
@@ -274,9 +275,9 @@ namespace WpfApp.Homepage.NPA
                 // Starts from the device's inner gain range. The descriptor may override max and
                 // min per channel.
                 AnalysisInputOffset.GetSetDescriptor(InOutBoundFlag.enuInBoundFlag_Line, StrEAIParaID.PID_0420, (int)AnalysisInputOffset.ParamName.INPUT_GAIN, Channel2idx(v.Key), ref max, ref min);
-                // The range is widened by 10% of each bound: min -60 becomes -54 and max 12
+                // The range is widened by 10% of each bound: min -60 becomes -66 and max 12
                 // becomes 13.2.
-                v.Value.Init(min - min * 0.1, max + max * 0.1);
+                v.Value.Init(min - Math.Abs(min) * 0.1, max + max * 0.1);
             }
             foreach (var v in SensMap)
             {
@@ -304,7 +305,7 @@ namespace WpfApp.Homepage.NPA
 
             double maxg = func.dbInnerGainMax, ming = func.dbInnerGainMin;
             AnalysisInputOffset.GetSetDescriptor(InOutBoundFlag.enuInBoundFlag_Line, StrEAIParaID.PID_0420, (int)AnalysisInputOffset.ParamName.GGAIN, 0, ref maxg, ref ming);
-            slider.Init(ming - ming * 0.1, maxg + maxg * 0.1);
+            slider.Init(ming - Math.Abs(ming) * 0.1, maxg + maxg * 0.1);
 
 
             foreach (var v in ellList)
@@ -411,14 +412,20 @@ namespace WpfApp.Homepage.NPA
 
         private void FrmInputSetting_Loaded(object sender, RoutedEventArgs e)
         {
-            // Device and language events are subscribed on Loaded. If a device is already current,
-            // the screen is filled at once.
+            // Device and language events are subscribed on Loaded and dropped on Unloaded. If a
+            // device is already current, the screen is filled at once.
             CSysMess.CurDeviceChanged += CSysMess_CurDeviceChanged;
             CSysMess.CurLanguageChanged += CSysMess_CurLanguageChanged;
             if (Mess != null)
             {
                 CSysMess_CurDeviceChanged("", Row, Mess);
             }
+        }
+
+        private void FrmInputSetting_Unloaded(object sender, RoutedEventArgs e)
+        {
+            CSysMess.CurDeviceChanged -= CSysMess_CurDeviceChanged;
+            CSysMess.CurLanguageChanged -= CSysMess_CurLanguageChanged;
         }
         #endregion
 
