@@ -119,6 +119,8 @@ namespace WpfApp.Control
 
         void NewSlider_Loaded(object sender, RoutedEventArgs e)
         {
+            // The parts are hooked once; a later Loaded (a tab shown again) finds them hooked.
+            this.Loaded -= NewSlider_Loaded;
             // Each cast throws if the template names a part with the wrong type; a missing part
             // gives null, and the later member access on it throws.
             _slider = (Slider)GetTemplateChild("PART_Slider");
