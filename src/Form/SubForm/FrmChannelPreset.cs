@@ -631,14 +631,13 @@ namespace WpfApp.Form.SubForm
                     else
                     {
                         menu.IsOpen = false;
-                        // The list is refreshed before the copy runs, so the new file may only
-                        // show after the next refresh.
-                        PresetOperate();
+                        // The list is refreshed once the copy is made, so it shows the new file.
                         KeyCountHelper.KeyCounters["createPresetCopy"].OnEvent(null, delegate
                         {
                             IOHelper.TCopyFile(PathExt.joinPath(presetDir, srcPreset + ext),
                             PathExt.joinPath(presetDir, newFreeName + ext), true);
                         });
+                        PresetOperate();
                     }
                 }
             };
