@@ -79,6 +79,9 @@ namespace WpfApp.Form.SubForm
                 return;
             if (0 == comControl.SelectedIndex)
             {
+                // The boxes of the last build go first (the byte boxes with their grid).
+                foreach (var b in numberBoxes)
+                    gridControl.Children.Remove(b.Parent == gridControl ? b : (UIElement)b.Parent);
                 numberBoxes.Clear();
                 bool mode3Or4 = 3 == comControlType.SelectedIndex || 4 == comControlType.SelectedIndex;
                 switch (comControlType.SelectedIndex)
